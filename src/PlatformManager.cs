@@ -1,0 +1,144 @@
+using UnityEngine;
+using System.Collections;
+
+public class PlatformManager : MonoBehaviour {
+    #region 변수, 프로퍼티 선언
+    static PlatformManager _instance = null;
+
+    public static PlatformManager Instance {
+        get {
+            if (_instance == null) {
+                _instance = FindObjectOfType(typeof(PlatformManager)) as PlatformManager;
+            }
+            return _instance;
+        }
+    }
+    #endregion
+
+
+    #region 플랫폼 초기화
+    public void Initialize() {
+
+        InAppManager.Instance.InitializePurchasing();
+
+		needUpdate = true;
+
+        GpgsManager.GPGS_Instance.Setup();
+    }
+    #endregion
+
+    #region 구글 로그인 여부
+    public State_Progress isHaveData = State_Progress.Doing;
+
+    public State_Progress isDoneLoadData = State_Progress.Doing;
+
+    public State_Progress isDoneLogin = State_Progress.Doing;
+
+    public bool needUpdate = true;
+
+    //구글 로그인 시도
+    public IEnumerator WaitForLogin() {
+        if (!GpgsManager.GPGS_Instance.IsSignedIn)
+            GpgsManager.GPGS_Instance.SignIn(GoogleLoginSuccess, GoogleLoginFail);
+
+        isDoneLogin = State_Progress.Doing;
+        while (true)
+        {
+            if (isDoneLogin == State_Progress.Success)
+                break;
+            if(isDoneLogin == State_Progress.Fail)
+            {
+                isDoneLogin = State_Progress.Doing;
+
+                PopUpManager.Instance.ShowPopup(PopupKind.NeedGoogleLogin, false, (() => {
+                    GpgsManager.GPGS_Instance.SignIn(GoogleLoginSuccess, GoogleLoginFail);
+                }));
+            }
+                
+
+            yield return null;
+        }
+    }
+
+    private void GoogleLoginSuccess() {
+        isDoneLogin = State_Progress.Success;
+    }
+
+    /// <summary>
+    /// Called when [google play login fail].
+    /// </summary>
+    private void GoogleLoginFail() {
+        isDoneLogin = State_Progress.Fail;
+    }
+
+    public void Login() {
+        if (!GpgsManager.GPGS_Instance.IsSignedIn)
+            GpgsManager.GPGS_Instance.SignIn(null, null);
+    }
+
+    public void SignOut() {
+        if (GpgsManager.GPGS_Instance.IsSignedIn) {
+            GpgsManager.GPGS_Instance.SignOut2();
+        }
+    }
+
+    public bool IsLoggedIn {
+
+        get
+        {
+            return GpgsManager.GPGS_Instance.IsSignedIn;
+        }
+    }
+
+    /// <summary>
+    /// Shows the archevement on gp.
+    /// </summary>
+    public void LoadCloudData() {
+        // 플레이GP을 호출
+        if (GpgsManager.GPGS_Instance.IsSignedIn) {
+            GpgsManager.GPGS_Instance.ShowAchievements();
+        }
+        else {
+            PopUpManager.Instance.ShowPopup(PopupKind.NeedGoogleLogin, false, (() => {
+                GpgsManager.GPGS_Instance.SignIn(() => {
+                    // Success
+                    MainSceneManager.Instance.RefreshCoinDisplay();
+                    GpgsManager.GPGS_Instance.ShowAchievements();
+                }, null);
+            }));
+        }
+    }
+
+    /// <summary>
+    /// Shows the all leader board gp.
+    /// </summary>
+    public void SaveCloudData() {
+        // 플레이GP을 호출
+        if (GpgsManager.GPGS_Instance.IsSignedIn) {
+            GpgsManager.GPGS_Instance.ShowLeaderboard();
+        }
+        else {
+            PopUpManager.Instance.ShowPopup(PopupKind.NeedGoogleLogin, false, (() => {
+                GpgsManager.GPGS_Instance.SignIn(() => {
+                    // Success
+                    MainSceneManager.Instance.RefreshCoinDisplay();
+                    GpgsManager.GPGS_Instance.ShowLeaderboard();
+                }, null);
+            }));
+        }
+    }
+    public void SubmitValue(int score) {
+        GpgsManager.GPGS_Instance.ReportTotalScore(score);
+    }
+
+    public void SubmitScore(int score) {
+        GpgsManager.GPGS_Instance.ReportSecondaryScore(score);
+    }
+    #endregion
+
+    #region gp마켓 interface
+    public void CheckPluginVersion() {
+        GooglePluginManager.Instance.CheckVersion();
+    }
+    #endregion
+}

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-public delegate void VoidDelegate();
 /// <summary>
 /// Scene-persistent hub that routes ad requests to AdColony first, then Unity Ads, and reports the
 /// outcome through the stored callbacks.

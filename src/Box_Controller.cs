@@ -493,7 +493,7 @@ public class Box_Controller : MonoBehaviour
 			{
 				if(this.killMobs[i]._info.attackType == MobAttackType.Normal)
 				{
-					SaveData.AddNormalMobKills(1);
+					SaveData.AddLadyBugKills(1);
 				}
 
 				if(this.killMobs[i]._info.attackType == MobAttackType.PushBox)
@@ -804,7 +804,7 @@ public class Box_Controller : MonoBehaviour
 
 					}
 					else{
-						GamePlayManager.Instance.ShowStageClear();
+						GamePlayManager.Instance.Do_Clear_ThisStage_AllBonusBox();
 					}
 
 					SaveData.AddAllBoxBreaks(1);
@@ -1134,7 +1134,7 @@ public class Box_Controller : MonoBehaviour
 						{
 							if(this.killMobs[i]._info.attackType == MobAttackType.Normal)
 							{
-								SaveData.AddNormalMobKills(1);
+								SaveData.AddLadyBugKills(1);
 							}
 							
 							if(this.killMobs[i]._info.attackType == MobAttackType.PushBox)
@@ -1250,7 +1250,7 @@ public class Box_Controller : MonoBehaviour
 				{
 				// While the user is performing a skill, the user is not pushed, so the box passes
 				// through without calling OnBoxPushed.
-				if(!(((tempUser.State == CharacterState.DoingSkill)) || ((tempUser._skillType == Character_Controller.SkillType.ImmediateEffect) && (tempUser.State == CharacterState.SkillAction)) || ((tempUser._skillType == Character_Controller.SkillType.ImmediateEffect) && (tempUser.State == CharacterState.SkillStop))))
+				if(!(((tempUser.State == CharacterState.DoingSkill)) || ((tempUser._skillType == UserSkillType.Hide) && (tempUser.State == CharacterState.SkillAction)) || ((tempUser._skillType == UserSkillType.Hide) && (tempUser.State == CharacterState.SkillStop))))
 					{
 						tempUser.OnBoxPushed(this);
 
@@ -1727,7 +1727,7 @@ public class Box_Controller : MonoBehaviour
 				tempUser = MapData_Controller.Instance.userCharacter;
 				if(tempUser != null)
 				{
-					if(((tempUser.State == CharacterState.DoingSkill)) || ((tempUser._skillType == Character_Controller.SkillType.ImmediateEffect) && (tempUser.State == CharacterState.SkillAction)) || ((tempUser._skillType == Character_Controller.SkillType.ImmediateEffect) && (tempUser.State == CharacterState.SkillStop)))
+					if(((tempUser.State == CharacterState.DoingSkill)) || ((tempUser._skillType == UserSkillType.Hide) && (tempUser.State == CharacterState.SkillAction)) || ((tempUser._skillType == UserSkillType.Hide) && (tempUser.State == CharacterState.SkillStop)))
 					{
 						if(userIndex > 0 && userIndex <= 1 && playPushSound)
 						{

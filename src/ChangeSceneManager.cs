@@ -2,14 +2,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using System.Collections;
 
-public enum SceneKind
-{
-    Scene_01_Lobby,
-    Scene_02_Game,
-
-    Length
-}
-
 /// <summary>
 /// Persistent scene loader that holds activation of the next scene and may show an ad before
 /// releasing it.
@@ -78,7 +70,7 @@ public class ChangeSceneManager : MonoBehaviour
     {
         // Memory is freed only when leaving a real scene, not at the start while _currentScene is
         // still Length.
-        if (_currentScene == SceneKind.Scene_01_Lobby || _currentScene == SceneKind.Scene_02_Game)
+        if (_currentScene == SceneKind.Scene_01_Main || _currentScene == SceneKind.Scene_02_Game)
         {
             Resources.UnloadUnusedAssets();
             System.GC.Collect();

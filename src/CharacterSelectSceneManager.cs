@@ -183,11 +183,11 @@ public class CharacterSelectSceneManager : MonoBehaviour
 		{
 			pressedButton = true;
 
-			if(GpgsManager.instance.IsSignedIn == true)
+			if(GpgsManager.Inst.IsSignedIn == true)
 			{
 				// Both the success and the failure callbacks clear pressedButton, so the buttons
 				// become usable again.
-				PurchaseFlow.StartPurchase(OnPurchaseSucceeded, ResetPressedButton, CharacterNames.GetProductName(selectCharacter));
+				PurchaseFlow.StartPurchase(OnPurchaseSucceeded, ResetPressedButton, CharacterNames.GetCharacterKey(selectCharacter));
 			}
 			else
 			{

@@ -37,7 +37,7 @@ public class CharacterSkill_Controller : MonoBehaviour {
     }
 
     void SoundPlay() {
-        SoundManager.instance.PlayCharacterSkill(_characterNumber);
+        SoundManager.Instance.PlayCharacterSkill(_characterNumber);
     }
 
     public void ResetSkill() {
@@ -48,9 +48,9 @@ public class CharacterSkill_Controller : MonoBehaviour {
             StopAllCoroutines();
             StartCoroutine("StopSkill_1");
             // Character 1 uses the next number's skill sound as its ending sound.
-            SoundManager.instance.PlayCharacterSkill(_characterNumber + 1);
+            SoundManager.Instance.PlayCharacterSkill(_characterNumber + 1);
         } else
-            SoundManager.instance.StopSkillEffect();
+            SoundManager.Instance.StopSkillEffect();
     }
     #endregion
 

@@ -865,7 +865,7 @@ public class Character_Controller : MonoBehaviour
         {
             _skillController.EndSkill();
 
-            if (_skillType == UserSkillType.Aura || _skillType == UserSkillType.Range)
+            if (_skillType == UserSkillType.Hide || _skillType == UserSkillType.Range)
             {
                 _animator.SetInteger(StringKeys.State, 14);
             }
@@ -891,7 +891,7 @@ public class Character_Controller : MonoBehaviour
             _animator.SetFloat("Number", (float)_characterNumber);
         }
 
-        if (_skillType == UserSkillType.Aura || _skillType == UserSkillType.Range)
+        if (_skillType == UserSkillType.Hide || _skillType == UserSkillType.Range)
         {
             if (!isInvincible)
             {
@@ -899,7 +899,7 @@ public class Character_Controller : MonoBehaviour
             }
         }
 
-        if (_skillType == UserSkillType.Aura)
+        if (_skillType == UserSkillType.Hide)
         {
             object_EffectController.DeactivateEffects();
         }
@@ -966,7 +966,7 @@ public class Character_Controller : MonoBehaviour
     [DoNotRename]
     public void EffectAllOn()
     {
-        if (_skillType == UserSkillType.Aura)
+        if (_skillType == UserSkillType.Hide)
         {
             object_EffectController.ActivateEffects(isInvincible, powerMode);
         }
@@ -989,7 +989,7 @@ public class Character_Controller : MonoBehaviour
 
         padManager.ResetSkillButton();
 
-        if (_skillType == UserSkillType.Aura || _skillType == UserSkillType.Range)
+        if (_skillType == UserSkillType.Hide || _skillType == UserSkillType.Range)
         {
             SetOffInvincible();
         }
@@ -1650,7 +1650,7 @@ public class Character_Controller : MonoBehaviour
             return;
         }
 
-        if (_state == CharacterState.DoingSkill || _skillType == UserSkillType.Aura && _state == CharacterState.SkillAction || _skillType == UserSkillType.Aura && _state == CharacterState.SkillStop)
+        if (_state == CharacterState.DoingSkill || _skillType == UserSkillType.Hide && _state == CharacterState.SkillAction || _skillType == UserSkillType.Hide && _state == CharacterState.SkillStop)
         {
             return;
         }
@@ -2636,9 +2636,4 @@ public class Character_Controller : MonoBehaviour
         powerMode = false;
     }
     #endregion
-}
-public enum CharacterState
-{
-    idle, move, moveCancel, autoMove, push, pushed, Damage, Revival, Dead, stun, ceremony,
-    SkillAction, DoingSkill, SkillStop
 }

@@ -56,7 +56,7 @@ public class ContinueUIManager : MonoBehaviour
         buttoned = false;
         if (canWatchVideo)
         {
-            btn_Video.SetLocked(false);
+            btn_Video.SetGray(false);
             btn_Video.gameObject.SetActive(true);
             // With the video button visible the coin button sits beside it; otherwise it moves to
             // the centre position.
@@ -64,14 +64,14 @@ public class ContinueUIManager : MonoBehaviour
         }
         else
         {
-            btn_Video.SetLocked(true);
+            btn_Video.SetGray(true);
             btn_Video.gameObject.SetActive(false);
             btn_Coin.transform.localPosition = btn_Coin_Position_one;
         }
 
         if (continueCount <= 0)
         {
-            btn_Coin.SetLocked(true);
+            btn_Coin.SetGray(true);
             if (notice_Continue != null)
             {
                 notice_Continue.SetActive(false);
@@ -87,7 +87,7 @@ public class ContinueUIManager : MonoBehaviour
             // the ad is still a free way to continue.
             if (SaveData.coin < cost_Continue)
             {
-                btn_Coin.SetLocked(true);
+                btn_Coin.SetGray(true);
                 if (notice_Continue != null)
                 {
                     if (!canWatchVideo)
@@ -117,7 +117,7 @@ public class ContinueUIManager : MonoBehaviour
             }
             else
             {
-                btn_Coin.SetLocked(false);
+                btn_Coin.SetGray(false);
                 if (notice_Continue != null)
                 {
                     notice_Continue.SetActive(false);
@@ -133,12 +133,12 @@ public class ContinueUIManager : MonoBehaviour
         {
             if (SaveData.coin >= cost_SaveStage)
             {
-                btn_Save.SetLocked(false);
+                btn_Save.SetGray(false);
                 notice_Save.SetActive(false);
             }
             else
             {
-                btn_Save.SetLocked(true);
+                btn_Save.SetGray(true);
                 notice_Save.SetActive(true);
             }
         }
@@ -224,20 +224,20 @@ public class ContinueUIManager : MonoBehaviour
             canWatchVideo = false;
             // One life is always added, plus a second if the stage is not cleared, then shown on
             // screen.
-            GamePlayManager.Instance.scoreManager.AddLife1P(1);
+            GamePlayManager.Instance.scoreManager.AddLife(1);
             if (!GamePlayManager.Instance.IsStageCleared())
             {
-                GamePlayManager.Instance.scoreManager.AddLife1P(1);
-                GamePlayManager.Instance.playSceneUIManager.ShowLifeCount(1, GamePlayManager.Instance.scoreManager._life_1p, true);
+                GamePlayManager.Instance.scoreManager.AddLife(1);
+                GamePlayManager.Instance.playSceneUIManager.SetExtraStatus(1, GamePlayManager.Instance.scoreManager._life_1p, true);
             }
             GamePlayManager.Instance.ShowPauseButton();
-            GamePlayManager.Instance.playSceneUIManager.ShowReady(delegate ()
+            GamePlayManager.Instance.playSceneUIManager.StartCount(delegate ()
             {
                 if (!GamePlayManager.Instance.IsStageCleared())
                 {
                     // The character only restarts after the ready prompt and only when the stage
                     // is still running.
-                    GamePlayManager.Instance.mapData_Controller.userCharacter.Continue();
+                    GamePlayManager.Instance.mapData_Controller.userCharacter.BeginRevival();
                 }
             }
             );
@@ -269,18 +269,18 @@ public class ContinueUIManager : MonoBehaviour
             SaveData.AddCoin(-cost_Continue);
             GamePlayManager.Instance.SyncUiCoinsFromTotal();
 
-            GamePlayManager.Instance.scoreManager.AddLife1P(1);
+            GamePlayManager.Instance.scoreManager.AddLife(1);
             if (!GamePlayManager.Instance.IsStageCleared())
             {
-                GamePlayManager.Instance.scoreManager.AddLife1P(1);
-                GamePlayManager.Instance.playSceneUIManager.ShowLifeCount(1, GamePlayManager.Instance.scoreManager._life_1p, true);
+                GamePlayManager.Instance.scoreManager.AddLife(1);
+                GamePlayManager.Instance.playSceneUIManager.SetExtraStatus(1, GamePlayManager.Instance.scoreManager._life_1p, true);
             }
             GamePlayManager.Instance.ShowPauseButton();
-            GamePlayManager.Instance.playSceneUIManager.ShowReady(delegate ()
+            GamePlayManager.Instance.playSceneUIManager.StartCount(delegate ()
             {
                 if (!GamePlayManager.Instance.IsStageCleared())
                 {
-                    GamePlayManager.Instance.mapData_Controller.userCharacter.Continue();
+                    GamePlayManager.Instance.mapData_Controller.userCharacter.BeginRevival();
                 }
             }
             );

@@ -28,7 +28,7 @@ public class EffectOnBoxImage : MonoBehaviour
     {
         switch (mapKind)
         {
-            case MapKind.Jungle_001:
+            case MapKind.Forest_001:
                 Setting_Clouds();
                 break;
             case MapKind.Desert_001:

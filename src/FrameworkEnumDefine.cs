@@ -66,7 +66,7 @@ public enum Direction
 }
 
 /// <summary>
-/// Values are sparse: only 0, 2 and 6 are named, so any other int cast to this type matches no
+/// Values are sparse: only 0, 2, 6 and 7 are named, so any other int cast to this type matches no
 /// member.
 /// </summary>
 public enum FontKind
@@ -74,6 +74,7 @@ public enum FontKind
 	brown,
 	score = 2,
 	White_120px = 6,
+	pink_Font0,
 }
 
 public enum GameMode

@@ -20,7 +20,7 @@ public class GameManager : MonoBehaviour // singleton design pattern
     private static readonly string PLAYED_TUTORIAL = "PLAYEDTUTORIAL";
     public bool isShowPSNLoginWarning = false;
     public GameMode selectedMode = GameMode.None;
-    public SceneKind beforeScene = SceneKind.Main;
+    public SceneKind beforeScene = SceneKind.Scene_01_Main;
         
 
 
@@ -171,4 +171,36 @@ public class GameManager : MonoBehaviour // singleton design pattern
 	public void StartNavigationBarClear(){
 		GooglePluginManager.Instance.ClearNavigateBar();
 	}
+
+    /// <summary>
+    /// Lets time run again after an ad. A play scene that stopped itself for the pause or continue
+    /// screen stays stopped: it sets the time scale back itself when it resumes.
+    /// </summary>
+    public void TimeFlow()
+    {
+        GamePlayManager playManager = FindObjectOfType(typeof(GamePlayManager)) as GamePlayManager;
+        if (playManager == null || (playManager.State != GameState.Game_Pause && playManager.State != GameState.Game_Continue))
+        {
+            Time.timeScale = 1f;
+        }
+    }
+
+    /// <summary>
+    /// Saves after an ad has closed, so what the ad granted reaches the cloud save.
+    /// </summary>
+    public void AutoSaveData_GoogleCloud()
+    {
+        SaveData.SavePrefs();
+    }
+
+    /// <summary>
+    /// Cheat: opens what the game modes keep locked. The tutorial counts as played, so the game no
+    /// longer starts in it, and every stage up to the last can be chosen in practice mode.
+    /// </summary>
+    public void open_GameModesKey()
+    {
+        playedTutorial = true;
+        SaveData.ParseDailyRewardTime(GameConfig.MaxMapValue - 1);
+        SaveData.SavePrefs();
+    }
 }

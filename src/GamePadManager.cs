@@ -93,7 +93,7 @@ public class GamePadManager : MonoBehaviour
 		_character = character;
 		// Cooldown in seconds per skill type. Special characters get a shorter one. Any type not
 		// listed keeps the previous cooldown.
-		if (_character._skillType == UserSkillType.None)
+		if (_character._skillType == UserSkillType.Hide)
 		{
 			button_Skill.sprite = _sprite_Hide;
 			button_Skill_Back.sprite = _sprite_Hide;
@@ -199,14 +199,14 @@ public class GamePadManager : MonoBehaviour
 			// step returns before input and before the cooldown code.
 			if (GamePlayManager.Instance._gameMode == GameMode.TutorialMode)
 			{
-				if (TutorialManager.AAAAAAAAAAAAAAAAAAAbs._index == 3)
+				if (TutorialManager.Instance._index == 3)
 				{
 					_lockMove = false;
 					_lockPush = true;
 				}
 				else
 				{
-					if (TutorialManager.AAAAAAAAAAAAAAAAAAAbs._index != 4)
+					if (TutorialManager.Instance._index != 4)
 					{
 						return;
 					}

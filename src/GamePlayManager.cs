@@ -201,7 +201,7 @@ public class GamePlayManager : MonoBehaviour
         uiCoinCount = 0;
 
         if(isGamePlayScene)
-            GamePlaySceneResources.Instance.Init();
+            GamePlaySceneResources.Instance.LoadSprites();
 
         if (uiCamera != null)
         {
@@ -336,7 +336,7 @@ public class GamePlayManager : MonoBehaviour
                     TutorialManager.Instance.SetStep(-1);
                 }
 
-                resultManager.Init();
+                resultManager.StopCoroutines();
 
                 extraSpawn_controller.StopSpawning();
                 itemSpawn_controller.StopSpawning();
@@ -440,7 +440,7 @@ public class GamePlayManager : MonoBehaviour
             {
                 // A tutorial opened from the tutorial menu can be paused. One reached any other
                 // way shows Skip and marks the tutorial as played.
-                if (ChangeSceneManager.Instance._beforeScene == SceneKind.Scene_TutorialSelect)
+                if (ChangeSceneManager.Instance._beforeScene == SceneKind.Scene_01_Main)
                 {
                     button_Skip.SetActive(false);
                     button_Pause.SetActive(true);
@@ -1048,7 +1048,7 @@ public class GamePlayManager : MonoBehaviour
                 playSceneUIManager.ShowResult(gameClear);
             }
             
-            resultManager.MakeResult(scoreManager);
+            resultManager.ShowResult(scoreManager);
         }
         else if (_state == GameState.Transition)
         {
@@ -1466,11 +1466,11 @@ public class GamePlayManager : MonoBehaviour
         }
 
         GameResources.RecycleVisibleChildren();
-        GamePlaySceneResources.Instance.ReleaseResources();
+        GamePlaySceneResources.Instance.ReleaseSprites();
         
         if (_gameMode == GameMode.ClassicMode || _gameMode == GameMode.InfinityMode)
         {
-            GpgsManager.Instance.ReportAllProgress();
+            GpgsManager.Inst.ReportAllProgress();
         }
 
         SaveData.SavePrefs();

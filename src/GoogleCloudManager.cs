@@ -28,7 +28,7 @@ public class GoogleCloudManager : MonoBehaviour {
     #region 저장
 
     public void LoadSavedGame() {
-        if (!GpgsManager.GPGS_Instance.IsSignedIn) {
+        if (!GpgsManager.Inst.IsSignedIn) {
             return;
         }
 
@@ -85,7 +85,7 @@ public class GoogleCloudManager : MonoBehaviour {
 
     public void SaveGame() {
         // Load
-        if (!GpgsManager.GPGS_Instance.IsSignedIn) {
+        if (!GpgsManager.Inst.IsSignedIn) {
             PopUpManager.Instance.ShowPopup(PopupKind.NeedGoogleLogin, false, (() => {
                 Application.Quit();
             }));
@@ -131,9 +131,9 @@ public class GoogleCloudManager : MonoBehaviour {
 
     public void HasSavedData() {
         // Load
-        if (!GpgsManager.GPGS_Instance.IsSignedIn) {
+        if (!GpgsManager.Inst.IsSignedIn) {
             PopUpManager.Instance.ShowPopup(PopupKind.NeedGoogleLogin, false, (() => {
-                GpgsManager.GPGS_Instance.SignIn(null, null);
+                GpgsManager.Inst.SignIn(null, null);
                 HasSavedData();
             }));
         }

@@ -69,7 +69,7 @@ public class GroundHoney:MonoBehaviour
         }
         currentTime = 0.0f;
         isPlaying = true;
-        MapData_Controller.Instance.GroundObjectMapCheck(true,this);
+        MapData_Controller.Instance.NotifyHoney(true,this);
     }
 
     void Update()
@@ -99,7 +99,7 @@ public class GroundHoney:MonoBehaviour
                 MapData_Controller.Instance.groundHoneys.Remove(this);
             }
         }
-        MapData_Controller.Instance.GroundObjectMapCheck(false,this);
+        MapData_Controller.Instance.NotifyHoney(false,this);
         for (int i=0; i<infos.Length;i++)
         {
             infos[i]._object.SetActive(false);

@@ -218,7 +218,7 @@ public class HowToPlayManager : MonoBehaviour
 		if(!scrolling && pageIndex < maxPageIndex)
 		{
 			if(arrow_Right.gameObject.activeSelf)
-				arrow_Right.DoPushed();
+				arrow_Right.SetSelected();
 
 			startPosition = _transformCamera.localPosition;
 			finishPosition = new Vector3(-pageWidth * (pageIndex + 1), 0f ,0);
@@ -240,7 +240,7 @@ public class HowToPlayManager : MonoBehaviour
 		if(!scrolling && pageIndex > 0)
 		{
 			if(arrow_Left.gameObject.activeSelf)
-				arrow_Left.DoPushed();
+				arrow_Left.SetSelected();
 
 			startPosition = _transformCamera.localPosition;
 			finishPosition = new Vector3(-pageWidth * (pageIndex - 1), 0f ,0);
@@ -266,14 +266,14 @@ public class HowToPlayManager : MonoBehaviour
 
 		// arrow
 		if(pageIndex == 0)
-			arrow_Left.SetArrowActive(false);
+			arrow_Left.SetPlaybackDirection(false);
 		else
-			arrow_Left.SetArrowActive(true);
+			arrow_Left.SetPlaybackDirection(true);
 
 		if(pageIndex == maxPageIndex)
-			arrow_Right.SetArrowActive(false);
+			arrow_Right.SetPlaybackDirection(false);
 		else
-			arrow_Right.SetArrowActive(true);
+			arrow_Right.SetPlaybackDirection(true);
 	}
 	#endregion
 	

@@ -98,7 +98,8 @@ public class IntroSceneManager : MonoBehaviour
 		Transition_Controller.Instance.SetLoadMessage(LanguageManager.GetSentence(LanguageKind.Loading_CheckLogin));
 		yield return StartCoroutine(PlatformManager.Instance.WaitForLogin());
 		
-		CharacterNames.Load();
+		CharacterNames.LoadCharacterKeys();
+		CharacterNames.LoadLocalizedNames();
 
 		Transition_Controller.Instance.SetLoadMessage(LanguageManager.GetSentence(LanguageKind.Loading_LoadSoundData));
 		yield return StartCoroutine(_soundManager.LoadSoundResources());
@@ -107,11 +108,11 @@ public class IntroSceneManager : MonoBehaviour
 		Transition_Controller.Instance.SetLoadMessage(LanguageManager.GetSentence(LanguageKind.Loading_LoadPlayerData));
 		// Cloud data and achievements are used only when signed in; otherwise local prefs are the
 		// save source.
-		if(GpgsManager.Instance.IsSignedIn)
+		if(GpgsManager.Inst.IsSignedIn)
 		{
 			yield return StartCoroutine(InitData());
-			GpgsManager.Instance.LoadAchievements();
-			while(!GpgsManager.Instance.isLoadedAchievements)
+			GpgsManager.Inst.LoadAchievements();
+			while(!GpgsManager.Inst.isLoadedAchievements)
 				yield return null;
 		}
 		else
@@ -242,7 +243,7 @@ public class IntroSceneManager : MonoBehaviour
 				
 			// Nothing leads to a popup choice between a fresh save and another attempt, repeated
 			// until success.
-			if(PlatformManager.Instance.isDoneLoadData == State_Progress.Nothing)
+			if(PlatformManager.Instance.isDoneLoadData == State_Progress.None)
 			{
 				while(PlatformManager.Instance.isDoneLoadData != State_Progress.Success)
 				{
@@ -289,7 +290,7 @@ public class IntroSceneManager : MonoBehaviour
 					while(PlatformManager.Instance.isDoneLoadData == State_Progress.Doing)
 						yield return null;
 					
-					if(PlatformManager.Instance.isDoneLoadData == State_Progress.Nothing)
+					if(PlatformManager.Instance.isDoneLoadData == State_Progress.None)
 					{
 						yield return StartCoroutine(Compulsion_DataLoad());
 						break;
@@ -320,7 +321,7 @@ public class IntroSceneManager : MonoBehaviour
 	{
 		googlePluginManager.CheckNetwork();
 		while(googlePluginManager.checkNetwork == GooglePluginManager.CheckState.Checking
-		      || googlePluginManager.checkNetwork == GooglePluginManager.CheckState.Nothing)
+		      || googlePluginManager.checkNetwork == GooglePluginManager.CheckState.None)
 			yield return null;
 		
 		// 네트워크 연결이 되어있으면서 문제가 계속될 경우

@@ -209,6 +209,15 @@ public class Item_Controller : MonoBehaviour {
 		ReleaseObject();
 	}
 
+	/// <summary>
+	/// Stops the drift and ends a pop or shrink that was cut short, leaving the item at full size.
+	/// </summary>
+	public void StopMove() {
+		StopCoroutine("DoMoveEffectBonusItem");
+		lerpTime = 1f;
+		SetEffectScale(lerpTime);
+	}
+
 	public void SetEffectScale(float lerpScale) {
 		cachedTransform.localScale = new Vector3(lerpScale, lerpScale, lerpScale);
 	}
@@ -220,7 +229,7 @@ public class Item_Controller : MonoBehaviour {
 	public void RefreshSprite() {
 		if(_sprite != null) {
 			// Sprites are indexed from type 1, so type value 1 maps to slot 0.
-			_sprite.sprite = GamePlaySceneResources.instance.textures_Extra[(int)_type - 1];
+			_sprite.sprite = GamePlaySceneResources.Instance.textures_Extra[(int)_type - 1];
 		}
 	}
 
@@ -400,13 +409,13 @@ public class Item_Controller : MonoBehaviour {
 		// Indices other than 1 and 2 grant nothing, play no sound and spawn no effect.
 		if(index == 1 || index == 2) {
 			if(_type == ItemType.Item_Power && CharacterUnlockRules.defaultLanguage == SystemLanguage.Japanese) {
-				SoundManager.instance.QueueVoiceEffect(List_EffectSound.japanese_PowerUp);
+				SoundManager.Instance.QueueVoiceEffect(List_EffectSound.japanese_PowerUp);
 			}
 			else if(_type == ItemType.Item_Bonus) {
-				SoundManager.instance.QueueVoiceEffect(List_EffectSound.EatBonus);
+				SoundManager.Instance.QueueVoiceEffect(List_EffectSound.EatBonus);
 			}
 			else {
-				SoundManager.instance.QueueVoiceEffect(List_EffectSound.ItemEat);
+				SoundManager.Instance.QueueVoiceEffect(List_EffectSound.ItemEat);
 			}
 
 			if(_type == ItemType.Item_Bonus) {
@@ -421,11 +430,11 @@ public class Item_Controller : MonoBehaviour {
 				GamePlayManager.Instance.ShakeCamera();
 				GamePlayManager.Instance.StunAllMobs(3f);
 				ShowScorePoint(index);
-				SoundManager.instance.Vibrate();
+				SoundManager.Instance.Vibrate();
 
 				// Mission stars go only to player 1.
 				if(index == 1) {
-					SaveData.AddMissionStar(1);
+					SaveData.AddStunUses(1);
 				}
 			}
 			else if(_type == ItemType.Item_Power) {
@@ -433,7 +442,7 @@ public class Item_Controller : MonoBehaviour {
 				ShowScorePoint(index);
 
 				if(MapData_Controller.Instance.userCharacter != null) {
-					MapData_Controller.Instance.userCharacter.ShowSpeedUp(true);
+					MapData_Controller.Instance.userCharacter.SetPowerMode(true);
 				}
 			}
 			else if(_type == ItemType.Item_Honey) {
@@ -503,7 +512,7 @@ public class Item_Controller : MonoBehaviour {
 		EffectObject.GetComponent<SpriteAnimation>().SetBalloonColor(_type);
 		EffectObject = null;
 		
-		SoundManager.instance.PlayEffect(List_EffectSound.BalloonDestroy);
+		SoundManager.Instance.PlayEffect(List_EffectSound.BalloonDestroy);
 		
 		ReleaseObject();
 		

@@ -68,7 +68,7 @@ public class MainMenuButton : MonoBehaviour
         targetImage_Text.sprite = languageManager.GetButtonSprite(1);
         targetImage_Frame.sprite = sprite_Normal;
         targetImage_Text.SetNativeSize();
-        _buttonController.ReleasePointer();
+        _buttonController.ResetState();
         // Starts the idle loop at a normalized time offset of half a cycle per index, so
         // neighbouring buttons do not bob in sync (index 3 starts at 1.5).
         _animator.PlayInFixedTime("Button_Normal", 0, _index * 0.5f);

@@ -38,14 +38,14 @@ public class MainRightButtonsManager : MonoBehaviour
         if (timeSpan.TotalSeconds < 0)
         {
             cooltimeWork = false;
-            button_WatchVideo.SetIsBuyed(false);
+            button_WatchVideo.SetGray(false);
             effect_WatchVideo.SetActive(true);
             object_CoolTime.SetActive(false);
         }
         else
         {
             cooltimeWork = true;
-            button_WatchVideo.SetIsBuyed(true);
+            button_WatchVideo.SetGray(true);
             effect_WatchVideo.SetActive(false);
             object_CoolTime.SetActive(true);
         }
@@ -61,7 +61,7 @@ public class MainRightButtonsManager : MonoBehaviour
             if (timeSpan.TotalSeconds < 0)
             {
                 cooltimeWork = false;
-                button_WatchVideo.SetIsBuyed(false);
+                button_WatchVideo.SetGray(false);
                 effect_WatchVideo.SetActive(true);
                 object_CoolTime.SetActive(false);
             }
@@ -105,7 +105,7 @@ public class MainRightButtonsManager : MonoBehaviour
     public void StartCoolTime()
     {
         object_CoolTime.SetActive(true);
-        button_WatchVideo.SetIsBuyed(true);
+        button_WatchVideo.SetGray(true);
         effect_WatchVideo.SetActive(false);
         cooltimeWork = true;
     }

@@ -199,7 +199,7 @@ public class MainSceneManager : MonoBehaviour
         SaveData.SavePrefs();
         PopUpManager.Instance.ShowRewardCoins(GameConfig.MaxBombs, () =>
         {
-            coins_Controller.getCoinWithoutAnimation(GameConfig.MaxBombs);
+            coins_Controller.ShowCoins(GameConfig.MaxBombs);
             _rightButtonsManager.RefreshCoolTime();
         });
         PopUpManager.Instance.HideLockScreen();
@@ -266,7 +266,7 @@ public class MainSceneManager : MonoBehaviour
     {
         PopUpManager.Instance.ShowLockScreen();
 
-        GpgsManager.Instance.SignIn(() =>
+        GpgsManager.Inst.SignIn(() =>
         {
             StartCoroutine("InitData");
         }, () =>
@@ -382,7 +382,7 @@ public class MainSceneManager : MonoBehaviour
 
             while (true)
             {
-                if (PopUpManager.Instance.popup_PrivacyPolicy.isAgree())
+                if (PopUpManager.Instance.popup_PrivacyPolicy.AreAllAgreed())
                 {
                     SaveData.PrivacyPolicyAgreed = true;
                     SaveData.SavePrefs();
@@ -602,7 +602,7 @@ public class MainSceneManager : MonoBehaviour
         SaveData.SavePrefs();
         PopUpManager.Instance.ShowRewardCoins(getCoin, () =>
         {
-            coins_Controller.getCoinWithoutAnimation(getCoin);
+            coins_Controller.ShowCoins(getCoin);
         });
         _rightButtonsManager.RefreshCoolTime();
         PopUpManager.Instance.HideLockScreen();
@@ -628,7 +628,7 @@ public class MainSceneManager : MonoBehaviour
     /// </summary>
     void GiveDailyReward()
     {
-        coins_Controller.getCoinWithoutAnimation(GameConfig.MaxSpeedLevel);
+        coins_Controller.ShowCoins(GameConfig.MaxSpeedLevel);
         SaveData.MarkDailyRewardTaken();
         SaveData.AddCoin(GameConfig.MaxSpeedLevel);
         SaveData.SavePrefs();

@@ -204,7 +204,7 @@ public class MapData_Controller : MonoBehaviour {
             // The combine runs after spawning, so it gets the ground tiles placed this load.
             combineManager_IceGround.CombineAll();
             combineManager_OutGround.CombineAll();
-            meshRender_background.sharedMaterial.mainTexture = GameResources.GetBackgroundTexture(_mapKind);
+            meshRender_background.sharedMaterial.mainTexture = GameResources.GetMapBackgroundTexture(_mapKind);
             material_Box.mainTexture = GameResources.GetBoxTexture(_mapKind);
             material_GroundSkill.mainTexture = GameResources.GetGroundSkillTexture(_mapKind);
             material_GroundInside.mainTexture = GameResources.GetGroundInsideTexture(_mapKind);

@@ -195,7 +195,7 @@ public class Mob_Controller : MonoBehaviour
                 return this._speed * CharacterUnlockRules.PrimaryDelay * CharacterUnlockRules.minScale * CharacterUnlockRules.sideScale;
             } else if (this._info.attackType == MobAttackType.PushBox)
             {
-                return this._speed * CharacterUnlockRules.PushBoxSpeedScale * CharacterUnlockRules.minScale * CharacterUnlockRules.sideScale;
+                return this._speed * CharacterUnlockRules.stone1Speed * CharacterUnlockRules.minScale * CharacterUnlockRules.sideScale;
             } else if (this._info.attackType == MobAttackType.Shoot)
             {
                 return this._speed * CharacterUnlockRules.SecondaryScale * CharacterUnlockRules.minScale * CharacterUnlockRules.sideScale;
@@ -2755,7 +2755,7 @@ public class Mob_Controller : MonoBehaviour
             SaveData.AddKillMobs(1);
             if (this._info.attackType == MobAttackType.Normal)
             {
-                SaveData.AddNormalKills(1);
+                SaveData.AddLadyBugKills(1);
             }
             if (this._info.attackType == MobAttackType.PushBox)
             {

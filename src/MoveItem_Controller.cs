@@ -7,6 +7,7 @@ public class MoveItem_Controller : Item_Controller {
 	private MapSaveUnit currentUnit;
 	private MapSaveUnit targetUnit;
 	private MapSaveUnit collidUnit;
+	private Box_Controller tmpWoodBox;
 	private Vector3 currentPosition;
 	private Vector3 targetPosition;
 	private Direction currentDirection;
@@ -74,9 +75,9 @@ public class MoveItem_Controller : Item_Controller {
 		collidUnit = null;
 		gameObject.SetActive (true);
 		cachedTransform = this.GetComponent<Transform> ();
-		animator = this.GetComponent<Animator> ();
-		animator.SetInteger (StringKeys.State, (int)ItemState.Start);
-		State = ItemState.Start;
+		anim = this.GetComponent<Animator> ();
+		anim.SetInteger (StringKeys.State, 0);
+		State = 0;
 		colliderMaps = new List<MapSaveUnit> ();
 		targetUnit = null;
 		currentUnit = toColMap;
@@ -87,13 +88,13 @@ public class MoveItem_Controller : Item_Controller {
 		currentDirection = nextD;
 		this.gameObject.transform.position = targetPosition;
 		if (currentDirection == Direction.Left) {
-			animator.SetFloat (AnimatorBlend, 1);
+			anim.SetFloat (AnimatorBlend, 1);
 		} else if (currentDirection == Direction.Right) {
-			animator.SetFloat (AnimatorBlend, 1);
+			anim.SetFloat (AnimatorBlend, 1);
 		} else if (currentDirection == Direction.Up) {
-			animator.SetFloat (AnimatorBlend, 0);
+			anim.SetFloat (AnimatorBlend, 0);
 		} else if (currentDirection == Direction.Down) {
-			animator.SetFloat (AnimatorBlend, 0);
+			anim.SetFloat (AnimatorBlend, 0);
 		}
 
 		cachedTransform.localScale = Vector3.one;
@@ -159,18 +160,18 @@ public class MoveItem_Controller : Item_Controller {
 						// Zero is skipped, and a zero sum rejects the exact reverse of the current
 						// heading, which relies on opposite directions having opposite values.
 						nextDirection = (Direction)UnityEngine.Random.Range (-2, 3);
-						if (nextDirection != Direction.zero && nextDirection + (int)currentDirection != 0) {
+						if (nextDirection != Direction.None && nextDirection + (int)currentDirection != 0) {
 							if (CharacterUnlockRules.GetNeighborUnit (targetUnit, nextDirection) != targetUnit) {
 								currentDirection = nextDirection;
 								currentMoveCount = CharacterUnlockRules.PickRandomValue(5, 25);
 								if (currentDirection == Direction.Left) {
-									animator.SetFloat (AnimatorBlend, 1);
+									anim.SetFloat (AnimatorBlend, 1);
 								} else if (currentDirection == Direction.Right) {
-									animator.SetFloat (AnimatorBlend, 1);
+									anim.SetFloat (AnimatorBlend, 1);
 								} else if (currentDirection == Direction.Up) {
-									animator.SetFloat (AnimatorBlend, 0);
+									anim.SetFloat (AnimatorBlend, 0);
 								} else if (currentDirection == Direction.Down) {
-									animator.SetFloat (AnimatorBlend, 0);
+									anim.SetFloat (AnimatorBlend, 0);
 								}
 							}
 						}
@@ -213,7 +214,7 @@ public class MoveItem_Controller : Item_Controller {
 			// A user on the cell is ignored only while it has no skill type and is doing a skill;
 			// otherwise the balloon pops for that user.
 			if (colliderMaps[i].userOn > 0) {
-				if (MapData_Controller.Instance.userCharacter._skillType != SkillType.None
+				if (MapData_Controller.Instance.userCharacter._skillType != UserSkillType.Hide
 				    || MapData_Controller.Instance.userCharacter.State != CharacterState.DoingSkill) {
 					collidUnit = colliderMaps[i];
 					DiedByViolence (colliderMaps[i].userOn);
@@ -232,7 +233,7 @@ public class MoveItem_Controller : Item_Controller {
 			if (colliderMaps [i].bulletOn > 0) {
 				TargetBullet = MapData_Controller.Instance.FindBulletAt (colliderMaps [i]);
 				if (TargetBullet != null) {
-					TargetBullet.InitPushDestroy (false);
+					TargetBullet.EndFlight (false);
 					collidUnit = colliderMaps [i];
 					PlayBalloonDestroy ();
 					TargetBullet = null;
@@ -261,8 +262,8 @@ public class MoveItem_Controller : Item_Controller {
 			return;
 		}
 		IsConsumed = true;
-		animator.SetInteger (StringKeys.State, (int)ItemState.End);
-		State = ItemState.End;
+		anim.SetInteger (StringKeys.State, 1);
+		State = 1;
 		// Assumes the balloon occupies at least one cell, otherwise indexing the empty list
 		// throws.
 		collidUnit = colliderMaps [0];
@@ -275,8 +276,8 @@ public class MoveItem_Controller : Item_Controller {
 			return;
 		}
 		IsConsumed = true;
-		animator.SetInteger (StringKeys.State, (int)ItemState.End);
-		State = ItemState.End;
+		anim.SetInteger (StringKeys.State, 1);
+		State = 1;
 		ClearUnits ();
 		PlayBalloonEat (violenceIndex);
 	}
@@ -293,8 +294,8 @@ public class MoveItem_Controller : Item_Controller {
 		if (pushUserIndex == 0) {
 			PlayBalloonDestroy ();
 		} else {
-			animator.SetInteger (StringKeys.State, (int)ItemState.End);
-			State = ItemState.End;
+			anim.SetInteger (StringKeys.State, 1);
+			State = 1;
 			ClearUnits ();
 			PlayBalloonEat (pushUserIndex);
 		}
@@ -317,11 +318,11 @@ public class MoveItem_Controller : Item_Controller {
                 EffectObject.transform.position = transform.position + new Vector3(0, 5, 0);
             }
 			
-			if (_type == ItemType.Item_Food_Body
-			    || _type == ItemType.Item_Food_Catapult
-			    || _type == ItemType.Item_Food_Knife
-			    || _type == ItemType.Item_Food_Legband
-			    || _type == ItemType.Item_Food_Hacker
+			if (_type == ItemType.Item_Extra_E
+			    || _type == ItemType.Item_Extra_X
+			    || _type == ItemType.Item_Extra_T
+			    || _type == ItemType.Item_Extra_R
+			    || _type == ItemType.Item_Extra_A
             )
             {
                 // when balloon up eat item
@@ -343,7 +344,7 @@ public class MoveItem_Controller : Item_Controller {
 						SaveData.AddMudBalloonUses (1);
 					}
 				}
-				MapData_Controller.Instance.BalloonSkillWaterBoom (collidUnit, _type);
+				MapData_Controller.Instance.SpawnGroundObstacle (collidUnit, _type);
 				ShowScorePoint (eatSkillNumber);
 				SoundManager.Instance.PlayEffect (List_EffectSound.ExtraEat);
 			}

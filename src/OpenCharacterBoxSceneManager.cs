@@ -46,12 +46,12 @@ public class OpenCharacterBoxSceneManager : MonoBehaviour
         {
             // A coin count of 100 or more passes false here and shows the box as openable; fewer
             // than 100 passes true with the not-enough notice.
-            button_OpenBox.SetAcceptClick(false);
+            button_OpenBox.SetGray(false);
             object_NotEnoughCoin.SetActive(false);
         }
         else
         {
-            button_OpenBox.SetAcceptClick(true);
+            button_OpenBox.SetGray(true);
             object_NotEnoughCoin.SetActive(true);
         }
         characterInfoManager.Hide();
@@ -94,13 +94,13 @@ public class OpenCharacterBoxSceneManager : MonoBehaviour
         button_NewBox.gameObject.SetActive(true);
         if (SaveData.coin >= 100)
         {
-            button_NewBox.SetAcceptClick(false);
+            button_NewBox.SetGray(false);
             object_TryAgain.SetActive(true);
             object_NotEnoughCoin.SetActive(false);
         }
         else
         {
-            button_NewBox.SetAcceptClick(true);
+            button_NewBox.SetGray(true);
             object_TryAgain.SetActive(false);
             // Moves the not-enough notice sideways to sit beside the new-box button in the result
             // layout.
@@ -292,11 +292,11 @@ public class OpenCharacterBoxSceneManager : MonoBehaviour
         button_NewBox.gameObject.SetActive(false);
         if (SaveData.coin >= 100)
         {
-            button_OpenBox.SetAcceptClick(false);
+            button_OpenBox.SetGray(false);
         }
         else
         {
-            button_OpenBox.SetAcceptClick(true);
+            button_OpenBox.SetGray(true);
         }
         button_OpenBox.gameObject.SetActive(false);
         object_New.SetActive(false);

@@ -36,7 +36,7 @@ public class PauseUIManager : MonoBehaviour
             }
             else
             {
-                GamePlayManager.Instance.playSceneUIManager.ShowReady(null);
+                GamePlayManager.Instance.playSceneUIManager.StartCount(null);
                 GamePlayManager.Instance.ShowPauseButton();
             }
         }

@@ -23,7 +23,7 @@ public class PlatformManager : MonoBehaviour {
 
 		needUpdate = true;
 
-        GpgsManager.GPGS_Instance.Setup();
+        GpgsManager.Inst.Setup();
     }
     #endregion
 
@@ -38,8 +38,8 @@ public class PlatformManager : MonoBehaviour {
 
     //구글 로그인 시도
     public IEnumerator WaitForLogin() {
-        if (!GpgsManager.GPGS_Instance.IsSignedIn)
-            GpgsManager.GPGS_Instance.SignIn(GoogleLoginSuccess, GoogleLoginFail);
+        if (!GpgsManager.Inst.IsSignedIn)
+            GpgsManager.Inst.SignIn(GoogleLoginSuccess, GoogleLoginFail);
 
         isDoneLogin = State_Progress.Doing;
         while (true)
@@ -51,7 +51,7 @@ public class PlatformManager : MonoBehaviour {
                 isDoneLogin = State_Progress.Doing;
 
                 PopUpManager.Instance.ShowPopup(PopupKind.NeedGoogleLogin, false, (() => {
-                    GpgsManager.GPGS_Instance.SignIn(GoogleLoginSuccess, GoogleLoginFail);
+                    GpgsManager.Inst.SignIn(GoogleLoginSuccess, GoogleLoginFail);
                 }));
             }
                 
@@ -72,13 +72,13 @@ public class PlatformManager : MonoBehaviour {
     }
 
     public void Login() {
-        if (!GpgsManager.GPGS_Instance.IsSignedIn)
-            GpgsManager.GPGS_Instance.SignIn(null, null);
+        if (!GpgsManager.Inst.IsSignedIn)
+            GpgsManager.Inst.SignIn(null, null);
     }
 
     public void SignOut() {
-        if (GpgsManager.GPGS_Instance.IsSignedIn) {
-            GpgsManager.GPGS_Instance.SignOut2();
+        if (GpgsManager.Inst.IsSignedIn) {
+            GpgsManager.Inst.SignOut2();
         }
     }
 
@@ -86,7 +86,7 @@ public class PlatformManager : MonoBehaviour {
 
         get
         {
-            return GpgsManager.GPGS_Instance.IsSignedIn;
+            return GpgsManager.Inst.IsSignedIn;
         }
     }
 
@@ -95,15 +95,15 @@ public class PlatformManager : MonoBehaviour {
     /// </summary>
     public void LoadCloudData() {
         // 플레이GP을 호출
-        if (GpgsManager.GPGS_Instance.IsSignedIn) {
-            GpgsManager.GPGS_Instance.ShowAchievements();
+        if (GpgsManager.Inst.IsSignedIn) {
+            GpgsManager.Inst.ShowAchievements();
         }
         else {
             PopUpManager.Instance.ShowPopup(PopupKind.NeedGoogleLogin, false, (() => {
-                GpgsManager.GPGS_Instance.SignIn(() => {
+                GpgsManager.Inst.SignIn(() => {
                     // Success
                     MainSceneManager.Instance.RefreshCoinDisplay();
-                    GpgsManager.GPGS_Instance.ShowAchievements();
+                    GpgsManager.Inst.ShowAchievements();
                 }, null);
             }));
         }
@@ -114,25 +114,25 @@ public class PlatformManager : MonoBehaviour {
     /// </summary>
     public void SaveCloudData() {
         // 플레이GP을 호출
-        if (GpgsManager.GPGS_Instance.IsSignedIn) {
-            GpgsManager.GPGS_Instance.ShowLeaderboard();
+        if (GpgsManager.Inst.IsSignedIn) {
+            GpgsManager.Inst.ShowLeaderboard();
         }
         else {
             PopUpManager.Instance.ShowPopup(PopupKind.NeedGoogleLogin, false, (() => {
-                GpgsManager.GPGS_Instance.SignIn(() => {
+                GpgsManager.Inst.SignIn(() => {
                     // Success
                     MainSceneManager.Instance.RefreshCoinDisplay();
-                    GpgsManager.GPGS_Instance.ShowLeaderboard();
+                    GpgsManager.Inst.ShowLeaderboard();
                 }, null);
             }));
         }
     }
     public void SubmitValue(int score) {
-        GpgsManager.GPGS_Instance.ReportTotalScore(score);
+        GpgsManager.Inst.ReportTotalScore(score);
     }
 
     public void SubmitScore(int score) {
-        GpgsManager.GPGS_Instance.ReportSecondaryScore(score);
+        GpgsManager.Inst.ReportSecondaryScore(score);
     }
     #endregion
 

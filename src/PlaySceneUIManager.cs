@@ -512,7 +512,7 @@ public class PlaySceneUIManager : MonoBehaviour
     #region Coin Reward Extra Score 보여주기 
     public void ShowComboText(int hitType, int score )
     {
-        uiTextEffectCombo.TextPlaySetting(hitType);
+        uiTextEffectCombo.PlayPopCombo(hitType);
     }
 
     public void ShowExtraText(int rareScore)
@@ -535,7 +535,7 @@ public class PlaySceneUIManager : MonoBehaviour
     }
     public void CancelTransition()
     {
-        transition_GamePlayManager.TransitionOutMethod(); 
+        transition_GamePlayManager.ResetTransition(); 
     }
 
     #endregion

@@ -15,7 +15,8 @@ public class PurchaseFlow {
 	public static Dictionary<string, StringPair>	ProductCache = null;
 
 	public static void Retry() {
-		CharacterNames.Initialize();
+		CharacterNames.LoadCharacterKeys();
+		CharacterNames.LoadLocalizedNames();
 	}
 
 	public static void OnPurchaseResult(string result) {
@@ -611,14 +612,14 @@ public static class LanguageManager {
 		var gameDataObject = Resources.Load <GameLanguageDataObject> ("DataTable/GameLanguageDataObject");
 
 		if(gameDataObject != null) {
-			GameLanguage	= gameDataObject.FindByKind (CharacterUnlockRules.defaultLanguage);
+			GameLanguage	= gameDataObject.FindByKind ((SystemLanguageKind)CharacterUnlockRules.defaultLanguage);
 		}
 
 		var	characterDataObject	= Resources.Load <CharacterInfoLanguageDataObject> ("DataTable/CharacterInfoLanguageDataObject");
 
 		if(characterDataObject != null) {
 		
-			CharacterLanguage	= characterDataObject.FindByKind (CharacterUnlockRules.defaultLanguage);
+			CharacterLanguage	= characterDataObject.FindByKind ((SystemLanguageKind)CharacterUnlockRules.defaultLanguage);
 
 		}
 	}

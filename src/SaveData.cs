@@ -358,22 +358,22 @@ public static class SaveData
         }
         if (stage == 1)
         {
-            GpgsManager.Instance.ReportLevelProgress(stage);
+            GpgsManager.Inst.ReportLevelProgress(stage);
         }
         else
         if (stage == 26)
         {
-            GpgsManager.Instance.ReportLevelProgress(stage);
+            GpgsManager.Inst.ReportLevelProgress(stage);
         }
         else
         if (stage == 51)
         {
-            GpgsManager.Instance.ReportLevelProgress(stage);
+            GpgsManager.Inst.ReportLevelProgress(stage);
         }
         else
         if (stage == 76)
         {
-            GpgsManager.Instance.ReportLevelProgress(stage);
+            GpgsManager.Inst.ReportLevelProgress(stage);
         }
     }
 
@@ -382,7 +382,7 @@ public static class SaveData
         if (GamePlayManager.Instance._gameMode == GameMode.PracticeMode)
             return;
 
-        GpgsManager.Instance.ReportStageProgress(score, false);
+        GpgsManager.Inst.ReportStageProgress(score, false);
     }
 
     public static void ReportClassicStage(int stage)
@@ -390,7 +390,7 @@ public static class SaveData
         if (GamePlayManager.Instance._gameMode == GameMode.PracticeMode)
             return;
 
-        GpgsManager.Instance.ReportScoreProgress(stage);
+        GpgsManager.Inst.ReportScoreProgress(stage);
     }
 
 
@@ -404,7 +404,7 @@ public static class SaveData
             return;
 
         TrophyData.count_KillMobs += count;
-        GpgsManager.Instance.ReportKillProgress(TrophyData.count_KillMobs, false);
+        GpgsManager.Inst.ReportKillMobsProgress(TrophyData.count_KillMobs, false);
     }
 
 
@@ -414,7 +414,7 @@ public static class SaveData
             return;
 
         TrophyData.count_KillLadyBug += count;
-        GpgsManager.Instance.ReportKillProgress(MobAttackType.Normal, TrophyData.count_KillLadyBug, false);
+        GpgsManager.Inst.ReportKillMobsProgress(MobAttackType.Normal, TrophyData.count_KillLadyBug, false);
     }
 
     public static void AddFireAntKills(int count)
@@ -423,7 +423,7 @@ public static class SaveData
             return;
 
         TrophyData.count_KillFireAnt += count;
-        GpgsManager.Instance.ReportKillProgress(MobAttackType.MoveAndPushBox, TrophyData.count_KillFireAnt, false);
+        GpgsManager.Inst.ReportKillMobsProgress(MobAttackType.MoveAndPushBox, TrophyData.count_KillFireAnt, false);
     }
 
     public static void AddStagbeetleKills(int count)
@@ -432,7 +432,7 @@ public static class SaveData
             return;
 
         TrophyData.count_KillStagbeetle += count;
-        GpgsManager.Instance.ReportKillProgress(MobAttackType.PushBox, TrophyData.count_KillStagbeetle, false);
+        GpgsManager.Inst.ReportKillMobsProgress(MobAttackType.PushBox, TrophyData.count_KillStagbeetle, false);
     }
 
     public static void AddFireFlyKills(int count)
@@ -441,7 +441,7 @@ public static class SaveData
             return;
 
         TrophyData.count_KillFireFly += count;
-        GpgsManager.Instance.ReportKillProgress(MobAttackType.Shoot, TrophyData.count_KillFireFly, false);
+        GpgsManager.Inst.ReportKillMobsProgress(MobAttackType.Shoot, TrophyData.count_KillFireFly, false);
     }
 
     public static void AddBombUses(int count)
@@ -450,7 +450,7 @@ public static class SaveData
             return;
 
         TrophyData.count_UseBomb += count;
-        GpgsManager.Instance.ReportBombProgress(TrophyData.count_UseBomb, false);
+        GpgsManager.Inst.ReportBombProgress(TrophyData.count_UseBomb, false);
     }
 
     public static void AddStunUses(int count)
@@ -459,7 +459,7 @@ public static class SaveData
             return;
 
         TrophyData.count_UseStun += count;
-        GpgsManager.Instance.ReportStunProgress(TrophyData.count_UseStun, false);
+        GpgsManager.Inst.ReportStunProgress(TrophyData.count_UseStun, false);
     }
 
     public static void AddCandyBoxUses(int count)
@@ -468,7 +468,7 @@ public static class SaveData
             return;
 
         TrophyData.count_UseCandyBox += count;
-        GpgsManager.Instance.ReportCandyBoxProgress(TrophyData.count_UseCandyBox, false);
+        GpgsManager.Inst.ReportCandyBoxProgress(TrophyData.count_UseCandyBox, false);
     }
 
     public static void AddBugStepOns(int count)
@@ -477,7 +477,7 @@ public static class SaveData
             return;
 
         TrophyData.count_StepOnBugs += count;
-        GpgsManager.Instance.ReportStepOnBugsProgress(TrophyData.count_StepOnBugs, false);
+        GpgsManager.Inst.ReportStepOnBugsProgress(TrophyData.count_StepOnBugs, false);
     }
 
     public static void AddWaterBalloonUses(int count)
@@ -486,7 +486,7 @@ public static class SaveData
             return;
 
         TrophyData.count_UseWaterBalloon += count;
-        GpgsManager.Instance.ReportBalloonProgress(ItemType.Item_Balloon_Water, TrophyData.count_UseWaterBalloon, false);
+        GpgsManager.Inst.ReportBalloonProgress(ItemType.Item_Balloon_Water, TrophyData.count_UseWaterBalloon, false);
     }
 
     public static void AddMudBalloonUses(int count)
@@ -495,7 +495,7 @@ public static class SaveData
             return;
 
         TrophyData.count_UseMudBalloon += count;
-        GpgsManager.Instance.ReportBalloonProgress(ItemType.Item_Balloon_Mud, TrophyData.count_UseMudBalloon, false);
+        GpgsManager.Inst.ReportBalloonProgress(ItemType.Item_Balloon_Mud, TrophyData.count_UseMudBalloon, false);
     }
 
     public static void AddExtraBalloonEats(int count)
@@ -504,7 +504,7 @@ public static class SaveData
             return;
 
         TrophyData.count_EatEXTRABalloon += count;
-        GpgsManager.Instance.ReportExtraBalloonProgress(TrophyData.count_EatEXTRABalloon, false);
+        GpgsManager.Inst.ReportExtraBalloonProgress(TrophyData.count_EatEXTRABalloon, false);
     }
 
     public static void AddExtraMade(int count)
@@ -513,7 +513,7 @@ public static class SaveData
             return;
 
         TrophyData.count_MakeEXTRA += count;
-        GpgsManager.Instance.ReportMakeExtraProgress(TrophyData.count_MakeEXTRA, false);
+        GpgsManager.Inst.ReportMakeExtraProgress(TrophyData.count_MakeEXTRA, false);
     }
 
     /// <summary>
@@ -529,7 +529,7 @@ public static class SaveData
         
         if (wave == 10)
         {
-            GpgsManager.Instance.ReportWaveProgress(wave);
+            GpgsManager.Inst.ReportWaveProgress(wave);
         }
     } 
 
@@ -539,7 +539,7 @@ public static class SaveData
             return;
 
         TrophyData.count_BreakNormalBox += count;
-        GpgsManager.Instance.ReportNormalBoxProgress(TrophyData.count_BreakNormalBox, false);
+        GpgsManager.Inst.ReportNormalBoxProgress(TrophyData.count_BreakNormalBox, false);
     }
 
     public static void AddJellyBoxBreaks(int count)
@@ -548,7 +548,7 @@ public static class SaveData
             return;
 
         TrophyData.count_BreakJellyBox += count;
-        GpgsManager.Instance.ReportJellyBoxProgress(TrophyData.count_BreakJellyBox, false);
+        GpgsManager.Inst.ReportJellyBoxProgress(TrophyData.count_BreakJellyBox, false);
     }
 
     public static void AddAllBoxBreaks(int count)
@@ -557,7 +557,7 @@ public static class SaveData
             return;
 
         TrophyData.count_BreakAllBox += count;
-        GpgsManager.Instance.ReportAllBoxProgress(TrophyData.count_BreakAllBox, false);
+        GpgsManager.Inst.ReportAllBoxProgress(TrophyData.count_BreakAllBox, false);
     }
 
     public static void AddIceTileWalks(int count)
@@ -566,7 +566,7 @@ public static class SaveData
             return;
 
         TrophyData.count_WalkOnIceTile += count;
-        GpgsManager.Instance.ReportIceWalkProgress(TrophyData.count_WalkOnIceTile, false);
+        GpgsManager.Inst.ReportIceWalkProgress(TrophyData.count_WalkOnIceTile, false);
     }
 
     /// <summary>
@@ -578,7 +578,7 @@ public static class SaveData
             return;
 
         TrophyData.count_ThreeCombo++;
-        GpgsManager.Instance.ReportThreeComboProgress(TrophyData.count_ThreeCombo);
+        GpgsManager.Inst.ReportThreeComboProgress(TrophyData.count_ThreeCombo);
     }
     #endregion
 }

@@ -128,8 +128,8 @@ public class ScorePointManager : MonoBehaviour {
     		}else{
                 sprites[i].gameObject.SetActive(true);
             }
-	    	sprites[i].sprite= GamePlaySceneResources.Instance.GetNumberScoreSprite(numList[i]);
-	    	sprites_Glow[i].sprite = GamePlaySceneResources.Instance.GetNumberScoreGlowSprite(numList[i]);
+	    	sprites[i].sprite= GamePlaySceneResources.Instance.GetKillNumberSprite(numList[i]);
+	    	sprites_Glow[i].sprite = GamePlaySceneResources.Instance.GetKillNumberSpriteFromTen(numList[i]);
 	    	//0の時の座標がずれるのでずらす
 	    	if(_isScore){
 	    		// Slots step 0.3 apart and are shifted 0.15 per digit short of five; e.g. 3 digits

@@ -66,7 +66,7 @@ public class ScoreUIManager : MonoBehaviour
 		_icon.color=Color.white;
 		if(_animator==null)
 		{
-			_animator=_characterManager.GetCharacterAnimator(characterIndex);
+			_animator=_characterManager.SpawnCharacter(characterIndex);
 		}	
 		// The ceremony animator stays hidden until DoCeremonyLifeUp turns it on.
 		_animator.gameObject.SetActive(false);

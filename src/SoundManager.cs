@@ -574,7 +574,7 @@ public class SoundManager : MonoBehaviour
     //******** BGM変換 ********************************
     public List_BGM GetMapBgm(MapKind mapKind)
     {
-        if (mapKind == MapKind.Forrest_001)
+        if (mapKind == MapKind.Forest_001)
         {
             return List_BGM.BGM_Game_Forest;
         }

@@ -29,7 +29,7 @@ public class Spawn_Controller : MonoBehaviour
 			if (time >= spawnTime) {
 				if(GamePlayManager.Instance._gameMode == GameMode.InfinityMode)
 				{
-					if(spawnType == SpawnItemType.SpawnPowerUpItem)
+					if(spawnType == SpawnItemType.SpawnExtra)
 						spawnTime = Random.Range (8f, 10f);
 					else if(spawnType == SpawnItemType.SpawnCoinBalloon)
 					    spawnTime = Random.Range (5f, 7f);   
@@ -38,7 +38,7 @@ public class Spawn_Controller : MonoBehaviour
 				}
 				else
 				{
-					if(spawnType == SpawnItemType.SpawnPowerUpItem)
+					if(spawnType == SpawnItemType.SpawnExtra)
 						spawnTime = Random.Range (5f, 7f);
 					else if(spawnType == SpawnItemType.SpawnCoinBalloon)
 					    spawnTime = Random.Range (5f, 7f);   
@@ -69,7 +69,7 @@ public class Spawn_Controller : MonoBehaviour
 	public void StartSpawning ()
 	{
 		// Power-up spawns two, coin one to three (the integer Range excludes 4), others three.
-		if(spawnType == SpawnItemType.SpawnPowerUpItem)
+		if(spawnType == SpawnItemType.SpawnExtra)
 			amount = 2;
 		else if(spawnType == SpawnItemType.SpawnCoinBalloon)
 		    amount = UnityEngine.Random.Range(1,4);
@@ -77,7 +77,7 @@ public class Spawn_Controller : MonoBehaviour
 			amount = 3;
 		if(GamePlayManager.Instance._gameMode == GameMode.InfinityMode)
 		{
-			if(spawnType == SpawnItemType.SpawnPowerUpItem)
+			if(spawnType == SpawnItemType.SpawnExtra)
 				spawnTime = Random.Range (8f, 10f);
 			else if(spawnType == SpawnItemType.SpawnCoinBalloon)
 			    spawnTime = Random.Range (9.5f, 10.5f);
@@ -86,7 +86,7 @@ public class Spawn_Controller : MonoBehaviour
 		}
 		else
 		{
-			if(spawnType == SpawnItemType.SpawnPowerUpItem)
+			if(spawnType == SpawnItemType.SpawnExtra)
 				spawnTime = Random.Range (5f, 7f);
 			else if(spawnType == SpawnItemType.SpawnCoinBalloon)
 			{
@@ -129,7 +129,7 @@ public class Spawn_Controller : MonoBehaviour
 			_direction = Direction.Up;
 			target = spawnUnit.position + new Vector3(0,1,-1);
 		}
-		if (spawnType == SpawnItemType.SpawnPowerUpItem) {
+		if (spawnType == SpawnItemType.SpawnExtra) {
 			tmp_obj = GameResources.SpawnFromPool (EXTRA_BALLOON_HIT_NAME);
 			_move_obj = tmp_obj.GetComponent<MoveItem_Controller> ();
 			_move_obj.Initialize (spawnUnit, _direction, target);

@@ -56,7 +56,7 @@ public class StageSelectSceneManager : MonoBehaviour {
         }
         else {
             //スクロール効いてるから殺して終わり
-            stageSelectButton.GameStart();
+            stageSelectButton.ResetState();
         }
     }
     /// <summary>

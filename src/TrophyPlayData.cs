@@ -74,27 +74,27 @@ public struct TrophyPlayData
     public string SaveDatasToString()
     {
         string names = string.Empty;
-        names = string.Format(StringKeys.FormatPattern, StringKeys.Separator, trophyAwardAll);
-        names += string.Format(StringKeys.FormatPattern, StringKeys.Separator, bestStage);
-        names += string.Format(StringKeys.FormatPattern, StringKeys.Separator, bestWave);
-        names += string.Format(StringKeys.FormatPattern, StringKeys.Separator, count_KillMobs);
-        names += string.Format(StringKeys.FormatPattern, StringKeys.Separator, count_KillLadyBug);
-        names += string.Format(StringKeys.FormatPattern, StringKeys.Separator, count_KillStagbeetle);
-        names += string.Format(StringKeys.FormatPattern, StringKeys.Separator, count_KillFireFly);
-        names += string.Format(StringKeys.FormatPattern, StringKeys.Separator, count_KillFireAnt);
-        names += string.Format(StringKeys.FormatPattern, StringKeys.Separator, count_UseBomb);
-        names += string.Format(StringKeys.FormatPattern, StringKeys.Separator, count_UseStun);
-        names += string.Format(StringKeys.FormatPattern, StringKeys.Separator, count_UseCandyBox);
-        names += string.Format(StringKeys.FormatPattern, StringKeys.Separator, count_StepOnBugs);
-        names += string.Format(StringKeys.FormatPattern, StringKeys.Separator, count_UseWaterBalloon);
-        names += string.Format(StringKeys.FormatPattern, StringKeys.Separator, count_UseMudBalloon);
-        names += string.Format(StringKeys.FormatPattern, StringKeys.Separator, count_EatEXTRABalloon);
-        names += string.Format(StringKeys.FormatPattern, StringKeys.Separator, count_MakeEXTRA);
-        names += string.Format(StringKeys.FormatPattern, StringKeys.Separator, count_BreakNormalBox);
-        names += string.Format(StringKeys.FormatPattern, StringKeys.Separator, count_BreakJellyBox);
-        names += string.Format(StringKeys.FormatPattern, StringKeys.Separator, count_BreakAllBox);
-        names += string.Format(StringKeys.FormatPattern, StringKeys.Separator, count_WalkOnIceTile);
-        names += string.Format(StringKeys.FormatPattern, StringKeys.Separator, count_ThreeCombo);
+        names = string.Format(StringKeys.FormatPattern, StringKeys.Underscore, trophyAwardAll);
+        names += string.Format(StringKeys.FormatPattern, StringKeys.Underscore, bestStage);
+        names += string.Format(StringKeys.FormatPattern, StringKeys.Underscore, bestWave);
+        names += string.Format(StringKeys.FormatPattern, StringKeys.Underscore, count_KillMobs);
+        names += string.Format(StringKeys.FormatPattern, StringKeys.Underscore, count_KillLadyBug);
+        names += string.Format(StringKeys.FormatPattern, StringKeys.Underscore, count_KillStagbeetle);
+        names += string.Format(StringKeys.FormatPattern, StringKeys.Underscore, count_KillFireFly);
+        names += string.Format(StringKeys.FormatPattern, StringKeys.Underscore, count_KillFireAnt);
+        names += string.Format(StringKeys.FormatPattern, StringKeys.Underscore, count_UseBomb);
+        names += string.Format(StringKeys.FormatPattern, StringKeys.Underscore, count_UseStun);
+        names += string.Format(StringKeys.FormatPattern, StringKeys.Underscore, count_UseCandyBox);
+        names += string.Format(StringKeys.FormatPattern, StringKeys.Underscore, count_StepOnBugs);
+        names += string.Format(StringKeys.FormatPattern, StringKeys.Underscore, count_UseWaterBalloon);
+        names += string.Format(StringKeys.FormatPattern, StringKeys.Underscore, count_UseMudBalloon);
+        names += string.Format(StringKeys.FormatPattern, StringKeys.Underscore, count_EatEXTRABalloon);
+        names += string.Format(StringKeys.FormatPattern, StringKeys.Underscore, count_MakeEXTRA);
+        names += string.Format(StringKeys.FormatPattern, StringKeys.Underscore, count_BreakNormalBox);
+        names += string.Format(StringKeys.FormatPattern, StringKeys.Underscore, count_BreakJellyBox);
+        names += string.Format(StringKeys.FormatPattern, StringKeys.Underscore, count_BreakAllBox);
+        names += string.Format(StringKeys.FormatPattern, StringKeys.Underscore, count_WalkOnIceTile);
+        names += string.Format(StringKeys.FormatPattern, StringKeys.Underscore, count_ThreeCombo);
 
         return names;
     }

@@ -90,8 +90,8 @@ public class UIEffect_NumberChange : MonoBehaviour
             }
             else if(_font == FontKind.score)
             {
-                _spriteNumber_Top.sprite = GamePlaySceneResources.instance.sprites_Number_Score[currentNumber];
-                _spriteNumber_Bottom.sprite = GamePlaySceneResources.instance.sprites_Number_Score[changeNumber];
+                _spriteNumber_Top.sprite = GamePlaySceneResources.Instance.sprites_Number_Score[currentNumber];
+                _spriteNumber_Bottom.sprite = GamePlaySceneResources.Instance.sprites_Number_Score[changeNumber];
             }
         }
         else if (currentNumber != number)
@@ -167,8 +167,8 @@ public class UIEffect_NumberChange : MonoBehaviour
         }
         else if (_font == FontKind.score)
         {
-            _spriteNumber_Top.sprite = GamePlaySceneResources.instance.sprites_Number_Score[currentNumber];
-            _spriteNumber_Bottom.sprite = GamePlaySceneResources.instance.sprites_Number_Score[changeNumber];
+            _spriteNumber_Top.sprite = GamePlaySceneResources.Instance.sprites_Number_Score[currentNumber];
+            _spriteNumber_Bottom.sprite = GamePlaySceneResources.Instance.sprites_Number_Score[changeNumber];
         }
 
         _transform_Number.localPosition = pos_Center;
@@ -199,8 +199,8 @@ public class UIEffect_NumberChange : MonoBehaviour
                     }
                     else if (_font == FontKind.score)
                     {
-                        _spriteNumber_Top.sprite = GamePlaySceneResources.instance.sprites_Number_Score[currentNumber];
-                        _spriteNumber_Bottom.sprite = GamePlaySceneResources.instance.sprites_Number_Score[changeNumber];
+                        _spriteNumber_Top.sprite = GamePlaySceneResources.Instance.sprites_Number_Score[currentNumber];
+                        _spriteNumber_Bottom.sprite = GamePlaySceneResources.Instance.sprites_Number_Score[changeNumber];
                     }
                     break;
                 }
@@ -222,8 +222,8 @@ public class UIEffect_NumberChange : MonoBehaviour
                     }
                     else if (_font == FontKind.score)
                     {
-                        _spriteNumber_Top.sprite = GamePlaySceneResources.instance.sprites_Number_Score[currentNumber];
-                        _spriteNumber_Bottom.sprite = GamePlaySceneResources.instance.sprites_Number_Score[changeNumber];
+                        _spriteNumber_Top.sprite = GamePlaySceneResources.Instance.sprites_Number_Score[currentNumber];
+                        _spriteNumber_Bottom.sprite = GamePlaySceneResources.Instance.sprites_Number_Score[changeNumber];
                     }
 
                     _transform_Number.localPosition = pos_Center;
@@ -267,8 +267,8 @@ public class UIEffect_NumberChange : MonoBehaviour
         }
         else if (_font == FontKind.score)
         {
-            _spriteNumber_Top.sprite = GamePlaySceneResources.instance.sprites_Number_Score[currentNumber];
-            _spriteNumber_Bottom.sprite = GamePlaySceneResources.instance.sprites_Number_Score[changeNumber];
+            _spriteNumber_Top.sprite = GamePlaySceneResources.Instance.sprites_Number_Score[currentNumber];
+            _spriteNumber_Bottom.sprite = GamePlaySceneResources.Instance.sprites_Number_Score[changeNumber];
         }
 
         // An increase slides from top down to center, the reverse of a decrease.
@@ -297,8 +297,8 @@ public class UIEffect_NumberChange : MonoBehaviour
                     }
                     else if (_font == FontKind.score)
                     {
-                        _spriteNumber_Top.sprite = GamePlaySceneResources.instance.sprites_Number_Score[currentNumber];
-                        _spriteNumber_Bottom.sprite = GamePlaySceneResources.instance.sprites_Number_Score[changeNumber];
+                        _spriteNumber_Top.sprite = GamePlaySceneResources.Instance.sprites_Number_Score[currentNumber];
+                        _spriteNumber_Bottom.sprite = GamePlaySceneResources.Instance.sprites_Number_Score[changeNumber];
                     }
                     break;
                 }
@@ -317,8 +317,8 @@ public class UIEffect_NumberChange : MonoBehaviour
                     }
                     else if (_font == FontKind.score)
                     {
-                        _spriteNumber_Top.sprite = GamePlaySceneResources.instance.sprites_Number_Score[currentNumber];
-                        _spriteNumber_Bottom.sprite = GamePlaySceneResources.instance.sprites_Number_Score[changeNumber];
+                        _spriteNumber_Top.sprite = GamePlaySceneResources.Instance.sprites_Number_Score[currentNumber];
+                        _spriteNumber_Bottom.sprite = GamePlaySceneResources.Instance.sprites_Number_Score[changeNumber];
                     }
                     _transform_Number.localPosition = pos_Center;
                 }

@@ -1,0 +1,26 @@
+// Stand-in for UnityEngine.Collider, BoxCollider, Rigidbody and ForceMode (Unity engine): kept values, no physics.
+namespace UnityEngine
+{
+    // Physics.Raycast hits the collider of the object that the host or a test tapped.
+    public class Collider : Component
+    {
+    }
+
+    public class BoxCollider : Collider
+    {
+        public Vector3 size { get; set; } = Vector3.one;
+    }
+
+    public enum ForceMode
+    {
+        Impulse = 1
+    }
+
+    public class Rigidbody : Component
+    {
+        // No simulation: an impulse on the unit-mass body changes its velocity and nothing moves it.
+        public Vector3 velocity { get; set; }
+
+        public void AddForce(Vector3 force, ForceMode mode) { velocity += force; }
+    }
+}

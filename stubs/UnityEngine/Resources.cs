@@ -1,0 +1,94 @@
+// Stand-in for UnityEngine.Resources and ScriptableObject (Unity engine): registered prefabs, data files read into their class, blank art.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text.Json;
+
+namespace UnityEngine
+{
+    public static class Resources
+    {
+        internal static readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
+
+        public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
+        public static Object Load(string path) => Load(path, typeof(Object));
+
+        public static Object Load(string path, Type type)
+        {
+            if (assets.TryGetValue(path, out var a) && a) return Fit(a, type);
+            string file = DataFile(path);
+            if (File.Exists(file) && (typeof(ScriptableObject).IsAssignableFrom(type) || typeof(Component).IsAssignableFrom(type)))
+                return Fit(assets[path] = ReadData(file, type), type);
+            if (IsArt(type)) return assets[path] = Blank(type, Path.GetFileName(path));
+            return null;
+        }
+
+        public static T[] LoadAll<T>(string path) where T : Object
+        {
+            var found = new SortedDictionary<string, T>(StringComparer.Ordinal);
+            string dir = Path.GetDirectoryName(DataFile(path + "/x"));
+            if (Directory.Exists(dir))
+                foreach (var f in Directory.GetFiles(dir, "*.json"))
+                    Load(path + "/" + Path.GetFileNameWithoutExtension(f), typeof(T));
+            foreach (var kv in assets)
+                if (kv.Key.StartsWith(path + "/") && kv.Value && Fit(kv.Value, typeof(T)) is T t) found[kv.Value.name + "\n" + kv.Key] = t;
+            return new List<T>(found.Values).ToArray();
+        }
+
+        public static void UnloadUnusedAssets() { }
+
+        static Object Fit(Object a, Type type)
+        {
+            if (type.IsInstanceOfType(a)) return a;
+            if (a is GameObject go && typeof(Component).IsAssignableFrom(type)) return go.GetComponent(type);
+            return null;
+        }
+
+        internal static string DataFile(string path) => Path.Combine(AppContext.BaseDirectory, "Resources", path + ".json");
+
+        static bool IsArt(Type t) =>
+            Fields.IsEngine(t) && !t.IsAbstract && t != typeof(Object) && t != typeof(GameObject) &&
+            !typeof(Component).IsAssignableFrom(t) && !typeof(ScriptableObject).IsAssignableFrom(t) && t.GetConstructor(Type.EmptyTypes) != null;
+
+        static Object Blank(Type t, string name)
+        {
+            var o = (Object)Activator.CreateInstance(t);
+            o.name = name;
+            return o;
+        }
+
+        static Object ReadData(string file, Type type)
+        {
+            using var doc = JsonDocument.Parse(File.ReadAllText(file));
+            string name = Path.GetFileNameWithoutExtension(file);
+            object target;
+            Object asset;
+            if (typeof(ScriptableObject).IsAssignableFrom(type)) asset = (Object)(target = Activator.CreateInstance(type, true));
+            else
+            {
+                bool was = Engine.makingPrefab;
+                Engine.makingPrefab = true;
+                asset = new GameObject(name);
+                Engine.makingPrefab = was;
+                target = ((GameObject)asset).AddComponent(type);
+            }
+            asset.name = name;
+            Fields.Read(target, doc.RootElement);
+            if (target is ScriptableObject so) Engine.Call(so, "OnEnable", null);
+            return asset;
+        }
+    }
+
+    public class ScriptableObject : Object
+    {
+        public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
+
+        public static ScriptableObject CreateInstance(Type type)
+        {
+            var so = (ScriptableObject)Activator.CreateInstance(type, true);
+            Engine.Call(so, "Awake", null);
+            Engine.Call(so, "OnEnable", null);
+            return so;
+        }
+    }
+}

@@ -1,0 +1,19 @@
+// Stand-in for UnityEngine.Random (Unity engine): Range (int: max exclusive, float: max inclusive), seedable for repeatable runs.
+namespace UnityEngine
+{
+    public static class Random
+    {
+        static System.Random rng = new System.Random();
+
+        public static void InitState(int seed) { rng = new System.Random(seed); }
+
+        public static float Range(float min, float max) => min + (max - min) * (rng.Next(0, (1 << 24) + 1) / (float)(1 << 24));
+
+        public static int Range(int min, int max)
+        {
+            if (min < max) return (int)(min + rng.NextInt64((long)max - min));
+            if (min > max) return (int)(min - rng.NextInt64((long)min - max));
+            return min;
+        }
+    }
+}

@@ -1,0 +1,10 @@
+// Stand-in for UnityEngine.Ray (Unity engine): origin and normalized direction.
+namespace UnityEngine
+{
+    public struct Ray
+    {
+        public Vector3 origin, direction;
+
+        public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
+    }
+}

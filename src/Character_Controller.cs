@@ -2013,7 +2013,7 @@ public class Character_Controller : MonoBehaviour
             }
             else
             {
-                _direction_Horizontal = Direction.None;
+                _direction_Horizontal = _directions_Horizontal.Count > 0 ? _directions_Horizontal[_directions_Horizontal.Count - 1] : Direction.None;
             }
 
             if (padManager._touchDirection == Direction.Up)
@@ -2026,7 +2026,7 @@ public class Character_Controller : MonoBehaviour
             }
             else
             {
-                _direction_Vertical = Direction.None;
+                _direction_Vertical = _directions_Vertical.Count > 0 ? _directions_Vertical[_directions_Vertical.Count - 1] : Direction.None;
             }
 
             // This lock clears any vertical input, which means only horizontal moves are possible

@@ -479,8 +479,8 @@ public class MapTool : MonoBehaviour
             {
                 // The clamp writes back to the field, so the setter after this uses the clamped
                 // row too. indexColumn is used as given.
-                if (indexRow >= GameConfig.DefaultMapSize)
-                    indexRow = GameConfig.DefaultMapSize - 1;
+                if (indexRow >= GameConfig.MinMapSize)
+                    indexRow = GameConfig.MinMapSize - 1;
 
                 return mapData.mapSaveUnitRows[indexRow].mapSaveUnits[indexColumn];
             }

@@ -17,6 +17,13 @@ public abstract class StandInFixture : IDisposable
         Directory.CreateDirectory(folder);
         StandIn.PrefsPath = Path.Combine(folder, "PlayerPrefs.json");
         StandIn.Reset();
+        // The SDK stand-ins keep what the game reported; each test starts with none of it.
+        GooglePlayGames.PlayGamesPlatform.ResetStandIn();
+        Facebook.Unity.FB.ResetStandIn();
+        AdColony.Ads.ResetStandIn();
+        UnityEngine.Advertisements.Advertisement.ResetStandIn();
+        UnityEngine.Purchasing.UnityPurchasing.StandInApprovesPurchases = false;
+        com.adjust.sdk.Adjust.TrackedEvents.Clear();
     }
 
     public void Dispose()

@@ -19,6 +19,8 @@ namespace GooglePlayGames
         public static readonly Dictionary<string, double> ReportedAchievements = new Dictionary<string, double>();
         public static readonly Dictionary<string, int> ReportProgressCalls = new Dictionary<string, int>();
         public static readonly Dictionary<string, long> ReportedScores = new Dictionary<string, long>();
+        // The achievements set up for the game on the service: LoadAchievements lists each of them, unlocked or not.
+        public static readonly List<string> DefinedAchievements = new List<string>();
 
         public static bool DebugLogEnabled;
 
@@ -56,13 +58,18 @@ namespace GooglePlayGames
             ReportedAchievements.Clear();
             ReportProgressCalls.Clear();
             ReportedScores.Clear();
+            DefinedAchievements.Clear();
         }
 
+        // The answer comes on a later frame, as the plugin's does.
         public void Authenticate(Action<bool> callback)
         {
-            authenticated = !StandInSignInFails;
-            PlayGamesLog.Write(authenticated ? "signed in as " + LocalPlayerId : "sign-in failed");
-            callback?.Invoke(authenticated);
+            Later.Run(() =>
+            {
+                authenticated = !StandInSignInFails;
+                PlayGamesLog.Write(authenticated ? "signed in as " + LocalPlayerId : "sign-in failed");
+                callback?.Invoke(authenticated);
+            });
         }
 
         public bool IsAuthenticated() { return authenticated; }
@@ -101,7 +108,8 @@ namespace GooglePlayGames
         public void LoadAchievements(Action<IAchievement[]> callback)
         {
             IAchievement[] list = authenticated
-                ? ReportedAchievements.Select(p => (IAchievement)new Achievement(p.Key, p.Value >= 100.0)).ToArray()
+                ? DefinedAchievements.Union(ReportedAchievements.Keys)
+                    .Select(id => (IAchievement)new Achievement(id, ReportedAchievements.TryGetValue(id, out double p) && p >= 100.0)).ToArray()
                 : new IAchievement[0];
             callback?.Invoke(list);
         }
@@ -122,6 +130,31 @@ namespace GooglePlayGames
         public void ShowAchievementsUI() { Debug.Log("Play Games: achievements screen"); }
 
         public void ShowLeaderboardUI() { Debug.Log("Play Games: leaderboards screen"); }
+
+        // The plugin's helper object: runs queued answers in its next Update.
+        class Later : MonoBehaviour
+        {
+            static Later runner;
+            readonly List<Action> queue = new List<Action>();
+
+            internal static void Run(Action action)
+            {
+                if (runner == null)
+                {
+                    GameObject go = new GameObject("PlayGamesHelperObject");
+                    DontDestroyOnLoad(go);
+                    runner = go.AddComponent<Later>();
+                }
+                runner.queue.Add(action);
+            }
+
+            void Update()
+            {
+                Action[] now = queue.ToArray();
+                queue.Clear();
+                foreach (Action action in now) action();
+            }
+        }
 
         class Achievement : IAchievement
         {

@@ -60,6 +60,7 @@ namespace UnityEngine
             }
             var c = (Component)Activator.CreateInstance(type, true);
             Attach(c);
+            if (!inScene) Fields.Fill(c, 0, null); // a prefab asset's serialized arrays, lists and strings are empty, not null
             if (inScene && activeInHierarchy && !Engine.loading) Engine.Awaken(c);
             return c;
         }

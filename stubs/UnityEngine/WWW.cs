@@ -5,7 +5,7 @@ namespace UnityEngine
 {
     public class WWW : IDisposable
     {
-        public WWW(string url) { this.url = url; }
+        public WWW(string url) { this.url = url; Debug.Log("WWW: " + url); }
         public string url { get; }
         public bool isDone => true;
         public string error => null;

@@ -1,0 +1,66 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+// The start: does Unity's part and no more. It makes the scenes, loads the intro, steps frames, prints the log
+// and reads commands on standard input; end of input, quit or Application.Quit ends it.
+
+// The log, as Unity's console with Collapse on: an error already shown is not shown again.
+var shown = new HashSet<string>();
+int printed = 0;
+StandIn.Quiet = true;
+StandIn.Log += l => { if (!l.StartsWith("Error") || shown.Add(l)) { Console.WriteLine(l); printed++; } };
+
+Scenes.RegisterAll();
+SceneManager.LoadScene(Scenes.Intro);
+Settle();
+Console.WriteLine("commands: key KEY | tap NAME | call NAME METHOD [ARG] | frames N | quit");
+string line;
+while (!StandIn.QuitRequested && (line = Console.ReadLine()) != null)
+{
+    string[] w = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+    if (w.Length == 0) continue;
+    if (w[0] == "quit") break;
+    GameObject target = w.Length > 1 && (w[0] == "tap" || w[0] == "call") ? Find(w[1]) : null;
+    if (target == null && (w[0] == "tap" || w[0] == "call")) { Console.WriteLine("no active object named " + (w.Length > 1 ? w[1] : "")); continue; }
+    bool isKey = Enum.TryParse(w.Length > 1 ? w[1] : "", true, out KeyCode key), isFrames = int.TryParse(w.Length > 1 ? w[1] : "", out int n);
+    if (!(w[0] == "key" && isKey || w[0] == "tap" || w[0] == "call" && w.Length > 2 || w[0] == "frames" && isFrames)) { Console.WriteLine("unknown command: " + line); continue; }
+    Console.WriteLine("> " + line);
+    if (w[0] == "key") StandIn.PressKey(key);
+    else if (w[0] == "tap") StandIn.Tap(target);
+    else if (w[0] == "call") target.SendMessage(w[2], w.Length > 3 ? w[3] : null);
+    if (w[0] == "frames") { StandIn.Step(n); Status(n); }
+    else Settle();
+}
+
+// The active object of that name; one not there yet is waited for (at most 60 s), as a player waits for a button to show.
+static GameObject Find(string name)
+{
+    GameObject go = GameObject.Find(name);
+    for (int i = 0; go == null && i < 3600 && !StandIn.QuitRequested; i++, go = GameObject.Find(name)) StandIn.Step();
+    return go;
+}
+
+// Runs frames until 5 s pass with no new line in the log and no scene waiting to activate (at most 60 s).
+void Settle()
+{
+    int quiet = 0, frames = 0, logs = printed;
+    for (; quiet < 300 && frames < 3600 && !StandIn.QuitRequested; frames++)
+    {
+        StandIn.Step();
+        var load = ChangeSceneManager.Instance?.tempAsyncO;
+        quiet = printed != logs || load != null && load.progress > 0f && !load.isDone ? 0 : quiet + 1;
+        logs = printed;
+    }
+    Status(frames);
+}
+
+// What the command did: where the game is now, and the popup the screen would show (the consent form or the message panel).
+static void Status(int frames)
+{
+    var pop = PopUpManager.Instance;
+    string open = pop == null ? "" : (pop.popup_PrivacyPolicy && pop.popup_PrivacyPolicy.IsVisible() ? ", open: Popup_PrivacyPolicy" : "")
+        + (pop.isPopup ? ", popup: " + pop.viewTextField.text : "");
+    Console.WriteLine($"[{SceneManager.GetActiveScene().name}: {frames} frames, {Time.time:0.0} s{open}]");
+}

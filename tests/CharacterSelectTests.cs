@@ -1,0 +1,143 @@
+using com.adjust.sdk;
+using Facebook.Unity;
+using UnityEngine;
+using UnityEngine.Purchasing;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class CharacterSelectTests : StandInFixture
+{
+    // The free character 0, character 10 (on sale) and 50 (a special one, on sale).
+    static readonly int[] Numbers = { 0, 10, 50 };
+
+    // What the intro leaves before the menu opens the character select: its kept managers, the save, the
+    // language tables, the store with its product keys and prices, the characters; then the scene itself.
+    static CharacterSelectSceneManager Open(bool signedIn, params int[] owned)
+    {
+        foreach (int number in Numbers)
+        {
+            var user = StandIn.CreatePrefab("User_" + number.ToString("00"));
+            var shadow = StandIn.CreatePrefab("Shadow");
+            shadow.transform.SetParent(user.transform);
+            var character = user.AddComponent<Character_Controller>();
+            character._characterNumber = number;
+            character._meshRenderer = user.AddComponent<SkinnedMeshRenderer>();
+            character._transform_Character = user.transform;
+            character._transform_Shadow = shadow.transform;
+            StandIn.RegisterPrefab("Prefabs/Users/" + user.name, user);
+        }
+        Scenes.RegisterAll();
+        StandIn.RegisterScene(nameof(SceneKind.Scene_05_CharacterSelect), TmpSelect); // TEMP until the host builder lays out the strip
+        // The managers the intro scene holds and keeps across loads.
+        StandIn.RegisterScene("Kept", () =>
+        {
+            foreach (var type in new[] { typeof(GameManager), typeof(ChangeSceneManager), typeof(AdvertisementManager), typeof(FacebookManager), typeof(Transition_Controller) })
+                Object.DontDestroyOnLoad(new GameObject(type.Name).AddComponent(type));
+            Transition_Controller.Instance.sprites_Transition = new[] { new Sprite() };
+        });
+        SceneManager.LoadScene("Kept");
+        StandIn.Step();
+        GpgsManager.Inst.Setup();
+        if (signedIn) GpgsManager.Inst.SignIn(null, null);
+        SaveData.TrophyData = new TrophyPlayData();
+        SaveData.LoadFromPrefs();
+        foreach (int number in owned) SaveData.AddClearedStage(number);
+        LanguageManager.LoadResources();
+        CharacterNames.LoadCharacterKeys();
+        InAppManager.Instance.InitializePurchasing();
+        CharacterNames.LoadLocalizedNames();
+        GameResources.Initialize();
+        SceneManager.LoadScene(nameof(SceneKind.Scene_05_CharacterSelect));
+        StandIn.Step(60);
+        return CharacterSelectSceneManager.Instance;
+    }
+
+    static void TmpSelect()
+    {
+        var manager = new GameObject("CharacterSelectSceneManager").AddComponent<CharacterSelectSceneManager>();
+        manager.buttons_List = new CharacterListButton[7];
+        for (int i = 0; i < 7; i++)
+        {
+            var go = new GameObject("CharacterListButton" + i);
+            go.AddComponent<RectTransform>().localPosition = new Vector3((i - 3) * 400, 0, 0);
+            manager.buttons_List[i] = go.AddComponent<CharacterListButton>();
+        }
+        var privacy = new GameObject("Popup_PrivacyPolicy").AddComponent<Popup_PrivacyPolicy>();
+        privacy.gameObject.SetActive(false);
+        new GameObject("PopUpManager").AddComponent<PopUpManager>().popup_PrivacyPolicy = privacy;
+        new GameObject("PlatformManager").AddComponent<PlatformManager>();
+    }
+
+    // A finger drags the strip one character to the left and lets go; the strip settles on the next one.
+    static void NextCharacter()
+    {
+        for (int i = 0; i <= 19; i++)
+        {
+            StandIn.Touch(new Vector2(1000 - 20 * i, 500), i == 0 ? TouchPhase.Began : TouchPhase.Moved);
+            StandIn.Step();
+        }
+        StandIn.Touch(new Vector2(620, 500), TouchPhase.Ended);
+        StandIn.Step(30);
+    }
+
+    static string Scene => SceneManager.GetActiveScene().name;
+
+    [Theory, InlineData(true), InlineData(false)]
+    public void SelectTakesOnlyAnOwnedCharacterAndGoesBackToTheMenu(bool owned)
+    {
+        var select = Open(true, owned ? new[] { 10 } : new int[0]);
+        NextCharacter();
+        select.SelectCharacter();
+        StandIn.Step(120);
+        Assert.Equal(owned ? 10 : 0, SaveData.SelectedCharacter);
+        Assert.Equal(owned ? "Scene_01_Main" : "Scene_05_CharacterSelect", Scene);
+    }
+
+    [Fact]
+    public void BuyingWhileTheStoreAnswersUnpaidLeavesTheCharacterLockedAndFreesTheButtons()
+    {
+        var select = Open(true);
+        NextCharacter();
+        Assert.True(select.button_Buy.activeSelf);
+        Assert.Equal(InAppManager.Instance.GetLocalizedPrice("ch_sakura"), select._text_Price.text);
+        select.BuyCharacter();
+        Assert.False(SaveData.HasClearedStage(10));
+        Assert.False(PopUpManager.Instance.IsLocked);
+        Assert.Empty(Adjust.TrackedEvents);
+        select.GotoMainScene();
+        StandIn.Step(120);
+        Assert.Equal("Scene_01_Main", Scene);
+    }
+
+    [Fact]
+    public void ABuyTheStoreApprovesOwnsAndSavesTheCharacterAndReportsTheRevenue()
+    {
+        var select = Open(true);
+        NextCharacter();
+        UnityPurchasing.StandInApprovesPurchases = true;
+        select.BuyCharacter();
+        Assert.False(PopUpManager.Instance.IsLocked);
+        Assert.True(select.button_Select.activeSelf);
+        // A special character is reported at the higher price, to both.
+        NextCharacter();
+        select.BuyCharacter();
+        Assert.Equal(new double?[] { 1100, 2200 }, Adjust.TrackedEvents.ConvertAll(e => e.revenue));
+        Assert.Equal(new[] { "LogPurchase 1100 KRW {Purchase_Character=sakura}", "LogPurchase 2200 KRW {Purchase_Character=mei}" },
+            FB.LoggedEvents.FindAll(e => e.StartsWith("LogPurchase")));
+        // The cloud save brings both back.
+        SaveData.Reset();
+        GoogleCloudManager.Instance.SaveGame();
+        Assert.True(SaveData.HasClearedStage(10) && SaveData.HasClearedStage(50));
+    }
+
+    [Fact]
+    public void BuyingWhileSignedOutAsksForTheGoogleAccount()
+    {
+        var select = Open(false);
+        NextCharacter();
+        select.BuyCharacter();
+        Assert.True(PopUpManager.Instance.isPopup);
+        Assert.Equal(LanguageManager.GetSentence(LanguageKind.Required_GoogleAccount), PopUpManager.Instance.viewTextField.text);
+        Assert.False(SaveData.HasClearedStage(10));
+    }
+}

@@ -1,0 +1,106 @@
+using System;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class ClassicModeTests : StandInFixture
+{
+    // Classic stages 1 and 2: the player at row 3 of the middle column, a box below it and a ladybug's
+    // hole further down that column, a second box aside; extra ladybug holes where a test asks.
+    static void Stages(params (int row, int col)[] ladybugs)
+    {
+        foreach (var name in new[] { "a_001_14", "a_002_14" })
+        {
+            var map = StageBuilder.Map(name);
+            map.Unit(3, 8).userSpawn = 1;
+            map.Unit(4, 8).mapBox = (int)BoxType.Box_Normal;
+            map.Unit(2, 2).mapBox = (int)BoxType.Box_Normal;
+            map.Unit(7, 8).mobSpawn = (int)MobAttackType.Normal;
+            foreach (var (row, col) in ladybugs) map.Unit(row, col).mobSpawn = (int)MobAttackType.Normal;
+        }
+    }
+
+    static GamePlayManager Play(int stage, params (int row, int col)[] ladybugs)
+    {
+        StageBuilder.Intro(GameMode.ClassicMode, stage);
+        Stages(ladybugs);
+        StageBuilder.Resources();
+        Scenes.RegisterAll();
+        StandIn.RegisterScene(nameof(SceneKind.Scene_02_Game), TmpGame); // TEMP: host builder lacks these
+        SceneManager.LoadScene(nameof(SceneKind.Scene_02_Game));
+        return Run(() => GamePlayManager.Instance.State == GameState.Game_Play, 400);
+    }
+
+    static void TmpGame()
+    {
+        typeof(Scenes).GetMethod("BuildGame", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, null);
+        var m = UnityEngine.Object.FindObjectOfType<MapData_Controller>();
+        m.meshRender_background = new GameObject("bg").AddComponent<MeshRenderer>();
+        m.meshRender_background.sharedMaterial = new Material();
+        m.material_Box = new Material(); m.material_GroundSkill = new Material(); m.material_GroundInside = new Material(); m.material_GroundInside_2 = new Material(); m.material_GroundOutside = new Material();
+        UnityEngine.Object.FindObjectOfType<GamePlaySceneResources>().textures_Extra = new[] { new Sprite(), new Sprite(), new Sprite(), new Sprite(), new Sprite() };
+    }
+
+    static GamePlayManager Run(Func<bool> until, int frames)
+    {
+        for (int i = 0; i < frames && !until(); i++) StandIn.Step();
+        Assert.True(until());
+        return GamePlayManager.Instance;
+    }
+
+    // Lives down to one; the mob that reaches the player takes it, the continue screen is closed, and
+    // the result screen counts up and stores the records.
+    static GamePlayManager LoseAndGetResult(GamePlayManager game)
+    {
+        game.scoreManager._life_1p = 1;
+        Run(() => game.State == GameState.Game_Continue, 1200);
+        game._continueManager_Classic.Button_Close();
+        Assert.Equal(GameState.Game_Over, game.State);
+        Run(() => game.State == GameState.Game_Result, 200);
+        StandIn.Step(400);
+        return game;
+    }
+
+    [Fact]
+    public void PushingTheBoxOntoTheLadybugClearsTheStageAndTheNextBeginsWithTheScore()
+    {
+        var game = Play(1);
+        StandIn.PressKey(KeyCode.X);
+        Run(() => game.State == GameState.Game_Clear, 600);
+        Assert.Equal(100, game.scoreManager.GetScore_1P);
+        Assert.Equal(0, game.scoreManager._mobCount);
+
+        var score = game.scoreManager;
+        Run(() => game.State == GameState.Game_Play, 600);
+        Assert.Equal(2, game._gameStage);
+        Assert.Same(score, game.scoreManager);
+        Assert.Equal(100, game.scoreManager.GetScore_1P);
+        Assert.Equal(1, game.scoreManager._mobCount);
+    }
+
+    [Fact]
+    public void LosingTheLastLifeEndsInTheResultWhichKeepsTheBestScoreAndStage()
+    {
+        var game = Play(2, (3, 10));
+        StandIn.PressKey(KeyCode.X);
+        var ladybug = game.mapData_Controller.mobs.Find(m => m.currentMapUnit.position.x == 2f);
+        Run(() => ladybug._state == MobState.Idle, 300);
+        StandIn.HoldKey(KeyCode.RightArrow);
+        LoseAndGetResult(game);
+        int total = game.scoreManager.GetScore_1P;
+        Assert.True(total >= 100);
+        Assert.Equal(total, SaveData.BestScoreClassic);
+        Assert.Equal(1, SaveData.bestStage);
+        Assert.Equal(1, SaveData.ClearStageClassic);
+
+        game.resultManager.DoBackButton();
+        Run(() => SceneManager.GetActiveScene().name == nameof(SceneKind.Scene_01_Main), 300);
+        GameManager.Instance.startStage = 1;
+        SceneManager.LoadScene(nameof(SceneKind.Scene_02_Game));
+        game = Run(() => GamePlayManager.Instance.State == GameState.Game_Play, 400);
+        LoseAndGetResult(game);
+        Assert.Equal(0, game.scoreManager.GetScore_1P);
+        Assert.Equal(total, SaveData.BestScoreClassic);
+        Assert.Equal(1, SaveData.bestStage);
+    }
+}

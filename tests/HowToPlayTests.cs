@@ -1,0 +1,96 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class HowToPlayTests : StandInFixture
+{
+    static string Active => SceneManager.GetActiveScene().name;
+
+    // The program's own start up to the open menu, then the menu's fourth button.
+    static HowToPlayManager Open()
+    {
+        PlayerPrefs.SetInt("PLAYEDTUTORIAL", 1);
+        for (int i = 0; i <= 9; i++)
+            StandIn.RegisterPrefab("_Resources/Textures/UI/Numbers/number_white_120px_group/" + i, new Sprite { name = i.ToString() });
+        Scenes.RegisterAll();
+        StandIn.RegisterScene(nameof(SceneKind.Scene_04_HowToPlay), TmpHowToPlay); // TEMP
+        SceneManager.LoadScene(Scenes.Intro);
+        for (int i = 0; i < 3000 && Active != nameof(SceneKind.Scene_01_Main); i++)
+        {
+            StandIn.Step();
+            var policy = PopUpManager.Instance?.popup_PrivacyPolicy;
+            if (policy != null && policy.IsVisible() && !policy.AreAllAgreed()) { policy.CheckBox_Terms(); policy.CheckBox_PrivacyPolicy(); }
+        }
+        StandIn.Step(90);
+        if (PopUpManager.Instance.isPopup) PopUpManager.Instance.ButtonCancel();
+        StandIn.Step();
+        MainSceneManager.Instance.OnMainButtonPressed(3);
+        for (int i = 0; i < 300 && Active != nameof(SceneKind.Scene_04_HowToPlay); i++) StandIn.Step();
+        StandIn.Step(90);
+        return Object.FindObjectOfType<HowToPlayManager>();
+    }
+
+    static void TmpHowToPlay()
+    {
+        var manager = new GameObject("HowToPlayManager").AddComponent<HowToPlayManager>();
+        manager._transformCamera = new GameObject("Main Camera").AddComponent<Camera>().transform;
+        manager.objects_Page = new[] { new GameObject("Page1"), new GameObject("Page2"), new GameObject("Page3") };
+        var pad = new GameObject("GamePadScrollManager").AddComponent<GamePadScrollManager>();
+        manager.padScrollManager = pad;
+        ButtonEffect Arrow(string name)
+        {
+            var go = new GameObject(name);
+            go.AddComponent<Animator>();
+            go.AddComponent<BoxCollider>();
+            return go.AddComponent<ButtonEffect>();
+        }
+        manager.arrow_Left = Arrow("Arrow_Left");
+        manager.arrow_Right = Arrow("Arrow_Right");
+        pad.objectLeft = manager.arrow_Left.gameObject;
+        pad.objectRight = manager.arrow_Right.gameObject;
+        var privacy = new GameObject("Popup_PrivacyPolicy").AddComponent<Popup_PrivacyPolicy>();
+        privacy.gameObject.SetActive(false);
+        new GameObject("PopUpManager").AddComponent<PopUpManager>().popup_PrivacyPolicy = privacy;
+        new GameObject("PlatformManager").AddComponent<PlatformManager>();
+    }
+
+    // A tap on an arrow as the pad reads it; the page scroll and the arrow's press animation run to their end.
+    static void Press(ButtonEffect arrow, HowToPlayManager manager)
+    {
+        StandIn.Tap(arrow.gameObject);
+        StandIn.Step(20);
+        if (arrow) arrow.EndAnimationSelect();
+        StandIn.Step();
+    }
+
+    static string Page(HowToPlayManager manager) => manager.pageNumberImage.sprite.name;
+
+    [Fact]
+    public void ArrowsPageThroughTheHelpAndZGoesBack()
+    {
+        var help = Open();
+        Assert.Equal("1", Page(help));
+        Assert.Equal("3", help.maxPageNumberImage.sprite.name);
+        Assert.False(help.arrow_Left.gameObject.activeSelf);
+
+        Press(help.arrow_Right, help);
+        Press(help.arrow_Right, help);
+        Assert.Equal("3", Page(help));
+        Assert.Equal(2 * 17.78f, help._transformCamera.localPosition.x, 3);
+        Assert.False(help.arrow_Right.gameObject.activeSelf);
+        Assert.True(help.arrow_Left.gameObject.activeSelf);
+
+        help.ScrollToNextPage();
+        StandIn.Step(20);
+        Assert.Equal("3", Page(help));
+
+        Press(help.arrow_Left, help);
+        Assert.Equal("2", Page(help));
+        Assert.Equal(17.78f, help._transformCamera.localPosition.x, 3);
+        Assert.True(help.arrow_Right.gameObject.activeSelf);
+
+        StandIn.PressKey(KeyCode.Z);
+        for (int i = 0; i < 300 && Active != nameof(SceneKind.Scene_01_Main); i++) StandIn.Step();
+        Assert.Equal(nameof(SceneKind.Scene_01_Main), Active);
+    }
+}

@@ -1,0 +1,132 @@
+using System;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class MainMenuTests : StandInFixture
+{
+    MainSceneManager menu;
+
+    // The program's own start: the intro (tutorial played, consent ticked when asked) up to the open menu.
+    public MainMenuTests()
+    {
+        PlayerPrefs.SetInt("PLAYEDTUTORIAL", 1);
+        Scenes.RegisterAll();
+        SceneManager.LoadScene(Scenes.Intro);
+        for (int i = 0; i < 3000 && SceneManager.GetActiveScene().name != nameof(SceneKind.Scene_01_Main); i++)
+        {
+            StandIn.Step();
+            var policy = PopUpManager.Instance?.popup_PrivacyPolicy;
+            if (policy != null && policy.IsVisible() && !policy.AreAllAgreed()) { policy.CheckBox_Terms(); policy.CheckBox_PrivacyPolicy(); }
+        }
+        StandIn.Step(90);
+        menu = MainSceneManager.Instance;
+        Assert.Equal(nameof(SceneKind.Scene_01_Main), SceneManager.GetActiveScene().name);
+    }
+
+    static string RunUntilSceneChanges()
+    {
+        for (int i = 0; i < 300 && SceneManager.GetActiveScene().name == nameof(SceneKind.Scene_01_Main); i++) StandIn.Step();
+        return SceneManager.GetActiveScene().name;
+    }
+
+    void CloseLaunchPopup()
+    {
+        if (PopUpManager.Instance.isPopup) PopUpManager.Instance.ButtonCancel();
+        StandIn.Step();
+    }
+
+    [Fact]
+    public void EachModeButtonLoadsItsSceneWithItsMode()
+    {
+        var expected = new[] {
+            (SceneKind.Scene_02_Game, GameMode.ClassicMode), (SceneKind.Scene_02_Game, GameMode.InfinityMode),
+            (SceneKind.Scene_03_StageSelect, GameMode.PracticeMode), (SceneKind.Scene_04_HowToPlay, GameMode.None) };
+        for (int key = 0; key < 4; key++)
+        {
+            if (key > 0) ReopenMenu();
+            CloseLaunchPopup();
+            GameManager.Instance.selectedMode = GameMode.TutorialMode;
+            menu.OnMainButtonPressed(key);
+            Assert.Equal(expected[key].Item1.ToString(), RunUntilSceneChanges());
+            Assert.Equal(expected[key].Item2, GameManager.Instance.selectedMode);
+            if (key == 0) Assert.Equal(1, GameManager.Instance.startStage);
+        }
+    }
+
+    [Fact]
+    public void ClassicWithASavedStageAsksFirstAndLoadsTheSavedStage()
+    {
+        CloseLaunchPopup();
+        SaveData.SavedStage = 7;
+        menu.OnMainButtonPressed(0);
+        StandIn.Step(60);
+        Assert.True(menu.classicmodeStartPopup.gameObject.activeSelf);
+        Assert.Equal(nameof(SceneKind.Scene_01_Main), SceneManager.GetActiveScene().name);
+
+        menu.classicmodeStartPopup.Button_StartSaveStage();
+        Assert.Equal(nameof(SceneKind.Scene_02_Game), RunUntilSceneChanges());
+        Assert.Equal(GameMode.ClassicMode, GameManager.Instance.selectedMode);
+        Assert.Equal(7, GameManager.Instance.startStage);
+    }
+
+    void ReopenMenu()
+    {
+        ChangeSceneManager.Instance.LoadScene(SceneKind.Scene_01_Main);
+        StandIn.Step(90);
+        menu = MainSceneManager.Instance;
+    }
+
+    [Fact]
+    public void DailyRewardIsGivenOnceADay()
+    {
+        CloseLaunchPopup();
+        // Taken just before midnight: it is due again once the date has changed, as the menu opens.
+        SaveData.DailyRewardTime = DateTime.Now.Date.AddMinutes(-1);
+        int coins = SaveData.coin;
+        ReopenMenu();
+        Assert.True(PopUpManager.Instance.isPopup);
+        PopUpManager.Instance.ButtonOK();
+        Assert.Equal(coins + GameConfig.MaxSpeedLevel, SaveData.coin);
+
+        ReopenMenu();
+        CloseLaunchPopup();
+        Assert.False(menu.TryDailyReward());
+        Assert.Equal(coins + GameConfig.MaxSpeedLevel, SaveData.coin);
+    }
+
+    [Fact]
+    public void WatchVideoRewardsCoinsThenGreysItsButtonUntilTheCooldownEnds()
+    {
+        CloseLaunchPopup();
+        // The scene's watch-video button sends its message to the menu.
+        var button = menu._rightButtonsManager.button_WatchVideo;
+        button._target = menu.gameObject;
+        button.sendMessage = nameof(MainSceneManager.ShowRewardVideoPopup);
+        button.gameObject.AddComponent<BoxCollider>();
+        button._button.gameObject.AddComponent<Animator>();
+        Assert.False(button.isGray);
+
+        int coins = SaveData.coin;
+        StandIn.Tap(button.gameObject);
+        StandIn.Step(60);
+        Assert.True(PopUpManager.Instance.isPopup);
+        PopUpManager.Instance.ButtonOK();
+        StandIn.Step(60);
+        Assert.Equal(coins + 5, SaveData.coin);
+        Assert.True(SaveData.VideoWatchTime > DateTime.Now.AddMinutes(4));
+        Assert.True(button.isGray);
+
+        // A second tap during the cooldown is refused.
+        PopUpManager.Instance.ButtonOK();
+        StandIn.Step();
+        StandIn.Tap(button.gameObject);
+        StandIn.Step(60);
+        Assert.False(PopUpManager.Instance.isPopup);
+        Assert.Equal(coins + 5, SaveData.coin);
+
+        SaveData.VideoWatchTime = DateTime.Now.AddSeconds(-1);
+        StandIn.Step();
+        Assert.False(button.isGray);
+    }
+}

@@ -1,0 +1,134 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class OpenCharacterBoxTests : StandInFixture
+{
+    static string Active => SceneManager.GetActiveScene().name;
+
+    // The free character 0 and two to win.
+    static readonly int[] Numbers = { 0, 10, 20 };
+
+    // The program's own start up to the open menu with the given coins, then the menu's box button.
+    static OpenCharacterBoxSceneManager Open(int coins)
+    {
+        PlayerPrefs.SetInt("PLAYEDTUTORIAL", 1);
+        foreach (int number in Numbers)
+        {
+            var user = StandIn.CreatePrefab("User_" + number.ToString("00"));
+            var shadow = StandIn.CreatePrefab("Shadow");
+            shadow.transform.SetParent(user.transform);
+            var character = user.AddComponent<Character_Controller>();
+            character._characterNumber = number;
+            character._meshRenderer = user.AddComponent<SkinnedMeshRenderer>();
+            character._transform_Character = user.transform;
+            character._transform_Shadow = shadow.transform;
+            StandIn.RegisterPrefab("Prefabs/Users/" + user.name, user);
+        }
+        Scenes.RegisterAll();
+        StandIn.RegisterScene(nameof(SceneKind.Scene_06_OpenCharacterBox), TmpBox); // TEMP until the host builder has the buttons
+        SceneManager.LoadScene(Scenes.Intro);
+        for (int i = 0; i < 3000 && Active != nameof(SceneKind.Scene_01_Main); i++)
+        {
+            StandIn.Step();
+            var policy = PopUpManager.Instance?.popup_PrivacyPolicy;
+            if (policy != null && policy.IsVisible() && !policy.AreAllAgreed()) { policy.CheckBox_Terms(); policy.CheckBox_PrivacyPolicy(); }
+        }
+        StandIn.Step(90);
+        if (PopUpManager.Instance.isPopup) PopUpManager.Instance.ButtonCancel();
+        SaveData.coin = coins;
+        MainSceneManager.Instance.GoOpenCharacterBoxScene();
+        for (int i = 0; i < 300 && Active != nameof(SceneKind.Scene_06_OpenCharacterBox); i++) StandIn.Step();
+        StandIn.Step(90);
+        return Object.FindObjectOfType<OpenCharacterBoxSceneManager>();
+    }
+
+    static void TmpBox()
+    {
+        var manager = new GameObject("OpenCharacterBoxSceneManager").AddComponent<OpenCharacterBoxSceneManager>();
+        ButtonController Button(string name, string message)
+        {
+            var go = new GameObject(name);
+            go.AddComponent<Animator>();
+            go.AddComponent<BoxCollider>();
+            var button = go.AddComponent<ButtonController>();
+            button._target = manager.gameObject;
+            button.sendMessage = message;
+            button._reset = true;
+            button._button = go.AddComponent<ButtonEffect>();
+            return button;
+        }
+        manager.button_OpenBox = Button("Button_OpenBox", "OpenBox");
+        manager.button_NewBox = Button("Button_NewBox", "SettingNewBox");
+        manager.button_Back = Button("Button_Back", "GotoMainScene");
+        var privacy = new GameObject("Popup_PrivacyPolicy").AddComponent<Popup_PrivacyPolicy>();
+        privacy.gameObject.SetActive(false);
+        new GameObject("PopUpManager").AddComponent<PopUpManager>().popup_PrivacyPolicy = privacy;
+        new GameObject("PlatformManager").AddComponent<PlatformManager>();
+    }
+
+    static void Tap(ButtonController button)
+    {
+        StandIn.Tap(button.gameObject);
+        StandIn.Step(40);
+    }
+
+    static int Owned()
+    {
+        int owned = 0;
+        foreach (int number in Numbers) if (SaveData.HasClearedStage(number)) owned++;
+        return owned;
+    }
+
+    static string RunUntilSceneChanges()
+    {
+        for (int i = 0; i < 300 && Active == nameof(SceneKind.Scene_06_OpenCharacterBox); i++) StandIn.Step();
+        return Active;
+    }
+
+    [Fact]
+    public void TwoBoxesSpendTheirCoinsAndTheNewCharacterCanBeSelected()
+    {
+        var box = Open(250);
+        Assert.False(box.button_OpenBox.isGray);
+
+        Tap(box.button_OpenBox);
+        Assert.Equal(150, SaveData.coin);
+        Assert.Equal(2, Owned());
+        // The box's animation reveals what came out.
+        box.ShowCharacter();
+        box.ShowCharacterEnd();
+        var won = box._transform_Parent_Character.GetChild(0).GetComponent<Character_Controller>()._characterNumber;
+        Assert.NotEqual(0, won);
+        Assert.True(SaveData.HasClearedStage(won));
+        Assert.True(box.object_New.activeSelf);
+
+        Tap(box.button_NewBox);
+        Assert.True(box.button_OpenBox.gameObject.activeSelf);
+        Tap(box.button_OpenBox);
+        Assert.Equal(50, SaveData.coin);
+        box.ShowCharacter();
+        box.ShowCharacterEnd();
+        won = box._transform_Parent_Character.GetChild(0).GetComponent<Character_Controller>()._characterNumber;
+
+        box.SelectCharacter();
+        Assert.Equal(nameof(SceneKind.Scene_01_Main), RunUntilSceneChanges());
+        Assert.Equal(won, SaveData.SelectedCharacter);
+    }
+
+    [Fact]
+    public void TooFewCoinsGreyTheBoxAndBackReturnsToTheMenu()
+    {
+        var box = Open(50);
+        Assert.True(box.button_OpenBox.isGray);
+        Assert.True(box.object_NotEnoughCoin.activeSelf);
+
+        Tap(box.button_OpenBox);
+        box.OpenBox();
+        Assert.Equal(50, SaveData.coin);
+        Assert.Equal(1, Owned());
+
+        box.GotoMainScene();
+        Assert.Equal(nameof(SceneKind.Scene_01_Main), RunUntilSceneChanges());
+    }
+}

@@ -298,7 +298,7 @@ public class OpenCharacterBoxSceneManager : MonoBehaviour
         {
             button_OpenBox.SetGray(true);
         }
-        button_OpenBox.gameObject.SetActive(false);
+        button_OpenBox.gameObject.SetActive(true);
         object_New.SetActive(false);
     }
 

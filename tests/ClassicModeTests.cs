@@ -95,8 +95,8 @@ public class ClassicModeTests : StandInFixture
 
         game.resultManager.DoBackButton();
         Run(() => SceneManager.GetActiveScene().name == nameof(SceneKind.Scene_01_Main), 300);
-        GameManager.Instance.startStage = 1;
-        SceneManager.LoadScene(nameof(SceneKind.Scene_02_Game));
+        UnityEngine.Object.FindObjectOfType<MainSceneManager>().SelectMainOption(0);
+        StandIn.Step(300); System.IO.File.WriteAllLines("/tmp/classic-log2.txt", StandIn.Logs); System.IO.File.WriteAllText("/tmp/classic-chr.txt", Transition_Controller.Instance.GetFillAmount() + " " + SceneManager.GetActiveScene().name);
         game = Run(() => GamePlayManager.Instance.State == GameState.Game_Play, 400);
         LoseAndGetResult(game);
         Assert.Equal(0, game.scoreManager.GetScore_1P);

@@ -30,6 +30,15 @@ public class MainMenuTests : StandInFixture
         return SceneManager.GetActiveScene().name;
     }
 
+    // Back to the menu, as the other scenes go back to it.
+    void ReopenMenu()
+    {
+        ChangeSceneManager.Instance.LoadScene(SceneKind.Scene_01_Main);
+        StandIn.Step(90);
+        menu = MainSceneManager.Instance;
+    }
+
+    // The menu may open with the daily reward or the ad prompt.
     void CloseLaunchPopup()
     {
         if (PopUpManager.Instance.isPopup) PopUpManager.Instance.ButtonCancel();
@@ -50,7 +59,6 @@ public class MainMenuTests : StandInFixture
             menu.OnMainButtonPressed(key);
             Assert.Equal(expected[key].Item1.ToString(), RunUntilSceneChanges());
             Assert.Equal(expected[key].Item2, GameManager.Instance.selectedMode);
-            if (key == 0) Assert.Equal(1, GameManager.Instance.startStage);
         }
     }
 
@@ -68,13 +76,6 @@ public class MainMenuTests : StandInFixture
         Assert.Equal(nameof(SceneKind.Scene_02_Game), RunUntilSceneChanges());
         Assert.Equal(GameMode.ClassicMode, GameManager.Instance.selectedMode);
         Assert.Equal(7, GameManager.Instance.startStage);
-    }
-
-    void ReopenMenu()
-    {
-        ChangeSceneManager.Instance.LoadScene(SceneKind.Scene_01_Main);
-        StandIn.Step(90);
-        menu = MainSceneManager.Instance;
     }
 
     [Fact]

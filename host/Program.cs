@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -12,10 +13,30 @@ int printed = 0;
 StandIn.Quiet = true;
 StandIn.Log += l => { if (!l.StartsWith("Error") || shown.Add(l)) { Console.WriteLine(l); printed++; } };
 
+// The game's achievements as set up on the Play Games console: the ids GpgsManager reports (LoadAchievements lists them, locked until reported).
+foreach (string id in ("ALL STAGE_1 STAGE_2 STAGE_3 LEVEL_1 LEVEL_2 LEVEL_3 LEVEL_4 SCORE_1 SCORE_2 SCORE_3 KILL_MOBS_1 KILL_MOBS_2 BOMB_1 BOMB_2 BOMB_3 "
+    + "CANDY_BOX_1 CANDY_BOX_2 CANDY_BOX_3 MAKE_EXTRA_1 MAKE_EXTRA_2 NORMAL_BOX_1 NORMAL_BOX_2 ALL_BOX_1 ALL_BOX_2 ICE_WALK_1 ICE_WALK_2 ICE_WALK_3 "
+    + "KILL_LADYBUG KILL_FIRE_ANT KILL_STAG_BEETLE KILL_FIREFLY STUN STEP_ON_BUGS WATER_BALLOON MUD_BALLOON EXTRA_BALLOON BEST_WAVE JELLY_BOX THREE_COMBO").Split(' '))
+    GooglePlayGames.PlayGamesPlatform.DefinedAchievements.Add("ACHIEVEMENT_ID_" + id);
+// The characters are content the first commit lacks: a blank body for each one the game names (0 the free one, then
+// those with a product key), so the box and the select screen have characters to give and show.
+CharacterNames.LoadCharacterKeys();
+foreach (int number in new[] { 0 }.Concat(CharacterNames.CharacterKeys.Keys))
+{
+    var user = StandIn.CreatePrefab("User_" + number.ToString("00"));
+    var shadow = StandIn.CreatePrefab("Shadow");
+    shadow.transform.SetParent(user.transform);
+    var character = user.AddComponent<Character_Controller>();
+    character._characterNumber = number;
+    character._meshRenderer = user.AddComponent<SkinnedMeshRenderer>();
+    character._transform_Character = user.transform;
+    character._transform_Shadow = shadow.transform;
+    StandIn.RegisterPrefab("Prefabs/Users/" + user.name, user);
+}
 Scenes.RegisterAll();
 SceneManager.LoadScene(Scenes.Intro);
 Settle();
-Console.WriteLine("commands: key KEY | tap NAME | call NAME METHOD [ARG] | frames N | quit");
+Console.WriteLine("commands: key KEY | tap NAME | call NAME METHOD [ARG] | swipe DX | frames N | quit");
 string line;
 while (!StandIn.QuitRequested && (line = Console.ReadLine()) != null)
 {
@@ -24,12 +45,19 @@ while (!StandIn.QuitRequested && (line = Console.ReadLine()) != null)
     if (w[0] == "quit") break;
     GameObject target = w.Length > 1 && (w[0] == "tap" || w[0] == "call") ? Find(w[1]) : null;
     if (target == null && (w[0] == "tap" || w[0] == "call")) { Console.WriteLine("no active object named " + (w.Length > 1 ? w[1] : "")); continue; }
-    bool isKey = Enum.TryParse(w.Length > 1 ? w[1] : "", true, out KeyCode key), isFrames = int.TryParse(w.Length > 1 ? w[1] : "", out int n);
-    if (!(w[0] == "key" && isKey || w[0] == "tap" || w[0] == "call" && w.Length > 2 || w[0] == "frames" && isFrames)) { Console.WriteLine("unknown command: " + line); continue; }
+    bool isKey = Enum.TryParse(w.Length > 1 ? w[1] : "", true, out KeyCode key), isNumber = int.TryParse(w.Length > 1 ? w[1] : "", out int n);
+    if (!(w[0] == "key" && isKey || w[0] == "tap" || w[0] == "call" && w.Length > 2 || (w[0] == "frames" || w[0] == "swipe") && isNumber)) { Console.WriteLine("unknown command: " + line); continue; }
     Console.WriteLine("> " + line);
     if (w[0] == "key") StandIn.PressKey(key);
     else if (w[0] == "tap") StandIn.Tap(target);
     else if (w[0] == "call") target.SendMessage(w[2], w.Length > 3 ? w[3] : null);
+    // A finger down at the screen's centre, moved DX pixels over 20 frames, then lifted.
+    else if (w[0] == "swipe")
+        for (int i = 0; i <= 21; i++)
+        {
+            StandIn.Touch(new Vector2(Screen.width / 2 + n * Math.Min(i, 20) / 20, Screen.height / 2), i == 0 ? TouchPhase.Began : i == 21 ? TouchPhase.Ended : TouchPhase.Moved);
+            StandIn.Step();
+        }
     if (w[0] == "frames") { StandIn.Step(n); Status(n); }
     else Settle();
 }
@@ -56,11 +84,11 @@ void Settle()
     Status(frames);
 }
 
-// What the command did: where the game is now, and the popup the screen would show (the consent form or the message panel).
+// What the command did: where the game is now, the coins saved, and the popup the screen would show (the consent form or the message panel).
 static void Status(int frames)
 {
     var pop = PopUpManager.Instance;
     string open = pop == null ? "" : (pop.popup_PrivacyPolicy && pop.popup_PrivacyPolicy.IsVisible() ? ", open: Popup_PrivacyPolicy" : "")
         + (pop.isPopup ? ", popup: " + pop.viewTextField.text : "");
-    Console.WriteLine($"[{SceneManager.GetActiveScene().name}: {frames} frames, {Time.time:0.0} s{open}]");
+    Console.WriteLine($"[{SceneManager.GetActiveScene().name}: {frames} frames, {Time.time:0.0} s, {SaveData.coin} coins{open}]");
 }

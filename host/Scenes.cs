@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.UI;
 
 // The scenes of the build: one builder a scene name, each making that scene's manager and what the scene's
 // code finds only by scene search or by name. Everything else is a blank scene object from the stand-in.
@@ -14,12 +15,34 @@ public static class Scenes
         StandIn.RegisterScene(nameof(SceneKind.Scene_01_Main), BuildMain);
         StandIn.RegisterScene(nameof(SceneKind.Scene_02_Game), BuildGame);
         StandIn.RegisterScene(nameof(SceneKind.Scene_03_StageSelect), () => { Add<StageSelectSceneManager>(); Common(); });
-        StandIn.RegisterScene(nameof(SceneKind.Scene_04_HowToPlay), () => { Add<HowToPlayManager>(); Common(); });
-        StandIn.RegisterScene(nameof(SceneKind.Scene_05_CharacterSelect), () => { Add<CharacterSelectSceneManager>(); Common(); });
-        StandIn.RegisterScene(nameof(SceneKind.Scene_06_OpenCharacterBox), () => { Add<OpenCharacterBoxSceneManager>(); Common(); });
+        StandIn.RegisterScene(nameof(SceneKind.Scene_04_HowToPlay), BuildHowToPlay);
+        StandIn.RegisterScene(nameof(SceneKind.Scene_05_CharacterSelect), BuildCharacterSelect);
+        StandIn.RegisterScene(nameof(SceneKind.Scene_06_OpenCharacterBox), BuildOpenCharacterBox);
     }
 
     static T Add<T>(string name = null) where T : Component => new GameObject(name ?? typeof(T).Name).AddComponent<T>();
+
+    // A pressable object as a scene authors it: a collider for the tap's raycast and the Animator its press plays on.
+    static GameObject Pressable(string name)
+    {
+        var go = new GameObject(name);
+        go.AddComponent<BoxCollider>();
+        go.AddComponent<Animator>();
+        return go;
+    }
+
+    // A raycast button of its own (the stand-in would share one blank button a scene): its ButtonEffect on the same
+    // object, sending message to target once pressed, ready again after.
+    static ButtonController Button(string name, GameObject target, string message)
+    {
+        var go = Pressable(name);
+        var button = go.AddComponent<ButtonController>();
+        button._button = go.AddComponent<ButtonEffect>();
+        button._target = target;
+        button.sendMessage = message;
+        button._reset = true;
+        return button;
+    }
 
     // Every scene holds its own popup panel and platform manager: the code finds them by scene search only.
     static void Common()
@@ -29,8 +52,8 @@ public static class Scenes
         privacy.gameObject.SetActive(false);
         Add<PopUpManager>().popup_PrivacyPolicy = privacy;
         Add<PlatformManager>();
-        // The raycast buttons play their press animation on an Animator of their own object.
-        Add<ButtonController>().gameObject.AddComponent<Animator>();
+        // Made first, so it is the one blank button the scene's other button fields share: with its press Animator and effect.
+        Button("ButtonController", null, "");
     }
 
     static void BuildIntro()
@@ -46,6 +69,9 @@ public static class Scenes
         // The wipe picks one of its sprites each time it shows: the scene hands it at least one.
         Add<Transition_Controller>().sprites_Transition = new[] { new Sprite { name = "Transition" } };
         Add<GooglePluginManager>();
+        // The digit sprites 0-9 (blank art) that GameResources.Initialize loads for page, score and cooldown numbers.
+        for (int i = 0; i <= 9; i++)
+            StandIn.RegisterPrefab("_Resources/Textures/UI/Numbers/number_white_120px_group/" + i, new Sprite { name = i.ToString() });
         // The sound table lists a clip for every sound the code plays (blank art here).
         var sounds = Add<SoundManager_Resource>();
         sounds.listBGMEnum = new List<List_BGM>((List_BGM[])Enum.GetValues(typeof(List_BGM)));
@@ -66,8 +92,33 @@ public static class Scenes
         play.transform.SetParent(camera.transform);
         camera.object_gamePlayManager = play.gameObject;
         camera.mapDataController = play.mapData_Controller = play.gameObject.AddComponent<MapData_Controller>();
-        Add<MainSceneManager>().prefab_mobPlayCamera = camera.gameObject;
+        var main = Add<MainSceneManager>();
+        main.prefab_mobPlayCamera = camera.gameObject;
         Common();
+        // The settings popup is authored hidden (the menu ignores Escape while it shows).
+        (main.settingPopup = Add<Setting_Controller>()).gameObject.SetActive(false);
+        // The four mode buttons, a group: each tap sends its index to the menu.
+        main.buttons = new MainMenuButton[4];
+        var groups = new ButtonController_Group[4];
+        string[] modes = { "Button_Classic", "Button_Infinity", "Button_Practice", "Button_HowToPlay" };
+        for (int i = 0; i < 4; i++)
+        {
+            var go = Pressable(modes[i]);
+            var mode = main.buttons[i] = go.AddComponent<MainMenuButton>();
+            mode._mainSceneManager = main;
+            mode._index = i;
+            mode._animator = go.GetComponent<Animator>();
+            var group = mode._buttonController = groups[i] = go.AddComponent<ButtonController_Group>();
+            group._target = go;
+            group.sendMessage = nameof(MainMenuButton.SendMessageToManager_Select);
+            group._reset = true;
+            group.groupButtons = groups;
+        }
+        // The watch-video button of the right-hand panel, with the two-digit minutes and seconds of its cooldown.
+        var right = main._rightButtonsManager = Add<MainRightButtonsManager>();
+        right.button_WatchVideo = Button("Button_WatchVideo", main.gameObject, nameof(MainSceneManager.ShowRewardVideoPopup));
+        right.image_CoolTime_Min_WatchVideo = new[] { Add<Image>("Min0"), Add<Image>("Min1") };
+        right.image_CoolTime_Sec_WatchVideo = new[] { Add<Image>("Sec0"), Add<Image>("Sec1") };
         // The title balloons show one at a time, two at least (the last two only when signed in).
         var balloons = Add<MainTextBalloonManager>();
         balloons._balloons = new GameObject[4];
@@ -87,5 +138,41 @@ public static class Scenes
         // The shaking camera is a Camera; the player icon is authored hidden until a player shows it.
         Add<CameraEffect_Controller>().gameObject.AddComponent<Camera>();
         Add<PlayerIcon_Controller>().gameObject.SetActive(false);
+    }
+
+    static void BuildHowToPlay()
+    {
+        // Three help pages the camera steps across; the two arrows are the pad's left and right.
+        var help = Add<HowToPlayManager>();
+        Common();
+        help._transformCamera = Add<Camera>("Main Camera").transform;
+        help.objects_Page = new[] { new GameObject("Page1"), new GameObject("Page2"), new GameObject("Page3") };
+        var pad = help.padScrollManager = Add<GamePadScrollManager>();
+        pad.objectLeft = (help.arrow_Left = Pressable("Arrow_Left").AddComponent<ButtonEffect>()).gameObject;
+        pad.objectRight = (help.arrow_Right = Pressable("Arrow_Right").AddComponent<ButtonEffect>()).gameObject;
+    }
+
+    static void BuildCharacterSelect()
+    {
+        // The strip of seven character slots, 400 apart around the centre; each slot moves by its own RectTransform.
+        var select = Add<CharacterSelectSceneManager>();
+        Common();
+        select.buttons_List = new CharacterListButton[7];
+        for (int i = 0; i < 7; i++)
+        {
+            var go = new GameObject("CharacterListButton" + i);
+            go.AddComponent<RectTransform>().localPosition = new Vector3((i - 3) * 400, 0, 0);
+            select.buttons_List[i] = go.AddComponent<CharacterListButton>();
+        }
+    }
+
+    static void BuildOpenCharacterBox()
+    {
+        // Its three buttons: open a box, get ready for another, back.
+        var box = Add<OpenCharacterBoxSceneManager>();
+        Common();
+        box.button_OpenBox = Button("Button_OpenBox", box.gameObject, nameof(OpenCharacterBoxSceneManager.OpenBox));
+        box.button_NewBox = Button("Button_NewBox", box.gameObject, nameof(OpenCharacterBoxSceneManager.SettingNewBox));
+        box.button_Back = Button("Button_Back", box.gameObject, nameof(OpenCharacterBoxSceneManager.GotoMainScene));
     }
 }

@@ -26,19 +26,8 @@ public class ClassicModeTests : StandInFixture
         Stages(ladybugs);
         StageBuilder.Resources();
         Scenes.RegisterAll();
-        StandIn.RegisterScene(nameof(SceneKind.Scene_02_Game), TmpGame); // TEMP: host builder lacks these
         SceneManager.LoadScene(nameof(SceneKind.Scene_02_Game));
         return Run(() => GamePlayManager.Instance.State == GameState.Game_Play, 400);
-    }
-
-    static void TmpGame()
-    {
-        typeof(Scenes).GetMethod("BuildGame", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, null);
-        var m = UnityEngine.Object.FindObjectOfType<MapData_Controller>();
-        m.meshRender_background = new GameObject("bg").AddComponent<MeshRenderer>();
-        m.meshRender_background.sharedMaterial = new Material();
-        m.material_Box = new Material(); m.material_GroundSkill = new Material(); m.material_GroundInside = new Material(); m.material_GroundInside_2 = new Material(); m.material_GroundOutside = new Material();
-        UnityEngine.Object.FindObjectOfType<GamePlaySceneResources>().textures_Extra = new[] { new Sprite(), new Sprite(), new Sprite(), new Sprite(), new Sprite() };
     }
 
     static GamePlayManager Run(Func<bool> until, int frames)
@@ -48,7 +37,7 @@ public class ClassicModeTests : StandInFixture
         return GamePlayManager.Instance;
     }
 
-    // Lives down to one; the mob that reaches the player takes it, the continue screen is closed, and
+    // Lives down to one; the mob that meets the player takes it, the continue screen is closed, and
     // the result screen counts up and stores the records.
     static GamePlayManager LoseAndGetResult(GamePlayManager game)
     {
@@ -69,6 +58,7 @@ public class ClassicModeTests : StandInFixture
         Run(() => game.State == GameState.Game_Clear, 600);
         Assert.Equal(100, game.scoreManager.GetScore_1P);
         Assert.Equal(0, game.scoreManager._mobCount);
+        Assert.Equal(1, SaveData.TrophyData.count_KillLadyBug);
 
         var score = game.scoreManager;
         Run(() => game.State == GameState.Game_Play, 600);
@@ -83,7 +73,8 @@ public class ClassicModeTests : StandInFixture
     {
         var game = Play(2, (3, 10));
         StandIn.PressKey(KeyCode.X);
-        var ladybug = game.mapData_Controller.mobs.Find(m => m.currentMapUnit.position.x == 2f);
+        // Once the ladybug two cells to the right is out of its hole, the player walks into it.
+        var ladybug = game.mapData_Controller.mobs.Find(m => m.currentMapUnit.position.z == 3f);
         Run(() => ladybug._state == MobState.Idle, 300);
         StandIn.HoldKey(KeyCode.RightArrow);
         LoseAndGetResult(game);
@@ -95,8 +86,8 @@ public class ClassicModeTests : StandInFixture
 
         game.resultManager.DoBackButton();
         Run(() => SceneManager.GetActiveScene().name == nameof(SceneKind.Scene_01_Main), 300);
+        StandIn.Step(120);
         UnityEngine.Object.FindObjectOfType<MainSceneManager>().SelectMainOption(0);
-        StandIn.Step(300); System.IO.File.WriteAllLines("/tmp/classic-log2.txt", StandIn.Logs); System.IO.File.WriteAllText("/tmp/classic-chr.txt", Transition_Controller.Instance.GetFillAmount() + " " + SceneManager.GetActiveScene().name);
         game = Run(() => GamePlayManager.Instance.State == GameState.Game_Play, 400);
         LoseAndGetResult(game);
         Assert.Equal(0, game.scoreManager.GetScore_1P);

@@ -106,8 +106,10 @@ public class InfinityModeTests : StandInFixture
                 held = key;
             }
             StandIn.Step();
+            if (i % 300 == 0) Console.WriteLine("DBG " + i + " " + held + " me " + me + " " + game.mapData_Controller.userCharacter._state + " mob " + mob?.currentMapUnit.position + " " + mob?._state + " n " + game.mapData_Controller.mobs.Count);
         }
         if (held != KeyCode.None) StandIn.ReleaseKey(held);
+        Console.WriteLine("DBG " + game.State + " " + game.scoreManager._life_1p);
         Run(() => game.State == GameState.Game_Continue || game.State == GameState.Game_Over, 4000);
         if (game.State == GameState.Game_Continue) game._continueManager_NotSave.Button_Close();
         Run(() => game.State == GameState.Game_Result, 300);

@@ -10,8 +10,6 @@ using UnityEngine;
 /// </summary>
 public static class StageBuilder
 {
-    public const int Rows = 12, Cols = 18;
-
     // What the intro leaves behind before it loads Scene_02_Game.
     public static GameManager Intro(GameMode mode, int startStage)
     {
@@ -80,7 +78,7 @@ public static class StageBuilder
         Pool(Prefab<ScorePointManager>(StringKeys.ScorePoint), 4);
         foreach (var key in new[] { "Effect_Dust", "Effect_Walk", "Effect_Walk_Fast", "Effect_MobDieBlood", "Effect_BoxBroken", "Effect_Angry" })
             Pool(Prefab<ParticleEffect_Controller>(key), 4);
-        foreach (var key in new[] { "Hole", "Effect_Revival", "Effect_User_Die_Circle", "Effect_Stun", "DieAni_Box_12", "DieAni_Box_7" })
+        foreach (var key in new[] { "Hole", "Effect_Revival", "Effect_User_Die_Circle", "Effect_Stun", "DieAni_Box_12", "DieAni_Box_7", "Effect_Eat", "Effect_EatCoin", "Effect_EatCoin_2" })
             Pool(Prefab<PoolObject_Controller>(key), 4);
         Pool(Prefab<DieAnimation_Controller>("DieAni_Mob_01"), 4);
         foreach (var key in new[] { "Effect_DestroyBalloon", "Effect_DigHole" })

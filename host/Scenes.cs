@@ -97,23 +97,6 @@ public static class Scenes
         Common();
         // The settings popup is authored hidden (the menu ignores Escape while it shows).
         (main.settingPopup = Add<Setting_Controller>()).gameObject.SetActive(false);
-        // The four mode buttons, a group: each tap sends its index to the menu.
-        main.buttons = new MainMenuButton[4];
-        var groups = new ButtonController_Group[4];
-        string[] modes = { "Button_Classic", "Button_Infinity", "Button_Practice", "Button_HowToPlay" };
-        for (int i = 0; i < 4; i++)
-        {
-            var go = Pressable(modes[i]);
-            var mode = main.buttons[i] = go.AddComponent<MainMenuButton>();
-            mode._mainSceneManager = main;
-            mode._index = i;
-            mode._animator = go.GetComponent<Animator>();
-            var group = mode._buttonController = groups[i] = go.AddComponent<ButtonController_Group>();
-            group._target = go;
-            group.sendMessage = nameof(MainMenuButton.SendMessageToManager_Select);
-            group._reset = true;
-            group.groupButtons = groups;
-        }
         // The watch-video button of the right-hand panel, with the two-digit minutes and seconds of its cooldown.
         var right = main._rightButtonsManager = Add<MainRightButtonsManager>();
         right.button_WatchVideo = Button("Button_WatchVideo", main.gameObject, nameof(MainSceneManager.ShowRewardVideoPopup));

@@ -30,6 +30,7 @@ public class ButtonController_Group : MonoBehaviour
 		isButtoned = false;
 		isSendMessage = false;
 		passTime = 0;
+		touch.phase = TouchPhase.Canceled;
 
 		if (_camera == null)
 		{
@@ -175,8 +176,11 @@ public class ButtonController_Group : MonoBehaviour
 		}
 		else if (touch.phase != TouchPhase.Canceled)
 		{
+			for (int i = 0; i < Input.touchCount; ++i)
+				if (Input.GetTouch(i).fingerId == touch.fingerId) touch = Input.GetTouch(i);
 			if (touch.phase == TouchPhase.Ended)
 			{
+				touch.phase = TouchPhase.Canceled;
 				ray = _camera.ScreenPointToRay(touch.position);
 				if (Physics.Raycast(ray, out hit))
 				{

@@ -146,10 +146,10 @@ public class CharacterSelectSceneManager : MonoBehaviour
 	{
 		if(pressedButton == false)
 		{
-			pressedButton = true;
 			// Only characters the player already owns can be chosen.
 			if(SaveData.HasClearedStage(selectCharacter) == true)
 			{
+				pressedButton = true;
 				AnimationCharacter();
 				SaveData.SelectedCharacter = selectCharacter;
 				SaveData.SavePrefs();

@@ -432,7 +432,7 @@ public class Item_Controller : MonoBehaviour {
 				ShowScorePoint(index);
 				SoundManager.Instance.Vibrate();
 
-				// Mission stars go only to player 1.
+				// Stun uses are counted only for player 1.
 				if(index == 1) {
 					SaveData.AddStunUses(1);
 				}

@@ -27,7 +27,6 @@ public class CharacterSelectTests : StandInFixture
             StandIn.RegisterPrefab("Prefabs/Users/" + user.name, user);
         }
         Scenes.RegisterAll();
-        StandIn.RegisterScene(nameof(SceneKind.Scene_05_CharacterSelect), TmpSelect); // TEMP until the host builder lays out the strip
         // The managers the intro scene holds and keeps across loads.
         StandIn.RegisterScene("Kept", () =>
         {
@@ -52,22 +51,6 @@ public class CharacterSelectTests : StandInFixture
         return CharacterSelectSceneManager.Instance;
     }
 
-    static void TmpSelect()
-    {
-        var manager = new GameObject("CharacterSelectSceneManager").AddComponent<CharacterSelectSceneManager>();
-        manager.buttons_List = new CharacterListButton[7];
-        for (int i = 0; i < 7; i++)
-        {
-            var go = new GameObject("CharacterListButton" + i);
-            go.AddComponent<RectTransform>().localPosition = new Vector3((i - 3) * 400, 0, 0);
-            manager.buttons_List[i] = go.AddComponent<CharacterListButton>();
-        }
-        var privacy = new GameObject("Popup_PrivacyPolicy").AddComponent<Popup_PrivacyPolicy>();
-        privacy.gameObject.SetActive(false);
-        new GameObject("PopUpManager").AddComponent<PopUpManager>().popup_PrivacyPolicy = privacy;
-        new GameObject("PlatformManager").AddComponent<PlatformManager>();
-    }
-
     // A finger drags the strip one character to the left and lets go; the strip settles on the next one.
     static void NextCharacter()
     {
@@ -82,15 +65,29 @@ public class CharacterSelectTests : StandInFixture
 
     static string Scene => SceneManager.GetActiveScene().name;
 
-    [Theory, InlineData(true), InlineData(false)]
-    public void SelectTakesOnlyAnOwnedCharacterAndGoesBackToTheMenu(bool owned)
+    [Fact]
+    public void SelectingAnOwnedCharacterSavesTheChoiceAndGoesBackToTheMenu()
     {
-        var select = Open(true, owned ? new[] { 10 } : new int[0]);
+        var select = Open(true, 10);
         NextCharacter();
         select.SelectCharacter();
         StandIn.Step(120);
-        Assert.Equal(owned ? 10 : 0, SaveData.SelectedCharacter);
-        Assert.Equal(owned ? "Scene_01_Main" : "Scene_05_CharacterSelect", Scene);
+        Assert.Equal(10, SaveData.SelectedCharacter);
+        Assert.Equal("Scene_01_Main", Scene);
+    }
+
+    [Fact]
+    public void SelectingALockedCharacterChangesNothingAndLeavesTheButtonsWorking()
+    {
+        var select = Open(true);
+        NextCharacter();
+        select.SelectCharacter();
+        StandIn.Step(120);
+        Assert.Equal(0, SaveData.SelectedCharacter);
+        Assert.Equal("Scene_05_CharacterSelect", Scene);
+        select.GotoMainScene();
+        StandIn.Step(120);
+        Assert.Equal("Scene_01_Main", Scene);
     }
 
     [Fact]

@@ -10,10 +10,7 @@ public class HowToPlayTests : StandInFixture
     static HowToPlayManager Open()
     {
         PlayerPrefs.SetInt("PLAYEDTUTORIAL", 1);
-        for (int i = 0; i <= 9; i++)
-            StandIn.RegisterPrefab("_Resources/Textures/UI/Numbers/number_white_120px_group/" + i, new Sprite { name = i.ToString() });
         Scenes.RegisterAll();
-        StandIn.RegisterScene(nameof(SceneKind.Scene_04_HowToPlay), TmpHowToPlay); // TEMP
         SceneManager.LoadScene(Scenes.Intro);
         for (int i = 0; i < 3000 && Active != nameof(SceneKind.Scene_01_Main); i++)
         {
@@ -28,30 +25,6 @@ public class HowToPlayTests : StandInFixture
         for (int i = 0; i < 300 && Active != nameof(SceneKind.Scene_04_HowToPlay); i++) StandIn.Step();
         StandIn.Step(90);
         return Object.FindObjectOfType<HowToPlayManager>();
-    }
-
-    static void TmpHowToPlay()
-    {
-        var manager = new GameObject("HowToPlayManager").AddComponent<HowToPlayManager>();
-        manager._transformCamera = new GameObject("Main Camera").AddComponent<Camera>().transform;
-        manager.objects_Page = new[] { new GameObject("Page1"), new GameObject("Page2"), new GameObject("Page3") };
-        var pad = new GameObject("GamePadScrollManager").AddComponent<GamePadScrollManager>();
-        manager.padScrollManager = pad;
-        ButtonEffect Arrow(string name)
-        {
-            var go = new GameObject(name);
-            go.AddComponent<Animator>();
-            go.AddComponent<BoxCollider>();
-            return go.AddComponent<ButtonEffect>();
-        }
-        manager.arrow_Left = Arrow("Arrow_Left");
-        manager.arrow_Right = Arrow("Arrow_Right");
-        pad.objectLeft = manager.arrow_Left.gameObject;
-        pad.objectRight = manager.arrow_Right.gameObject;
-        var privacy = new GameObject("Popup_PrivacyPolicy").AddComponent<Popup_PrivacyPolicy>();
-        privacy.gameObject.SetActive(false);
-        new GameObject("PopUpManager").AddComponent<PopUpManager>().popup_PrivacyPolicy = privacy;
-        new GameObject("PlatformManager").AddComponent<PlatformManager>();
     }
 
     // A tap on an arrow as the pad reads it; the page scroll and the arrow's press animation run to their end.

@@ -31,6 +31,8 @@ public class InfinityModeTests : StandInFixture
         Assert.Equal(total, SaveData.BestScoreInfinity);
         Assert.Equal(2, SaveData.BestWaveInfinity);
 
+        game.resultManager.DoBackButton();
+        Run(() => SceneManager.GetActiveScene().name == nameof(SceneKind.Scene_01_Main), 300);
         game = Replay();
         Lose(game);
         Assert.True(game.scoreManager.GetScore_1P < total);
@@ -106,10 +108,10 @@ public class InfinityModeTests : StandInFixture
                 held = key;
             }
             StandIn.Step();
-            if (i % 300 == 0) Console.WriteLine("DBG " + i + " " + held + " me " + me + " " + game.mapData_Controller.userCharacter._state + " mob " + mob?.currentMapUnit.position + " " + mob?._state + " n " + game.mapData_Controller.mobs.Count);
+            if (i % 500 == 0) Console.WriteLine("DBG " + i + " " + held + " me " + me + " " + game.mapData_Controller.userCharacter.State + " mob " + mob?.currentMapUnit.position + " " + game.mapData_Controller.mobs.Count + " wave " + game.mobSpawnManager.waveCount + " " + game.mobSpawnManager.isStart + " " + game.scoreManager._mobCount + " alive " + (bool)game.mapData_Controller.userCharacter + (bool)game.mapData_Controller.userCharacter.gameObject + " lt " + typeof(Character_Controller).GetField("_liveTime", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public)?.GetValue(game.mapData_Controller.userCharacter) + " ud " + typeof(Character_Controller).GetField("padManager", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public)?.GetValue(game.mapData_Controller.userCharacter).GetHashCode() + " " + GameObject.Find("Pad").GetComponent<GamePadManager>().GetHashCode());
         }
         if (held != KeyCode.None) StandIn.ReleaseKey(held);
-        Console.WriteLine("DBG " + game.State + " " + game.scoreManager._life_1p);
+        Console.WriteLine("DBG " + game.State + " " + (GamePlayManager.Instance == game) + " " + SceneManager.GetActiveScene().name + " " + game.scoreManager._life_1p);
         Run(() => game.State == GameState.Game_Continue || game.State == GameState.Game_Over, 4000);
         if (game.State == GameState.Game_Continue) game._continueManager_NotSave.Button_Close();
         Run(() => game.State == GameState.Game_Result, 300);

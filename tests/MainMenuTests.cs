@@ -100,12 +100,7 @@ public class MainMenuTests : StandInFixture
     public void WatchVideoRewardsCoinsThenGreysItsButtonUntilTheCooldownEnds()
     {
         CloseLaunchPopup();
-        // The scene's watch-video button sends its message to the menu.
         var button = menu._rightButtonsManager.button_WatchVideo;
-        button._target = menu.gameObject;
-        button.sendMessage = nameof(MainSceneManager.ShowRewardVideoPopup);
-        button.gameObject.AddComponent<BoxCollider>();
-        button._button.gameObject.AddComponent<Animator>();
         Assert.False(button.isGray);
 
         int coins = SaveData.coin;

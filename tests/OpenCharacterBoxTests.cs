@@ -26,7 +26,6 @@ public class OpenCharacterBoxTests : StandInFixture
             StandIn.RegisterPrefab("Prefabs/Users/" + user.name, user);
         }
         Scenes.RegisterAll();
-        StandIn.RegisterScene(nameof(SceneKind.Scene_06_OpenCharacterBox), TmpBox); // TEMP until the host builder has the buttons
         SceneManager.LoadScene(Scenes.Intro);
         for (int i = 0; i < 3000 && Active != nameof(SceneKind.Scene_01_Main); i++)
         {
@@ -41,30 +40,6 @@ public class OpenCharacterBoxTests : StandInFixture
         for (int i = 0; i < 300 && Active != nameof(SceneKind.Scene_06_OpenCharacterBox); i++) StandIn.Step();
         StandIn.Step(90);
         return Object.FindObjectOfType<OpenCharacterBoxSceneManager>();
-    }
-
-    static void TmpBox()
-    {
-        var manager = new GameObject("OpenCharacterBoxSceneManager").AddComponent<OpenCharacterBoxSceneManager>();
-        ButtonController Button(string name, string message)
-        {
-            var go = new GameObject(name);
-            go.AddComponent<Animator>();
-            go.AddComponent<BoxCollider>();
-            var button = go.AddComponent<ButtonController>();
-            button._target = manager.gameObject;
-            button.sendMessage = message;
-            button._reset = true;
-            button._button = go.AddComponent<ButtonEffect>();
-            return button;
-        }
-        manager.button_OpenBox = Button("Button_OpenBox", "OpenBox");
-        manager.button_NewBox = Button("Button_NewBox", "SettingNewBox");
-        manager.button_Back = Button("Button_Back", "GotoMainScene");
-        var privacy = new GameObject("Popup_PrivacyPolicy").AddComponent<Popup_PrivacyPolicy>();
-        privacy.gameObject.SetActive(false);
-        new GameObject("PopUpManager").AddComponent<PopUpManager>().popup_PrivacyPolicy = privacy;
-        new GameObject("PlatformManager").AddComponent<PlatformManager>();
     }
 
     static void Tap(ButtonController button)

@@ -145,9 +145,9 @@ public class PauseContinueTests : StandInFixture
         Assert.True(SaveData.ReviewGameDone);
         PlayStage.Run(() => game.State == GameState.Game_Play && game._gameStage == 5, 900);
 
-        // At stage 10 a second prompt is due (one shown so far); after OK it stays away.
+        // A clear of stage 10 would bring the second prompt (one shown so far); after OK it stays away.
         game._gameStage = 10;
-        StandIn.PressKey(KeyCode.X);
+        game.SetGameState(GameState.Game_Clear);
         PlayStage.Run(() => game.State == GameState.Transition, 600);
         Assert.Equal(11, game._gameStage);
         Assert.False(game._reviewManager.gameObject.activeSelf);
@@ -163,6 +163,7 @@ public static class PlayStage
     public static GamePlayManager Play(GameMode mode, int stage, params (int row, int col)[] ladybugs)
     {
         StageBuilder.Intro(mode, stage);
+        Kept();
         var map = StageBuilder.Map("a_001_14");
         map.Unit(3, 8).userSpawn = 1;
         map.Unit(4, 8).mapBox = (int)BoxType.Box_Normal;
@@ -172,9 +173,22 @@ public static class PlayStage
         return Load(GameState.Game_Play);
     }
 
+    // What else the intro leaves: the sentences, the ad managers (initialised) and the network check.
+    public static void Kept()
+    {
+        LanguageManager.LoadResources();
+        var ads = new GameObject("AdsManager").AddComponent<AdsManager>();
+        ads._unityAdsManager = ads.gameObject.AddComponent<UnityAdsManager>();
+        ads._adColonyManager = ads.gameObject.AddComponent<AdColonyManager>();
+        ads.Initialize();
+        UnityEngine.Object.DontDestroyOnLoad(new GameObject("GooglePluginManager").AddComponent<GooglePluginManager>().gameObject);
+    }
+
     public static GamePlayManager Load(GameState until)
     {
         StageBuilder.Resources();
+        foreach (var type in new[] { MobAttackType.PushBox, MobAttackType.Shoot, MobAttackType.MoveAndPushBox })
+            StageBuilder.Mob(type, 100, 2f); // the later stages hold these in reserve
         Scenes.RegisterAll();
         StandIn.RegisterScene(nameof(SceneKind.Scene_02_Game), Game);
         SceneManager.LoadScene(nameof(SceneKind.Scene_02_Game));
@@ -182,9 +196,13 @@ public static class PlayStage
     }
 
     // The host's play scene plus what it lacks: the map's materials and the authored-hidden panels (pause with
-    // its menu, the two continue screens with their own buttons, the review prompt).
+    // its menu, the two continue screens with their own buttons, the review prompt) and the play UI's own wipe.
     static void Game()
     {
+        var wipe = new GameObject("TransitionImage_GamePlayManager").AddComponent<Transition_Controller>();
+        wipe.ui_TransitionImage = wipe.gameObject.AddComponent<UnityEngine.UI.Image>();
+        wipe.sprites_Transition = new[] { new Sprite() };
+        new GameObject("PlaySceneUIManager").AddComponent<PlaySceneUIManager>().transition_GamePlayManager = wipe;
         typeof(Scenes).GetMethod("BuildGame", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, null);
         var m = UnityEngine.Object.FindObjectOfType<MapData_Controller>();
         m.meshRender_background = new GameObject("bg").AddComponent<MeshRenderer>();
@@ -213,6 +231,7 @@ public static class PlayStage
             button.gameObject.AddComponent<Animator>();
             button.gameObject.AddComponent<BoxCollider>();
             button._target = panel.gameObject;
+            button._button = null;
             button.sendMessage = message;
         }
         if (!save) UnityEngine.Object.DestroyImmediate(panel.btn_Save.gameObject);
@@ -246,7 +265,7 @@ public static class PlayStage
     public static GamePlayManager Run(Func<bool> until, int frames)
     {
         for (int i = 0; i < frames && !until(); i++) StandIn.Step();
-        Assert.True(until());
+        Assert.True(until(), string.Join("\n", StandIn.Logs.GetRange(Math.Max(0, StandIn.Logs.Count - 15), Math.Min(15, StandIn.Logs.Count))));
         return GamePlayManager.Instance;
     }
 }

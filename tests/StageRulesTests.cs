@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -30,8 +29,6 @@ public class StageRulesTests : StandInFixture
         return GamePlayManager.Instance;
     }
 
-    static void Dump(string name) => System.IO.File.WriteAllLines("/tmp/stagerules/" + name + ".txt", StandIn.Logs);
-
     static MapSaveUnit At(int row, int col) => MapData_Controller.Instance.mapSaveUnitRows[row].mapSaveUnits[col];
     static Character_Controller Player => MapData_Controller.Instance.userCharacter;
     static Mob_Controller MobAt(int row, int col) => MapData_Controller.Instance.FindMobAt(At(row, col));
@@ -41,7 +38,7 @@ public class StageRulesTests : StandInFixture
     {
         map.Unit(row, col).mobSpawn = (int)MobAttackType.Normal;
         foreach (var (r, c) in new[] { (row - 1, col), (row + 1, col), (row, col - 1), (row, col + 1) })
-            if (map.Unit(r, c).mobSpawn == 0) map.Unit(r, c).ground = 1;
+            if (map.Unit(r, c).mobSpawn == 0 && map.Unit(r, c).userSpawn == 0) map.Unit(r, c).ground = 1;
     }
 
     // The player walks one cell with an arrow key held until it gets there.
@@ -51,6 +48,27 @@ public class StageRulesTests : StandInFixture
         Run(() => Player.currentMapUnit == At(row, col) && Player.State == CharacterState.idle, 120);
         StandIn.ReleaseKey(key);
         StandIn.Step();
+    }
+
+    // An item dropped on a cell, as a broken item box drops it.
+    static void Item(string key, int row, int col)
+    {
+        var item = GameResources.SpawnFromPool(key).GetComponent<Item_Controller>();
+        item.transform.position = At(row, col).position + new Vector3(-0.5f, -0.5f, -0.5f);
+        item.Initialize(At(row, col));
+        MapData_Controller.Instance.items.Add(item);
+    }
+
+    // A balloon that floats onto the player's cell, launched as Spawn_Controller launches them.
+    static void Balloon(string key, ItemType type)
+    {
+        var unit = Player.currentMapUnit;
+        var balloon = GameResources.SpawnFromPool(key).GetComponent<MoveItem_Controller>();
+        balloon.Initialize(unit, Direction.Right, unit.position + new Vector3(-1, 1, 0));
+        balloon._type = type;
+        if (type <= ItemType.Item_Extra_A) balloon.RefreshSprite();
+        MapData_Controller.Instance.items.Add(balloon);
+        StandIn.Step(40);
     }
 
     [Fact]
@@ -88,7 +106,6 @@ public class StageRulesTests : StandInFixture
         });
         StandIn.PressKey(KeyCode.X);
         StandIn.Step(30);
-        Dump("bomb");
         Assert.NotNull(MobAt(6, 10));
         Assert.Equal((int)BoxType.Box_Bomb, At(4, 8).mapBox);
         StandIn.Step(40);
@@ -107,6 +124,152 @@ public class StageRulesTests : StandInFixture
         Assert.True(game.isPartyTime);
     }
 
+    [Fact]
+    public void EachItemGivesItsEffectToThePlayerWhoTakesIt()
+    {
+        var game = Play(map =>
+        {
+            map.Unit(4, 9).mapBox = (int)BoxType.Box_Normal;
+            map.Unit(5, 9).mapBox = (int)BoxType.Box_Normal;
+            map.Unit(7, 11).mobSpawn = (int)MobAttackType.Normal;
+        });
+        Item("Item_Power", 3, 9);
+        Item("Item_Stun", 3, 10);
+        Item("Item_Honey", 3, 11);
+        Item("Item_BonusMaker", 3, 12);
+        var mob = MapData_Controller.Instance.mobs[0];
+
+        // Power: a push on a blocked box carries on into the box in front of it.
+        Walk(KeyCode.RightArrow, 3, 9);
+        StandIn.HoldKey(KeyCode.DownArrow);
+        StandIn.Step(2);
+        StandIn.ReleaseKey(KeyCode.DownArrow);
+        StandIn.PressKey(KeyCode.X);
+        StandIn.Step(60);
+        Assert.Equal(0, At(4, 9).mapBox);
+        Assert.Equal((int)BoxType.Box_Normal, At(11, 9).mapBox);
+
+        // Stun: every mob stunned; the use counted.
+        Walk(KeyCode.RightArrow, 3, 10);
+        Assert.Equal(MobCondition.Stun, mob.CurrentCondition);
+        Assert.Equal(1, SaveData.TrophyData.count_UseStun);
+
+        // Honey: laid where it was taken, and the mob heads for it.
+        Walk(KeyCode.RightArrow, 3, 11);
+        var honey = Assert.Single(MapData_Controller.Instance.groundHoneys);
+        Assert.Same(At(3, 11), honey.currentMap);
+
+        // BonusMaker: bonus time, with a bonus item on every free cell.
+        Walk(KeyCode.RightArrow, 3, 12);
+        Assert.True(game.isBonusTime);
+        Assert.Equal((int)ItemType.Item_Bonus, At(0, 0).itemOn);
+        Assert.Equal((int)ItemType.Item_Bonus, At(11, 17).itemOn);
+        Assert.Equal(4 * 100, game.scoreManager.GetScore_1P);
+
+        Run(() => At(3, 11).mobOn > 0, 600);
+        Assert.NotEqual(MobCondition.Stun, mob.CurrentCondition);
+    }
+
+    [Fact]
+    public void TheFiveLettersGiveALife()
+    {
+        var game = Play(map => Pen(map, 8, 3));
+        foreach (var letter in new[] { ItemType.Item_Extra_E, ItemType.Item_Extra_X, ItemType.Item_Extra_T, ItemType.Item_Extra_R, ItemType.Item_Extra_E })
+            Balloon("Extra_Balloon", letter);
+        Assert.Equal(3, game.scoreManager._life_1p);
+        Balloon("Extra_Balloon", ItemType.Item_Extra_A);
+        Assert.Equal(4, game.scoreManager._life_1p);
+        Assert.DoesNotContain(true, game.scoreManager._extra_1p.Values);
+        Assert.Equal(6, SaveData.TrophyData.count_EatEXTRABalloon);
+        Assert.Equal(1, SaveData.TrophyData.count_MakeEXTRA);
+    }
+
+    [Fact]
+    public void AWaterBalloonLeavesAnObstacleAroundWhereItBurst()
+    {
+        Play(map => Pen(map, 8, 3));
+        Balloon("Item_Balloon_Water", ItemType.Item_Balloon_Water);
+        for (int r = 2; r <= 4; r++)
+            for (int c = 7; c <= 9; c++)
+                Assert.Equal(1, At(r, c).obstacle);
+        Assert.Equal(0, At(5, 8).obstacle);
+        Assert.Equal(1, SaveData.TrophyData.count_UseWaterBalloon);
+        StandIn.Step(600);
+        Assert.Equal(0, At(3, 8).obstacle);
+        Assert.Empty(MapData_Controller.Instance.obstacles);
+    }
+
+    [Fact]
+    public void ThePathFinderStepsAroundABoxAndFindsNoneWhenWalledIn()
+    {
+        Play(map =>
+        {
+            map.Unit(6, 5).mapBox = (int)BoxType.Box_Normal;
+            foreach (var (r, c) in new[] { (8, 14), (10, 14), (9, 13), (9, 15) }) map.Unit(r, c).mapBox = (int)BoxType.Box_Normal;
+            Pen(map, 1, 1);
+        });
+        var finder = new PathFinder();
+        var first = finder.FindPath(At(6, 4), At(6, 7), Direction.None);
+        Assert.True(first == Direction.Up || first == Direction.Down);
+        int steps = 0;
+        for (var unit = At(6, 4); unit != At(6, 7) && steps < 20; steps++)
+            unit = CharacterUnlockRules.GetNeighborUnit(unit, finder.FindPath(unit, At(6, 7), Direction.None));
+        Assert.Equal(5, steps);
+        Assert.Equal(Direction.None, finder.FindPath(At(9, 14), At(3, 8), Direction.None));
+    }
+
+    [Fact]
+    public void AMobTouchCostsALifeThePlayerComesBackAndTheLastLifeIsTheEnd()
+    {
+        // The player and a ladybug shut in two cells side by side.
+        var game = Play(map => { Pen(map, 3, 9); foreach (var (r, c) in new[] { (2, 8), (4, 8), (3, 7) }) map.Unit(r, c).ground = 1; });
+        var mob = MapData_Controller.Instance.mobs[0];
+        Run(() => mob.IsDigging && mob._state != MobState.ComeOut, 120); // out of its hole (walking onto a rising mob sends it back)
+        StandIn.HoldKey(KeyCode.RightArrow);
+        Run(() => Player.State == CharacterState.Damage, 300);
+        StandIn.ReleaseKey(KeyCode.RightArrow);
+        Assert.Equal(3, game.scoreManager._life_1p);
+        Run(() => Player.State == CharacterState.idle, 300);
+        Assert.Equal(2, game.scoreManager._life_1p);
+        Assert.Same(At(3, 8), Player.currentMapUnit);
+        Assert.True(Player.isInvincible);
+
+        // The test setting keeps the player alive on the mob's cell.
+        GameManager.Instance.test_NoDie = true;
+        Run(() => !Player.isInvincible, 300);
+        StandIn.HoldKey(KeyCode.RightArrow);
+        Run(() => Player.currentMapUnit.mobOn > 0, 120);
+        StandIn.ReleaseKey(KeyCode.RightArrow);
+        StandIn.Step(30);
+        Assert.NotEqual(CharacterState.Damage, Player.State);
+        Assert.Equal(2, game.scoreManager._life_1p);
+
+        GameManager.Instance.test_NoDie = false;
+        game.scoreManager._life_1p = 1;
+        Run(() => Player.State == CharacterState.Dead, 300);
+        Assert.Equal(0, game.scoreManager._life_1p);
+        Run(() => game.State == GameState.Game_Continue, 60);
+    }
+
+    [Fact]
+    public void BonusLivesComeAt10000PointsAndThenEvery40000()
+    {
+        var game = Play(map => Pen(map, 8, 3));
+        for (int c = 9; c <= 12; c++) Item("Item_Bonus", 3, c);
+        game.scoreManager.AddScore(1, 9950);
+        Walk(KeyCode.RightArrow, 3, 9);
+        Assert.Equal(4, game.scoreManager._life_1p);
+        Walk(KeyCode.RightArrow, 3, 10);
+        Assert.Equal(4, game.scoreManager._life_1p);
+        game.scoreManager.AddScore(1, 29800);
+        Walk(KeyCode.RightArrow, 3, 11);
+        Assert.Equal(40050, game.scoreManager.GetScore_1P);
+        Assert.Equal(5, game.scoreManager._life_1p);
+        game.scoreManager.AddScore(1, 39900);
+        Walk(KeyCode.RightArrow, 3, 12);
+        Assert.Equal(6, game.scoreManager._life_1p);
+    }
+
     // TEMP (as ClassicModeTests): the host's game scene lacks the map's materials, the letter sprites and
     // the text effects' Animator.
     static void GameScene()
@@ -118,6 +281,12 @@ public class StageRulesTests : StandInFixture
         m.material_Box = new Material(); m.material_GroundSkill = new Material(); m.material_GroundInside = new Material(); m.material_GroundInside_2 = new Material(); m.material_GroundOutside = new Material();
         UnityEngine.Object.FindObjectOfType<GamePlaySceneResources>().textures_Extra = new[] { new Sprite(), new Sprite(), new Sprite(), new Sprite(), new Sprite() };
         new GameObject("TextEffect").AddComponent<Animator>().gameObject.AddComponent<UI_TextEffect_Controller>();
+        new GameObject("Score_1P").AddComponent<ScoreUIManager>().ui_sprites_Extra = Array.ConvertAll(new int[5], i =>
+        {
+            var letter = new GameObject("Extra");
+            letter.AddComponent<RectTransform>();
+            return letter.AddComponent<UnityEngine.UI.Image>();
+        });
     }
 
     // Pooled prefabs beyond StageBuilder.Resources: bomb boxes, blocked ground, the items and what they spawn.

@@ -32,7 +32,7 @@ namespace UnityEngine
 
     public static class Physics
     {
-        // No geometry: every ray hits the collider of the object that the host or a test last tapped.
+        // No geometry: every ray hits the collider of the object that the host or a test last tapped, at the ray's point level with that object.
         public static bool Raycast(Ray ray, out RaycastHit hitInfo) => Raycast(ray, out hitInfo, float.PositiveInfinity);
 
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
@@ -43,7 +43,8 @@ namespace UnityEngine
             Collider c = go.GetComponentInChildren<Collider>();
             if (c == null) return false;
             hitInfo.collider = c;
-            hitInfo.point = go.transform.position;
+            Vector3 d = go.transform.position - ray.origin;
+            hitInfo.point = ray.origin + ray.direction * (d.x * ray.direction.x + d.y * ray.direction.y + d.z * ray.direction.z);
             return true;
         }
     }

@@ -1,0 +1,157 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class InputTests : StandInFixture
+{
+    // What the buttons sent, in order.
+    static readonly List<string> sent = new List<string>();
+
+    // A button's target: logs what it is sent; a group entry frees its group after firing, as the game's entries do.
+    class Receiver : MonoBehaviour
+    {
+        public int index;
+        void Pressed() => sent.Add(name);
+        void SelectButton() => sent.Add("select " + index);
+        void UnSelectButton() => sent.Add("unselect " + index);
+        void Pick() { sent.Add("pick " + index); GetComponent<ButtonController_Group>().ResetState(); }
+    }
+
+    // A scene with a camera, the popup manager, the sound manager and the buttons that build() makes.
+    static void Scene(System.Action build)
+    {
+        sent.Clear();
+        StandIn.RegisterScene("Input", () => { new GameObject("Camera").AddComponent<Camera>(); new GameObject("Popups").AddComponent<PopUpManager>(); new GameObject("Sound").AddComponent<SoundManager>(); build(); });
+        SceneManager.LoadScene("Input");
+        StandIn.Step();
+        var sound = Object.FindObjectOfType<SoundManager>();
+        sound.Init(1f, 1f);
+        sound.list_Effects = new Dictionary<List_EffectSound, AudioClip>();
+    }
+
+    static T Button<T>(string name) where T : Component
+    {
+        var go = new GameObject(name);
+        go.AddComponent<BoxCollider>();
+        go.AddComponent<Animator>();
+        return go.AddComponent<T>();
+    }
+
+    static ButtonController Button(string name, bool popup = false)
+    {
+        var b = Button<ButtonController>(name);
+        b._target = b.gameObject;
+        b._button = b.gameObject.AddComponent<ButtonEffect>();
+        b.gameObject.AddComponent<Receiver>();
+        b.sendMessage = "Pressed";
+        b._isPopupButton = popup;
+        return b;
+    }
+
+    [Fact]
+    public void ATapSendsOnceAfterHalfASecondAndNotWhileAPopupIsOpenUnlessAPopupButton()
+    {
+        ButtonController ok = null, popup = null;
+        Scene(() => { ok = Button("ok"); popup = Button("popup", true); });
+        StandIn.Tap(ok.gameObject);
+        StandIn.Step(25);
+        Assert.Empty(sent);
+        StandIn.Step(10);
+        Assert.Equal(new[] { "ok" }, sent);
+        StandIn.Tap(ok.gameObject);
+        StandIn.Step(60);
+        Assert.Equal(new[] { "ok" }, sent);
+
+        ok.ResetState();
+        PopUpManager.Instance.ShowPopup("open");
+        StandIn.Tap(ok.gameObject);
+        StandIn.Step(60);
+        StandIn.Tap(popup.gameObject);
+        StandIn.Step(60);
+        Assert.Equal(new[] { "ok", "popup" }, sent);
+    }
+
+    [Fact]
+    public void AReleaseOffTheButtonCancelsIt()
+    {
+        ButtonController ok = null, other = null;
+        Scene(() => { ok = Button("ok"); other = Button("other"); });
+        StandIn.Mouse(Vector2.zero, true, ok.gameObject);
+        StandIn.Step();
+        StandIn.Mouse(Vector2.zero, false, other.gameObject);
+        StandIn.Step(60);
+        Assert.Empty(sent);
+        Assert.False(ok.IsSelecting);
+    }
+
+    // Three entries; a press on one while another is firing is refused; each sends its index, by mouse and by touch.
+    [Fact]
+    public void AGroupKeepsOneButtonSelectedAndSendsItsIndex()
+    {
+        var group = new ButtonController_Group[3];
+        Scene(() =>
+        {
+            for (int i = 0; i < 3; i++)
+            {
+                group[i] = Button<ButtonController_Group>("entry" + i);
+                group[i].gameObject.AddComponent<Receiver>().index = i;
+                group[i]._target = group[i].gameObject;
+                group[i].sendMessage = "Pick";
+                group[i].groupButtons = group;
+            }
+        });
+        StandIn.Tap(group[1].gameObject);
+        StandIn.Step(3);
+        StandIn.Tap(group[2].gameObject);
+        StandIn.Step(60);
+        Assert.Equal(new[] { "select 1", "pick 1" }, sent);
+
+        sent.Clear();
+        StandIn.Touch(Vector2.zero, TouchPhase.Began, group[2].gameObject);
+        StandIn.Step();
+        StandIn.Touch(Vector2.zero, TouchPhase.Ended);
+        StandIn.Step(60);
+        Assert.Equal(new[] { "select 2", "pick 2" }, sent);
+    }
+
+    // Classic stage 1 with the player at row 3 of the middle column, a box below it and a ladybug far off; the camera
+    // looks down with the pad's centre (world origin) at screen x 280, and the pad's collider is in the scene.
+    // X pushes the box first (the player faces down), then the pad steers.
+    [Fact]
+    public void APadTouchRightOfItsCentreMovesThePlayerRightNotInTheDeadZoneAndXPushesTheBox()
+    {
+        StageBuilder.Intro(GameMode.ClassicMode, 1);
+        var map = StageBuilder.Map("a_001_14");
+        map.Unit(3, 8).userSpawn = 1;
+        map.Unit(4, 8).mapBox = (int)BoxType.Box_Normal;
+        map.Unit(11, 1).mobSpawn = (int)MobAttackType.Normal;
+        StageBuilder.Resources();
+        Scenes.RegisterAll();
+        SceneManager.LoadScene(nameof(SceneKind.Scene_02_Game));
+        for (int i = 0; i < 400 && GamePlayManager.Instance?.State != GameState.Game_Play; i++) StandIn.Step();
+        var game = GamePlayManager.Instance;
+        var box = game.mapData_Controller.boxes[0];
+        var boxUnit = box.currentMapUnit;
+        StandIn.PressKey(KeyCode.X);
+        StandIn.Step(60);
+        Assert.NotSame(boxUnit, box.currentMapUnit);
+
+        var pad = GameObject.Find("Pad").GetComponent<GamePadManager>();
+        pad._camera.transform.position = new Vector3(5f, 10f, 0f);
+        pad._camera.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
+        game.object_Pause.SetActive(false); // the pause screen is authored hidden
+        var padCollider = new GameObject("PadTouchCollider");
+        padCollider.AddComponent<BoxCollider>();
+        var player = game.mapData_Controller.userCharacter;
+        float x = player.transform.position.x;
+        StandIn.Touch(new Vector2(290f, 360f), TouchPhase.Began, padCollider);
+        StandIn.Step(30);
+        Assert.Equal(Direction.None, pad._touchDirection);
+        Assert.Equal(x, player.transform.position.x);
+        StandIn.Touch(new Vector2(400f, 360f), TouchPhase.Moved);
+        StandIn.Step(30);
+        Assert.Equal(Direction.Right, pad._touchDirection);
+        Assert.True(player.transform.position.x > x);
+    }
+}

@@ -38,6 +38,7 @@ public class InputTests : StandInFixture
         return go.AddComponent<T>();
     }
 
+    // A raycast button whose press animation (ButtonEffect) sits on its own object, as the scenes wire it.
     static ButtonController Button(string name, bool popup = false)
     {
         var b = Button<ButtonController>(name);

@@ -14,7 +14,7 @@ public static class Scenes
         StandIn.RegisterScene(Intro, BuildIntro);
         StandIn.RegisterScene(nameof(SceneKind.Scene_01_Main), BuildMain);
         StandIn.RegisterScene(nameof(SceneKind.Scene_02_Game), BuildGame);
-        StandIn.RegisterScene(nameof(SceneKind.Scene_03_StageSelect), () => { Add<StageSelectSceneManager>(); Common(); });
+        StandIn.RegisterScene(nameof(SceneKind.Scene_03_StageSelect), BuildStageSelect);
         StandIn.RegisterScene(nameof(SceneKind.Scene_04_HowToPlay), BuildHowToPlay);
         StandIn.RegisterScene(nameof(SceneKind.Scene_05_CharacterSelect), BuildCharacterSelect);
         StandIn.RegisterScene(nameof(SceneKind.Scene_06_OpenCharacterBox), BuildOpenCharacterBox);
@@ -112,15 +112,68 @@ public static class Scenes
     static void BuildGame()
     {
         // The play scene's manager runs the game itself (the menu's background copy does not).
-        Add<GamePlayManager>().isGamePlayScene = true;
+        var game = Add<GamePlayManager>();
+        game.isGamePlayScene = true;
         Common();
         Add<GamePadManager>("Pad");
         new GameObject("CoinEffect_Parent");
-        Add<MapData_Controller>().isGamePlayScene = true;
-        Add<GamePlaySceneResources>();
+        var map = Add<MapData_Controller>();
+        map.isGamePlayScene = true;
+        // The map tints its background and swaps the textures of the box and ground materials it holds.
+        map.meshRender_background = Add<MeshRenderer>("Background");
+        map.meshRender_background.sharedMaterial = new Material();
+        map.material_Box = new Material();
+        map.material_GroundSkill = new Material();
+        map.material_GroundInside = new Material();
+        map.material_GroundInside_2 = new Material();
+        map.material_GroundOutside = new Material();
+        // The letter balloons pick their sprite from the five letters.
+        Add<GamePlaySceneResources>().textures_Extra = Array.ConvertAll(new int[5], i => new Sprite { name = "Extra" + i });
         // The shaking camera is a Camera; the player icon is authored hidden until a player shows it.
         Add<CameraEffect_Controller>().gameObject.AddComponent<Camera>();
         Add<PlayerIcon_Controller>().gameObject.SetActive(false);
+        // The combo and hurry-up text plays on its own Animator.
+        Add<UI_TextEffect_Controller>("TextEffect").gameObject.AddComponent<Animator>();
+        // The score panel lights up the five letters, each an Image scaled by its RectTransform.
+        Add<ScoreUIManager>("Score_1P").ui_sprites_Extra = Array.ConvertAll(new int[5], i =>
+        {
+            var letter = new GameObject("Extra" + i);
+            letter.AddComponent<RectTransform>();
+            return letter.AddComponent<Image>();
+        });
+        // The play UI has its own wipe (not the one the intro keeps), which shows one of its sprites.
+        var wipe = Add<Transition_Controller>("TransitionImage_GamePlayManager");
+        wipe.ui_TransitionImage = wipe.gameObject.AddComponent<Image>();
+        wipe.sprites_Transition = new[] { new Sprite { name = "Transition" } };
+        Add<PlaySceneUIManager>().transition_GamePlayManager = wipe;
+        // The pause menu, the two continue offers (only classic's can save) and the review prompt are authored
+        // hidden; each continue offer has its own buttons.
+        game.object_Pause = Hidden<PauseUIManager>("Pause").gameObject;
+        game._continueManager_Classic = Continue("Continue_Classic", true);
+        game._continueManager_NotSave = Continue("Continue", false);
+        game._reviewManager = Hidden<ReviewUIManager>("Review");
+        // The balloons come from three spawners of their own: letters, water or mud, coins.
+        game.extraSpawn_controller = Add<Spawn_Controller>("ExtraSpawn");
+        (game.itemSpawn_controller = Add<Spawn_Controller>("ItemSpawn")).spawnType = SpawnItemType.SpawnItemBalloon;
+        (game.coinSpawn_controller = Add<Spawn_Controller>("CoinSpawn")).spawnType = SpawnItemType.SpawnCoinBalloon;
+    }
+
+    static T Hidden<T>(string name) where T : Component
+    {
+        var c = Add<T>(name);
+        c.gameObject.SetActive(false);
+        return c;
+    }
+
+    static ContinueUIManager Continue(string name, bool save)
+    {
+        var panel = Hidden<ContinueUIManager>(name);
+        panel.btn_Video = Button(name + "_Video", panel.gameObject, nameof(ContinueUIManager.Button_Video));
+        panel.btn_Coin = Button(name + "_Coin", panel.gameObject, nameof(ContinueUIManager.Button_Coin));
+        panel.btn_Save = Button(name + "_Save", panel.gameObject, nameof(ContinueUIManager.Button_Save));
+        // Without a save button the field reads as missing: a destroyed one, as a left-empty field would get the scene's blank button.
+        if (!save) UnityEngine.Object.DestroyImmediate(panel.btn_Save.gameObject);
+        return panel;
     }
 
     static void BuildHowToPlay()
@@ -133,6 +186,38 @@ public static class Scenes
         var pad = help.padScrollManager = Add<GamePadScrollManager>();
         pad.objectLeft = (help.arrow_Left = Pressable("Arrow_Left").AddComponent<ButtonEffect>()).gameObject;
         pad.objectRight = (help.arrow_Right = Pressable("Arrow_Right").AddComponent<ButtonEffect>()).gameObject;
+    }
+
+    static void BuildStageSelect()
+    {
+        var select = Add<StageSelectSceneManager>();
+        Common();
+        // The row of five stage buttons that the scroll manager takes from its children; each shows its stage with
+        // its own number digits, box effect and bobbing box (a child it looks up), which the stand-in would share.
+        var row = select.scrollManager = Add<StageSelectSceneScrollManager>();
+        for (int i = 0; i < 5; i++)
+        {
+            var button = new GameObject("StageButton" + i).AddComponent<StageButton>();
+            button.transform.SetParent(row.transform, false);
+            button.boxEffect = Part<EffectOnBoxImage>(button, "BoxEffect");
+            Part<UIBoxFlyEffect>(button, "BoxFly");
+            var number = button.stageNumberMgr = Part<ScorePointUIManager>(button, "Number");
+            number.font = FontKind.White_120px;
+            number.ui_sprites = new[] { Add<Image>("Digit0"), Add<Image>("Digit1"), Add<Image>("Digit2") };
+        }
+        // The box picture of each map kind (blank art).
+        var boxes = Add<StageSelectSceneResourceLoader>().map_Box = new SpriteResourceInfo[(int)MapKind.Lengh];
+        for (int i = 0; i < boxes.Length; i++) boxes[i] = new SpriteResourceInfo { mapkind = (MapKind)i, sprite = new Sprite { name = "MapBox" + i } };
+        // Its start and back buttons.
+        select.stageSelectButton = Button("Button_Start", select.gameObject, nameof(StageSelectSceneManager.GameStart));
+        Button("Button_Back", select.gameObject, nameof(StageSelectSceneManager.DoBackButton));
+    }
+
+    static T Part<T>(Component owner, string name) where T : Component
+    {
+        var c = Add<T>(name);
+        c.transform.SetParent(owner.transform, false);
+        return c;
     }
 
     static void BuildCharacterSelect()

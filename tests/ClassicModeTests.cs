@@ -30,12 +30,7 @@ public class ClassicModeTests : StandInFixture
         return Run(() => GamePlayManager.Instance.State == GameState.Game_Play, 400);
     }
 
-    static GamePlayManager Run(Func<bool> until, int frames)
-    {
-        for (int i = 0; i < frames && !until(); i++) StandIn.Step();
-        Assert.True(until());
-        return GamePlayManager.Instance;
-    }
+    static GamePlayManager Run(Func<bool> until, int frames) => StageBuilder.Run(until, frames);
 
     // Lives down to one; the mob that meets the player takes it, the continue screen is closed, and
     // the result screen counts up and stores the records.

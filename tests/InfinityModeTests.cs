@@ -33,14 +33,14 @@ public class InfinityModeTests : StandInFixture
 
         game.resultManager.DoBackButton();
         Run(() => SceneManager.GetActiveScene().name == nameof(SceneKind.Scene_01_Main), 300);
-        game = Replay();
+        StandIn.Step(120);
+        UnityEngine.Object.FindObjectOfType<MainSceneManager>().SelectMainOption(1);
+        game = Run(() => GamePlayManager.Instance.State == GameState.Game_Play, 400);
         Lose(game);
         Assert.True(game.scoreManager.GetScore_1P < total);
         Assert.Equal(total, SaveData.BestScoreInfinity);
         Assert.Equal(2, SaveData.BestWaveInfinity);
     }
-
-    // ---- helpers (candidates for StageBuilder) ----
 
     static GamePlayManager Play()
     {
@@ -57,26 +57,9 @@ public class InfinityModeTests : StandInFixture
             box._type = type;
             StageBuilder.Pool(box, 4);
         }
-        return Replay();
-    }
-
-    static GamePlayManager Replay()
-    {
         Scenes.RegisterAll();
-        StandIn.RegisterScene(nameof(SceneKind.Scene_02_Game), GameScene);
         SceneManager.LoadScene(nameof(SceneKind.Scene_02_Game));
         return Run(() => GamePlayManager.Instance != null && GamePlayManager.Instance.State == GameState.Game_Play, 400);
-    }
-
-    // TEMP, as in ClassicModeTests: the host's game scene lacks the map materials and extra sprites.
-    static void GameScene()
-    {
-        typeof(Scenes).GetMethod("BuildGame", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, null);
-        var m = UnityEngine.Object.FindObjectOfType<MapData_Controller>();
-        m.meshRender_background = new GameObject("bg").AddComponent<MeshRenderer>();
-        m.meshRender_background.sharedMaterial = new Material();
-        m.material_Box = new Material(); m.material_GroundSkill = new Material(); m.material_GroundInside = new Material(); m.material_GroundInside_2 = new Material(); m.material_GroundOutside = new Material();
-        UnityEngine.Object.FindObjectOfType<GamePlaySceneResources>().textures_Extra = new[] { new Sprite(), new Sprite(), new Sprite(), new Sprite(), new Sprite() };
     }
 
     static void KillAll(GamePlayManager game)
@@ -108,20 +91,13 @@ public class InfinityModeTests : StandInFixture
                 held = key;
             }
             StandIn.Step();
-            if (i % 500 == 0) Console.WriteLine("DBG " + i + " " + held + " me " + me + " " + game.mapData_Controller.userCharacter.State + " mob " + mob?.currentMapUnit.position + " " + game.mapData_Controller.mobs.Count + " wave " + game.mobSpawnManager.waveCount + " " + game.mobSpawnManager.isStart + " " + game.scoreManager._mobCount + " alive " + (bool)game.mapData_Controller.userCharacter + (bool)game.mapData_Controller.userCharacter.gameObject + " lt " + typeof(Character_Controller).GetField("_liveTime", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public)?.GetValue(game.mapData_Controller.userCharacter) + " ud " + typeof(Character_Controller).GetField("padManager", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public)?.GetValue(game.mapData_Controller.userCharacter).GetHashCode() + " " + GameObject.Find("Pad").GetComponent<GamePadManager>().GetHashCode());
         }
         if (held != KeyCode.None) StandIn.ReleaseKey(held);
-        Console.WriteLine("DBG " + game.State + " " + (GamePlayManager.Instance == game) + " " + SceneManager.GetActiveScene().name + " " + game.scoreManager._life_1p);
         Run(() => game.State == GameState.Game_Continue || game.State == GameState.Game_Over, 4000);
         if (game.State == GameState.Game_Continue) game._continueManager_NotSave.Button_Close();
         Run(() => game.State == GameState.Game_Result, 300);
         StandIn.Step(400);
     }
 
-    static GamePlayManager Run(Func<bool> until, int frames)
-    {
-        for (int i = 0; i < frames && !until(); i++) StandIn.Step();
-        Assert.True(until());
-        return GamePlayManager.Instance;
-    }
+    static GamePlayManager Run(Func<bool> until, int frames) => StageBuilder.Run(until, frames);
 }

@@ -154,8 +154,7 @@ public class PauseContinueTests : StandInFixture
     }
 }
 
-// Candidates for StageBuilder: the classic test's stage, the play scene's panels as the scene hands them in,
-// the count animation's events, and losing the last life.
+// The classic test's stage, what the intro keeps, the count animation's events, and losing the last life.
 public static class PlayStage
 {
     // One map that every classic stage falls back to: the player at row 3 of the middle column, a box below it and
@@ -190,52 +189,8 @@ public static class PlayStage
         foreach (var type in new[] { MobAttackType.PushBox, MobAttackType.Shoot, MobAttackType.MoveAndPushBox })
             StageBuilder.Mob(type, 100, 2f); // the later stages hold these in reserve
         Scenes.RegisterAll();
-        StandIn.RegisterScene(nameof(SceneKind.Scene_02_Game), Game);
         SceneManager.LoadScene(nameof(SceneKind.Scene_02_Game));
         return Run(() => GamePlayManager.Instance.State == until, 400);
-    }
-
-    // The host's play scene plus what it lacks: the map's materials and the authored-hidden panels (pause with
-    // its menu, the two continue screens with their own buttons, the review prompt) and the play UI's own wipe.
-    static void Game()
-    {
-        var wipe = new GameObject("TransitionImage_GamePlayManager").AddComponent<Transition_Controller>();
-        wipe.ui_TransitionImage = wipe.gameObject.AddComponent<UnityEngine.UI.Image>();
-        wipe.sprites_Transition = new[] { new Sprite() };
-        new GameObject("PlaySceneUIManager").AddComponent<PlaySceneUIManager>().transition_GamePlayManager = wipe;
-        typeof(Scenes).GetMethod("BuildGame", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, null);
-        var m = UnityEngine.Object.FindObjectOfType<MapData_Controller>();
-        m.meshRender_background = new GameObject("bg").AddComponent<MeshRenderer>();
-        m.meshRender_background.sharedMaterial = new Material();
-        m.material_Box = new Material(); m.material_GroundSkill = new Material(); m.material_GroundInside = new Material(); m.material_GroundInside_2 = new Material(); m.material_GroundOutside = new Material();
-        UnityEngine.Object.FindObjectOfType<GamePlaySceneResources>().textures_Extra = new[] { new Sprite(), new Sprite(), new Sprite(), new Sprite(), new Sprite() };
-        var game = UnityEngine.Object.FindObjectOfType<GamePlayManager>();
-        game.object_Pause = Panel<PauseUIManager>("Pause").gameObject;
-        game._continueManager_Classic = Continue("Continue_Classic", true);
-        game._continueManager_NotSave = Continue("Continue", false);
-        game._reviewManager = Panel<ReviewUIManager>("Review");
-    }
-
-    static T Panel<T>(string name) where T : Component
-    {
-        var c = UnityEngine.Object.Instantiate(StageBuilder.Prefab<T>(name));
-        c.gameObject.SetActive(false);
-        return c;
-    }
-
-    static ContinueUIManager Continue(string name, bool save)
-    {
-        var panel = Panel<ContinueUIManager>(name);
-        foreach (var (button, message) in new[] { (panel.btn_Video, "Button_Video"), (panel.btn_Coin, "Button_Coin"), (panel.btn_Save, "Button_Save") })
-        {
-            button.gameObject.AddComponent<Animator>();
-            button.gameObject.AddComponent<BoxCollider>();
-            button._target = panel.gameObject;
-            button._button = null;
-            button.sendMessage = message;
-        }
-        if (!save) UnityEngine.Object.DestroyImmediate(panel.btn_Save.gameObject);
-        return panel;
     }
 
     // What the count animation's events call, in order.
@@ -262,10 +217,5 @@ public static class PlayStage
         return panel;
     }
 
-    public static GamePlayManager Run(Func<bool> until, int frames)
-    {
-        for (int i = 0; i < frames && !until(); i++) StandIn.Step();
-        Assert.True(until(), string.Join("\n", StandIn.Logs.GetRange(Math.Max(0, StandIn.Logs.Count - 15), Math.Min(15, StandIn.Logs.Count))));
-        return GamePlayManager.Instance;
-    }
+    public static GamePlayManager Run(Func<bool> until, int frames) => StageBuilder.Run(until, frames);
 }

@@ -48,6 +48,14 @@ public static class StageBuilder
         return map;
     }
 
+    // Steps frames until the condition holds (at most frames), then asserts it, with the last log lines if it does not.
+    public static GamePlayManager Run(Func<bool> until, int frames)
+    {
+        for (int i = 0; i < frames && !until(); i++) StandIn.Step();
+        Xunit.Assert.True(until(), string.Join("\n", StandIn.Logs.GetRange(Math.Max(0, StandIn.Logs.Count - 15), Math.Min(15, StandIn.Logs.Count))));
+        return GamePlayManager.Instance;
+    }
+
     public static MapSaveUnit Unit(this MapData map, int row, int col) => map.mapSaveUnitRows[row].mapSaveUnits[col];
 
     // The player prefab, the pooled prefabs the stage code spawns and the art it indexes; then GameResources

@@ -15,19 +15,13 @@ public class StageRulesTests : StandInFixture
         StageBuilder.Resources();
         MoreResources();
         Scenes.RegisterAll();
-        StandIn.RegisterScene(nameof(SceneKind.Scene_02_Game), GameScene);
         SceneManager.LoadScene(nameof(SceneKind.Scene_02_Game));
         var game = Run(() => GamePlayManager.Instance.State == GameState.Game_Play, 400);
         game.extraSpawn_controller.StopSpawning(); // no balloons but the tests' own
         return game;
     }
 
-    static GamePlayManager Run(Func<bool> until, int frames)
-    {
-        for (int i = 0; i < frames && !until(); i++) StandIn.Step();
-        Assert.True(until());
-        return GamePlayManager.Instance;
-    }
+    static GamePlayManager Run(Func<bool> until, int frames) => StageBuilder.Run(until, frames);
 
     static MapSaveUnit At(int row, int col) => MapData_Controller.Instance.mapSaveUnitRows[row].mapSaveUnits[col];
     static Character_Controller Player => MapData_Controller.Instance.userCharacter;
@@ -268,25 +262,6 @@ public class StageRulesTests : StandInFixture
         game.scoreManager.AddScore(1, 39900);
         Walk(KeyCode.RightArrow, 3, 12);
         Assert.Equal(6, game.scoreManager._life_1p);
-    }
-
-    // TEMP (as ClassicModeTests): the host's game scene lacks the map's materials, the letter sprites and
-    // the text effects' Animator.
-    static void GameScene()
-    {
-        typeof(Scenes).GetMethod("BuildGame", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, null);
-        var m = UnityEngine.Object.FindObjectOfType<MapData_Controller>();
-        m.meshRender_background = new GameObject("bg").AddComponent<MeshRenderer>();
-        m.meshRender_background.sharedMaterial = new Material();
-        m.material_Box = new Material(); m.material_GroundSkill = new Material(); m.material_GroundInside = new Material(); m.material_GroundInside_2 = new Material(); m.material_GroundOutside = new Material();
-        UnityEngine.Object.FindObjectOfType<GamePlaySceneResources>().textures_Extra = new[] { new Sprite(), new Sprite(), new Sprite(), new Sprite(), new Sprite() };
-        new GameObject("TextEffect").AddComponent<Animator>().gameObject.AddComponent<UI_TextEffect_Controller>();
-        new GameObject("Score_1P").AddComponent<ScoreUIManager>().ui_sprites_Extra = Array.ConvertAll(new int[5], i =>
-        {
-            var letter = new GameObject("Extra");
-            letter.AddComponent<RectTransform>();
-            return letter.AddComponent<UnityEngine.UI.Image>();
-        });
     }
 
     // Pooled prefabs beyond StageBuilder.Resources: bomb boxes, blocked ground, the items and what they spawn.

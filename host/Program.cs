@@ -21,18 +21,7 @@ foreach (string id in ("ALL STAGE_1 STAGE_2 STAGE_3 LEVEL_1 LEVEL_2 LEVEL_3 LEVE
 // The characters are content the first commit lacks: a blank body for each one the game names (0 the free one, then
 // those with a product key), so the box and the select screen have characters to give and show.
 CharacterNames.LoadCharacterKeys();
-foreach (int number in new[] { 0 }.Concat(CharacterNames.CharacterKeys.Keys))
-{
-    var user = StandIn.CreatePrefab("User_" + number.ToString("00"));
-    var shadow = StandIn.CreatePrefab("Shadow");
-    shadow.transform.SetParent(user.transform);
-    var character = user.AddComponent<Character_Controller>();
-    character._characterNumber = number;
-    character._meshRenderer = user.AddComponent<SkinnedMeshRenderer>();
-    character._transform_Character = user.transform;
-    character._transform_Shadow = shadow.transform;
-    StandIn.RegisterPrefab("Prefabs/Users/" + user.name, user);
-}
+Characters.Register(new[] { 0 }.Concat(CharacterNames.CharacterKeys.Keys));
 Scenes.RegisterAll();
 SceneManager.LoadScene(Scenes.Intro);
 Settle();

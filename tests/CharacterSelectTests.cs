@@ -14,18 +14,7 @@ public class CharacterSelectTests : StandInFixture
     // language tables, the store with its product keys and prices, the characters; then the scene itself.
     static CharacterSelectSceneManager Open(bool signedIn, params int[] owned)
     {
-        foreach (int number in Numbers)
-        {
-            var user = StandIn.CreatePrefab("User_" + number.ToString("00"));
-            var shadow = StandIn.CreatePrefab("Shadow");
-            shadow.transform.SetParent(user.transform);
-            var character = user.AddComponent<Character_Controller>();
-            character._characterNumber = number;
-            character._meshRenderer = user.AddComponent<SkinnedMeshRenderer>();
-            character._transform_Character = user.transform;
-            character._transform_Shadow = shadow.transform;
-            StandIn.RegisterPrefab("Prefabs/Users/" + user.name, user);
-        }
+        Characters.Register(Numbers);
         Scenes.RegisterAll();
         // The managers the intro scene holds and keeps across loads.
         StandIn.RegisterScene("Kept", () =>

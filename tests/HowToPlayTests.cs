@@ -4,21 +4,10 @@ using Xunit;
 
 public class HowToPlayTests : StandInFixture
 {
-    static string Active => SceneManager.GetActiveScene().name;
-
     // The program's own start up to the open menu, then the menu's fourth button.
     static HowToPlayManager Open()
     {
-        PlayerPrefs.SetInt("PLAYEDTUTORIAL", 1);
-        Scenes.RegisterAll();
-        SceneManager.LoadScene(Scenes.Intro);
-        for (int i = 0; i < 3000 && Active != nameof(SceneKind.Scene_01_Main); i++)
-        {
-            StandIn.Step();
-            var policy = PopUpManager.Instance?.popup_PrivacyPolicy;
-            if (policy != null && policy.IsVisible() && !policy.AreAllAgreed()) { policy.CheckBox_Terms(); policy.CheckBox_PrivacyPolicy(); }
-        }
-        StandIn.Step(90);
+        StartToMenu();
         if (PopUpManager.Instance.isPopup) PopUpManager.Instance.ButtonCancel();
         StandIn.Step();
         MainSceneManager.Instance.OnMainButtonPressed(3);

@@ -10,16 +10,7 @@ public class MainMenuTests : StandInFixture
     // The program's own start: the intro (tutorial played, consent ticked when asked) up to the open menu.
     public MainMenuTests()
     {
-        PlayerPrefs.SetInt("PLAYEDTUTORIAL", 1);
-        Scenes.RegisterAll();
-        SceneManager.LoadScene(Scenes.Intro);
-        for (int i = 0; i < 3000 && SceneManager.GetActiveScene().name != nameof(SceneKind.Scene_01_Main); i++)
-        {
-            StandIn.Step();
-            var policy = PopUpManager.Instance?.popup_PrivacyPolicy;
-            if (policy != null && policy.IsVisible() && !policy.AreAllAgreed()) { policy.CheckBox_Terms(); policy.CheckBox_PrivacyPolicy(); }
-        }
-        StandIn.Step(90);
+        StartToMenu();
         menu = MainSceneManager.Instance;
         Assert.Equal(nameof(SceneKind.Scene_01_Main), SceneManager.GetActiveScene().name);
     }

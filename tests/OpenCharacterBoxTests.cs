@@ -4,36 +4,14 @@ using Xunit;
 
 public class OpenCharacterBoxTests : StandInFixture
 {
-    static string Active => SceneManager.GetActiveScene().name;
-
     // The free character 0 and two to win.
     static readonly int[] Numbers = { 0, 10, 20 };
 
     // The program's own start up to the open menu with the given coins, then the menu's box button.
     static OpenCharacterBoxSceneManager Open(int coins)
     {
-        PlayerPrefs.SetInt("PLAYEDTUTORIAL", 1);
-        foreach (int number in Numbers)
-        {
-            var user = StandIn.CreatePrefab("User_" + number.ToString("00"));
-            var shadow = StandIn.CreatePrefab("Shadow");
-            shadow.transform.SetParent(user.transform);
-            var character = user.AddComponent<Character_Controller>();
-            character._characterNumber = number;
-            character._meshRenderer = user.AddComponent<SkinnedMeshRenderer>();
-            character._transform_Character = user.transform;
-            character._transform_Shadow = shadow.transform;
-            StandIn.RegisterPrefab("Prefabs/Users/" + user.name, user);
-        }
-        Scenes.RegisterAll();
-        SceneManager.LoadScene(Scenes.Intro);
-        for (int i = 0; i < 3000 && Active != nameof(SceneKind.Scene_01_Main); i++)
-        {
-            StandIn.Step();
-            var policy = PopUpManager.Instance?.popup_PrivacyPolicy;
-            if (policy != null && policy.IsVisible() && !policy.AreAllAgreed()) { policy.CheckBox_Terms(); policy.CheckBox_PrivacyPolicy(); }
-        }
-        StandIn.Step(90);
+        Characters.Register(Numbers);
+        StartToMenu();
         if (PopUpManager.Instance.isPopup) PopUpManager.Instance.ButtonCancel();
         SaveData.coin = coins;
         MainSceneManager.Instance.GoOpenCharacterBoxScene();

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -24,6 +25,23 @@ public abstract class StandInFixture : IDisposable
         UnityEngine.Advertisements.Advertisement.ResetStandIn();
         UnityEngine.Purchasing.UnityPurchasing.StandInApprovesPurchases = false;
         com.adjust.sdk.Adjust.TrackedEvents.Clear();
+    }
+
+    protected static string Active => SceneManager.GetActiveScene().name;
+
+    // The program's own start with the tutorial played: the intro (consent ticked when asked) up to the open menu.
+    protected static void StartToMenu()
+    {
+        PlayerPrefs.SetInt("PLAYEDTUTORIAL", 1);
+        Scenes.RegisterAll();
+        SceneManager.LoadScene(Scenes.Intro);
+        for (int i = 0; i < 3000 && Active != nameof(SceneKind.Scene_01_Main); i++)
+        {
+            StandIn.Step();
+            var policy = PopUpManager.Instance?.popup_PrivacyPolicy;
+            if (policy != null && policy.IsVisible() && !policy.AreAllAgreed()) { policy.CheckBox_Terms(); policy.CheckBox_PrivacyPolicy(); }
+        }
+        StandIn.Step(90);
     }
 
     public void Dispose()

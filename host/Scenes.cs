@@ -115,7 +115,15 @@ public static class Scenes
         var game = Add<GamePlayManager>();
         game.isGamePlayScene = true;
         Common();
-        Add<GamePadManager>("Pad");
+        // The on-screen pad (the player finds it by name). Its camera looks down from above, so the pad's centre (its
+        // arrows, at the pad's origin) shows at screen x 280, in the left half; the pad raycasts a left-half touch for
+        // the touch pad's collider and a right-half one for the push and skill buttons, each known by its name.
+        var pad = Add<GamePadManager>("Pad");
+        pad._camera = Part<Camera>(pad, "PadCamera");
+        pad._camera.transform.localPosition = new Vector3(5f, 10f, 0f);
+        pad._camera.transform.localRotation = Quaternion.Euler(90f, 0f, 0f);
+        pad.padArrowTransform = Part<RectTransform>(pad, "PadArrows");
+        foreach (var name in new[] { "PadTouchCollider", "Image_Push_Normal", "Image_Skill_Normal" }) Part<BoxCollider>(pad, name);
         new GameObject("CoinEffect_Parent");
         var map = Add<MapData_Controller>();
         map.isGamePlayScene = true;

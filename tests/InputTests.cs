@@ -116,37 +116,35 @@ public class InputTests : StandInFixture
         Assert.Equal(new[] { "select 2", "pick 2" }, sent);
     }
 
-    // Classic stage 1 with the player at row 3 of the middle column, a box below it and a ladybug far off; the camera
-    // looks down with the pad's centre (world origin) at screen x 280, and the pad's collider is in the scene.
-    // X pushes the box first (the player faces down), then the pad steers.
+    // Classic stage 1 with the player at row 3 of the middle column, a box below it, one two to its right and a ladybug
+    // far off; the host's pad camera shows the pad's centre at screen x 280. X pushes the box below first (the player
+    // faces down), then the pad steers right up to the other box and the pad's push button pushes that one.
     [Fact]
-    public void APadTouchRightOfItsCentreMovesThePlayerRightNotInTheDeadZoneAndXPushesTheBox()
+    public void APadTouchRightOfItsCentreMovesThePlayerRightNotInTheDeadZoneAndXOrThePushButtonPushesABox()
     {
         StageBuilder.Intro(GameMode.ClassicMode, 1);
         var map = StageBuilder.Map("a_001_14");
         map.Unit(3, 8).userSpawn = 1;
         map.Unit(4, 8).mapBox = (int)BoxType.Box_Normal;
+        map.Unit(3, 10).mapBox = (int)BoxType.Box_Normal;
         map.Unit(11, 1).mobSpawn = (int)MobAttackType.Normal;
         StageBuilder.Resources();
         Scenes.RegisterAll();
         SceneManager.LoadScene(nameof(SceneKind.Scene_02_Game));
         for (int i = 0; i < 400 && GamePlayManager.Instance?.State != GameState.Game_Play; i++) StandIn.Step();
         var game = GamePlayManager.Instance;
-        var box = game.mapData_Controller.boxes[0];
-        var boxUnit = box.currentMapUnit;
-        StandIn.PressKey(KeyCode.X);
-        StandIn.Step(60);
-        Assert.NotSame(boxUnit, box.currentMapUnit);
-
-        var pad = GameObject.Find("Pad").GetComponent<GamePadManager>();
-        pad._camera.transform.position = new Vector3(5f, 10f, 0f);
-        pad._camera.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
-        game.object_Pause.SetActive(false); // the pause screen is authored hidden
-        var padCollider = new GameObject("PadTouchCollider");
-        padCollider.AddComponent<BoxCollider>();
         var player = game.mapData_Controller.userCharacter;
         float x = player.transform.position.x;
-        StandIn.Touch(new Vector2(290f, 360f), TouchPhase.Began, padCollider);
+        var right = game.mapData_Controller.boxes.Find(b => b.transform.position.x > x);
+        var below = game.mapData_Controller.boxes.Find(b => b != right);
+        var belowUnit = below.currentMapUnit;
+        var rightUnit = right.currentMapUnit;
+        StandIn.PressKey(KeyCode.X);
+        StandIn.Step(60);
+        Assert.NotSame(belowUnit, below.currentMapUnit);
+
+        var pad = GameObject.Find("Pad").GetComponent<GamePadManager>();
+        StandIn.Touch(new Vector2(290f, 360f), TouchPhase.Began, GameObject.Find("PadTouchCollider"));
         StandIn.Step(30);
         Assert.Equal(Direction.None, pad._touchDirection);
         Assert.Equal(x, player.transform.position.x);
@@ -154,5 +152,13 @@ public class InputTests : StandInFixture
         StandIn.Step(30);
         Assert.Equal(Direction.Right, pad._touchDirection);
         Assert.True(player.transform.position.x > x);
+        StandIn.Touch(new Vector2(400f, 360f), TouchPhase.Ended);
+        StandIn.Step();
+        Assert.Same(rightUnit, right.currentMapUnit);
+        StandIn.Touch(new Vector2(1000f, 360f), TouchPhase.Began, GameObject.Find("Image_Push_Normal"));
+        StandIn.Step();
+        StandIn.Touch(new Vector2(1000f, 360f), TouchPhase.Ended);
+        StandIn.Step(60);
+        Assert.NotSame(rightUnit, right.currentMapUnit);
     }
 }

@@ -152,6 +152,32 @@ public class PauseContinueTests : StandInFixture
         Assert.Equal(11, game._gameStage);
         Assert.False(game._reviewManager.gameObject.activeSelf);
     }
+
+    // Infinity mode asks after a wave, with its own count, and after OK resumes the halted spawner itself (not through
+    // SetGameState), so the next wave comes at once.
+    [Fact]
+    public void TheReviewShowsAfterInfinityWaveFourAndOKBringsWaveFive()
+    {
+        StageBuilder.Intro(GameMode.InfinityMode, 1);
+        PlayStage.Kept();
+        StageBuilder.Map("Map_Infinite").Unit(3, 8).userSpawn = 1;
+        var game = PlayStage.Load(GameState.Game_Play);
+        // Waves 3 and 4 bring a box pusher and a shooter, each dying with its own animation.
+        foreach (var type in new[] { 2, 3 }) StageBuilder.Pool(StageBuilder.Prefab<DieAnimation_Controller>("DieAni_Mob_0" + type), 4);
+        for (int wave = 1; wave <= 4; wave++)
+        {
+            PlayStage.Run(() => game.mobSpawnManager.waveCount == wave && game.mapData_Controller.mobs.Count > 0, 300);
+            foreach (var mob in game.mapData_Controller.mobs.ToArray()) mob.OnKilled(1, 1);
+        }
+        PlayStage.Run(() => game.State == GameState.Game_Review, 60);
+        Assert.True(game._reviewManager.gameObject.activeSelf);
+        Assert.Equal(1, SaveData.ReviewPopupCountInfinite);
+
+        game._reviewManager.Button_OK();
+        Assert.Contains(StandIn.OpenedUrls, u => u.StartsWith("market://"));
+        Assert.True(SaveData.ReviewGameDone);
+        PlayStage.Run(() => game.State == GameState.Game_Play && game.mobSpawnManager.waveCount == 5, 60);
+    }
 }
 
 // The classic test's stage, what the intro keeps, the count animation's events, and losing the last life.

@@ -2217,6 +2217,9 @@ public class Character_Controller : MonoBehaviour
         if (Input.GetKey(_skill))
         {
             padManager.TriggerSkill();
+            // The pad clears its button flags every frame, so the key acts on the flag at once.
+            if (padManager._touchButtonSkill && (_state == CharacterState.idle || _state == CharacterState.move || _state == CharacterState.moveCancel || _state == CharacterState.autoMove))
+                ActionSkill();
         }
 
         if (Input.GetKeyDown(_push))

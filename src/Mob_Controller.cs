@@ -1977,7 +1977,7 @@ public class Mob_Controller : MonoBehaviour
                     // Only a resting box can be climbed or pushed. A moving box instead sends the
                     // mob to a random free neighbour, and a failed climb leaves the climb counter
                     // half full.
-                    if (this._targetBox != null && this._targetBox.GetState == BoxState.Stop)
+                    if (this._targetBox != null && this._targetBox.GetState == BoxState.Idle)
                     {
                         this.AimDirection();
                         this.nextMapUnit = this._searchMapUnit;

@@ -1,0 +1,189 @@
+using System;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class StageRules2Tests : StandInFixture
+{
+    // A hand-built classic stage 1 with the player (the given character and skill) at row 3 of the middle column.
+    static GamePlayManager Play(Action<MapData> layout, int character = 3, UserSkillType skill = UserSkillType.Fire)
+    {
+        StageBuilder.Intro(GameMode.ClassicMode, 1);
+        var map = StageBuilder.Map("a_001_14");
+        map.Unit(3, 8).userSpawn = 1;
+        layout(map);
+        StageBuilder.Resources(character);
+        SaveData.SelectedCharacter = character;
+        GameResources.FindCharacter(character)._skillType = skill;
+        MoreResources(character);
+        Scenes.RegisterAll();
+        SceneManager.LoadScene(nameof(SceneKind.Scene_02_Game));
+        var game = Run(() => GamePlayManager.Instance.State == GameState.Game_Play, 400);
+        game.extraSpawn_controller.StopSpawning();
+        return game;
+    }
+
+    static GamePlayManager Run(Func<bool> until, int frames) => StageBuilder.Run(until, frames);
+    static MapSaveUnit At(int row, int col) => MapData_Controller.Instance.mapSaveUnitRows[row].mapSaveUnits[col];
+    static Character_Controller Player => MapData_Controller.Instance.userCharacter;
+
+    static void Walk(KeyCode key, int row, int col)
+    {
+        StandIn.HoldKey(key);
+        Run(() => Player.currentMapUnit == At(row, col) && Player.State == CharacterState.idle, 120);
+        StandIn.ReleaseKey(key);
+        StandIn.Step();
+    }
+
+    // Turns toward a side without stepping (the cell there is blocked) and pushes.
+    static void Push(KeyCode key)
+    {
+        StandIn.HoldKey(key);
+        StandIn.Step(2);
+        StandIn.ReleaseKey(key);
+        StandIn.PressKey(KeyCode.X);
+        StandIn.Step(60);
+    }
+
+    // The C key, then the skill clip's events as the animator calls them, the last one when the clip ends.
+    static void UseSkill()
+    {
+        StandIn.PressKey(KeyCode.C);
+        StandIn.Step();
+        Assert.Equal(CharacterState.SkillAction, Player.State);
+        foreach (var clipEvent in new[] { "ShowSkillAttack", "DoingSkill", "ResetAnimation" })
+            Player.gameObject.SendMessage(clipEvent);
+    }
+
+    // Frames, with each mob's attack clip calling its event when it plays.
+    static void Frames(int count)
+    {
+        for (int i = 0; i < count; i++)
+        {
+            StandIn.Step();
+            foreach (var mob in MapData_Controller.Instance.mobs.ToArray())
+                if (mob._animator.currentState == "Attack") { mob._animator.Stop(); mob.gameObject.SendMessage("Attack_AnimationEvent"); }
+        }
+    }
+
+    [Fact]
+    public void AFireShotKillsAMobInLineAndTheSkillWaitsForItsCooldown()
+    {
+        var game = Play(map =>
+        {
+            map.Unit(3, 13).mobSpawn = (int)MobAttackType.Normal;
+            foreach (var (r, c) in new[] { (2, 13), (4, 13), (3, 14) }) map.Unit(r, c).ground = 1;
+        });
+        var mob = MapData_Controller.Instance.mobs[0];
+        Run(() => mob.IsDigging && mob._state != MobState.ComeOut, 120);
+        Walk(KeyCode.RightArrow, 3, 9);
+        UseSkill();
+        Run(() => mob._state == MobState.Dead, 60);
+
+        var pad = game.padManager;
+        StandIn.Step(9 * 60);
+        Assert.InRange(pad.button_Skill.fillAmount, 0.45f, 0.55f);
+        StandIn.PressKey(KeyCode.C);
+        StandIn.Step();
+        Assert.Equal(CharacterState.idle, Player.State);
+        StandIn.Step(9 * 60 + 5);
+        UseSkill();
+    }
+
+    [Fact]
+    public void ACreateSkillLaysHoneyOnTheCellAhead()
+    {
+        Play(map => map.Unit(2, 2).mapBox = (int)BoxType.Box_Normal, 70, UserSkillType.Create);
+        Walk(KeyCode.RightArrow, 3, 9);
+        UseSkill();
+        var honey = Assert.Single(MapData_Controller.Instance.groundHoneys);
+        Assert.Same(At(3, 10), honey.currentMap);
+    }
+
+    [Fact]
+    public void AFireflyShotCostsALifeAFireAntPushesABoxAndMobsTurnAngryAfter55Seconds()
+    {
+        var game = Play(map =>
+        {
+            map.Unit(3, 12).mobSpawn = (int)MobAttackType.Shoot;
+            foreach (var (r, c) in new[] { (2, 12), (4, 12), (3, 13), (2, 9), (4, 9) }) map.Unit(r, c).ground = 1;
+            map.Unit(8, 3).mobSpawn = (int)MobAttackType.MoveAndPushBox;
+            map.Unit(8, 4).mapBox = (int)BoxType.Box_Normal;
+            foreach (var (r, c) in new[] { (7, 3), (9, 3), (8, 2) }) map.Unit(r, c).ground = 1;
+            for (int c = 0; c < 5; c++) map.Unit(11, c).mapBox = (int)BoxType.Box_Normal;
+        });
+        var firefly = MapData_Controller.Instance.mobs.Find(m => m._info.attackType == MobAttackType.Shoot);
+        int frames = 0;
+        for (; Player.State != CharacterState.Damage && frames < 600; frames++) Frames(1);
+        Assert.Same(At(3, 12), firefly.currentMapUnit); // hit by its shot from four cells off
+        Frames(600 - frames);
+        Assert.Equal(2, game.scoreManager._life_1p);
+        Assert.Equal(0, At(8, 4).mapBox);
+        Assert.All(MapData_Controller.Instance.mobs, m => Assert.Equal(MobCondition.Normal, m.CurrentCondition));
+        GameManager.Instance.test_NoDie = true;
+        frames = 600; // wave time, which stops while the mobs are stunned by the player's fall, reaches 55 s
+        for (; game.mobCondition == MobCondition.Normal && frames < 70 * 60; frames++) Frames(1);
+        Assert.InRange(frames, 55 * 60, 60 * 60);
+        Frames(2);
+        Assert.Equal(MobCondition.Angry, game.mobCondition);
+        Assert.Contains(MapData_Controller.Instance.mobs, m => m.CurrentCondition == MobCondition.Angry);
+    }
+
+    [Fact]
+    public void BrokenBoxesAreCountedFiveLeftAngerTheMobsAndThreeCandiesStartPartyTime()
+    {
+        var game = Play(map =>
+        {
+            map.Unit(4, 8).mapBox = (int)BoxType.Box_Jelly; // both pushed against blocked ground: broken
+            map.Unit(5, 8).ground = 1;
+            map.Unit(2, 8).mapBox = (int)BoxType.Box_Normal;
+            map.Unit(1, 8).ground = 1;
+            for (int c = 0; c < 5; c++) map.Unit(11, c).mapBox = (int)BoxType.Box_Normal;
+            map.Unit(6, 10).mapBox = map.Unit(6, 11).mapBox = map.Unit(4, 12).mapBox = (int)BoxType.Box_Candy;
+            map.Unit(7, 12).ground = 1;
+            map.Unit(9, 15).mobSpawn = (int)MobAttackType.Normal;
+            foreach (var (r, c) in new[] { (8, 15), (10, 15), (9, 14), (9, 16) }) map.Unit(r, c).ground = 1;
+        });
+        Push(KeyCode.DownArrow);
+        Assert.Equal(0, At(4, 8).mapBox);
+        Assert.Equal(1, SaveData.TrophyData.count_BreakJellyBox);
+        Assert.Equal(MobCondition.Normal, game.mobCondition);
+        Push(KeyCode.UpArrow);
+        Assert.Equal(0, At(2, 8).mapBox);
+        Assert.Equal(1, SaveData.TrophyData.count_BreakNormalBox);
+        Assert.Equal(MobCondition.Angry, game.mobCondition);
+
+        Walk(KeyCode.RightArrow, 3, 9);
+        Walk(KeyCode.RightArrow, 3, 10);
+        Walk(KeyCode.RightArrow, 3, 11);
+        Walk(KeyCode.RightArrow, 3, 12);
+        Assert.False(game.isPartyTime);
+        Push(KeyCode.DownArrow);
+        Assert.Equal(0, At(6, 10).mapBox + At(6, 11).mapBox + At(6, 12).mapBox); // the line is taken away
+        Assert.True(game.isPartyTime);
+        Assert.Equal(3000, game.scoreManager.GetScore_1P);
+        Assert.Equal(1, SaveData.TrophyData.count_UseCandyBox);
+    }
+
+    static void MoreResources(int character)
+    {
+        StageBuilder.Pool(StageBuilder.Prefab<MeshRenderer>("Ground_Outside"), 16);
+        StageBuilder.Mob(MobAttackType.Shoot, 200, 2f);
+        StageBuilder.Mob(MobAttackType.MoveAndPushBox, 300, 2f);
+        StageBuilder.Pool(StageBuilder.Prefab<Bullet_Controller>(StringKeys.Bullet), 4);
+        foreach (var type in new[] { BoxType.Box_Jelly, BoxType.Box_Candy })
+        {
+            var box = StageBuilder.Prefab<Box_Controller>(type.ToString());
+            box._type = type;
+            StageBuilder.Pool(box, 4);
+        }
+        StageBuilder.Pool(StageBuilder.Prefab<BulletUser_Controller>("Bullet_User_" + character), 2);
+        StageBuilder.Pool(StageBuilder.Prefab<PoolObject_Controller>(StringKeys.EffectShot), 4);
+        var count = StageBuilder.Prefab<SkillCountsManager>("SkillCounts");
+        count.sprites_Count = new Sprite[7];
+        StageBuilder.Pool(count, 2);
+        var honey = StageBuilder.Prefab<GroundHoney>("GroundObject");
+        honey.infos = new Info_GroundObject[0];
+        StageBuilder.Pool(honey, 2);
+    }
+}

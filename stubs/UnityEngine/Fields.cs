@@ -16,7 +16,7 @@ namespace UnityEngine
         internal static bool IsEngine(Type t) => t.Assembly == engine;
 
         static bool Serialized(FieldInfo f) =>
-            !f.IsStatic && !f.IsInitOnly && (f.Attributes & FieldAttributes.NotSerialized) == 0 && !typeof(Delegate).IsAssignableFrom(f.FieldType) &&
+            !f.IsStatic && !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false) && !typeof(Delegate).IsAssignableFrom(f.FieldType) &&
             (f.IsPublic || f.IsDefined(typeof(SerializeField), true));
 
         static bool Plain(Type t) =>

@@ -153,7 +153,11 @@ public static class Scenes
         var wipe = Add<Transition_Controller>("TransitionImage_GamePlayManager");
         wipe.ui_TransitionImage = wipe.gameObject.AddComponent<Image>();
         wipe.sprites_Transition = new[] { new Sprite { name = "Transition" } };
-        Add<PlaySceneUIManager>().transition_GamePlayManager = wipe;
+        var ui = Add<PlaySceneUIManager>();
+        ui.transition_GamePlayManager = wipe;
+        // The congratulations button after the last stage is authored hidden (the game shows it 5 s in) and tells the game it was pressed.
+        ui.button_Congraturation = Button("Button_Congraturation", game.gameObject, nameof(GamePlayManager.PressCongraturationButton));
+        ui.button_Congraturation.gameObject.SetActive(false);
         // The pause menu, the two continue offers (only classic's can save) and the review prompt are authored
         // hidden; each continue offer has its own buttons.
         game.object_Pause = Hidden<PauseUIManager>("Pause").gameObject;

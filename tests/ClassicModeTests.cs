@@ -89,4 +89,40 @@ public class ClassicModeTests : StandInFixture
         Assert.Equal(total, SaveData.BestScoreClassic);
         Assert.Equal(1, SaveData.bestStage);
     }
+
+    // Stage 100, the last: once its mobs are gone the congratulations shows instead of a stage 101; its button,
+    // shown after 5 s, leads to the result, which counts 50000 a remaining life and stores stage 100 as cleared.
+    [Fact]
+    public void ClearingStage100ShowsTheCongratulationsWhoseButtonLeadsToTheResultNotStage101()
+    {
+        StageBuilder.Intro(GameMode.ClassicMode, GameConfig.MaxMapValue);
+        var map = StageBuilder.Map("bb_153_12");
+        map.Unit(3, 8).userSpawn = 1;
+        map.Unit(4, 8).mapBox = (int)BoxType.Box_Normal;
+        StageBuilder.Resources();
+        // The layout table sends stage 100 fire ants only.
+        StageBuilder.Mob(MobAttackType.MoveAndPushBox, 300, 2f);
+        StageBuilder.Pool(StageBuilder.Prefab<DieAnimation_Controller>("DieAni_Mob_04"), 4);
+        Scenes.RegisterAll();
+        SceneManager.LoadScene(nameof(SceneKind.Scene_02_Game));
+        var game = Run(() => GamePlayManager.Instance.State == GameState.Game_Play, 400);
+        // Every mob the stage sends is killed as a box kills it, until none is left.
+        Run(() => { game.mapData_Controller.mobs.FindAll(m => !m.IsDying).ForEach(m => m.OnKilled(1, 1)); return game.State != GameState.Game_Play; }, 1200);
+        Run(() => game.State == GameState.Game_Congraturation, 10);
+        int kills = game.scoreManager.GetScore_1P, lives = game.scoreManager._life_1p;
+        var ui = game.playSceneUIManager;
+        Assert.False(ui.IsCongratulationButtonActive());
+        Run(() => ui.IsCongratulationButtonActive(), 400);
+        StandIn.Tap(ui.button_Congraturation.gameObject);
+        Run(() => game.State == GameState.Game_Result, 120);
+        StandIn.Step(400);
+        Assert.Equal(GameConfig.MaxMapValue, game._gameStage);
+        Assert.True(game.scoreManager.GetScore_1P >= kills + lives * 50000);
+        Assert.Equal(game.scoreManager.GetScore_1P, SaveData.BestScoreClassic);
+        Assert.Equal(GameConfig.MaxMapValue, SaveData.ClearStageClassic);
+        Assert.Equal(GameConfig.MaxMapValue, SaveData.bestStage);
+
+        game.resultManager.DoBackButton();
+        Run(() => SceneManager.GetActiveScene().name == nameof(SceneKind.Scene_01_Main), 300);
+    }
 }

@@ -52,8 +52,6 @@ public class CharacterSelectTests : StandInFixture
         StandIn.Step(30);
     }
 
-    static string Scene => SceneManager.GetActiveScene().name;
-
     [Fact]
     public void SelectingAnOwnedCharacterSavesTheChoiceAndGoesBackToTheMenu()
     {
@@ -62,7 +60,7 @@ public class CharacterSelectTests : StandInFixture
         select.SelectCharacter();
         StandIn.Step(120);
         Assert.Equal(10, SaveData.SelectedCharacter);
-        Assert.Equal("Scene_01_Main", Scene);
+        Assert.Equal("Scene_01_Main", Active);
     }
 
     [Fact]
@@ -73,10 +71,10 @@ public class CharacterSelectTests : StandInFixture
         select.SelectCharacter();
         StandIn.Step(120);
         Assert.Equal(0, SaveData.SelectedCharacter);
-        Assert.Equal("Scene_05_CharacterSelect", Scene);
+        Assert.Equal("Scene_05_CharacterSelect", Active);
         select.GotoMainScene();
         StandIn.Step(120);
-        Assert.Equal("Scene_01_Main", Scene);
+        Assert.Equal("Scene_01_Main", Active);
     }
 
     [Fact]
@@ -92,7 +90,7 @@ public class CharacterSelectTests : StandInFixture
         Assert.Empty(Adjust.TrackedEvents);
         select.GotoMainScene();
         StandIn.Step(120);
-        Assert.Equal("Scene_01_Main", Scene);
+        Assert.Equal("Scene_01_Main", Active);
     }
 
     [Fact]

@@ -1,40 +1,12 @@
-using System;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
+using static StageBuilder;
 
 public class ClassicModeTests : StandInFixture
 {
-    // Classic stages 1 and 2: the player at row 3 of the middle column, a box below it and a ladybug's
-    // hole further down that column, a second box aside; extra ladybug holes where a test asks.
-    static void Stages(params (int row, int col)[] ladybugs)
-    {
-        foreach (var name in new[] { "a_001_14", "a_002_14" })
-        {
-            var map = StageBuilder.Map(name);
-            map.Unit(3, 8).userSpawn = 1;
-            map.Unit(4, 8).mapBox = (int)BoxType.Box_Normal;
-            map.Unit(2, 2).mapBox = (int)BoxType.Box_Normal;
-            map.Unit(7, 8).mobSpawn = (int)MobAttackType.Normal;
-            foreach (var (row, col) in ladybugs) map.Unit(row, col).mobSpawn = (int)MobAttackType.Normal;
-        }
-    }
-
-    static GamePlayManager Play(int stage, params (int row, int col)[] ladybugs)
-    {
-        StageBuilder.Intro(GameMode.ClassicMode, stage);
-        Stages(ladybugs);
-        StageBuilder.Resources();
-        Scenes.RegisterAll();
-        SceneManager.LoadScene(nameof(SceneKind.Scene_02_Game));
-        return Run(() => GamePlayManager.Instance.State == GameState.Game_Play, 400);
-    }
-
-    static GamePlayManager Run(Func<bool> until, int frames) => StageBuilder.Run(until, frames);
-
     // Lives down to one; the mob that meets the player takes it, the continue screen is closed, and
     // the result screen counts up and stores the records.
-    static GamePlayManager LoseAndGetResult(GamePlayManager game)
+    static void LoseAndGetResult(GamePlayManager game)
     {
         game.scoreManager._life_1p = 1;
         Run(() => game.State == GameState.Game_Continue, 1200);
@@ -42,13 +14,12 @@ public class ClassicModeTests : StandInFixture
         Assert.Equal(GameState.Game_Over, game.State);
         Run(() => game.State == GameState.Game_Result, 200);
         StandIn.Step(400);
-        return game;
     }
 
     [Fact]
     public void PushingTheBoxOntoTheLadybugClearsTheStageAndTheNextBeginsWithTheScore()
     {
-        var game = Play(1);
+        var game = Play(GameMode.ClassicMode, 1);
         StandIn.PressKey(KeyCode.X);
         Run(() => game.State == GameState.Game_Clear, 600);
         Assert.Equal(100, game.scoreManager.GetScore_1P);
@@ -66,7 +37,7 @@ public class ClassicModeTests : StandInFixture
     [Fact]
     public void LosingTheLastLifeEndsInTheResultWhichKeepsTheBestScoreAndStage()
     {
-        var game = Play(2, (3, 10));
+        var game = Play(GameMode.ClassicMode, 2, (3, 10));
         StandIn.PressKey(KeyCode.X);
         // Once the ladybug two cells to the right is out of its hole, the player walks into it.
         var ladybug = game.mapData_Controller.mobs.Find(m => m.currentMapUnit.position.z == 3f);
@@ -80,7 +51,7 @@ public class ClassicModeTests : StandInFixture
         Assert.Equal(1, SaveData.ClearStageClassic);
 
         game.resultManager.DoBackButton();
-        Run(() => SceneManager.GetActiveScene().name == nameof(SceneKind.Scene_01_Main), 300);
+        Run(() => Active == nameof(SceneKind.Scene_01_Main), 300);
         StandIn.Step(120);
         UnityEngine.Object.FindObjectOfType<MainSceneManager>().SelectMainOption(0);
         game = Run(() => GamePlayManager.Instance.State == GameState.Game_Play, 400);
@@ -95,17 +66,15 @@ public class ClassicModeTests : StandInFixture
     [Fact]
     public void ClearingStage100ShowsTheCongratulationsWhoseButtonLeadsToTheResultNotStage101()
     {
-        StageBuilder.Intro(GameMode.ClassicMode, GameConfig.MaxMapValue);
-        var map = StageBuilder.Map("bb_153_12");
+        Intro(GameMode.ClassicMode, GameConfig.MaxMapValue);
+        var map = Map("bb_153_12");
         map.Unit(3, 8).userSpawn = 1;
         map.Unit(4, 8).mapBox = (int)BoxType.Box_Normal;
         StageBuilder.Resources();
         // The layout table sends stage 100 fire ants only.
-        StageBuilder.Mob(MobAttackType.MoveAndPushBox, 300, 2f);
-        StageBuilder.Pool(StageBuilder.Prefab<DieAnimation_Controller>("DieAni_Mob_04"), 4);
-        Scenes.RegisterAll();
-        SceneManager.LoadScene(nameof(SceneKind.Scene_02_Game));
-        var game = Run(() => GamePlayManager.Instance.State == GameState.Game_Play, 400);
+        Mob(MobAttackType.MoveAndPushBox, 300, 2f);
+        Pool(Prefab<DieAnimation_Controller>("DieAni_Mob_04"), 4);
+        var game = Enter();
         // Every mob the stage sends is killed as a box kills it, until none is left.
         Run(() => { game.mapData_Controller.mobs.FindAll(m => !m.IsDying).ForEach(m => m.OnKilled(1, 1)); return game.State != GameState.Game_Play; }, 1200);
         Run(() => game.State == GameState.Game_Congraturation, 10);
@@ -123,6 +92,6 @@ public class ClassicModeTests : StandInFixture
         Assert.Equal(GameConfig.MaxMapValue, SaveData.bestStage);
 
         game.resultManager.DoBackButton();
-        Run(() => SceneManager.GetActiveScene().name == nameof(SceneKind.Scene_01_Main), 300);
+        Run(() => Active == nameof(SceneKind.Scene_01_Main), 300);
     }
 }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 public class HowToPlayTests : StandInFixture
@@ -8,16 +7,15 @@ public class HowToPlayTests : StandInFixture
     static HowToPlayManager Open()
     {
         StartToMenu();
-        if (PopUpManager.Instance.isPopup) PopUpManager.Instance.ButtonCancel();
-        StandIn.Step();
+        CloseLaunchPopup();
         MainSceneManager.Instance.OnMainButtonPressed(3);
-        for (int i = 0; i < 300 && Active != nameof(SceneKind.Scene_04_HowToPlay); i++) StandIn.Step();
+        Leave();
         StandIn.Step(90);
         return Object.FindObjectOfType<HowToPlayManager>();
     }
 
     // A tap on an arrow as the pad reads it; the page scroll and the arrow's press animation run to their end.
-    static void Press(ButtonEffect arrow, HowToPlayManager manager)
+    static void Press(ButtonEffect arrow)
     {
         StandIn.Tap(arrow.gameObject);
         StandIn.Step(20);
@@ -35,8 +33,8 @@ public class HowToPlayTests : StandInFixture
         Assert.Equal("3", help.maxPageNumberImage.sprite.name);
         Assert.False(help.arrow_Left.gameObject.activeSelf);
 
-        Press(help.arrow_Right, help);
-        Press(help.arrow_Right, help);
+        Press(help.arrow_Right);
+        Press(help.arrow_Right);
         Assert.Equal("3", Page(help));
         Assert.Equal(2 * 17.78f, help._transformCamera.localPosition.x, 3);
         Assert.False(help.arrow_Right.gameObject.activeSelf);
@@ -46,13 +44,12 @@ public class HowToPlayTests : StandInFixture
         StandIn.Step(20);
         Assert.Equal("3", Page(help));
 
-        Press(help.arrow_Left, help);
+        Press(help.arrow_Left);
         Assert.Equal("2", Page(help));
         Assert.Equal(17.78f, help._transformCamera.localPosition.x, 3);
         Assert.True(help.arrow_Right.gameObject.activeSelf);
 
         StandIn.PressKey(KeyCode.Z);
-        for (int i = 0; i < 300 && Active != nameof(SceneKind.Scene_01_Main); i++) StandIn.Step();
-        Assert.Equal(nameof(SceneKind.Scene_01_Main), Active);
+        Assert.Equal(nameof(SceneKind.Scene_01_Main), Leave());
     }
 }

@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
+using static StageBuilder;
 
 public class InfinityModeTests : StandInFixture
 {
@@ -32,7 +32,7 @@ public class InfinityModeTests : StandInFixture
         Assert.Equal(2, SaveData.BestWaveInfinity);
 
         game.resultManager.DoBackButton();
-        Run(() => SceneManager.GetActiveScene().name == nameof(SceneKind.Scene_01_Main), 300);
+        Run(() => Active == nameof(SceneKind.Scene_01_Main), 300);
         StandIn.Step(120);
         UnityEngine.Object.FindObjectOfType<MainSceneManager>().SelectMainOption(1);
         game = Run(() => GamePlayManager.Instance.State == GameState.Game_Play, 400);
@@ -44,8 +44,8 @@ public class InfinityModeTests : StandInFixture
 
     static GamePlayManager Play()
     {
-        StageBuilder.Intro(GameMode.InfinityMode, 1);
-        var map = StageBuilder.Map("Map_Infinite");
+        Intro(GameMode.InfinityMode, 1);
+        var map = Map("Map_Infinite");
         map.Unit(3, 8).userSpawn = 1;
         map.Unit(4, 8).mapBox = (int)BoxType.Box_Normal;
         map.Unit(6, 4).mapBox = (int)BoxType.Box_Normal;
@@ -53,13 +53,11 @@ public class InfinityModeTests : StandInFixture
         StageBuilder.Resources();
         foreach (var type in new[] { BoxType.Box_Item, BoxType.Box_Bomb, BoxType.Box_Jelly, BoxType.Box_Candy })
         {
-            var box = StageBuilder.Prefab<Box_Controller>(type.ToString());
+            var box = Prefab<Box_Controller>(type.ToString());
             box._type = type;
-            StageBuilder.Pool(box, 4);
+            Pool(box, 4);
         }
-        Scenes.RegisterAll();
-        SceneManager.LoadScene(nameof(SceneKind.Scene_02_Game));
-        return Run(() => GamePlayManager.Instance != null && GamePlayManager.Instance.State == GameState.Game_Play, 400);
+        return Enter();
     }
 
     static void KillAll(GamePlayManager game)
@@ -98,6 +96,4 @@ public class InfinityModeTests : StandInFixture
         Run(() => game.State == GameState.Game_Result, 300);
         StandIn.Step(400);
     }
-
-    static GamePlayManager Run(Func<bool> until, int frames) => StageBuilder.Run(until, frames);
 }

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static StageBuilder;
 
 public class InputTests : StandInFixture
 {
@@ -122,17 +123,14 @@ public class InputTests : StandInFixture
     [Fact]
     public void APadTouchRightOfItsCentreMovesThePlayerRightNotInTheDeadZoneAndXOrThePushButtonPushesABox()
     {
-        StageBuilder.Intro(GameMode.ClassicMode, 1);
-        var map = StageBuilder.Map("a_001_14");
+        Intro(GameMode.ClassicMode, 1);
+        var map = Map("a_001_14");
         map.Unit(3, 8).userSpawn = 1;
         map.Unit(4, 8).mapBox = (int)BoxType.Box_Normal;
         map.Unit(3, 10).mapBox = (int)BoxType.Box_Normal;
         map.Unit(11, 1).mobSpawn = (int)MobAttackType.Normal;
         StageBuilder.Resources();
-        Scenes.RegisterAll();
-        SceneManager.LoadScene(nameof(SceneKind.Scene_02_Game));
-        for (int i = 0; i < 400 && GamePlayManager.Instance?.State != GameState.Game_Play; i++) StandIn.Step();
-        var game = GamePlayManager.Instance;
+        var game = Enter();
         var player = game.mapData_Controller.userCharacter;
         float x = player.transform.position.x;
         var right = game.mapData_Controller.boxes.Find(b => b.transform.position.x > x);

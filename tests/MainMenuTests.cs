@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 public class MainMenuTests : StandInFixture
@@ -12,13 +11,7 @@ public class MainMenuTests : StandInFixture
     {
         StartToMenu();
         menu = MainSceneManager.Instance;
-        Assert.Equal(nameof(SceneKind.Scene_01_Main), SceneManager.GetActiveScene().name);
-    }
-
-    static string RunUntilSceneChanges()
-    {
-        for (int i = 0; i < 300 && SceneManager.GetActiveScene().name == nameof(SceneKind.Scene_01_Main); i++) StandIn.Step();
-        return SceneManager.GetActiveScene().name;
+        Assert.Equal(nameof(SceneKind.Scene_01_Main), Active);
     }
 
     // Back to the menu, as the other scenes go back to it.
@@ -27,13 +20,6 @@ public class MainMenuTests : StandInFixture
         ChangeSceneManager.Instance.LoadScene(SceneKind.Scene_01_Main);
         StandIn.Step(90);
         menu = MainSceneManager.Instance;
-    }
-
-    // The menu may open with the daily reward or the ad prompt.
-    void CloseLaunchPopup()
-    {
-        if (PopUpManager.Instance.isPopup) PopUpManager.Instance.ButtonCancel();
-        StandIn.Step();
     }
 
     [Fact]
@@ -48,7 +34,7 @@ public class MainMenuTests : StandInFixture
             CloseLaunchPopup();
             GameManager.Instance.selectedMode = GameMode.TutorialMode;
             menu.OnMainButtonPressed(key);
-            Assert.Equal(expected[key].Item1.ToString(), RunUntilSceneChanges());
+            Assert.Equal(expected[key].Item1.ToString(), Leave());
             Assert.Equal(expected[key].Item2, GameManager.Instance.selectedMode);
         }
     }
@@ -61,10 +47,10 @@ public class MainMenuTests : StandInFixture
         menu.OnMainButtonPressed(0);
         StandIn.Step(60);
         Assert.True(menu.classicmodeStartPopup.gameObject.activeSelf);
-        Assert.Equal(nameof(SceneKind.Scene_01_Main), SceneManager.GetActiveScene().name);
+        Assert.Equal(nameof(SceneKind.Scene_01_Main), Active);
 
         menu.classicmodeStartPopup.Button_StartSaveStage();
-        Assert.Equal(nameof(SceneKind.Scene_02_Game), RunUntilSceneChanges());
+        Assert.Equal(nameof(SceneKind.Scene_02_Game), Leave());
         Assert.Equal(GameMode.ClassicMode, GameManager.Instance.selectedMode);
         Assert.Equal(7, GameManager.Instance.startStage);
     }

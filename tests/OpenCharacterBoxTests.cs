@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 public class OpenCharacterBoxTests : StandInFixture
@@ -12,10 +11,10 @@ public class OpenCharacterBoxTests : StandInFixture
     {
         Characters.Register(Numbers);
         StartToMenu();
-        if (PopUpManager.Instance.isPopup) PopUpManager.Instance.ButtonCancel();
+        CloseLaunchPopup();
         SaveData.coin = coins;
         MainSceneManager.Instance.GoOpenCharacterBoxScene();
-        for (int i = 0; i < 300 && Active != nameof(SceneKind.Scene_06_OpenCharacterBox); i++) StandIn.Step();
+        Leave();
         StandIn.Step(90);
         return Object.FindObjectOfType<OpenCharacterBoxSceneManager>();
     }
@@ -31,12 +30,6 @@ public class OpenCharacterBoxTests : StandInFixture
         int owned = 0;
         foreach (int number in Numbers) if (SaveData.HasClearedStage(number)) owned++;
         return owned;
-    }
-
-    static string RunUntilSceneChanges()
-    {
-        for (int i = 0; i < 300 && Active == nameof(SceneKind.Scene_06_OpenCharacterBox); i++) StandIn.Step();
-        return Active;
     }
 
     [Fact]
@@ -65,7 +58,7 @@ public class OpenCharacterBoxTests : StandInFixture
         won = box._transform_Parent_Character.GetChild(0).GetComponent<Character_Controller>()._characterNumber;
 
         box.SelectCharacter();
-        Assert.Equal(nameof(SceneKind.Scene_01_Main), RunUntilSceneChanges());
+        Assert.Equal(nameof(SceneKind.Scene_01_Main), Leave());
         Assert.Equal(won, SaveData.SelectedCharacter);
     }
 
@@ -82,6 +75,6 @@ public class OpenCharacterBoxTests : StandInFixture
         Assert.Equal(1, Owned());
 
         box.GotoMainScene();
-        Assert.Equal(nameof(SceneKind.Scene_01_Main), RunUntilSceneChanges());
+        Assert.Equal(nameof(SceneKind.Scene_01_Main), Leave());
     }
 }

@@ -1,26 +1,24 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static StageBuilder;
 
 public class PracticeModeTests : StandInFixture
 {
     // Best stage 4, the stage select starting where loading the save leaves it (stage 5); practice stage 3
-    // has the player at row 3 of the middle column, a box below it and a ladybug's hole under that.
+    // falls back to the classic map.
     static GameManager Practice()
     {
-        var gm = StageBuilder.Intro(GameMode.PracticeMode, 1);
+        var gm = Intro(GameMode.PracticeMode, 1);
         SaveData.bestStage = 4;
         gm.selectStage = SaveData.bestStage + 1;
-        var map = StageBuilder.Map("a_003_14");
-        map.Unit(3, 8).userSpawn = 1;
-        map.Unit(4, 8).mapBox = (int)BoxType.Box_Normal;
-        map.Unit(7, 8).mobSpawn = (int)MobAttackType.Normal;
+        ClassicMap();
         StageBuilder.Resources();
         Scenes.RegisterAll();
         return gm;
     }
 
-    static bool InScene(SceneKind scene) => SceneManager.GetActiveScene().name == scene.ToString();
+    static bool InScene(SceneKind scene) => Active == scene.ToString();
 
     [Fact]
     public void ArrowsChooseUpToOnePastTheBestStageAndStartPlaysTheChosenStageInPractice()
@@ -35,7 +33,7 @@ public class PracticeModeTests : StandInFixture
             StandIn.Step(30);
         }
         StandIn.Tap(GameObject.Find("Button_Start"));
-        var game = StageBuilder.Run(() => InScene(SceneKind.Scene_02_Game) && GamePlayManager.Instance.State == GameState.Game_Play, 600);
+        var game = Run(() => InScene(SceneKind.Scene_02_Game) && GamePlayManager.Instance.State == GameState.Game_Play, 600);
         Assert.Equal(3, game._gameStage);
         Assert.Equal(GameMode.PracticeMode, game._gameMode);
     }
@@ -45,15 +43,14 @@ public class PracticeModeTests : StandInFixture
     {
         Practice().selectStage = 3;
         var records = SaveData.SaveToBytes();
-        SceneManager.LoadScene(nameof(SceneKind.Scene_02_Game));
-        var game = StageBuilder.Run(() => GamePlayManager.Instance.State == GameState.Game_Play, 400);
+        var game = Enter();
         StandIn.PressKey(KeyCode.X);
-        StageBuilder.Run(() => game.State == GameState.Game_Clear, 600);
-        StageBuilder.Run(() => InScene(SceneKind.Scene_03_StageSelect), 600);
+        Run(() => game.State == GameState.Game_Clear, 600);
+        Run(() => InScene(SceneKind.Scene_03_StageSelect), 600);
         Assert.Equal(records, SaveData.SaveToBytes());
 
         StandIn.Step(30);
         StandIn.Tap(GameObject.Find("Button_Back"));
-        StageBuilder.Run(() => InScene(SceneKind.Scene_01_Main), 600);
+        Run(() => InScene(SceneKind.Scene_01_Main), 600);
     }
 }

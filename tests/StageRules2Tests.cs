@@ -1,49 +1,13 @@
 using System;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
+using static StageBuilder;
 
 public class StageRules2Tests : StandInFixture
 {
-    // A hand-built classic stage 1 with the player (the given character and skill) at row 3 of the middle column.
-    static GamePlayManager Play(Action<MapData> layout, int character = 3, UserSkillType skill = UserSkillType.Fire)
-    {
-        StageBuilder.Intro(GameMode.ClassicMode, 1);
-        var map = StageBuilder.Map("a_001_14");
-        map.Unit(3, 8).userSpawn = 1;
-        layout(map);
-        StageBuilder.Resources(character);
-        SaveData.SelectedCharacter = character;
-        GameResources.FindCharacter(character)._skillType = skill;
-        MoreResources(character);
-        Scenes.RegisterAll();
-        SceneManager.LoadScene(nameof(SceneKind.Scene_02_Game));
-        var game = Run(() => GamePlayManager.Instance.State == GameState.Game_Play, 400);
-        game.extraSpawn_controller.StopSpawning();
-        return game;
-    }
-
-    static GamePlayManager Run(Func<bool> until, int frames) => StageBuilder.Run(until, frames);
-    static MapSaveUnit At(int row, int col) => MapData_Controller.Instance.mapSaveUnitRows[row].mapSaveUnits[col];
-    static Character_Controller Player => MapData_Controller.Instance.userCharacter;
-
-    static void Walk(KeyCode key, int row, int col)
-    {
-        StandIn.HoldKey(key);
-        Run(() => Player.currentMapUnit == At(row, col) && Player.State == CharacterState.idle, 120);
-        StandIn.ReleaseKey(key);
-        StandIn.Step();
-    }
-
-    // Turns toward a side without stepping (the cell there is blocked) and pushes.
-    static void Push(KeyCode key)
-    {
-        StandIn.HoldKey(key);
-        StandIn.Step(2);
-        StandIn.ReleaseKey(key);
-        StandIn.PressKey(KeyCode.X);
-        StandIn.Step(60);
-    }
+    // The player is the given character with the given skill.
+    static GamePlayManager Play(Action<MapData> layout, int character = 3, UserSkillType skill = UserSkillType.Fire) =>
+        Stage(layout, () => { GameResources.FindCharacter(character)._skillType = skill; MoreResources(character); }, character);
 
     // The C key, then the skill clip's events as the animator calls them, the last one when the clip ends.
     static void UseSkill()
@@ -167,23 +131,19 @@ public class StageRules2Tests : StandInFixture
 
     static void MoreResources(int character)
     {
-        StageBuilder.Pool(StageBuilder.Prefab<MeshRenderer>("Ground_Outside"), 16);
-        StageBuilder.Mob(MobAttackType.Shoot, 200, 2f);
-        StageBuilder.Mob(MobAttackType.MoveAndPushBox, 300, 2f);
-        StageBuilder.Pool(StageBuilder.Prefab<Bullet_Controller>(StringKeys.Bullet), 4);
+        Mob(MobAttackType.Shoot, 200, 2f);
+        Mob(MobAttackType.MoveAndPushBox, 300, 2f);
+        Pool(Prefab<Bullet_Controller>(StringKeys.Bullet), 4);
         foreach (var type in new[] { BoxType.Box_Jelly, BoxType.Box_Candy })
         {
-            var box = StageBuilder.Prefab<Box_Controller>(type.ToString());
+            var box = Prefab<Box_Controller>(type.ToString());
             box._type = type;
-            StageBuilder.Pool(box, 4);
+            Pool(box, 4);
         }
-        StageBuilder.Pool(StageBuilder.Prefab<BulletUser_Controller>("Bullet_User_" + character), 2);
-        StageBuilder.Pool(StageBuilder.Prefab<PoolObject_Controller>(StringKeys.EffectShot), 4);
-        var count = StageBuilder.Prefab<SkillCountsManager>("SkillCounts");
+        Pool(Prefab<BulletUser_Controller>("Bullet_User_" + character), 2);
+        Pool(Prefab<PoolObject_Controller>(StringKeys.EffectShot), 4);
+        var count = Prefab<SkillCountsManager>("SkillCounts");
         count.sprites_Count = new Sprite[7];
-        StageBuilder.Pool(count, 2);
-        var honey = StageBuilder.Prefab<GroundHoney>("GroundObject");
-        honey.infos = new Info_GroundObject[0];
-        StageBuilder.Pool(honey, 2);
+        Pool(count, 2);
     }
 }

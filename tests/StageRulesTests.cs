@@ -1,30 +1,12 @@
 using System;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
+using static StageBuilder;
 
 public class StageRulesTests : StandInFixture
 {
-    // A hand-built classic stage 1: the player at row 3 of the middle column, the rest from each test.
-    static GamePlayManager Play(Action<MapData> layout)
-    {
-        StageBuilder.Intro(GameMode.ClassicMode, 1);
-        var map = StageBuilder.Map("a_001_14");
-        map.Unit(3, 8).userSpawn = 1;
-        layout(map);
-        StageBuilder.Resources();
-        MoreResources();
-        Scenes.RegisterAll();
-        SceneManager.LoadScene(nameof(SceneKind.Scene_02_Game));
-        var game = Run(() => GamePlayManager.Instance.State == GameState.Game_Play, 400);
-        game.extraSpawn_controller.StopSpawning(); // no balloons but the tests' own
-        return game;
-    }
+    static GamePlayManager Play(Action<MapData> layout) => Stage(layout, MoreResources);
 
-    static GamePlayManager Run(Func<bool> until, int frames) => StageBuilder.Run(until, frames);
-
-    static MapSaveUnit At(int row, int col) => MapData_Controller.Instance.mapSaveUnitRows[row].mapSaveUnits[col];
-    static Character_Controller Player => MapData_Controller.Instance.userCharacter;
     static Mob_Controller MobAt(int row, int col) => MapData_Controller.Instance.FindMobAt(At(row, col));
 
     // Blocked ground on the four sides of a cell, so the mob spawned there stays put.
@@ -33,15 +15,6 @@ public class StageRulesTests : StandInFixture
         map.Unit(row, col).mobSpawn = (int)MobAttackType.Normal;
         foreach (var (r, c) in new[] { (row - 1, col), (row + 1, col), (row, col - 1), (row, col + 1) })
             if (map.Unit(r, c).mobSpawn == 0 && map.Unit(r, c).userSpawn == 0) map.Unit(r, c).ground = 1;
-    }
-
-    // The player walks one cell with an arrow key held until it gets there.
-    static void Walk(KeyCode key, int row, int col)
-    {
-        StandIn.HoldKey(key);
-        Run(() => Player.currentMapUnit == At(row, col) && Player.State == CharacterState.idle, 120);
-        StandIn.ReleaseKey(key);
-        StandIn.Step();
     }
 
     // An item dropped on a cell, as a broken item box drops it.
@@ -135,11 +108,7 @@ public class StageRulesTests : StandInFixture
 
         // Power: a push on a blocked box carries on into the box in front of it.
         Walk(KeyCode.RightArrow, 3, 9);
-        StandIn.HoldKey(KeyCode.DownArrow);
-        StandIn.Step(2);
-        StandIn.ReleaseKey(KeyCode.DownArrow);
-        StandIn.PressKey(KeyCode.X);
-        StandIn.Step(60);
+        Push(KeyCode.DownArrow);
         Assert.Equal(0, At(4, 9).mapBox);
         Assert.Equal((int)BoxType.Box_Normal, At(11, 9).mapBox);
 
@@ -264,22 +233,21 @@ public class StageRulesTests : StandInFixture
         Assert.Equal(6, game.scoreManager._life_1p);
     }
 
-    // Pooled prefabs beyond StageBuilder.Resources: bomb boxes, blocked ground, the items and what they spawn.
+    // Pooled prefabs beyond StageBuilder.Stage: bomb boxes, the items and what they spawn.
     static void MoreResources()
     {
-        var bomb = StageBuilder.Prefab<Box_Controller>("Box_Bomb");
+        var bomb = Prefab<Box_Controller>("Box_Bomb");
         bomb._type = BoxType.Box_Bomb;
-        StageBuilder.Pool(bomb, 4);
-        StageBuilder.Pool(StageBuilder.Prefab<MeshRenderer>("Ground_Outside"), 16);
+        Pool(bomb, 4);
         foreach (var key in new[] { "Effect_Eat", "Effect_EatBonus", "ExclamationMark" })
-            StageBuilder.Pool(StageBuilder.Prefab<PoolObject_Controller>(key), 4);
+            Pool(Prefab<PoolObject_Controller>(key), 4);
         foreach (var (key, type) in new[] { ("Item_Power", ItemType.Item_Power), ("Item_Stun", ItemType.Item_Stun), ("Item_Honey", ItemType.Item_Honey),
             ("Item_BonusMaker", ItemType.Item_BonusMaker), ("Item_Bonus", ItemType.Item_Bonus) })
         {
-            var item = StageBuilder.Prefab<Item_Controller>(key);
+            var item = Prefab<Item_Controller>(key);
             item._type = type;
             item._score = 100;
-            StageBuilder.Pool(item, 8);
+            Pool(item, 8);
         }
         // StageBuilder's balloons carry no type: each kind is the ItemType of its name.
         foreach (var type in new[] { ItemType.Item_Balloon_Score, ItemType.Item_Balloon_Water, ItemType.Item_Balloon_Mud, ItemType.Item_Balloon_Coin })
@@ -287,12 +255,9 @@ public class StageRulesTests : StandInFixture
             GameResources.ResourceInfos[type.ToString()].obj.GetComponent<MoveItem_Controller>()._type = type;
             foreach (var go in GameResources.PooledObjects[type.ToString()]) go.GetComponent<MoveItem_Controller>()._type = type;
         }
-        var honey = StageBuilder.Prefab<GroundHoney>("GroundObject");
-        honey.infos = new Info_GroundObject[0];
-        StageBuilder.Pool(honey, 2);
-        var water = StageBuilder.Prefab<GroundObstacle>("GroundObstacle_Water");
+        var water = Prefab<GroundObstacle>("GroundObstacle_Water");
         water._type = ItemType.Item_Balloon_Water;
         water.objectName = "GroundObstacle_Water";
-        StageBuilder.Pool(water, 2);
+        Pool(water, 2);
     }
 }

@@ -6,9 +6,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>
-/// Each test starts on a fresh engine stand-in whose PlayerPrefs and saved games live in a folder of its own.
-/// </summary>
+// Each test starts on a fresh engine stand-in whose PlayerPrefs and saved games live in a folder of its own.
 public abstract class StandInFixture : IDisposable
 {
     protected readonly string folder = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
@@ -42,6 +40,21 @@ public abstract class StandInFixture : IDisposable
             if (policy != null && policy.IsVisible() && !policy.AreAllAgreed()) { policy.CheckBox_Terms(); policy.CheckBox_PrivacyPolicy(); }
         }
         StandIn.Step(90);
+    }
+
+    // The daily reward or the ad prompt the menu may open with, closed.
+    protected static void CloseLaunchPopup()
+    {
+        if (PopUpManager.Instance.isPopup) PopUpManager.Instance.ButtonCancel();
+        StandIn.Step();
+    }
+
+    // Steps until the active scene changes (at most 300 frames) and returns the new one.
+    protected static string Leave()
+    {
+        var from = Active;
+        for (int i = 0; i < 300 && Active == from; i++) StandIn.Step();
+        return Active;
     }
 
     public void Dispose()

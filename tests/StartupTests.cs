@@ -5,7 +5,6 @@ using Xunit;
 
 public class StartupTests : StandInFixture
 {
-
     // Starts the app (signed out) and runs the intro as the host does, up to the consent form, ticking what the test asks for.
     static GameObject StartUp(params string[] ticks)
     {

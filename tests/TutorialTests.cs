@@ -1,21 +1,21 @@
-using System;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
+using static StageBuilder;
 
 public class TutorialTests : StandInFixture
 {
     // The tutorial map: the player two cells left of (-2, 0, 0), a box just right of that cell and a ladybug's
-    // hole further right in the same row.
-    static GamePlayManager Tutorial()
+    // hole further right in the same row; opened from the menu where the test asks.
+    static GamePlayManager Tutorial(bool fromMenu = false)
     {
-        StageBuilder.Intro(GameMode.TutorialMode, 1).playedTutorial = false;
-        PlayStage.Kept();
-        var map = StageBuilder.Map("Tutorial_0");
+        Intro(GameMode.TutorialMode, 1).playedTutorial = false;
+        if (fromMenu) ChangeSceneManager.Instance._beforeScene = SceneKind.Scene_01_Main;
+        IntroExtras();
+        var map = Map("Tutorial_0");
         map.Unit(6, 4).userSpawn = 1;
         map.Unit(6, 7).mapBox = (int)BoxType.Box_Normal;
         map.Unit(6, 11).mobSpawn = (int)MobAttackType.Normal;
-        return PlayStage.Load(GameState.Game_Ready);
+        return Load(GameState.Game_Ready);
     }
 
     [Fact]
@@ -45,29 +45,25 @@ public class TutorialTests : StandInFixture
         StandIn.Step(2);
         Assert.Equal(3, tutorial._index);
         StandIn.HoldKey(KeyCode.RightArrow);
-        PlayStage.Run(() => tutorial._index == 4, 300);
+        Run(() => tutorial._index == 4, 300);
         StandIn.ReleaseKey(KeyCode.RightArrow);
         Assert.Equal(new Vector3(-2f, 0f, 0f), player.currentMapUnit.position);
 
         StandIn.PressKey(KeyCode.X);
-        PlayStage.Run(() => tutorial._index == 5, 600);
+        Run(() => tutorial._index == 5, 600);
         Assert.Equal(GameState.Game_Ready, game.State);
         StandIn.PressKey(KeyCode.Z);
         StandIn.Step();
         Assert.Equal(GameState.Game_Clear, game.State);
         Assert.Equal(1, PlayerPrefs.GetInt("PLAYEDTUTORIAL", 0));
-        PlayStage.Run(() => SceneManager.GetActiveScene().name == nameof(SceneKind.Scene_01_Main), 600);
+        Run(() => Active == nameof(SceneKind.Scene_01_Main), 600);
         Assert.Contains(StandIn.Logs, l => l.StartsWith("Tutorial 0: "));
     }
 
     [Fact]
     public void ATutorialOpenedFromTheMenuCanBePausedAndMarksNothing()
     {
-        StageBuilder.Intro(GameMode.TutorialMode, 1).playedTutorial = false;
-        ChangeSceneManager.Instance._beforeScene = SceneKind.Scene_01_Main;
-        PlayStage.Kept();
-        StageBuilder.Map("Tutorial_0").Unit(6, 4).userSpawn = 1;
-        var game = PlayStage.Load(GameState.Game_Ready);
+        var game = Tutorial(true);
         Assert.True(game.button_Pause.activeSelf);
         Assert.False(game.button_Skip.activeSelf);
         Assert.Equal(0, PlayerPrefs.GetInt("PLAYEDTUTORIAL", 0));

@@ -12,10 +12,7 @@ namespace AdColony
         public bool ShowPostPopup;
     }
 
-    public class Zone
-    {
-        internal string Identifier;
-    }
+    public class Zone { }
 
     public class InterstitialAd
     {

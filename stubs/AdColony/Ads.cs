@@ -36,7 +36,7 @@ namespace AdColony
             foreach (string id in zoneIds ?? new string[0])
             {
                 if (!zones.Contains(id)) zones.Add(id);
-                list.Add(new Zone { Identifier = id });
+                list.Add(new Zone());
             }
             OnConfigurationCompleted?.Invoke(list);
         }

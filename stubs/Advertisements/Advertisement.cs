@@ -13,7 +13,8 @@ namespace UnityEngine.Advertisements
     public static class Advertisement
     {
         public static bool isInitialized { get; private set; }
-        public static bool isShowing { get; private set; }
+        // An ad plays to its end within Show, so none is ever still showing.
+        public static bool isShowing => false;
 
         public static void ResetStandIn() { isInitialized = false; }
 
@@ -24,7 +25,7 @@ namespace UnityEngine.Advertisements
         }
 
         // A null placement is the default placement.
-        public static bool IsReady(string placementId) { return isInitialized && !isShowing; }
+        public static bool IsReady(string placementId) { return isInitialized; }
 
         public static void Show(string placementId, ShowOptions showOptions)
         {
@@ -34,9 +35,7 @@ namespace UnityEngine.Advertisements
                 callback?.Invoke(ShowResult.Failed);
                 return;
             }
-            isShowing = true;
             Debug.Log("Unity Ads: ad shown in placement " + (placementId ?? "default"));
-            isShowing = false;
             callback?.Invoke(ShowResult.Finished);
         }
     }

@@ -62,7 +62,7 @@ namespace Facebook.Unity
             if (AccessToken.CurrentAccessToken == null) AccessToken.CurrentAccessToken = new AccessToken("standin-token");
             IsLoggedIn = true;
             Debug.Log("Facebook: logged in with " + kind + " permissions " + granted);
-            callback?.Invoke(new LoginResult(AccessToken.CurrentAccessToken,
+            callback?.Invoke(new LoginResult(
                 "{\"access_token\":\"" + AccessToken.CurrentAccessToken.TokenString + "\",\"granted_permissions\":\"" + granted + "\"}"));
         }
 
@@ -80,13 +80,8 @@ namespace Facebook.Unity
 
         class LoginResult : ILoginResult
         {
-            public LoginResult(AccessToken token, string raw)
-            {
-                AccessToken = token;
-                RawResult = raw;
-            }
+            public LoginResult(string raw) { RawResult = raw; }
 
-            public AccessToken AccessToken { get; }
             public bool Cancelled => false;
             public string Error => null;
             public string RawResult { get; }
@@ -100,10 +95,7 @@ namespace Facebook.Unity
         string RawResult { get; }
     }
 
-    public interface ILoginResult : IResult
-    {
-        AccessToken AccessToken { get; }
-    }
+    public interface ILoginResult : IResult { }
 
     public class AccessToken
     {

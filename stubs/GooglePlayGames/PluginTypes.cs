@@ -1,9 +1,10 @@
 // Stand-in for the Google Play Games plugin types that the plugin's own files in src/ refer to (status codes, local user, invitation, event, platform configuration).
 namespace GooglePlayGames.BasicApi
 {
-    public enum CommonStatusCodes { Success, SignInRequired, NetworkError, InternalError }
+    // Only named in the plugin's callback types; no value is read.
+    public enum CommonStatusCodes { }
 
-    public enum ResponseStatus { Success, NotAuthorized, Timeout, InternalError }
+    public enum ResponseStatus { }
 }
 
 namespace GooglePlayGames.BasicApi.Events

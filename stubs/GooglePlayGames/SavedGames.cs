@@ -4,7 +4,7 @@ using System.IO;
 
 namespace GooglePlayGames.BasicApi.SavedGame
 {
-    public enum SavedGameRequestStatus { Success = 1, TimeoutError = -1, InternalError = -2, AuthenticationError = -3, BadInputError = -4 }
+    public enum SavedGameRequestStatus { Success = 1, AuthenticationError = -3, BadInputError = -4 }
 
     public enum ConflictResolutionStrategy { UseLongestPlaytime }
 
@@ -19,28 +19,16 @@ namespace GooglePlayGames.BasicApi.SavedGame
             Action<SavedGameRequestStatus, ISavedGameMetadata> callback);
     }
 
+    // Only the bytes of a saved game are kept, so the description and played time have no reader.
     public struct SavedGameMetadataUpdate
     {
-        internal string Description;
-        internal TimeSpan? PlayedTime;
-
         public class Builder
         {
-            SavedGameMetadataUpdate update;
+            public Builder WithUpdatedDescription(string description) { return this; }
 
-            public Builder WithUpdatedDescription(string description)
-            {
-                update.Description = description;
-                return this;
-            }
+            public Builder WithUpdatedPlayedTime(TimeSpan playedTime) { return this; }
 
-            public Builder WithUpdatedPlayedTime(TimeSpan playedTime)
-            {
-                update.PlayedTime = playedTime;
-                return this;
-            }
-
-            public SavedGameMetadataUpdate Build() { return update; }
+            public SavedGameMetadataUpdate Build() { return new SavedGameMetadataUpdate(); }
         }
     }
 

@@ -34,7 +34,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => StandIn.Write(message?.ToString() ?? "Null", false);
-        public static void LogWarning(object message) => StandIn.Write("Warning: " + message, false);
         public static void LogError(object message) => StandIn.Write("Error: " + message, true);
     }
 

@@ -10,21 +10,8 @@ namespace UnityEngine
         public override string name { get => go != null ? go.name : base.name; set { if (go != null) go.name = value; else base.name = value; } }
 
         public T GetComponent<T>() => go.GetComponent<T>();
-        public Component GetComponent(System.Type type) => go.GetComponent(type);
-        public T[] GetComponents<T>() => go.GetComponents<T>();
         public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = transform; t != null; t = t.parent)
-            {
-                T c = t.gameObject.GetComponent<T>();
-                if (c != null) return c;
-            }
-            return default;
-        }
-        public void SendMessage(string methodName, object value = null) => go.SendMessage(methodName, value);
-        public void BroadcastMessage(string methodName, object parameter = null) => go.BroadcastMessage(methodName, parameter);
     }
 
     public class Behaviour : Component

@@ -50,8 +50,6 @@ namespace UnityEngine
             stack.Push(routine);
         }
 
-        internal bool Runs(IEnumerator r) => stack.Contains(r);
-
         internal bool Ready(bool eof)
         {
             if (Time.frameCount < readyFrame) return false;

@@ -147,14 +147,14 @@ namespace UnityEngine
             return found;
         }
 
-        internal static T[] Collect<T>(GameObject go, bool children, bool includeInactive)
+        internal static T[] Collect<T>(GameObject go, bool includeInactive)
         {
             var list = new List<T>();
             void Add(GameObject g)
             {
                 if (!includeInactive && !g.activeInHierarchy) return;
                 foreach (var c in g.components) if (!c.destroyed && c is T t) list.Add(t);
-                if (children) foreach (Transform k in g.transform.Children()) Add(k.gameObject);
+                foreach (Transform k in g.transform.Children()) Add(k.gameObject);
             }
             Add(go);
             return list.ToArray();
@@ -274,10 +274,7 @@ namespace UnityEngine
             var pairs = new List<(Component, Component)>();
             GameObject Copy(GameObject g, Transform under)
             {
-                bool wasPrefab = makingPrefab;
-                makingPrefab = false;
                 var n = new GameObject(g.name) { layer = g.layer };
-                makingPrefab = wasPrefab;
                 map[g] = n;
                 if (g.transform is RectTransform) n.AddComponent(typeof(RectTransform));
                 map[g.transform] = n.transform;

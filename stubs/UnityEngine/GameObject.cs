@@ -71,13 +71,12 @@ namespace UnityEngine
             foreach (var c in components) if (!c.destroyed && type.IsInstanceOfType(c)) return c;
             return null;
         }
-        public T[] GetComponents<T>() => Engine.Collect<T>(this, false, true);
         public T GetComponentInChildren<T>()
         {
-            var all = Engine.Collect<T>(this, true, false);
+            var all = Engine.Collect<T>(this, false);
             return all.Length > 0 ? all[0] : default;
         }
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => Engine.Collect<T>(this, true, includeInactive);
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => Engine.Collect<T>(this, includeInactive);
 
         public void SendMessage(string methodName) => SendMessage(methodName, null);
         public void SendMessage(string methodName, object value)
@@ -85,13 +84,6 @@ namespace UnityEngine
             if (!activeInHierarchy) return;
             foreach (var c in components.ToArray())
                 if (c is MonoBehaviour mb && !c.destroyed) Engine.Call(mb, methodName, value);
-        }
-
-        public void BroadcastMessage(string methodName, object parameter = null)
-        {
-            if (!activeInHierarchy) return;
-            SendMessage(methodName, parameter);
-            foreach (Transform child in tr.Children()) child.gameObject.BroadcastMessage(methodName, parameter);
         }
 
         public static GameObject Find(string name)

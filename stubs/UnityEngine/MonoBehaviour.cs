@@ -9,9 +9,7 @@ namespace UnityEngine
 
         public void Invoke(string methodName, float time) => Engine.AddInvoke(this, methodName, time, -1f);
         public void InvokeRepeating(string methodName, float time, float repeatRate) => Engine.AddInvoke(this, methodName, time, repeatRate);
-        public void CancelInvoke() => Engine.invokes.RemoveAll(i => i.owner == this);
         public void CancelInvoke(string methodName) => Engine.invokes.RemoveAll(i => i.owner == this && i.method == methodName);
-        public bool IsInvoking() => Engine.invokes.Exists(i => i.owner == this);
         public bool IsInvoking(string methodName) => Engine.invokes.Exists(i => i.owner == this && i.method == methodName);
 
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartRoutine(this, routine, null);
@@ -24,8 +22,6 @@ namespace UnityEngine
         }
 
         public void StopCoroutine(string methodName) => Engine.StopRoutines(c => c.owner == this && c.method == methodName);
-        public void StopCoroutine(IEnumerator routine) => Engine.StopRoutines(c => c.owner == this && c.Runs(routine));
-        public void StopCoroutine(Coroutine routine) => Engine.StopRoutines(c => c == routine);
         public void StopAllCoroutines() => Engine.StopRoutines(c => c.owner == this);
     }
 }

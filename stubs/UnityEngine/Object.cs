@@ -38,8 +38,6 @@ namespace UnityEngine
             return null;
         }
         public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
-        public static Object[] FindObjectsOfType(Type type) => Engine.Find(type).ToArray();
-        public static T[] FindObjectsOfType<T>() where T : Object => Engine.Find(typeof(T)).ConvertAll(o => (T)o).ToArray();
 
         public static T Instantiate<T>(T original) where T : Object => (T)Engine.Clone(original, null);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Engine.Clone(original, parent);

@@ -11,7 +11,6 @@ namespace UnityEngine
         internal static readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
 
         public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
-        public static Object Load(string path) => Load(path, typeof(Object));
 
         public static Object Load(string path, Type type)
         {
@@ -66,10 +65,7 @@ namespace UnityEngine
             if (typeof(ScriptableObject).IsAssignableFrom(type)) asset = (Object)(target = Activator.CreateInstance(type, true));
             else
             {
-                bool was = Engine.makingPrefab;
-                Engine.makingPrefab = true;
-                asset = new GameObject(name);
-                Engine.makingPrefab = was;
+                asset = StandIn.CreatePrefab(name);
                 target = ((GameObject)asset).AddComponent(type);
             }
             asset.name = name;

@@ -52,11 +52,7 @@ namespace UnityEngine
             PlayerPrefs.Reload();
         }
 
-        public static void RegisterScene(string name, Action builder)
-        {
-            if (!SceneManager.names.Contains(name)) SceneManager.names.Add(name);
-            SceneManager.builders[name] = builder;
-        }
+        public static void RegisterScene(string name, Action builder) => SceneManager.builders[name] = builder;
 
         public static GameObject CreatePrefab(string name)
         {

@@ -1,10 +1,9 @@
 // Stand-in for UnityEngine.Transform and RectTransform (Unity engine): parent/children, local and world position, rotation, scale.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         Transform par;
         List<Transform> kids = new List<Transform>();
@@ -19,7 +18,6 @@ namespace UnityEngine
         public int childCount => kids.Count;
         public Transform GetChild(int index) => kids[index];
         internal List<Transform> Children() => new List<Transform>(kids);
-        public IEnumerator GetEnumerator() => Children().GetEnumerator();
 
         public Transform FindChild(string name)
         {

@@ -5,8 +5,7 @@ namespace UnityEngine
 {
     public class WWW : IDisposable
     {
-        public WWW(string url) { this.url = url; Debug.Log("WWW: " + url); }
-        public string url { get; }
+        public WWW(string url) { Debug.Log("WWW: " + url); }
         public bool isDone => true;
         public string error => null;
         public AssetBundle assetBundle { get; } = new AssetBundle();

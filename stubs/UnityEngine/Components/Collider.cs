@@ -18,9 +18,7 @@ namespace UnityEngine
 
     public class Rigidbody : Component
     {
-        // No simulation: an impulse on the unit-mass body changes its velocity and nothing moves it.
-        public Vector3 velocity { get; set; }
-
-        public void AddForce(Vector3 force, ForceMode mode) { velocity += force; }
+        // No simulation: nothing moves the body.
+        public void AddForce(Vector3 force, ForceMode mode) { }
     }
 }

@@ -1,5 +1,4 @@
 // Stand-in for UnityEngine.Renderer, MeshRenderer, SkinnedMeshRenderer and SpriteRenderer (Unity engine): settings kept, nothing drawn.
-using System;
 using UnityEngine.Rendering;
 
 namespace UnityEngine
@@ -8,7 +7,6 @@ namespace UnityEngine
     {
         Material[] mats = new Material[0];
         bool ownMaterial;
-        readonly MaterialPropertyBlock block = new MaterialPropertyBlock();
 
         public bool enabled { get; set; } = true;
         public bool receiveShadows { get; set; } = true;
@@ -40,17 +38,7 @@ namespace UnityEngine
             set => sharedMaterial = value;
         }
 
-        // The block's values are copied in, as in Unity.
-        public void SetPropertyBlock(MaterialPropertyBlock properties)
-        {
-            block.Clear();
-            foreach (var kv in properties.textures) block.SetTexture(kv.Key, kv.Value);
-        }
-        public void GetPropertyBlock(MaterialPropertyBlock dest)
-        {
-            dest.Clear();
-            foreach (var kv in block.textures) dest.SetTexture(kv.Key, kv.Value);
-        }
+        public void SetPropertyBlock(MaterialPropertyBlock properties) { }
     }
 
     public class MeshRenderer : Renderer { }

@@ -17,25 +17,22 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single, Additive }
+    public enum LoadSceneMode { Single }
 
     public struct Scene
     {
         public string name { get; internal set; }
-        public int buildIndex { get; internal set; }
     }
 
     public static class SceneManager
     {
-        internal static readonly List<string> names = new List<string>();
         internal static readonly Dictionary<string, Action> builders = new Dictionary<string, Action>();
         internal static readonly List<AsyncOperation> pending = new List<AsyncOperation>();
         static string active = "";
 
-        public static Scene GetActiveScene() => new Scene { name = active, buildIndex = names.IndexOf(active) };
+        public static Scene GetActiveScene() => new Scene { name = active };
 
         public static void LoadScene(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
-        public static void LoadScene(int sceneBuildIndex) => LoadScene(sceneBuildIndex >= 0 && sceneBuildIndex < names.Count ? names[sceneBuildIndex] : "#" + sceneBuildIndex);
 
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
@@ -79,7 +76,6 @@ namespace UnityEngine.SceneManagement
 
         internal static void Reset()
         {
-            names.Clear();
             builders.Clear();
             pending.Clear();
             active = "";

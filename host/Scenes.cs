@@ -124,6 +124,9 @@ public static class Scenes
         pad._camera.transform.localRotation = Quaternion.Euler(90f, 0f, 0f);
         pad.padArrowTransform = Part<RectTransform>(pad, "PadArrows");
         foreach (var name in new[] { "PadTouchCollider", "Image_Push_Normal", "Image_Skill_Normal" }) Part<BoxCollider>(pad, name);
+        // The skill countdown shows one of its seven digits (blank art) a second; its clip calls CountDown.
+        pad._skillCount = Part<SkillCountsManager>(pad, "SkillCounts");
+        pad._skillCount.sprites_Count = Array.ConvertAll(new int[7], i => new Sprite { name = "Count" + (i + 1) });
         new GameObject("CoinEffect_Parent");
         var map = Add<MapData_Controller>();
         map.isGamePlayScene = true;

@@ -129,6 +129,43 @@ public class StageRules2Tests : StandInFixture
         Assert.Equal(1, SaveData.TrophyData.count_UseCandyBox);
     }
 
+    [Fact]
+    public void ARangeSkillKillsAroundAShieldedPlayerAndTheSkillButtonStopsItEarly()
+    {
+        var game = Stage(map =>
+        {
+            map.Unit(3, 11).mobSpawn = (int)MobAttackType.Normal;
+            foreach (var (r, c) in new[] { (2, 11), (4, 11), (3, 12) }) map.Unit(r, c).ground = 1;
+        }, () =>
+        {
+            GameResources.FindCharacter(3)._skillType = UserSkillType.Range;
+            var area = Prefab<BulletUser_Controller>("Bullet_User_3");
+            area.isBullet = false; // stays on the player's cell and covers the 3x3 around it
+            Pool(area, 2);
+            MoreResources(3);
+        }, 3);
+        var mob = MapData_Controller.Instance.mobs[0];
+        Run(() => mob.IsDigging && mob._state != MobState.ComeOut, 120);
+        Walk(KeyCode.RightArrow, 3, 9);
+        StandIn.PressKey(KeyCode.C);
+        StandIn.Step();
+        Player.gameObject.SendMessage("ShowSkillAttack");
+        Player.gameObject.SendMessage("DoingSkill");
+        Assert.True(Player.isInvincible);
+        Assert.Equal(1, At(2, 10).bulletUserOn);
+        Run(() => mob._state == MobState.Dead, 200);
+        Assert.Equal(CharacterState.DoingSkill, Player.State);
+
+        var button = GameObject.Find("Image_Skill_Normal");
+        StandIn.Touch(new Vector2(1000, 300), TouchPhase.Began, button);
+        StandIn.Step(2);
+        StandIn.Touch(new Vector2(1000, 300), TouchPhase.Ended, button);
+        Assert.Equal(CharacterState.SkillStop, Player.State);
+        Assert.False(Player.isInvincible);
+        Assert.Empty(MapData_Controller.Instance.userBullets);
+        Assert.Equal(0, At(2, 10).bulletUserOn);
+    }
+
     static void MoreResources(int character)
     {
         Mob(MobAttackType.Shoot, 200, 2f);

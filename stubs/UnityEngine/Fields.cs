@@ -80,11 +80,11 @@ namespace UnityEngine
             while (queue.Count > 0)
             {
                 var (c, depth) = queue.Dequeue();
-                if (!c.destroyed) Fill(c, 0, (ft, name) => Blank(ft, name, depth, shared, queue));
+                if (!c.destroyed) Fill(c, 0, (ft, name) => Blank(ft, name, depth, shared, queue, made));
             }
         }
 
-        static Object Blank(Type ft, string fieldName, int depth, Dictionary<Type, Component> shared, Queue<(Component, int)> queue)
+        static Object Blank(Type ft, string fieldName, int depth, Dictionary<Type, Component> shared, Queue<(Component, int)> queue, List<GameObject> made)
         {
             if (ft == typeof(GameObject)) return new GameObject(fieldName);
             if (ft.IsAbstract || ft.IsInterface || !typeof(Component).IsAssignableFrom(ft)) return null;
@@ -92,8 +92,9 @@ namespace UnityEngine
             if (game)
             {
                 if (shared.TryGetValue(ft, out var s) && s) return s;
+                // This scene's own objects, or a live one kept from before (not one waiting hidden in a pool).
                 foreach (var go in Engine.objects)
-                    if (!go.destroyed && go.GetComponent(ft) is Component found) return shared[ft] = found;
+                    if (!go.destroyed && (go.activeInHierarchy || made.Contains(go)) && go.GetComponent(ft) is Component found) return shared[ft] = found;
             }
             else if (depth >= 4) return null;
             var go2 = new GameObject(ft.Name);

@@ -18,14 +18,14 @@ foreach (string id in ("ALL STAGE_1 STAGE_2 STAGE_3 LEVEL_1 LEVEL_2 LEVEL_3 LEVE
     + "CANDY_BOX_1 CANDY_BOX_2 CANDY_BOX_3 MAKE_EXTRA_1 MAKE_EXTRA_2 NORMAL_BOX_1 NORMAL_BOX_2 ALL_BOX_1 ALL_BOX_2 ICE_WALK_1 ICE_WALK_2 ICE_WALK_3 "
     + "KILL_LADYBUG KILL_FIRE_ANT KILL_STAG_BEETLE KILL_FIREFLY STUN STEP_ON_BUGS WATER_BALLOON MUD_BALLOON EXTRA_BALLOON BEST_WAVE JELLY_BOX THREE_COMBO").Split(' '))
     GooglePlayGames.PlayGamesPlatform.DefinedAchievements.Add("ACHIEVEMENT_ID_" + id);
-// The characters are content the first commit lacks: a blank body for each one the game names (0 the free one, then
-// those with a product key), so the box and the select screen have characters to give and show.
+// The content the first commit lacks: the art folders and a blank, playable body for each character the game names (0 the
+// free one, then those with a product key), so the box and the select screen have characters to give and show.
 CharacterNames.LoadCharacterKeys();
-Characters.Register(new[] { 0 }.Concat(CharacterNames.CharacterKeys.Keys));
+Content.Register(new[] { 0 }.Concat(CharacterNames.CharacterKeys.Keys));
 Scenes.RegisterAll();
 SceneManager.LoadScene(Scenes.Intro);
 Settle();
-Console.WriteLine("commands: key KEY | tap NAME | call NAME METHOD [ARG] | swipe DX | frames N | quit");
+Console.WriteLine("commands: key KEY [N] | tap NAME | call NAME METHOD [ARG] | swipe DX | frames N | quit");
 string line;
 while (!StandIn.QuitRequested && (line = Console.ReadLine()) != null)
 {
@@ -34,10 +34,11 @@ while (!StandIn.QuitRequested && (line = Console.ReadLine()) != null)
     if (w[0] == "quit") break;
     GameObject target = w.Length > 1 && (w[0] == "tap" || w[0] == "call") ? Find(w[1]) : null;
     if (target == null && (w[0] == "tap" || w[0] == "call")) { Console.WriteLine("no active object named " + (w.Length > 1 ? w[1] : "")); continue; }
-    bool isKey = Enum.TryParse(w.Length > 1 ? w[1] : "", true, out KeyCode key), isNumber = int.TryParse(w.Length > 1 ? w[1] : "", out int n);
-    if (!(w[0] == "key" && isKey || w[0] == "tap" || w[0] == "call" && w.Length > 2 || (w[0] == "frames" || w[0] == "swipe") && isNumber)) { Console.WriteLine("unknown command: " + line); continue; }
+    bool isKey = Enum.TryParse(w.Length > 1 ? w[1] : "", true, out KeyCode key), isNumber = int.TryParse(w[0] == "key" ? w.Length > 2 ? w[2] : "1" : w.Length > 1 ? w[1] : "", out int n);
+    if (!(w[0] == "key" && isKey && isNumber || w[0] == "tap" || w[0] == "call" && w.Length > 2 || (w[0] == "frames" || w[0] == "swipe") && isNumber)) { Console.WriteLine("unknown command: " + line); continue; }
     Console.WriteLine("> " + line);
-    if (w[0] == "key") StandIn.PressKey(key);
+    // A key held for N frames (one by default): about 5 frames of an arrow walk one cell.
+    if (w[0] == "key") { StandIn.HoldKey(key); StandIn.Step(n); StandIn.ReleaseKey(key); }
     else if (w[0] == "tap") StandIn.Tap(target);
     else if (w[0] == "call") target.SendMessage(w[2], w.Length > 3 ? w[3] : null);
     // A finger down at the screen's centre, moved DX pixels over 20 frames, then lifted.
@@ -73,11 +74,16 @@ void Settle()
     Status(frames);
 }
 
-// What the command did: where the game is now, the coins saved, and the popup the screen would show (the consent form or the message panel).
+// What the command did: where the game is now, the coins saved, the play (its mode, stage, state, score, lives and the
+// tutorial's step, or the menu's background play) and the popup the screen would show (the consent form or the message panel).
 static void Status(int frames)
 {
     var pop = PopUpManager.Instance;
+    var game = UnityEngine.Object.FindObjectOfType<GamePlayManager>(); // not Instance, which would make one
+    string play = game == null ? "" : !game.isGamePlayScene ? $", background play: stage {game.mapData_Controller._stage}, {game.mapData_Controller.mobs.Count} mobs"
+        : $", {game._gameMode} stage {game._gameStage} {game.State}, score {game.scoreManager.GetScore_1P}, lives {game.scoreManager._life_1p}"
+        + (game._gameMode == GameMode.TutorialMode ? ", step " + TutorialManager.Instance._index : "");
     string open = pop == null ? "" : (pop.popup_PrivacyPolicy && pop.popup_PrivacyPolicy.IsVisible() ? ", open: Popup_PrivacyPolicy" : "")
         + (pop.isPopup ? ", popup: " + pop.viewTextField.text : "");
-    Console.WriteLine($"[{SceneManager.GetActiveScene().name}: {frames} frames, {Time.time:0.0} s, {SaveData.coin} coins{open}]");
+    Console.WriteLine($"[{SceneManager.GetActiveScene().name}: {frames} frames, {Time.time:0.0} s, {SaveData.coin} coins{play}{open}]");
 }

@@ -69,31 +69,32 @@ public static class Scenes
         // The wipe picks one of its sprites each time it shows: the scene hands it at least one.
         Add<Transition_Controller>().sprites_Transition = new[] { new Sprite { name = "Transition" } };
         Add<GooglePluginManager>();
-        // The digit sprites 0-9 (blank art) that GameResources.Initialize loads for page, score and cooldown numbers.
-        for (int i = 0; i <= 9; i++)
-            StandIn.RegisterPrefab("_Resources/Textures/UI/Numbers/number_white_120px_group/" + i, new Sprite { name = i.ToString() });
         // The sound table lists a clip for every sound the code plays (blank art here).
         var sounds = Add<SoundManager_Resource>();
         sounds.listBGMEnum = new List<List_BGM>((List_BGM[])Enum.GetValues(typeof(List_BGM)));
         sounds.listBGMClip = sounds.listBGMEnum.ConvertAll(k => new AudioClip { name = k.ToString() });
         sounds.listEffectsEnum = new List<List_EffectSound>((List_EffectSound[])Enum.GetValues(typeof(List_EffectSound)));
         sounds.listEffectsClip = sounds.listEffectsEnum.ConvertAll(k => new AudioClip { name = k.ToString() });
-        var resources = StandIn.CreatePrefab("ResourceManager");
-        resources.AddComponent<ResourceManager>();
-        Add<GameManager>().obj_ResourceManager = resources;
+        // The resource prefab listing what the stages pool (the host's content).
+        Add<GameManager>().obj_ResourceManager = Content.ResourceManager();
     }
 
     static void BuildMain()
     {
-        // The menu takes its background play (a GamePlayManager with its map) from the camera prefab it instantiates;
-        // the stage maps it loads are content that the first commit lacks, so it logs their absence.
+        // The menu takes its background play (a GamePlayManager with its map) from the camera prefab it instantiates.
         var camera = StandIn.CreatePrefab("MobPlayCamera").AddComponent<MobPlayCameraManager>();
         var play = StandIn.CreatePrefab("GamePlayManager").AddComponent<GamePlayManager>();
         play.transform.SetParent(camera.transform);
         camera.object_gamePlayManager = play.gameObject;
-        camera.mapDataController = play.mapData_Controller = play.gameObject.AddComponent<MapData_Controller>();
+        // Its map holds its own parents, effects and background as the prefab wires them (it spawns no player), and materials.
+        var map = camera.mapDataController = play.mapData_Controller = play.gameObject.AddComponent<MapData_Controller>();
+        Content.Wire(map);
+        map.userCharacter = null;
+        Materials(map);
         var main = Add<MainSceneManager>();
         main.prefab_mobPlayCamera = camera.gameObject;
+        // Start points the menu at the live copy's map; until then it holds the prefab's (a blank one would be found as the map).
+        main.mapdataController = map;
         Common();
         // The settings popup is authored hidden (the menu ignores Escape while it shows).
         (main.settingPopup = Add<Setting_Controller>()).gameObject.SetActive(false);
@@ -102,6 +103,8 @@ public static class Scenes
         right.button_WatchVideo = Button("Button_WatchVideo", main.gameObject, nameof(MainSceneManager.ShowRewardVideoPopup));
         right.image_CoolTime_Min_WatchVideo = new[] { Add<Image>("Min0"), Add<Image>("Min1") };
         right.image_CoolTime_Sec_WatchVideo = new[] { Add<Image>("Sec0"), Add<Image>("Sec1") };
+        // The background play's wipe between its maps, which it finds by name.
+        Wipe();
         // The title balloons show one at a time, two at least (the last two only when signed in).
         var balloons = Add<MainTextBalloonManager>();
         balloons._balloons = new GameObject[4];
@@ -130,14 +133,9 @@ public static class Scenes
         new GameObject("CoinEffect_Parent");
         var map = Add<MapData_Controller>();
         map.isGamePlayScene = true;
-        // The map tints its background and swaps the textures of the box and ground materials it holds.
         map.meshRender_background = Add<MeshRenderer>("Background");
         map.meshRender_background.sharedMaterial = new Material();
-        map.material_Box = new Material();
-        map.material_GroundSkill = new Material();
-        map.material_GroundInside = new Material();
-        map.material_GroundInside_2 = new Material();
-        map.material_GroundOutside = new Material();
+        Materials(map);
         // The letter balloons pick their sprite from the five letters.
         Add<GamePlaySceneResources>().textures_Extra = Array.ConvertAll(new int[5], i => new Sprite { name = "Extra" + i });
         // The shaking camera is a Camera; the player icon is authored hidden until a player shows it.
@@ -153,11 +151,8 @@ public static class Scenes
             return letter.AddComponent<Image>();
         });
         // The play UI has its own wipe (not the one the intro keeps), which shows one of its sprites.
-        var wipe = Add<Transition_Controller>("TransitionImage_GamePlayManager");
-        wipe.ui_TransitionImage = wipe.gameObject.AddComponent<Image>();
-        wipe.sprites_Transition = new[] { new Sprite { name = "Transition" } };
         var ui = Add<PlaySceneUIManager>();
-        ui.transition_GamePlayManager = wipe;
+        ui.transition_GamePlayManager = Wipe();
         // The congratulations button after the last stage is authored hidden (the game shows it 5 s in) and tells the game it was pressed.
         ui.button_Congraturation = Button("Button_Congraturation", game.gameObject, nameof(GamePlayManager.PressCongraturationButton));
         ui.button_Congraturation.gameObject.SetActive(false);
@@ -171,6 +166,25 @@ public static class Scenes
         game.extraSpawn_controller = Add<Spawn_Controller>("ExtraSpawn");
         (game.itemSpawn_controller = Add<Spawn_Controller>("ItemSpawn")).spawnType = SpawnItemType.SpawnItemBalloon;
         (game.coinSpawn_controller = Add<Spawn_Controller>("CoinSpawn")).spawnType = SpawnItemType.SpawnCoinBalloon;
+    }
+
+    // The map tints its background and swaps the textures of the box and ground materials it holds.
+    static void Materials(MapData_Controller map)
+    {
+        map.material_Box = new Material();
+        map.material_GroundSkill = new Material();
+        map.material_GroundInside = new Material();
+        map.material_GroundInside_2 = new Material();
+        map.material_GroundOutside = new Material();
+    }
+
+    // The wipe a play's manager finds by name, which shows one of its sprites.
+    static Transition_Controller Wipe()
+    {
+        var wipe = Add<Transition_Controller>("TransitionImage_GamePlayManager");
+        wipe.ui_TransitionImage = wipe.gameObject.AddComponent<Image>();
+        wipe.sprites_Transition = new[] { new Sprite { name = "Transition" } };
+        return wipe;
     }
 
     static T Hidden<T>(string name) where T : Component
@@ -220,6 +234,10 @@ public static class Scenes
             number.font = FontKind.White_120px;
             number.ui_sprites = new[] { Add<Image>("Digit0"), Add<Image>("Digit1"), Add<Image>("Digit2") };
         }
+        // The pad's two arrows scroll the row.
+        var pad = row.padScrollManager = Add<GamePadScrollManager>();
+        pad.objectLeft = Pressable("Arrow_Left");
+        pad.objectRight = Pressable("Arrow_Right");
         // The box picture of each map kind (blank art).
         var boxes = Add<StageSelectSceneResourceLoader>().map_Box = new SpriteResourceInfo[(int)MapKind.Lengh];
         for (int i = 0; i < boxes.Length; i++) boxes[i] = new SpriteResourceInfo { mapkind = (MapKind)i, sprite = new Sprite { name = "MapBox" + i } };

@@ -291,7 +291,7 @@ public class AdColonyManager : MonoBehaviour
 
         RequestAds();
         // Saves after each ad closes so rewards granted during the ad are stored.
-        GameManager.Instance.AutoSaveData_GoogleCloud();
+        SaveData.SavePrefs();
     }
 
     void OnExpiring(InterstitialAd ad)

@@ -62,16 +62,6 @@ public class CharacterNames
         return "error";
     }
 
-    /// <summary>
-    /// Facebook events name a character by its product key without the "ch_" prefix, e.g. 1 gives
-    /// "anty", the same in every language; an unknown id gives "error".
-    /// </summary>
-    public static string ReturnCharacterNameFaceBook(int index)
-    {
-        string key = GetCharacterKey(index);
-        return key.StartsWith("ch_") ? key.Substring(3) : key;
-    }
-
     public static void LoadCharacterKeys()
     {
         CharacterKeys = new Dictionary<int, string>();

@@ -64,7 +64,7 @@ public class FacebookManager : MonoBehaviour
     public void LogCharacterPurchase(float purchasePrice, int characterIndex)
     {
         Dictionary<string, object> tutorial_params = new Dictionary<string, object>();
-        tutorial_params["Purchase_Character"] = CharacterNames.ReturnCharacterNameFaceBook(characterIndex);
+        tutorial_params["Purchase_Character"] = CharacterNames.GetCharacterKey(characterIndex);
         // The price is always reported in KRW.
         FB.LogPurchase(purchasePrice, "KRW", tutorial_params);
     }
@@ -74,11 +74,11 @@ public class FacebookManager : MonoBehaviour
         Dictionary<string, object> tutorial_params = new Dictionary<string, object>();
         if (firstflag)
         {
-            tutorial_params["New_Character"] = CharacterNames.ReturnCharacterNameFaceBook(characterIndex);
+            tutorial_params["New_Character"] = CharacterNames.GetCharacterKey(characterIndex);
         }
         else
         {
-            tutorial_params["Again_Character"] = CharacterNames.ReturnCharacterNameFaceBook(characterIndex);
+            tutorial_params["Again_Character"] = CharacterNames.GetCharacterKey(characterIndex);
         }
 
         // Each pick is logged with a fixed value of 100 and a parameter that tells a first pick

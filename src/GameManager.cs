@@ -186,14 +186,6 @@ public class GameManager : MonoBehaviour // singleton design pattern
     }
 
     /// <summary>
-    /// Saves after an ad has closed, so what the ad granted reaches the cloud save.
-    /// </summary>
-    public void AutoSaveData_GoogleCloud()
-    {
-        SaveData.SavePrefs();
-    }
-
-    /// <summary>
     /// Cheat: opens what the game modes keep locked. The tutorial counts as played, so the game no
     /// longer starts in it, and every stage up to the last can be chosen in practice mode.
     /// </summary>

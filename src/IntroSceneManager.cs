@@ -241,8 +241,7 @@ public class IntroSceneManager : MonoBehaviour
 			while(PlatformManager.Instance.isDoneLoadData == State_Progress.Doing)
 				yield return null;
 				
-			// Nothing leads to a popup choice between a fresh save and another attempt, repeated
-			// until success.
+			// None leads to a popup choice between a fresh save and another attempt, repeated until success.
 			if(PlatformManager.Instance.isDoneLoadData == State_Progress.None)
 			{
 				while(PlatformManager.Instance.isDoneLoadData != State_Progress.Success)
@@ -280,8 +279,7 @@ public class IntroSceneManager : MonoBehaviour
 			}
 			else if(PlatformManager.Instance.isDoneLoadData == State_Progress.Fail)
 			{
-				// On Fail, retries until success; a Nothing result switches to the forced path and
-				// ends the loop.
+				// On Fail, retries until success; a None result switches to the forced path and ends the loop.
 				while(PlatformManager.Instance.isDoneLoadData != State_Progress.Success)
 				{
 					PlatformManager.Instance.isDoneLoadData = State_Progress.Doing;

@@ -211,8 +211,7 @@ public class MoveItem_Controller : Item_Controller {
 
 	private bool CheckCollider() {
 		for (int i = 0; i < colliderMaps.Count; ++i) {
-			// A user on the cell is ignored only while it has no skill type and is doing a skill;
-			// otherwise the balloon pops for that user.
+			// A user on the cell is ignored only while doing the Hide skill; otherwise the balloon pops for that user.
 			if (colliderMaps[i].userOn > 0) {
 				if (MapData_Controller.Instance.userCharacter._skillType != UserSkillType.Hide
 				    || MapData_Controller.Instance.userCharacter.State != CharacterState.DoingSkill) {

@@ -68,7 +68,7 @@ public class Spawn_Controller : MonoBehaviour
 	/// </summary>
 	public void StartSpawning ()
 	{
-		// Power-up spawns two, coin one to three (the integer Range excludes 4), others three.
+		// SpawnExtra (the letter balloon) spawns two, coin one to three (the integer Range excludes 4), others three.
 		if(spawnType == SpawnItemType.SpawnExtra)
 			amount = 2;
 		else if(spawnType == SpawnItemType.SpawnCoinBalloon)

@@ -65,27 +65,6 @@ public struct TrophyPlayData
 
     public void LoadPrefs()
     {
-        trophyAwardAll = PlayerPrefs.GetInt(StringKeys.TrophyAwardAll, 0);
-        bestStage = PlayerPrefs.GetInt(StringKeys.ClearStage, 0);
-        bestWave = PlayerPrefs.GetInt(StringKeys.BestWave, 0);
-        count_KillMobs = PlayerPrefs.GetInt(StringKeys.CountKillMobs, 0);
-        count_KillLadyBug = PlayerPrefs.GetInt(StringKeys.CountKillLadyBug, 0);
-        count_KillStagbeetle = PlayerPrefs.GetInt(StringKeys.CountKillStagbeetle, 0);
-        count_KillFireFly = PlayerPrefs.GetInt(StringKeys.CountKillFireFly, 0);
-        count_KillFireAnt = PlayerPrefs.GetInt(StringKeys.CountKillFireAnt, 0);
-        count_UseBomb = PlayerPrefs.GetInt(StringKeys.CountUseBomb, 0);
-        count_UseStun = PlayerPrefs.GetInt(StringKeys.CountUseStun, 0);
-        count_UseCandyBox = PlayerPrefs.GetInt(StringKeys.CountUseCandyBox, 0);
-        count_StepOnBugs = PlayerPrefs.GetInt(StringKeys.CountStepOnBugs, 0);
-        count_UseWaterBalloon = PlayerPrefs.GetInt(StringKeys.CountUseWaterBalloon, 0);
-        count_UseMudBalloon = PlayerPrefs.GetInt(StringKeys.CountUseMudBalloon, 0);
-        count_EatEXTRABalloon = PlayerPrefs.GetInt(StringKeys.CountEatExtraBalloon, 0);
-        count_MakeEXTRA = PlayerPrefs.GetInt(StringKeys.CountMakeExtra, 0);
-        count_BreakNormalBox = PlayerPrefs.GetInt(StringKeys.CountBreakNormalBox, 0);
-        count_BreakJellyBox = PlayerPrefs.GetInt(StringKeys.CountBreakJellyBox, 0);
-        count_BreakAllBox = PlayerPrefs.GetInt(StringKeys.CountBreakAllBox, 0);
-        count_WalkOnIceTile = PlayerPrefs.GetInt(StringKeys.CountWalkOnIceTile, 0);
-        count_ThreeCombo = PlayerPrefs.GetInt(StringKeys.CountThreeCombo, 0);
     }
 
     /// <summary>

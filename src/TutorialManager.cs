@@ -45,15 +45,7 @@ public class TutorialManager : MonoBehaviour
             sentence = LanguageManager.GetSentence(LanguageKind.Tutorial_0 + step);
         }
 
-        if (text_Tutorial != null)
-        {
-            text_Tutorial.text = sentence;
-            text_Tutorial.gameObject.SetActive(step >= 0);
-        }
-
-        if (step >= 0)
-        {
-            Debug.Log("Tutorial " + step + ": " + sentence);
-        }
+        text_Tutorial.text = sentence;
+        text_Tutorial.gameObject.SetActive(step >= 0);
     }
 }

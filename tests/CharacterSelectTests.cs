@@ -14,17 +14,21 @@ public class CharacterSelectTests : StandInFixture
     // language tables, the store with its product keys and prices, the characters; then the scene itself.
     static CharacterSelectSceneManager Open(bool signedIn, params int[] owned)
     {
-        Characters.Register(Numbers);
+        Content.Register(Numbers);
         Scenes.RegisterAll();
         // The managers the intro scene holds and keeps across loads.
         StandIn.RegisterScene("Kept", () =>
         {
-            foreach (var type in new[] { typeof(GameManager), typeof(ChangeSceneManager), typeof(AdvertisementManager), typeof(FacebookManager), typeof(Transition_Controller) })
+            foreach (var type in new[] { typeof(GameManager), typeof(ChangeSceneManager), typeof(AdvertisementManager), typeof(FacebookManager), typeof(Transition_Controller), typeof(SoundManager) })
                 Object.DontDestroyOnLoad(new GameObject(type.Name).AddComponent(type));
             Transition_Controller.Instance.sprites_Transition = new[] { new Sprite() };
         });
         SceneManager.LoadScene("Kept");
         StandIn.Step();
+        // The sounds, loaded as the intro loads them (a character dances and speaks when chosen).
+        var sound = Object.FindObjectOfType<SoundManager>();
+        sound.Init(1f, 1f);
+        sound.StartCoroutine(sound.LoadSoundResources());
         GpgsManager.Inst.Setup();
         if (signedIn) GpgsManager.Inst.SignIn(null, null);
         SaveData.TrophyData = new TrophyPlayData();
@@ -80,10 +84,11 @@ public class CharacterSelectTests : StandInFixture
     [Fact]
     public void BuyingWhileTheStoreAnswersUnpaidLeavesTheCharacterLockedAndFreesTheButtons()
     {
+        UnityPurchasing.StandInPrices["ch_sakura"] = "₩1,100";
         var select = Open(true);
         NextCharacter();
         Assert.True(select.button_Buy.activeSelf);
-        Assert.Equal(InAppManager.Instance.GetLocalizedPrice("ch_sakura"), select._text_Price.text);
+        Assert.Equal("₩1,100", select._text_Price.text);
         select.BuyCharacter();
         Assert.False(SaveData.HasClearedStage(10));
         Assert.False(PopUpManager.Instance.IsLocked);
@@ -106,7 +111,7 @@ public class CharacterSelectTests : StandInFixture
         NextCharacter();
         select.BuyCharacter();
         Assert.Equal(new double?[] { 1100, 2200 }, Adjust.TrackedEvents.ConvertAll(e => e.revenue));
-        Assert.Equal(new[] { "LogPurchase 1100 KRW {Purchase_Character=sakura}", "LogPurchase 2200 KRW {Purchase_Character=mei}" },
+        Assert.Equal(new[] { "LogPurchase 1100 KRW {Purchase_Character=ch_sakura}", "LogPurchase 2200 KRW {Purchase_Character=ch_mei}" },
             FB.LoggedEvents.FindAll(e => e.StartsWith("LogPurchase")));
         // The cloud save brings both back.
         SaveData.Reset();

@@ -17,21 +17,24 @@ public class ClassicModeTests : StandInFixture
     }
 
     [Fact]
-    public void PushingTheBoxOntoTheLadybugClearsTheStageAndTheNextBeginsWithTheScore()
+    public void PushingTheBoxOntoTheLadybugsClearsTheShippedStageAndTheNextBeginsWithTheScore()
     {
-        var game = Play(GameMode.ClassicMode, 1);
+        var game = Shipped(GameMode.ClassicMode, 1);
+        Walk(KeyCode.RightArrow, 6, 6);
         StandIn.PressKey(KeyCode.X);
         Run(() => game.State == GameState.Game_Clear, 600);
-        Assert.Equal(100, game.scoreManager.GetScore_1P);
+        // A ladybug's 100 times its place in the push's combo: 100, then 200.
+        int score = game.scoreManager.GetScore_1P;
+        Assert.Equal(300, score);
         Assert.Equal(0, game.scoreManager._mobCount);
-        Assert.Equal(1, SaveData.TrophyData.count_KillLadyBug);
+        Assert.Equal(2, SaveData.TrophyData.count_KillLadyBug);
 
-        var score = game.scoreManager;
+        var scores = game.scoreManager;
         Run(() => game.State == GameState.Game_Play, 600);
         Assert.Equal(2, game._gameStage);
-        Assert.Same(score, game.scoreManager);
-        Assert.Equal(100, game.scoreManager.GetScore_1P);
-        Assert.Equal(1, game.scoreManager._mobCount);
+        Assert.Same(scores, game.scoreManager);
+        Assert.Equal(score, game.scoreManager.GetScore_1P);
+        Assert.Equal(2, game.scoreManager._mobCount);
     }
 
     [Fact]
@@ -70,10 +73,8 @@ public class ClassicModeTests : StandInFixture
         var map = Map("bb_153_12");
         map.Unit(3, 8).userSpawn = 1;
         map.Unit(4, 8).mapBox = (int)BoxType.Box_Normal;
-        StageBuilder.Resources();
         // The layout table sends stage 100 fire ants only.
-        Mob(MobAttackType.MoveAndPushBox, 300, 2f);
-        Pool(Prefab<DieAnimation_Controller>("DieAni_Mob_04"), 4);
+        StageBuilder.Resources();
         var game = Enter();
         // Every mob the stage sends is killed as a box kills it, until none is left.
         Run(() => { game.mapData_Controller.mobs.FindAll(m => !m.IsDying).ForEach(m => m.OnKilled(1, 1)); return game.State != GameState.Game_Play; }, 1200);

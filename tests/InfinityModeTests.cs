@@ -51,12 +51,6 @@ public class InfinityModeTests : StandInFixture
         map.Unit(6, 4).mapBox = (int)BoxType.Box_Normal;
         map.Unit(8, 12).mapBox = (int)BoxType.Box_Normal;
         StageBuilder.Resources();
-        foreach (var type in new[] { BoxType.Box_Item, BoxType.Box_Bomb, BoxType.Box_Jelly, BoxType.Box_Candy })
-        {
-            var box = Prefab<Box_Controller>(type.ToString());
-            box._type = type;
-            Pool(box, 4);
-        }
         return Enter();
     }
 

@@ -14,9 +14,10 @@ public class MainMenuTests : StandInFixture
         Assert.Equal(nameof(SceneKind.Scene_01_Main), Active);
     }
 
-    // Back to the menu, as the other scenes go back to it.
+    // Back to the menu, as the other scenes go back to it (the characters handed back first, as a play does when it ends).
     void ReopenMenu()
     {
+        foreach (var character in GameResources.Characters) GameResources.AttachUserCharacter(character.gameObject);
         ChangeSceneManager.Instance.LoadScene(SceneKind.Scene_01_Main);
         StandIn.Step(90);
         menu = MainSceneManager.Instance;

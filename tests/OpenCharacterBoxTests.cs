@@ -9,7 +9,7 @@ public class OpenCharacterBoxTests : StandInFixture
     // The program's own start up to the open menu with the given coins, then the menu's box button.
     static OpenCharacterBoxSceneManager Open(int coins)
     {
-        Characters.Register(Numbers);
+        Content.Register(Numbers);
         StartToMenu();
         CloseLaunchPopup();
         SaveData.coin = coins;

@@ -161,8 +161,6 @@ public class PauseContinueTests : StandInFixture
         IntroExtras();
         Map("Map_Infinite").Unit(3, 8).userSpawn = 1;
         var game = Load(GameState.Game_Play);
-        // Waves 3 and 4 bring a box pusher and a shooter, each dying with its own animation.
-        foreach (var type in new[] { 2, 3 }) Pool(Prefab<DieAnimation_Controller>("DieAni_Mob_0" + type), 4);
         for (int wave = 1; wave <= 4; wave++)
         {
             Run(() => game.mobSpawnManager.waveCount == wave && game.mapData_Controller.mobs.Count > 0, 300);

@@ -101,23 +101,17 @@ public class SaveAndSignInTests : StandInFixture
     }
 
     [Fact]
-    public void NotSignedInLoadFromPrefsReadsPrefsAndTrophyCounters()
+    public void NotSignedInLoadFromPrefsReadsPrefs()
     {
         PlayerPrefs.SetInt("coin", 300);
         PlayerPrefs.SetInt("bestStage", 20);
         PlayerPrefs.SetString("HaveCharacters", "0_4");
-        PlayerPrefs.SetInt(StringKeys.ClearStage, 18);
-        PlayerPrefs.SetInt(StringKeys.CountKillLadyBug, 40);
-        PlayerPrefs.SetInt(StringKeys.CountThreeCombo, 2);
 
         SaveData.LoadFromPrefs();
 
         Assert.Equal(300, SaveData.coin);
         Assert.Equal(21, GameManager.Instance.selectStage);
         Assert.True(SaveData.HasClearedStage(4));
-        Assert.Equal(18, SaveData.TrophyData.bestStage);
-        Assert.Equal(40, SaveData.TrophyData.count_KillLadyBug);
-        Assert.Equal(2, SaveData.TrophyData.count_ThreeCombo);
     }
 
     [Fact]

@@ -1,14 +1,13 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// Builds a test stage from the game's own classes, as the intro, the scene and the prefabs would hand
-// it in: the managers the intro keeps across loads, a map prefab under Prefabs/MapDatas, the player
-// under Prefabs/Users, the pooled prefabs through GameResources.RegisterResource and blank art;
-// then plays it: loading the scene, walking, pushing, the count and losing the last life.
+// Builds a test stage from the game's own classes, as the intro and the scene would hand it in: the
+// managers the intro keeps across loads, the host's content (characters, pooled prefabs, blank art) and
+// the shipped map, or a map a test lays out under Prefabs/MapDatas; then plays it: loading the scene,
+// walking, pushing, the count and losing the last life.
 public static class StageBuilder
 {
     // What the intro leaves behind before it loads Scene_02_Game.
@@ -70,6 +69,15 @@ public static class StageBuilder
         return Load(GameState.Game_Play);
     }
 
+    // The shipped map played in the mode from the stage: the player at (-4, 0, 0), two cells left of the box that closes
+    // the corridor of the two ladybugs.
+    public static GamePlayManager Shipped(GameMode mode, int stage)
+    {
+        Intro(mode, stage);
+        IntroExtras();
+        return Load(GameState.Game_Play);
+    }
+
     // What else the intro leaves: the sentences, the ad managers (initialised) and the network check.
     public static void IntroExtras()
     {
@@ -81,12 +89,10 @@ public static class StageBuilder
         UnityEngine.Object.DontDestroyOnLoad(new GameObject("GooglePluginManager").AddComponent<GooglePluginManager>().gameObject);
     }
 
-    // The resources with the mobs the later stages hold in reserve, then the play scene up to the given state.
+    // The resources, then the play scene up to the given state.
     public static GamePlayManager Load(GameState until)
     {
         Resources();
-        foreach (var type in new[] { MobAttackType.PushBox, MobAttackType.Shoot, MobAttackType.MoveAndPushBox })
-            Mob(type, 100, 2f);
         return Enter(until);
     }
 
@@ -99,7 +105,7 @@ public static class StageBuilder
     }
 
     // A hand-built classic stage 1 with the player (the given character) at row 3 of the middle column and the rest
-    // from layout; blocked ground, honey and the test's own pools; no balloons but the tests' own.
+    // from layout; the test's own pools; no balloons but the tests' own.
     public static GamePlayManager Stage(Action<MapData> layout, Action pools, int character = 0)
     {
         Intro(GameMode.ClassicMode, 1);
@@ -108,10 +114,6 @@ public static class StageBuilder
         layout(map);
         Resources(character);
         SaveData.SelectedCharacter = character;
-        Pool(Prefab<MeshRenderer>("Ground_Outside"), 16);
-        var honey = Prefab<GroundHoney>("GroundObject");
-        honey.infos = new Info_GroundObject[0];
-        Pool(honey, 2);
         pools();
         var game = Enter();
         game.extraSpawn_controller.StopSpawning();
@@ -178,59 +180,14 @@ public static class StageBuilder
     // loads them as ResourceManager does at start-up.
     public static void Resources(int characterNumber = 0)
     {
-        var user = Prefab<Character_Controller>("User_" + characterNumber.ToString("00"));
-        user._userNumber = 1;
-        user._characterNumber = characterNumber;
-        StandIn.RegisterPrefab("Prefabs/Users/" + user.name, user.gameObject);
-
-        Art<Texture>("_Resources/Textures/GameScene/Box_Boxs", 5);
-        Art<Texture>("_Resources/Textures/GameScene/Box_Grounds/GroundInside", 5);
-        Art<Texture>("_Resources/Textures/GameScene/Box_Grounds/GroundSkill", 5);
-        foreach (var mob in new[] { "LadyBug", "FireFly", "Stagbeetle", "FireAnt" })
-            Art<Texture>("_Resources/Textures/GameScene/Characters/" + mob, 5);
-        Art<Sprite>("_Resources/Textures/UI/Numbers/Number_kill", 20);
-        foreach (var numbers in new[] { "number_white_120px_group", "number_score", "Number_Combo" })
-            Art<Sprite>("_Resources/Textures/UI/Numbers/" + numbers, 10);
+        Content.Register(new[] { characterNumber });
         GameResources.PooledObjects.Clear();
         GameResources.ResourceInfos.Clear();
         GameResources.Initialize();
-
-        var box = Prefab<Box_Controller>("Box_Normal");
-        box._type = BoxType.Box_Normal;
-        Pool(box, 4);
-        Mob(MobAttackType.Normal, 100, 2f);
-        Pool(Prefab<ScorePointManager>(StringKeys.ScorePoint), 4);
-        foreach (var key in new[] { "Effect_Dust", "Effect_Walk", "Effect_Walk_Fast", "Effect_MobDieBlood", "Effect_BoxBroken", "Effect_Angry" })
-            Pool(Prefab<ParticleEffect_Controller>(key), 4);
-        foreach (var key in new[] { "Hole", "Effect_Revival", "Effect_User_Die_Circle", "Effect_Stun", "DieAni_Box_12", "DieAni_Box_7", "Effect_Eat", "Effect_EatCoin", "Effect_EatCoin_2" })
-            Pool(Prefab<PoolObject_Controller>(key), 4);
-        Pool(Prefab<DieAnimation_Controller>("DieAni_Mob_01"), 4);
-        foreach (var key in new[] { "Effect_DestroyBalloon", "Effect_DigHole" })
-        {
-            var anim = Prefab<SpriteAnimation>(key);
-            anim.sprites = new[] { new Sprite() };
-            Pool(anim, 4);
-        }
-        foreach (var key in new[] { "Extra_Balloon", "Item_Balloon_Water", "Item_Balloon_Mud", "Item_Balloon_Coin", "Item_Balloon_Score" })
-        {
-            var balloon = Prefab<MoveItem_Controller>(key);
-            balloon.gameObject.AddComponent<Animator>();
-            Pool(balloon, 4);
-        }
-    }
-
-    public static Mob_Controller Mob(MobAttackType type, int score, float speed)
-    {
-        var mob = Prefab<Mob_Controller>("Mob_0" + (int)type);
-        mob._info = new MobInfo { attackType = type, score = score, speed = speed };
-        UnityEngine.Object.DestroyImmediate(mob.effect_DigHole.gameObject); // taken from the pool when the mob digs out
-        StandIn.CreatePrefab(StringKeys.Character).transform.SetParent(mob.transform, false);
-        return Pool(mob, 4);
-    }
-
-    static void Art<T>(string path, int count) where T : UnityEngine.Object, new()
-    {
-        for (int i = 0; i < count; i++) StandIn.RegisterPrefab(path + "/" + i, new T { name = i.ToString() });
+        var manager = Content.ResourceManager().GetComponent<ResourceManager>();
+        foreach (var list in new[] { manager.resourceInfos, manager.resourceBullets, manager.resourceMobs, manager.resoureceItems,
+            manager.resoureceBoxes, manager.resoureceGrounds, manager.resoureceDieEffects, manager.resoureceDieParticles })
+            foreach (var info in list) GameResources.RegisterResource(info);
     }
 
     public static T Pool<T>(T prefab, int size) where T : Component
@@ -239,31 +196,6 @@ public static class StageBuilder
         return prefab;
     }
 
-    // A prefab whose empty references point at parts of its own, as the editor wires them: a child
-    // object carrying each referenced component (renderers with a material), or a child object.
-    public static T Prefab<T>(string name) where T : Component
-    {
-        var go = StandIn.CreatePrefab(name);
-        var c = go.AddComponent<T>();
-        Wire(c, 0);
-        return c;
-    }
-
-    static void Wire(Component c, int depth)
-    {
-        if (c is Renderer r && r.sharedMaterial == null) r.sharedMaterial = new Material();
-        if (depth > 2 || c.GetType().Assembly == typeof(GameObject).Assembly) return;
-        for (Type t = c.GetType(); t != typeof(MonoBehaviour) && t != null; t = t.BaseType)
-            foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-            {
-                if (!(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.GetValue(c) as UnityEngine.Object != null) continue;
-                if (f.FieldType != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(f.FieldType) || f.FieldType.IsAbstract)) continue;
-                var child = StandIn.CreatePrefab(f.Name);
-                child.transform.SetParent(c.transform, false);
-                if (f.FieldType == typeof(GameObject)) { f.SetValue(c, child); continue; }
-                var part = f.FieldType == typeof(Transform) ? child.transform : child.AddComponent(f.FieldType);
-                f.SetValue(c, part);
-                Wire(part, depth + 1);
-            }
-    }
+    // A prefab wired as the host's content wires its own.
+    public static T Prefab<T>(string name) where T : Component => Content.Prefab<T>(name);
 }

@@ -37,8 +37,11 @@ public class StageRules2Tests : StandInFixture
         {
             map.Unit(3, 13).mobSpawn = (int)MobAttackType.Normal;
             foreach (var (r, c) in new[] { (2, 13), (4, 13), (3, 14) }) map.Unit(r, c).ground = 1;
+            // A second ladybug penned in far off, so the stage goes on (and no mob comes for the player) after the shot.
+            map.Unit(10, 2).mobSpawn = (int)MobAttackType.Normal;
+            foreach (var (r, c) in new[] { (9, 2), (11, 2), (10, 1), (10, 3) }) map.Unit(r, c).ground = 1;
         });
-        var mob = MapData_Controller.Instance.mobs[0];
+        var mob = MapData_Controller.Instance.mobs.Find(m => m.currentMapUnit == At(3, 13));
         Run(() => mob.IsDigging && mob._state != MobState.ComeOut, 120);
         Walk(KeyCode.RightArrow, 3, 9);
         UseSkill();
@@ -168,19 +171,6 @@ public class StageRules2Tests : StandInFixture
 
     static void MoreResources(int character)
     {
-        Mob(MobAttackType.Shoot, 200, 2f);
-        Mob(MobAttackType.MoveAndPushBox, 300, 2f);
-        Pool(Prefab<Bullet_Controller>(StringKeys.Bullet), 4);
-        foreach (var type in new[] { BoxType.Box_Jelly, BoxType.Box_Candy })
-        {
-            var box = Prefab<Box_Controller>(type.ToString());
-            box._type = type;
-            Pool(box, 4);
-        }
         Pool(Prefab<BulletUser_Controller>("Bullet_User_" + character), 2);
-        Pool(Prefab<PoolObject_Controller>(StringKeys.EffectShot), 4);
-        var count = Prefab<SkillCountsManager>("SkillCounts");
-        count.sprites_Count = new Sprite[7];
-        Pool(count, 2);
     }
 }

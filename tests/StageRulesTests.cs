@@ -5,7 +5,7 @@ using static StageBuilder;
 
 public class StageRulesTests : StandInFixture
 {
-    static GamePlayManager Play(Action<MapData> layout) => Stage(layout, MoreResources);
+    static GamePlayManager Play(Action<MapData> layout) => Stage(layout, () => { });
 
     static Mob_Controller MobAt(int row, int col) => MapData_Controller.Instance.FindMobAt(At(row, col));
 
@@ -231,33 +231,5 @@ public class StageRulesTests : StandInFixture
         game.scoreManager.AddScore(1, 39900);
         Walk(KeyCode.RightArrow, 3, 12);
         Assert.Equal(6, game.scoreManager._life_1p);
-    }
-
-    // Pooled prefabs beyond StageBuilder.Stage: bomb boxes, the items and what they spawn.
-    static void MoreResources()
-    {
-        var bomb = Prefab<Box_Controller>("Box_Bomb");
-        bomb._type = BoxType.Box_Bomb;
-        Pool(bomb, 4);
-        foreach (var key in new[] { "Effect_Eat", "Effect_EatBonus", "ExclamationMark" })
-            Pool(Prefab<PoolObject_Controller>(key), 4);
-        foreach (var (key, type) in new[] { ("Item_Power", ItemType.Item_Power), ("Item_Stun", ItemType.Item_Stun), ("Item_Honey", ItemType.Item_Honey),
-            ("Item_BonusMaker", ItemType.Item_BonusMaker), ("Item_Bonus", ItemType.Item_Bonus) })
-        {
-            var item = Prefab<Item_Controller>(key);
-            item._type = type;
-            item._score = 100;
-            Pool(item, 8);
-        }
-        // StageBuilder's balloons carry no type: each kind is the ItemType of its name.
-        foreach (var type in new[] { ItemType.Item_Balloon_Score, ItemType.Item_Balloon_Water, ItemType.Item_Balloon_Mud, ItemType.Item_Balloon_Coin })
-        {
-            GameResources.ResourceInfos[type.ToString()].obj.GetComponent<MoveItem_Controller>()._type = type;
-            foreach (var go in GameResources.PooledObjects[type.ToString()]) go.GetComponent<MoveItem_Controller>()._type = type;
-        }
-        var water = Prefab<GroundObstacle>("GroundObstacle_Water");
-        water._type = ItemType.Item_Balloon_Water;
-        water.objectName = "GroundObstacle_Water";
-        Pool(water, 2);
     }
 }

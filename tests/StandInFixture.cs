@@ -22,6 +22,7 @@ public abstract class StandInFixture : IDisposable
         AdColony.Ads.ResetStandIn();
         UnityEngine.Advertisements.Advertisement.ResetStandIn();
         UnityEngine.Purchasing.UnityPurchasing.StandInApprovesPurchases = false;
+        UnityEngine.Purchasing.UnityPurchasing.StandInPrices.Clear();
         com.adjust.sdk.Adjust.TrackedEvents.Clear();
     }
 
@@ -31,6 +32,7 @@ public abstract class StandInFixture : IDisposable
     protected static void StartToMenu()
     {
         PlayerPrefs.SetInt("PLAYEDTUTORIAL", 1);
+        Content.Register(new[] { 0 });
         Scenes.RegisterAll();
         SceneManager.LoadScene(Scenes.Intro);
         for (int i = 0; i < 3000 && Active != nameof(SceneKind.Scene_01_Main); i++)

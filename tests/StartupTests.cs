@@ -2,6 +2,7 @@ using GooglePlayGames;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static StageBuilder;
 
 public class StartupTests : StandInFixture
 {
@@ -9,6 +10,7 @@ public class StartupTests : StandInFixture
     static GameObject StartUp(params string[] ticks)
     {
         PlayGamesPlatform.ResetStandIn();
+        Content.Register(new[] { 0 });
         Scenes.RegisterAll();
         SceneManager.LoadScene(Scenes.Intro);
         GameObject form = null;
@@ -23,7 +25,7 @@ public class StartupTests : StandInFixture
     }
 
     [Fact]
-    public void FirstRunAsksConsentAndPlaysTheTutorial_LaterRunOpensTheMenuWithTheCloudSave()
+    public void FirstRunAsksConsentAndPlaysTheTutorialOnTheShippedMap_LaterRunOpensTheMenuWithTheCloudSave()
     {
         StartUp("CheckBox_Terms");
         Assert.Equal(Scenes.Intro, Active);
@@ -31,6 +33,12 @@ public class StartupTests : StandInFixture
         StandIn.Step(300);
         Assert.Equal(nameof(SceneKind.Scene_02_Game), Active);
         Assert.Equal(1, PlayerPrefs.GetInt("PLAYEDTUTORIAL"));
+        // The tutorial's first step, on the shipped map: the player at its spawn; a key moves on to the next step.
+        var game = Run(() => TutorialManager.Instance?._index == 0, 600);
+        Assert.Equal(new Vector3(-4f, 0f, 0f), game.mapData_Controller.userCharacter.currentMapUnit.position);
+        StandIn.PressKey(KeyCode.Z);
+        StandIn.Step(2);
+        Assert.Equal(1, TutorialManager.Instance._index);
 
         // The play's own cloud save, holding 120 coins; then the app starts again from nothing.
         SaveData.coin = 120;

@@ -4,17 +4,13 @@ using static StageBuilder;
 
 public class TutorialTests : StandInFixture
 {
-    // The tutorial map: the player two cells left of (-2, 0, 0), a box just right of that cell and a ladybug's
-    // hole further right in the same row; opened from the menu where the test asks.
+    // The tutorial on the shipped map (the name it asks for falls back to it): the player walks two cells right to
+    // (-2, 0, 0), beside the box that one push sends down the ladybugs' corridor; opened from the menu where the test asks.
     static GamePlayManager Tutorial(bool fromMenu = false)
     {
         Intro(GameMode.TutorialMode, 1).playedTutorial = false;
         if (fromMenu) ChangeSceneManager.Instance._beforeScene = SceneKind.Scene_01_Main;
         IntroExtras();
-        var map = Map("Tutorial_0");
-        map.Unit(6, 4).userSpawn = 1;
-        map.Unit(6, 7).mapBox = (int)BoxType.Box_Normal;
-        map.Unit(6, 11).mobSpawn = (int)MobAttackType.Normal;
         return Load(GameState.Game_Ready);
     }
 
@@ -57,7 +53,6 @@ public class TutorialTests : StandInFixture
         Assert.Equal(GameState.Game_Clear, game.State);
         Assert.Equal(1, PlayerPrefs.GetInt("PLAYEDTUTORIAL", 0));
         Run(() => Active == nameof(SceneKind.Scene_01_Main), 600);
-        Assert.Contains(StandIn.Logs, l => l.StartsWith("Tutorial 0: "));
     }
 
     [Fact]

@@ -27,7 +27,7 @@ namespace Facebook.Unity
             LoggedEvents.Clear();
         }
 
-        public static void Init(InitDelegate onInitComplete, HideUnityDelegate onHideUnity = null, string authResponse = null)
+        public static void Init(InitDelegate onInitComplete, HideUnityDelegate onHideUnity = null)
         {
             IsInitialized = true;
             Debug.Log("Facebook: initialized");

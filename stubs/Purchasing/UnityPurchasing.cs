@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Purchasing (Unity IAP): initialisation offers the registered products; every purchase is declined unless a test sets StandInApprovesPurchases.
+// Stand-in for UnityEngine.Purchasing (Unity IAP): initialisation offers the registered products, priced only where a test sets StandInPrices; every purchase is declined unless a test sets StandInApprovesPurchases.
 using System;
 using System.Collections.Generic;
 
@@ -75,7 +75,8 @@ namespace UnityEngine.Purchasing
         internal Product(string id)
         {
             this.id = id;
-            metadata = new ProductMetadata("$0.99");
+            UnityPurchasing.StandInPrices.TryGetValue(id, out string price);
+            metadata = new ProductMetadata(price);
         }
 
         public bool availableToPurchase => true;
@@ -100,6 +101,8 @@ namespace UnityEngine.Purchasing
     {
         // Test-facing: the store declines every payment until a test sets this.
         public static bool StandInApprovesPurchases;
+        // Test-facing: the store's localized price of a product id; a product not named here has none.
+        public static readonly Dictionary<string, string> StandInPrices = new Dictionary<string, string>();
 
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {

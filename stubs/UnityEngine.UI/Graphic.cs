@@ -7,7 +7,7 @@ namespace UnityEngine.UI
 
         public Color color { get; set; } = Color.white;
         // Unity gives a default UI material when none is set; here each graphic makes its own blank one.
-        public Material material { get => mat ??= new Material(); set => mat = value; }
+        public Material material => mat ??= new Material();
         // UI objects carry a RectTransform in Unity; a plain Transform is swapped for one on first use.
         public RectTransform rectTransform => transform as RectTransform ?? gameObject.AddComponent<RectTransform>();
 

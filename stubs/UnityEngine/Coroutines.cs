@@ -21,18 +21,6 @@ namespace UnityEngine
 
     public sealed class WaitForEndOfFrame : YieldInstruction { }
 
-    public sealed class WaitUntil : YieldInstruction
-    {
-        internal readonly Func<bool> predicate;
-        public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-    }
-
-    public sealed class WaitWhile : YieldInstruction
-    {
-        internal readonly Func<bool> predicate;
-        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-    }
-
     public sealed class Coroutine : YieldInstruction
     {
         internal readonly MonoBehaviour owner;
@@ -58,8 +46,6 @@ namespace UnityEngine
                 case WaitForEndOfFrame _: return eof;
                 case WaitForSeconds _: return !eof && Time.timeD + 1e-6 >= due;
                 case WaitForSecondsRealtime _: return !eof && Time.unscaledTimeD + 1e-6 >= due;
-                case WaitUntil w: return !eof && w.predicate();
-                case WaitWhile w: return !eof && !w.predicate();
                 case Coroutine c: return !eof && c.done;
                 case AsyncOperation op: return !eof && op.isDone;
                 case WWW www: return !eof && www.isDone;

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Resources and ScriptableObject (Unity engine): registered prefabs, data files read into their class, blank art.
+// Stand-in for UnityEngine.Resources and ScriptableObject (Unity engine): registered prefabs, data files read into their class or a prefab's components, blank art.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -16,7 +16,7 @@ namespace UnityEngine
         {
             if (assets.TryGetValue(path, out var a) && a) return Fit(a, type);
             string file = DataFile(path);
-            if (File.Exists(file) && (typeof(ScriptableObject).IsAssignableFrom(type) || typeof(Component).IsAssignableFrom(type)))
+            if (File.Exists(file) && (typeof(ScriptableObject).IsAssignableFrom(type) || typeof(Component).IsAssignableFrom(type) || type == typeof(GameObject)))
                 return Fit(assets[path] = ReadData(file, type), type);
             if (IsArt(type)) return assets[path] = Blank(type, Path.GetFileName(path));
             return null;
@@ -60,18 +60,19 @@ namespace UnityEngine
         {
             using var doc = JsonDocument.Parse(File.ReadAllText(file));
             string name = Path.GetFileNameWithoutExtension(file);
-            object target;
-            Object asset;
-            if (typeof(ScriptableObject).IsAssignableFrom(type)) asset = (Object)(target = Activator.CreateInstance(type, true));
-            else
+            if (!typeof(ScriptableObject).IsAssignableFrom(type))
             {
-                asset = StandIn.CreatePrefab(name);
-                target = ((GameObject)asset).AddComponent(type);
+                // A prefab or a component's data: each property names a component of the game's and holds its serialized fields.
+                var go = StandIn.CreatePrefab(name);
+                foreach (var p in doc.RootElement.EnumerateObject())
+                    Fields.Read(go.AddComponent(Array.Find(AppDomain.CurrentDomain.GetAssemblies(), a => a.GetType(p.Name) != null).GetType(p.Name)), p.Value);
+                return go;
             }
-            asset.name = name;
-            Fields.Read(target, doc.RootElement);
-            if (target is ScriptableObject so) Engine.Call(so, "OnEnable", null);
-            return asset;
+            var so = (ScriptableObject)Activator.CreateInstance(type, true);
+            so.name = name;
+            Fields.Read(so, doc.RootElement);
+            Engine.Call(so, "OnEnable", null);
+            return so;
         }
     }
 

@@ -11,7 +11,6 @@ namespace UnityEngine
         public static float smoothDeltaTime => deltaTime;
         public static float unscaledDeltaTime { get; private set; }
         public static float time => (float)timeD;
-        public static float realtimeSinceStartup => (float)unscaledTimeD;
         public static int frameCount { get; private set; }
 
         internal static void Advance()

@@ -8,7 +8,7 @@ namespace UnityEngine
 
     public class BoxCollider : Collider
     {
-        public Vector3 size { get; set; } = Vector3.one;
+        public Vector3 size { get; } = Vector3.one;
     }
 
     public enum ForceMode

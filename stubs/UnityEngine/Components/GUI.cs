@@ -10,7 +10,7 @@ namespace UnityEngine
     public class GUIStyle
     {
         public int fontSize { get; set; }
-        public GUIStyleState normal { get; set; } = new GUIStyleState();
+        public GUIStyleState normal { get; } = new GUIStyleState();
     }
 
     public class GUIStyleState

@@ -32,7 +32,6 @@ namespace UnityEngine
                 }
                 return own;
             }
-            set { sharedMesh = value; own = value; }
         }
     }
 }

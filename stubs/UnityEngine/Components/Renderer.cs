@@ -20,7 +20,7 @@ namespace UnityEngine
             get => mats.Length > 0 ? mats[0] : null;
             set { if (mats.Length == 0) mats = new Material[1]; mats[0] = value; ownMaterial = false; }
         }
-        public Material[] sharedMaterials { get => (Material[])mats.Clone(); set => mats = value == null ? new Material[0] : (Material[])value.Clone(); }
+        public Material[] sharedMaterials => (Material[])mats.Clone();
 
         // As in Unity, reading material gives this renderer its own copy of the shared one (a new one if none).
         public Material material

@@ -74,14 +74,14 @@ void Settle()
     Status(frames);
 }
 
-// What the command did: where the game is now, the coins saved, the play (its mode, stage, state, score, lives and the
-// tutorial's step, or the menu's background play) and the popup the screen would show (the consent form or the message panel).
+// What the command did: where the game is now, the coins saved, the play (its mode, stage, state, score, lives, mobs and
+// the tutorial's step, or the menu's background play) and the popup the screen would show (the consent form or the message panel).
 static void Status(int frames)
 {
     var pop = PopUpManager.Instance;
     var game = UnityEngine.Object.FindObjectOfType<GamePlayManager>(); // not Instance, which would make one
     string play = game == null ? "" : !game.isGamePlayScene ? $", background play: stage {game.mapData_Controller._stage}, {game.mapData_Controller.mobs.Count} mobs"
-        : $", {game._gameMode} stage {game._gameStage} {game.State}, score {game.scoreManager.GetScore_1P}, lives {game.scoreManager._life_1p}"
+        : $", {game._gameMode} stage {game._gameStage} {game.State}, score {game.scoreManager.GetScore_1P}, lives {game.scoreManager._life_1p}, {game.mapData_Controller.mobs.Count} mobs"
         + (game._gameMode == GameMode.TutorialMode ? ", step " + TutorialManager.Instance._index : "");
     string open = pop == null ? "" : (pop.popup_PrivacyPolicy && pop.popup_PrivacyPolicy.IsVisible() ? ", open: Popup_PrivacyPolicy" : "")
         + (pop.isPopup ? ", popup: " + pop.viewTextField.text : "");

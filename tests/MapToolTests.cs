@@ -6,7 +6,7 @@ public class MapToolTests : StandInFixture
     readonly MapTool tool;
     readonly MapData map;
 
-    // The editor's scene holds the tool with its parents, and its asset database the prefabs that LoadMap loads.
+    // The editor's scene holds the tool with its parents, and its asset database the prefabs that LoadMap loads (the host's content).
     public MapToolTests()
     {
         tool = new GameObject("MapTool").AddComponent<MapTool>();
@@ -14,16 +14,8 @@ public class MapToolTests : StandInFixture
         tool.usersParent = new GameObject("Users");
         tool.mobsParent = new GameObject("Mobs");
         tool.groundsParent = new GameObject("Grounds");
-        Prefab<Box_Controller>(MapTool.STR_BOX_NORMAL);
-        Prefab<Box_Controller>(MapTool.STR_BOX_HEART);
-        Prefab<Character_Controller>("Prefabs/Users/User_01");
-        // The stand-in runs Awake on the clones (the editor does not): a mob wakes with its info, model and textures.
-        GameObject mob = Prefab<Mob_Controller>("Prefabs/Mobs/Mob_01");
-        mob.GetComponent<Mob_Controller>()._info = new MobInfo { attackType = MobAttackType.Normal };
-        StandIn.CreatePrefab("Model").AddComponent<Animator>().transform.parent = mob.transform;
-        Prefab<MeshRenderer>(MapTool.STR_GROUND_INSIDE);
-        Prefab<MeshRenderer>(MapTool.STR_GROUND_INSIDE_2);
-        Prefab<MeshRenderer>(MapTool.STR_GROUND_OUTSIDE);
+        Content.Register(new[] { 0 });
+        // The stand-in wakes the clones (the editor does not): a ladybug's Awake reads its texture.
         GameResources.LadyBugTextures = new Texture[5];
 
         map = new GameObject("Map").AddComponent<MapData>();
@@ -34,14 +26,6 @@ public class MapToolTests : StandInFixture
         Unit(8, 9).mobSpawn = 1;
         Unit(1, 1).ground = 2;
         Unit(10, 16).ground = 1;
-    }
-
-    static GameObject Prefab<T>(string path) where T : Component
-    {
-        GameObject prefab = StandIn.CreatePrefab(path.Substring(path.LastIndexOf('/') + 1));
-        prefab.AddComponent<T>();
-        StandIn.RegisterPrefab(path, prefab);
-        return prefab;
     }
 
     MapSaveUnit Unit(int row, int column) => map.mapSaveUnitRows[row].mapSaveUnits[column];

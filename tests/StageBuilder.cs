@@ -176,13 +176,11 @@ public static class StageBuilder
 
     public static MapSaveUnit Unit(this MapData map, int row, int col) => map.mapSaveUnitRows[row].mapSaveUnits[col];
 
-    // The player prefab, the pooled prefabs the stage code spawns and the art it indexes; then GameResources
-    // loads them as ResourceManager does at start-up.
+    // The host's content: the player and the art under Resources, and the ResourceManager prefab's lists, which
+    // GameResources loads as ResourceManager does at start-up.
     public static void Resources(int characterNumber = 0)
     {
         Content.Register(new[] { characterNumber });
-        GameResources.PooledObjects.Clear();
-        GameResources.ResourceInfos.Clear();
         GameResources.Initialize();
         var manager = Content.ResourceManager().GetComponent<ResourceManager>();
         foreach (var list in new[] { manager.resourceInfos, manager.resourceBullets, manager.resourceMobs, manager.resoureceItems,

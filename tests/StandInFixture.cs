@@ -24,6 +24,9 @@ public abstract class StandInFixture : IDisposable
         UnityEngine.Purchasing.UnityPurchasing.StandInApprovesPurchases = false;
         UnityEngine.Purchasing.UnityPurchasing.StandInPrices.Clear();
         com.adjust.sdk.Adjust.TrackedEvents.Clear();
+        // As in a new process, the pools hold nothing of an earlier test's (destroyed) objects.
+        GameResources.PooledObjects.Clear();
+        GameResources.ResourceInfos.Clear();
     }
 
     protected static string Active => SceneManager.GetActiveScene().name;

@@ -34,7 +34,8 @@ public class StartupTests : StandInFixture
         Assert.Equal(nameof(SceneKind.Scene_02_Game), Active);
         Assert.Equal(1, PlayerPrefs.GetInt("PLAYEDTUTORIAL"));
         // The tutorial's first step, on the shipped map: the player at its spawn; a key moves on to the next step.
-        var game = Run(() => TutorialManager.Instance?._index == 0, 600);
+        var game = Run(() => GamePlayManager.Instance.State == GameState.Game_Ready, 600);
+        Assert.Equal(0, TutorialManager.Instance._index);
         Assert.Equal(new Vector3(-4f, 0f, 0f), game.mapData_Controller.userCharacter.currentMapUnit.position);
         StandIn.PressKey(KeyCode.Z);
         StandIn.Step(2);

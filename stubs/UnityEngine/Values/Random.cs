@@ -3,7 +3,8 @@ namespace UnityEngine
 {
     public static class Random
     {
-        static System.Random rng = new System.Random();
+        // A new seed each start, as Unity's; the setting STANDIN_SEED fixes it, so that a run can be repeated.
+        static System.Random rng = int.TryParse(System.Environment.GetEnvironmentVariable("STANDIN_SEED"), out int seed) ? new System.Random(seed) : new System.Random();
 
         public static void InitState(int seed) { rng = new System.Random(seed); }
 

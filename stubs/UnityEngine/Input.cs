@@ -7,7 +7,7 @@ namespace UnityEngine
     {
         None = 0, Escape = 27, C = 99, X = 120, Z = 122,
         UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276,
-        Mouse0 = 323, Mouse1 = 324, Mouse2 = 325,
+        Mouse0 = 323,
         JoystickButton0 = 330, JoystickButton1 = 331, Joystick1Button1 = 351
     }
 

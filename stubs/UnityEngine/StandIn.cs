@@ -14,7 +14,7 @@ namespace UnityEngine
         public static string DataFolder => Path.GetDirectoryName(Path.GetFullPath(PrefsPath));
         public static SystemLanguage Language { get; set; } =
             Enum.TryParse(Environment.GetEnvironmentVariable("STANDIN_LANGUAGE"), true, out SystemLanguage l) ? l : SystemLanguage.English;
-        public static string Version { get; set; } = Environment.GetEnvironmentVariable("STANDIN_VERSION") is string v && v != "" ? v : "1.0.0";
+        public static string Version { get; } = Environment.GetEnvironmentVariable("STANDIN_VERSION") is string v && v != "" ? v : "1.0.0";
         public static bool Quiet { get; set; } = Environment.GetEnvironmentVariable("STANDIN_QUIET") == "1";
 
         // What the game did that a host or test reads back.
@@ -111,11 +111,11 @@ namespace UnityEngine
             if (down) HoldKey(KeyCode.Mouse0); else ReleaseKey(KeyCode.Mouse0);
         }
 
-        public static void Touch(Vector2 position, TouchPhase phase, GameObject over = null, int fingerId = 0)
+        public static void Touch(Vector2 position, TouchPhase phase, GameObject over = null)
         {
             if (over != null) Tapped = over;
-            Input.nextTouches.RemoveAll(t => t.fingerId == fingerId);
-            Input.nextTouches.Add(new Touch { fingerId = fingerId, position = position, phase = phase });
+            Input.nextTouches.Clear();
+            Input.nextTouches.Add(new Touch { position = position, phase = phase });
         }
     }
 }

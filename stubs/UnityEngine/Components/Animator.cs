@@ -14,7 +14,7 @@ namespace UnityEngine
 
         public void Play(string stateName) { currentState = stateName; }
         public void PlayInFixedTime(string stateName, int layer = -1, float fixedTime = float.NegativeInfinity) { currentState = stateName; }
-        public void CrossFadeInFixedTime(string stateName, float fixedTransitionDuration, int layer = -1, float fixedTimeOffset = 0f) { currentState = stateName; }
+        public void CrossFadeInFixedTime(string stateName, float fixedTransitionDuration) { currentState = stateName; }
         public void Stop() { currentState = null; }
 
         public void SetInteger(string name, int value) { ints[name] = value; }

@@ -159,7 +159,6 @@ public class PauseContinueTests : StandInFixture
     {
         Intro(GameMode.InfinityMode, 1);
         IntroExtras();
-        Map("Map_Infinite").Unit(3, 8).userSpawn = 1;
         var game = Load(GameState.Game_Play);
         for (int wave = 1; wave <= 4; wave++)
         {

@@ -6,13 +6,12 @@ using static StageBuilder;
 public class PracticeModeTests : StandInFixture
 {
     // Best stage 4, the stage select starting where loading the save leaves it (stage 5); practice stage 3
-    // falls back to the classic map.
+    // falls back to the shipped map.
     static GameManager Practice()
     {
         var gm = Intro(GameMode.PracticeMode, 1);
         SaveData.bestStage = 4;
         gm.selectStage = SaveData.bestStage + 1;
-        ClassicMap();
         StageBuilder.Resources();
         Scenes.RegisterAll();
         return gm;
@@ -44,6 +43,7 @@ public class PracticeModeTests : StandInFixture
         Practice().selectStage = 3;
         var records = SaveData.SaveToBytes();
         var game = Enter();
+        Walk(KeyCode.RightArrow, 6, 6);
         StandIn.PressKey(KeyCode.X);
         Run(() => game.State == GameState.Game_Clear, 600);
         Run(() => InScene(SceneKind.Scene_03_StageSelect), 600);

@@ -33,7 +33,7 @@ public static class StageBuilder
 
     static T Kept<T>() where T : Component
     {
-        var c = UnityEngine.Object.Instantiate(Prefab<T>(typeof(T).Name));
+        var c = UnityEngine.Object.Instantiate(Content.Prefab<T>(typeof(T).Name));
         UnityEngine.Object.DontDestroyOnLoad(c.gameObject);
         return c;
     }
@@ -176,16 +176,15 @@ public static class StageBuilder
 
     public static MapSaveUnit Unit(this MapData map, int row, int col) => map.mapSaveUnitRows[row].mapSaveUnits[col];
 
-    // The host's content: the player and the art under Resources, and the ResourceManager prefab's lists, which
-    // GameResources loads as ResourceManager does at start-up.
+    // The host's content: the player and the art under Resources, and the ResourceManager prefab, which loads its
+    // lists into GameResources as at start-up.
     public static void Resources(int characterNumber = 0)
     {
         Content.Register(new[] { characterNumber });
-        GameResources.Initialize();
-        var manager = Content.ResourceManager().GetComponent<ResourceManager>();
-        foreach (var list in new[] { manager.resourceInfos, manager.resourceBullets, manager.resourceMobs, manager.resoureceItems,
-            manager.resoureceBoxes, manager.resoureceGrounds, manager.resoureceDieEffects, manager.resoureceDieParticles })
-            foreach (var info in list) GameResources.RegisterResource(info);
+        var manager = UnityEngine.Object.Instantiate(Content.ResourceManager()).GetComponent<ResourceManager>();
+        manager.Initialize();
+        // One list entry a frame; stepped here, not by Run, whose GamePlayManager.Instance would make a manager in this scene.
+        for (int i = 0; i < 200 && !manager.isInit; i++) StandIn.Step();
     }
 
     public static T Pool<T>(T prefab, int size) where T : Component
@@ -193,7 +192,4 @@ public static class StageBuilder
         GameResources.RegisterResource(new ResourceInfo { name = prefab.name, obj = prefab.gameObject, size = size });
         return prefab;
     }
-
-    // A prefab wired as the host's content wires its own.
-    public static T Prefab<T>(string name) where T : Component => Content.Prefab<T>(name);
 }

@@ -142,7 +142,7 @@ public class StageRules2Tests : StandInFixture
         }, () =>
         {
             GameResources.FindCharacter(3)._skillType = UserSkillType.Range;
-            var area = Prefab<BulletUser_Controller>("Bullet_User_3");
+            var area = Content.Prefab<BulletUser_Controller>("Bullet_User_3");
             area.isBullet = false; // stays on the player's cell and covers the 3x3 around it
             Pool(area, 2);
             MoreResources(3);
@@ -171,6 +171,6 @@ public class StageRules2Tests : StandInFixture
 
     static void MoreResources(int character)
     {
-        Pool(Prefab<BulletUser_Controller>("Bullet_User_" + character), 2);
+        Pool(Content.Prefab<BulletUser_Controller>("Bullet_User_" + character), 2);
     }
 }

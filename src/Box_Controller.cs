@@ -1442,14 +1442,12 @@ public class Box_Controller : MonoBehaviour
 				if(currentMapUnit == this.nextMapUnit)
 				{
 					this.tempMap = CharacterUnlockRules.GetNeighborUnit(currentMapUnit, moveDirection);
+					this.tempBox = null;
 					if(this.tempMap != null && tempMap != currentMapUnit)
 					{
 						this.tempBox = MapData_Controller.Instance.FindBoxAt(this.tempMap);
 					}
 
-					// tempBox may still hold a value left over from an earlier step when the
-					// neighbour check above is skipped; it is cleared only at the end of this
-					// block.
 					if(this.tempBox != null && this.tempBox.state == BoxState.Move)
 					{
 						this.tempBox.ResolveMoveCollision ();

@@ -132,14 +132,14 @@ public static class StageBuilder
         StandIn.Step();
     }
 
-    // Turns toward a side without stepping (the cell there is blocked) and pushes.
-    public static void Push(KeyCode key)
+    // Turns toward a side without stepping (the cell there is blocked) and pushes, then runs the frames.
+    public static void Push(KeyCode key, int frames = 60)
     {
         StandIn.HoldKey(key);
         StandIn.Step(2);
         StandIn.ReleaseKey(key);
         StandIn.PressKey(KeyCode.X);
-        StandIn.Step(60);
+        StandIn.Step(frames);
     }
 
     // What the count animation's events call, in order.

@@ -134,6 +134,29 @@ public class StageRulesTests : StandInFixture
     }
 
     [Fact]
+    public void ABoxStoppingAtTheEdgeLeavesABoxItsBlockedPowerPushSentOffAlone()
+    {
+        Play(map =>
+        {
+            map.Unit(3, 8).userSpawn = 0;
+            map.Unit(2, 0).userSpawn = 1;
+            map.Unit(1, 1).mapBox = (int)BoxType.Box_Candy;
+            map.Unit(1, 2).mapBox = (int)BoxType.Box_Normal;
+            Pen(map, 8, 3);
+        });
+        Item("Item_Power", 1, 0);
+        Walk(KeyCode.UpArrow, 1, 0);
+        // The candy is blocked by the box behind it, so the power push sends that box off along the row.
+        Push(KeyCode.RightArrow, 2);
+        Walk(KeyCode.DownArrow, 2, 0);
+        Walk(KeyCode.RightArrow, 2, 1);
+        // The candy goes up to the map's edge while that box is still on its way.
+        Push(KeyCode.UpArrow, 60);
+        Assert.Equal((int)BoxType.Box_Candy, At(0, 1).mapBox);
+        Assert.Equal((int)BoxType.Box_Normal, At(1, 17).mapBox);
+    }
+
+    [Fact]
     public void TheFiveLettersGiveALife()
     {
         var game = Play(map => Pen(map, 8, 3));

@@ -1363,7 +1363,7 @@ public class Box_Controller : MonoBehaviour
 
 							if(this.killMobs != null && killMobs.Count > 0)
 							{
-								ScoreKilledMobs(false);
+								ScoreKilledMobs(true);
 							}
 
 							ChangeState(BoxState.Stop);

@@ -157,6 +157,25 @@ public class StageRulesTests : StandInFixture
     }
 
     [Fact]
+    public void ACandyBoxThatMeetsAMovingBoxScoresItsCrushedMobOnce()
+    {
+        var game = Play(map =>
+        {
+            map.Unit(3, 9).mapBox = (int)BoxType.Box_Candy;
+            map.Unit(3, 10).mobSpawn = (int)MobAttackType.Normal;
+            map.Unit(3, 15).mapBox = (int)BoxType.Box_Normal;
+            Pen(map, 8, 3);
+        });
+        // The candy crushes the ladybug in its hole and meets the box further along the row, which a fire ant pushes
+        // the other way at the same time.
+        Push(KeyCode.RightArrow, 0);
+        MapData_Controller.Instance.PushBoxAt(At(3, 15), Direction.Left, 3, false);
+        StandIn.Step(60);
+        Assert.Equal(100, game.scoreManager.GetScore_1P);
+        Assert.Equal(1, SaveData.TrophyData.count_KillMobs);
+    }
+
+    [Fact]
     public void TheFiveLettersGiveALife()
     {
         var game = Play(map => Pen(map, 8, 3));

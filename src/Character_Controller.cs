@@ -1009,7 +1009,7 @@ public class Character_Controller : MonoBehaviour
 
         if (_tempBullet != null)
         {
-            _tempBullet.ReturnToPool();
+            _tempBullet.ReturnToPool(); _tempBullet = null;
         }
         SetState(CharacterState.SkillStop);
     }
@@ -1591,7 +1591,7 @@ public class Character_Controller : MonoBehaviour
         else if (_state == CharacterState.Damage)
         {
             // Damage lasts 2 seconds before the body drops 5 units below the tile; revival starts
-            // at 2.5 seconds only while life for user 1 is above 1.
+            // at 2.5 seconds only while this user's life is above 1.
             t_move += Time.deltaTime;
 
             // If the stage clears while hurt, death is final at once, with no revival wait.
@@ -1608,8 +1608,7 @@ public class Character_Controller : MonoBehaviour
                 {
                     _transform.localPosition = currentMapUnit.position + new Vector3(0.0f, -5.0f, 0.0f);
 
-                    // Lives are read and written for user 1 here, not _userNumber.
-                    if (GamePlayManager.Instance.GetLife(1) > 1)
+                    if (GamePlayManager.Instance.GetLife(_userNumber) > 1)
                     {
                         if (t_move >= 2.5f)
                         {
@@ -1619,7 +1618,7 @@ public class Character_Controller : MonoBehaviour
                     else
                     {
                         NotifyUserDeath();
-                        GamePlayManager.Instance.AddPlayTime(1, _liveTime); 
+                        GamePlayManager.Instance.AddPlayTime(_userNumber, _liveTime); 
                         SetState(CharacterState.Dead);
                     }
                 }
@@ -1905,9 +1904,9 @@ public class Character_Controller : MonoBehaviour
                 {
                     if (mob_DamageUpdates[j] != null)
                     {
-                        SoundManager.Instance.PlayEffect(List_EffectSound.MobDie);
                         if(object_EffectController.isOn)
                         {
+                            SoundManager.Instance.PlayEffect(List_EffectSound.MobDie);
                             mob_DamageUpdates[j].OnKilled(_userNumber, 0);                             
                         }
                     }

@@ -930,6 +930,7 @@ public class GamePlayManager : MonoBehaviour
         else if (_state == GameState.Game_Congraturation)
         {
             _time = 0f;
+            pressCongraturationButton = false;
             if (playSceneUIManager != null)
             {
                 playSceneUIManager.PlayCongratulation();
@@ -1795,7 +1796,7 @@ public class GamePlayManager : MonoBehaviour
     {
         _isWaitPlayWaveTime = true;
         yield return new WaitForSeconds(stunTime);//몹 스턴 시간
-        _isWaitPlayWaveTime = false;
+        _isWaitPlayWaveTime = isPartyTime;
     }
 
     /// <summary>

@@ -259,6 +259,7 @@ public class Item_Controller : MonoBehaviour {
 					ReleaseObject();
 				}
 				State = 2;
+				IsArmed = false;
 			}
 		}
 

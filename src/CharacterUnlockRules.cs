@@ -381,11 +381,15 @@ public static class CharacterUnlockRules
     /// <summary>
     /// This walks from the neighbour of thisMAP in one direction and returns the first unit with
     /// userOn &gt; 0. It returns null when it reaches a unit with ground == 1, or when
-    /// GetNeighborUnit gives back the same unit, which marks the edge.
+    /// GetNeighborUnit gives back the same unit, which marks the edge (on the first step too).
     /// </summary>
     public static MapSaveUnit FindOccupiedUnit(MapSaveUnit thisMAP, Direction thisDirec)
     {
         MapSaveUnit _map = GetNeighborUnit(thisMAP, thisDirec);
+        if ((object)_map == (object)thisMAP)
+        {
+            return null;
+        }
         while (_map.ground != 1)
         {
             if (_map.userOn > 0)

@@ -169,6 +169,20 @@ public class StageRules2Tests : StandInFixture
         Assert.Equal(0, At(2, 10).bulletUserOn);
     }
 
+    [Fact]
+    public void AMobsSearchFromAnEdgeCellFindsNoOneBeyondTheEdge()
+    {
+        Stage(map =>
+        {
+            map.Unit(3, 8).userSpawn = 0;
+            map.Unit(0, 8).userSpawn = 1; // the player on the top row
+            map.Unit(2, 2).mapBox = (int)BoxType.Box_Normal;
+        }, () => { });
+        Assert.Equal(1, At(0, 8).userOn);
+        Assert.Same(At(0, 8), CharacterUnlockRules.FindOccupiedUnit(At(3, 8), Direction.Up));
+        Assert.Null(CharacterUnlockRules.FindOccupiedUnit(At(0, 8), Direction.Up));
+    }
+
     static void MoreResources(int character)
     {
         Pool(Content.Prefab<BulletUser_Controller>("Bullet_User_" + character), 2);

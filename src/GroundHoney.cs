@@ -104,10 +104,11 @@ public class GroundHoney:MonoBehaviour
         {
             infos[i]._object.SetActive(false);
         }
-        // Returns any counter shown for a previous activation too, since counts is never cleared.
+        // Returns the counter of this activation once; a later honey activation shows none.
         if (counts != null)
         {
             counts.ReturnToPool();
+            counts = null;
         }
         GameResources.ReturnToPool(honey, gameObject);
     }

@@ -65,6 +65,18 @@ public class StageRules2Tests : StandInFixture
         UseSkill();
         var honey = Assert.Single(MapData_Controller.Instance.groundHoneys);
         Assert.Same(At(3, 10), honey.currentMap);
+
+        // Gone after 7 s with its count; every count is then out for others, and the same object, laid as an item's
+        // honey and gone again, puts none of them back.
+        StandIn.Step(7 * 60 + 2);
+        Assert.Empty(MapData_Controller.Instance.groundHoneys);
+        var counts = GameResources.PooledObjects["SkillCounts"];
+        while (counts.Count > 0) GameResources.SpawnFromPool("SkillCounts");
+        while (GameResources.SpawnFromPool("GroundObject") != honey.gameObject) { }
+        honey.Activate(GroundObejctType.GroundHoney, At(5, 5), 1f);
+        StandIn.Step(62);
+        Assert.Empty(MapData_Controller.Instance.groundHoneys);
+        Assert.Empty(counts);
     }
 
     [Fact]

@@ -382,8 +382,7 @@ public class MapData_Controller : MonoBehaviour {
                 //UserCharacter
                 if (tStage > 0 && tSavedUnit.userSpawn == 1 && tStage >= 1) {
                     userCharacter = GameResources.FindCharacter(SaveData.SelectedCharacter);
-                    if (userCharacter != null)
-                        tGO = userCharacter.gameObject;
+                    tGO = userCharacter != null ? userCharacter.gameObject : null;
                     if (tGO != null) {
                         tGO.transform.parent = usersParent.transform;
                         tGO.transform.localPosition = tSavedUnit.position;
@@ -394,11 +393,12 @@ public class MapData_Controller : MonoBehaviour {
                         userCharacter.Respawn(this, tSavedUnit);
                         tGO = null;
                     } else {
-                        // If the selected character cannot be found, the whole stage is loaded
-                        // again and this row's scan stops. The outer loop still goes on over the
-                        // remaining rows.
+                        // If the selected character cannot be found, the choice goes back to
+                        // character 0, as at the intro, the whole stage is loaded again and this
+                        // scan stops.
+                        SaveData.SelectedCharacter = 0;
                         LoadStage(_stage, tStage, _isTest);
-                        break;
+                        return;
                     }
                 }
                 //Spawn Boxes

@@ -195,6 +195,23 @@ public class StageRules2Tests : StandInFixture
         Assert.Null(CharacterUnlockRules.FindOccupiedUnit(At(0, 8), Direction.Up));
     }
 
+    [Fact]
+    public void AStageWhoseSavedCharacterIsMissingStartsWithCharacter0()
+    {
+        // The saved choice names a character that isn't here (as a cloud save from another device may); a mob, and no
+        // box before the player's row.
+        Stage(map =>
+        {
+            map.Unit(4, 8).mapBox = (int)BoxType.Box_Normal;
+            map.Unit(7, 8).mobSpawn = (int)MobAttackType.Normal;
+        }, () => SaveData.SelectedCharacter = 5);
+        Assert.Equal(0, SaveData.SelectedCharacter);
+        Assert.Equal(0, Player._characterNumber);
+        Assert.Same(At(3, 8), Player.currentMapUnit);
+        Assert.Single(MapData_Controller.Instance.boxes);
+        Assert.Single(MapData_Controller.Instance.mobs);
+    }
+
     static void MoreResources(int character)
     {
         Pool(Content.Prefab<BulletUser_Controller>("Bullet_User_" + character), 2);

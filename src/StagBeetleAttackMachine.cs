@@ -52,6 +52,7 @@ public class StagBeetleAttackMachine : MonoBehaviour
 		attackGroundPieceObjs = new List<PoolObject_Controller>();
 
 		tempMap = _pushMap;
+		int startCount = _count;
 
 		// Collects up to _count tiles in a line, starting at the push tile, each with a hidden
 		// ground-piece effect turned to face the attack direction.
@@ -127,9 +128,8 @@ public class StagBeetleAttackMachine : MonoBehaviour
 
 			SoundManager.Instance.PlayEffect(List_EffectSound.BoxBroken);
 
-			// The index 4-_count assumes the attack starts with _count of 4 or less; with a start
-			// of 4 this gives 0, 1, 2, 3 as _count falls.
-			attackGroundPieceObjs[4-_count].gameObject.SetActive(true);
+			// The index startCount-_count gives 0, 1, 2, ... as _count falls.
+			attackGroundPieceObjs[startCount-_count].gameObject.SetActive(true);
 			// stagbeetleAttackOn is raised for 0.2 seconds while this tile is under attack, then
 			// lowered; it is a counter, so overlapping attacks stack.
 			_pushMap.stagbeetleAttackOn++;
@@ -138,8 +138,8 @@ public class StagBeetleAttackMachine : MonoBehaviour
 			_pushMap.stagbeetleAttackOn--;
 			if(_count <= 0) break;
 			// Ends the sweep when the path was cut short and no tile is left at the next index.
-			if(tempMaps.Count <= 4 - _count) break;
-			tempMap = tempMaps[4 - _count];
+			if(tempMaps.Count <= startCount - _count) break;
+			tempMap = tempMaps[startCount - _count];
 			_pushMap = tempMap;
 		}
 

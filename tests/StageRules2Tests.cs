@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 using static StageBuilder;
@@ -210,6 +211,19 @@ public class StageRules2Tests : StandInFixture
         Assert.Same(At(3, 8), Player.currentMapUnit);
         Assert.Single(MapData_Controller.Instance.boxes);
         Assert.Single(MapData_Controller.Instance.mobs);
+    }
+
+    [Fact]
+    public void AStagBeetleAttackOfThreeTilesSweepsEachInTurn()
+    {
+        Stage(map => map.Unit(2, 2).mapBox = (int)BoxType.Box_Normal, () => { });
+        var attack = GameResources.SpawnFromPool("StagBeetleAttackMachine").GetComponent<StagBeetleAttackMachine>();
+        attack.StartAttack(3, Direction.Right, At(3, 10));
+        var hit = new List<int>();
+        for (int i = 0; i < 60; i++, StandIn.Step())
+            for (int c = 10; c < 14; c++)
+                if (At(3, c).stagbeetleAttackOn > 0 && !hit.Contains(c)) hit.Add(c);
+        Assert.Equal(new[] { 10, 11, 12 }, hit);
     }
 
     static void MoreResources(int character)

@@ -172,6 +172,7 @@ public class BulletUser_Controller : MonoBehaviour
         // without moving.
         if (mapUnitStart == mapUnitTarget)
         {
+            _t = 0;
             setDestroy(false);
         }
         else

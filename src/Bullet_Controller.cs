@@ -84,6 +84,7 @@ public class Bullet_Controller : MonoBehaviour {
 		// The target equals the start only when the next cell is blocked, so the bullet ends at
 		// once.
 		if (start_mapSaveUnit == mapSaveUnit) {
+			lerpValue = 0.0f;
 			EndFlight (false);
 		} else {
 			lerpValue = 0.0f;

@@ -125,7 +125,10 @@ public class DieAnimation_Controller : MonoBehaviour
         {
             // Accessing .material gives each renderer its own material instance, so the texture
             // change affects only this object.
-            childMeshs[i].material.mainTexture = temp;
+            if (childMeshs[i] != null)
+            {
+                childMeshs[i].material.mainTexture = temp;
+            }
         }
     }
 

@@ -156,6 +156,7 @@ public class MapData_Controller : MonoBehaviour {
         } else if (_mapKind == MapKind.Desert_001) {
             effect_Snow.SetActive(false);
             effect_Cloud.HideClouds();
+            effect_SandWind.SetActive(true);
             effect_Magma.SetActive(false);
         } else if (_mapKind == MapKind.Magma_001) {
             effect_Magma.SetActive(true);

@@ -146,13 +146,10 @@ public class MobSpawnManager : MonoBehaviour {
             }
             nearUser = false;
             currentUnit = units[Random.Range(0, units.Count)];
-            // An item box may also go on a unit holding item 12, and that item is released first.
-            // Bomb and jelly boxes need no item condition.
+            // An item box may also go on a unit holding item 12, and that item is released when the
+            // box is placed. Bomb and jelly boxes need no item condition.
             if (((currentUnit.mapBox == 0) && ((currentUnit.userOn == 0) && (currentUnit.mobOn == 0))) && ((currentUnit.itemOn == 0) || (
                 currentUnit.itemOn == 12))) {
-                if (currentUnit.itemOn == 12) {
-                    MapData_Controller.Instance.FindBonusItemAt(currentUnit).ReleaseObject();
-                }
                 // Units next to a player (radius 1) are skipped, so a box never appears beside or
                 // on the player.
                 surroundingUnits = MapData_Controller.Instance.GetSurroundingUnits(currentUnit, 1);
@@ -162,6 +159,9 @@ public class MobSpawnManager : MonoBehaviour {
                     }
                 }
                 if (!nearUser) {
+                    if (currentUnit.itemOn == 12) {
+                        MapData_Controller.Instance.FindBonusItemAt(currentUnit).ReleaseObject();
+                    }
                     boxObject = GameResources.SpawnFromPool(itemBoxName);
                     boxObject.transform.parent = MapData_Controller.Instance.boxesParent.transform;
                     boxObject.transform.localPosition = (currentUnit.position + new Vector3(

@@ -2118,8 +2118,8 @@ public class Mob_Controller : MonoBehaviour
         }
 
         // The random return delay lets hidden mobs surface at staggered times.
-        this._arriveTime = UnityEngine.Random.Range(1.0f, 4.0f);
         ChangeState(MobState.Hide);
+        this._arriveTime = UnityEngine.Random.Range(1.0f, 4.0f);
     }
 
     private Direction GetReverseBeforeMoveDirection()

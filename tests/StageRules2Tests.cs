@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 using static StageBuilder;
@@ -65,6 +66,18 @@ public class StageRules2Tests : StandInFixture
         UseSkill();
         var honey = Assert.Single(MapData_Controller.Instance.groundHoneys);
         Assert.Same(At(3, 10), honey.currentMap);
+
+        // Gone after 7 s with its count; every count is then out for others, and the same object, laid as an item's
+        // honey and gone again, puts none of them back.
+        StandIn.Step(7 * 60 + 2);
+        Assert.Empty(MapData_Controller.Instance.groundHoneys);
+        var counts = GameResources.PooledObjects["SkillCounts"];
+        while (counts.Count > 0) GameResources.SpawnFromPool("SkillCounts");
+        while (GameResources.SpawnFromPool("GroundObject") != honey.gameObject) { }
+        honey.Activate(GroundObejctType.GroundHoney, At(5, 5), 1f);
+        StandIn.Step(62);
+        Assert.Empty(MapData_Controller.Instance.groundHoneys);
+        Assert.Empty(counts);
     }
 
     [Fact]
@@ -167,6 +180,50 @@ public class StageRules2Tests : StandInFixture
         Assert.False(Player.isInvincible);
         Assert.Empty(MapData_Controller.Instance.userBullets);
         Assert.Equal(0, At(2, 10).bulletUserOn);
+    }
+
+    [Fact]
+    public void AMobsSearchFromAnEdgeCellFindsNoOneBeyondTheEdge()
+    {
+        Stage(map =>
+        {
+            map.Unit(3, 8).userSpawn = 0;
+            map.Unit(0, 8).userSpawn = 1; // the player on the top row
+            map.Unit(2, 2).mapBox = (int)BoxType.Box_Normal;
+        }, () => { });
+        Assert.Equal(1, At(0, 8).userOn);
+        Assert.Same(At(0, 8), CharacterUnlockRules.FindOccupiedUnit(At(3, 8), Direction.Up));
+        Assert.Null(CharacterUnlockRules.FindOccupiedUnit(At(0, 8), Direction.Up));
+    }
+
+    [Fact]
+    public void AStageWhoseSavedCharacterIsMissingStartsWithCharacter0()
+    {
+        // The saved choice names a character that isn't here (as a cloud save from another device may); a mob, and no
+        // box before the player's row.
+        Stage(map =>
+        {
+            map.Unit(4, 8).mapBox = (int)BoxType.Box_Normal;
+            map.Unit(7, 8).mobSpawn = (int)MobAttackType.Normal;
+        }, () => SaveData.SelectedCharacter = 5);
+        Assert.Equal(0, SaveData.SelectedCharacter);
+        Assert.Equal(0, Player._characterNumber);
+        Assert.Same(At(3, 8), Player.currentMapUnit);
+        Assert.Single(MapData_Controller.Instance.boxes);
+        Assert.Single(MapData_Controller.Instance.mobs);
+    }
+
+    [Fact]
+    public void AStagBeetleAttackOfThreeTilesSweepsEachInTurn()
+    {
+        Stage(map => map.Unit(2, 2).mapBox = (int)BoxType.Box_Normal, () => { });
+        var attack = GameResources.SpawnFromPool("StagBeetleAttackMachine").GetComponent<StagBeetleAttackMachine>();
+        attack.StartAttack(3, Direction.Right, At(3, 10));
+        var hit = new List<int>();
+        for (int i = 0; i < 60; i++, StandIn.Step())
+            for (int c = 10; c < 14; c++)
+                if (At(3, c).stagbeetleAttackOn > 0 && !hit.Contains(c)) hit.Add(c);
+        Assert.Equal(new[] { 10, 11, 12 }, hit);
     }
 
     static void MoreResources(int character)

@@ -1009,7 +1009,8 @@ public class Character_Controller : MonoBehaviour
 
         if (_tempBullet != null)
         {
-            _tempBullet.ReturnToPool(); _tempBullet = null;
+            _tempBullet.ReturnToPool();
+            _tempBullet = null;
         }
         SetState(CharacterState.SkillStop);
     }

@@ -279,12 +279,12 @@ public class AdColonyManager : MonoBehaviour
         }
 
         // The closed ad is dropped and replaced by a fresh request, since an interstitial is shown
-        // only once.
-        if (ad.ZoneId == zoneReward)
+        // only once. A null ad names no zone, so nothing is dropped for it.
+        if (ad != null && ad.ZoneId == zoneReward)
         {
             _ad_Reward = null;
         }
-        else if (ad.ZoneId == zoneSkip)
+        else if (ad != null && ad.ZoneId == zoneSkip)
         {
             _ad_Skip = null;
         }

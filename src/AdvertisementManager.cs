@@ -32,6 +32,12 @@ public class AdvertisementManager : MonoBehaviour
 
     void Awake()
     {
+        // A copy from the scene loaded again leaves the kept manager and its counts in place.
+        if (_instance != null && _instance != this)
+        {
+            Destroy(this.gameObject);
+            return;
+        }
         _instance = this;
 
         DontDestroyOnLoad(this.gameObject);

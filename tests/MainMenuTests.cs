@@ -1,4 +1,6 @@
 using System;
+using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -102,5 +104,19 @@ public class MainMenuTests : StandInFixture
         SaveData.VideoWatchTime = DateTime.Now.AddSeconds(-1);
         StandIn.Step();
         Assert.False(button.isGray);
+    }
+
+    // The ad SDK reports an ad closed without the ad: the manager still asks for ads and saves what the ad changed.
+    [Fact]
+    public void AnAdClosedWithoutItsAdStillSaves()
+    {
+        CloseLaunchPopup();
+        var closed = (Action<AdColony.InterstitialAd>)typeof(AdColony.Ads).GetField("OnClosed", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        SaveData.coin = 77;
+        closed(null);
+
+        SaveData.coin = 0;
+        SaveData.LoadFromBytes(File.ReadAllBytes(Directory.GetFiles(Path.Combine(folder, "SavedGames"))[0]));
+        Assert.Equal(77, SaveData.coin);
     }
 }

@@ -70,4 +70,20 @@ public class StartupTests : StandInFixture
         Assert.Contains(StandIn.Logs, l => l.Contains("ad shown"));
         Assert.False(AdvertisementManager.Instance._ready_120Ads);
     }
+
+    // The intro loaded again: its copy of the ad gate leaves the kept one, whose three ads are used up.
+    [Fact]
+    public void IntroLoadedAgainKeepsTheUsedUpAdGate()
+    {
+        PlayerPrefs.SetInt("PLAYEDTUTORIAL", 1);
+        StartUp("CheckBox_Terms", "CheckBox_PrivacyPolicy");
+        var gate = AdvertisementManager.Instance;
+        for (int i = 0; i < 9; i++) gate.TryConsumeAdSlot();
+
+        SceneManager.LoadScene(Scenes.Intro);
+        StandIn.Step(2);
+
+        Assert.Same(gate, AdvertisementManager.Instance);
+        Assert.False(AdvertisementManager.Instance.TryConsumeAdSlot());
+    }
 }

@@ -203,24 +203,22 @@ public class GpgsManager : MonoBehaviour
             if (achievements[i].id == "ACHIEVEMENT_ID_ALL")
             {
                 trophyAwardAll = achievements[i].completed;
-                // The saved flag is set to 1 whenever the combined achievement appears in the
-                // list, even when its completed value is false.
-                SaveData.TrophyData.trophyAwardAll = 1;
+                // The saved flag follows the service: 1 only when the combined achievement is
+                // completed.
+                SaveData.TrophyData.trophyAwardAll = trophyAwardAll ? 1 : 0;
             }
             else
             { 
-                // Add throws on a duplicate key. Calling LoadAchievements a second time without
-                // clearing the dictionary would fail on the first id already stored.
-                dicAchievements.Add(achievements[i].id, achievements[i].completed);
+                // A second load overwrites the ids already stored.
+                dicAchievements[achievements[i].id] = achievements[i].completed;
             }
         }
 
         if (!trophyAwardAll)
         {
-            // An empty dictionary contains no false values. If the service returns only the
-            // combined achievement, or nothing at all, this branch unlocks the combined
-            // achievement.
-            if (!dicAchievements.ContainsValue(false))
+            // An empty dictionary (the service returned only the combined achievement, or
+            // nothing at all) unlocks nothing.
+            if (dicAchievements.Count > 0 && !dicAchievements.ContainsValue(false))
             {
                 //하나도 false값이 없다면   
                 Social.ReportProgress("ACHIEVEMENT_ID_ALL", 100.0f, null);
@@ -244,7 +242,8 @@ public class GpgsManager : MonoBehaviour
 
         // This check runs even when the id was not in the dictionary and nothing changed. So it
         // can report the combined achievement again on every call once all entries are true.
-        if (!dicAchievements.ContainsValue(false))
+        // Before the achievements are loaded the dictionary is empty, and nothing is unlocked.
+        if (dicAchievements.Count > 0 && !dicAchievements.ContainsValue(false))
         {
             Social.ReportProgress("ACHIEVEMENT_ID_ALL", 100.0f, null);
 
@@ -516,9 +515,8 @@ public class GpgsManager : MonoBehaviour
         if (!IsSignedIn)
             return;
 
-        // The gate uses the kill target, 100, while the goal uses trophyAwardLocationCountBy[0],
-        // which is 50. With check set to false, a count from 50 to 99 is never reported.
-        if (check || value >= trophyAwardGetExtraBallonCount[0])
+        // The gate and the goal are both trophyAwardLocationCountBy[0], 50.
+        if (check || value >= trophyAwardLocationCountBy[0])
         {
             if (type == ItemType.Item_Balloon_Water)
             {
@@ -537,9 +535,8 @@ public class GpgsManager : MonoBehaviour
         if (!IsSignedIn)
             return;
 
-        // The gate uses the kill target at index 1, 1000, while the goal uses
-        // trophyAwardLocationCountBy[1], which is 100.
-        if (check || value >= trophyAwardGetExtraBallonCount[1])
+        // The gate and the goal are both trophyAwardLocationCountBy[1], 100.
+        if (check || value >= trophyAwardLocationCountBy[1])
             CheckAchievement(value, trophyAwardLocationCountBy[1], "ACHIEVEMENT_ID_EXTRA_BALLOON");
     }
 

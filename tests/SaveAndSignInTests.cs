@@ -144,4 +144,30 @@ public class SaveAndSignInTests : StandInFixture
 
         Assert.Equal(2300, PlayGamesPlatform.ReportedScores["LEADERBOARD_ID_TOTAL_SCORE"]);
     }
+
+    // The combined achievement waits for every loaded one: an empty list (signed out) or a tier reached before the
+    // list was loaded unlocks nothing, nor does a list where it is locked; a second load (signing in again) reads it again.
+    [Fact]
+    public void AllIsUnlockedOnlyWhenEveryLoadedAchievementIs()
+    {
+        PlayGamesPlatform.DefinedAchievements.AddRange(new[] { "ACHIEVEMENT_ID_ALL", "ACHIEVEMENT_ID_STAGE_1" });
+        GpgsManager.Inst.Setup();
+        GpgsManager.Inst.LoadAchievements();
+        Assert.True(GpgsManager.Inst.isLoadedAchievements);
+        Assert.Equal(0, SaveData.TrophyData.trophyAwardAll);
+
+        SignIn();
+        PlayingClassic();
+        SaveData.ReportStageCleared(1);
+        Assert.Equal(100.0, PlayGamesPlatform.ReportedAchievements["ACHIEVEMENT_ID_LEVEL_1"]);
+        Assert.False(PlayGamesPlatform.ReportedAchievements.ContainsKey("ACHIEVEMENT_ID_ALL"));
+
+        GpgsManager.Inst.LoadAchievements();
+        Assert.Equal(0, SaveData.TrophyData.trophyAwardAll);
+
+        GpgsManager.Inst.Setup();
+        GpgsManager.Inst.LoadAchievements();
+        Assert.True(GpgsManager.Inst.isLoadedAchievements);
+        Assert.False(PlayGamesPlatform.ReportedAchievements.ContainsKey("ACHIEVEMENT_ID_ALL"));
+    }
 }

@@ -201,7 +201,7 @@ public class SoundManager : MonoBehaviour
     public void PlayBGM(List_BGM bgm, float time)
     {
         //既にループ再生中ならコルーチンの再生は中止する
-        this.StopCoroutine("DoPlayMainBGM");
+        this.StopCoroutine(loopBgmCoroutineName);
 
         if (list_BGM.ContainsKey(bgm))
         {

@@ -74,4 +74,22 @@ public class SettingsAndLanguageTests : StandInFixture
             StandIn.Language = CharacterUnlockRules.defaultLanguage = SystemLanguage.English;
         }
     }
+
+    // The clear music's loop waits for its intro to end; a BGM started from a time (the party's or the bonus's) ends
+    // that wait, so it plays on through a pause.
+    [Fact]
+    public void BgmStartedFromATimeAfterTheClearMusicOutlastsAPause()
+    {
+        StartUp();
+        SoundManager sound = SoundManager.Instance;
+        for (int i = 0; i < 600 && !sound.isInit; i++) StandIn.Step();
+        sound.PlayCongratulationBGM();
+        sound.PlayBGM(List_BGM.BGM_PartyTime, 5f);
+        sound.PauseAll();
+        StandIn.Step();
+        sound.ResumeAll();
+
+        Assert.Equal(sound.list_BGM[List_BGM.BGM_PartyTime], sound.audioSource_BGM.clip);
+        Assert.True(sound.audioSource_BGM.isPlaying);
+    }
 }

@@ -157,11 +157,11 @@ public static class GameResources
 		{
 			workObject = UnityEngine.Object.Instantiate(items[i], groupParent) as GameObject;
 			temp = workObject.GetComponent<Character_Controller>();
-			// Event characters are skipped while the event unlock is off, but the instance was
-			// already created under the hidden group on the line above, so it stays in the scene
-			// without being in Characters.
+			// Event characters are skipped while the event unlock is off; the instance already
+			// created on the line above is destroyed.
 			if (!CharacterUnlockRules.eventUnlockActive && CharacterUnlockRules.IsEventCharacter(temp._characterNumber))
 			{
+				UnityEngine.Object.Destroy(workObject);
 				continue;
 			}
 
@@ -213,10 +213,10 @@ public static class GameResources
 		{
 			workObject = UnityEngine.Object.Instantiate(items[i], groupParent) as GameObject;
 			temp = workObject.GetComponent<CharacterDead_Controller>();
-			// Same filter as for live characters; the skipped instance also remains under the
-			// hidden group, unlisted.
+			// Same filter as for live characters; the skipped instance is also destroyed.
 			if (!CharacterUnlockRules.eventUnlockActive && CharacterUnlockRules.IsEventCharacter((int)temp._characterNumber))
 			{
+				UnityEngine.Object.Destroy(workObject);
 				continue;
 			}
 

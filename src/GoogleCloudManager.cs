@@ -9,6 +9,8 @@ using GooglePlayGames.OurUtils;
 public class GoogleCloudManager : MonoBehaviour {
     #region 변수, 프로퍼티 선언
     private const string Log_DefaultFileName = "BugsBoxM_PlayerData";
+    // Time.time at this run's last save: the play since then is added to the saved total.
+    private float playtimeSavedAt = 0f;
     static GoogleCloudManager _instance = null;
     public static GoogleCloudManager Instance {
         get {
@@ -63,7 +65,8 @@ public class GoogleCloudManager : MonoBehaviour {
             // handle reading or writing of saved game.
             byte[] data = SaveData.SaveToBytes();
             // Save을 불러와 데이터를 할당하고 Save한다.
-            SaveSuccess(game, data, System.DateTime.Now.TimeOfDay);
+            SaveSuccess(game, data, game.TotalTimePlayed + TimeSpan.FromSeconds(Time.time - playtimeSavedAt));
+            playtimeSavedAt = Time.time;
         }
     }
 

@@ -59,7 +59,11 @@ public class GooglePluginManager : MonoBehaviour {
 
         checkNetwork = CheckState.Checking;
 
-        jo.Call("CheckNetwork",GameConfig.BundleId);
+        // Without the activity no callback can arrive, so the network counts as not confirmed.
+        if (jo != null)
+            jo.Call("CheckNetwork",GameConfig.BundleId);
+        else
+            checkNetwork = CheckState.Result_False;
     }
 
     public void CallBackNetwork(string result) {

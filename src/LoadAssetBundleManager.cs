@@ -85,5 +85,6 @@ public class LoadAssetBundleManager : MonoBehaviour {
             // LanguageManager to use.
             myBundle.Unload(false);
         }
+        www.Dispose();
     }
 }

@@ -24,8 +24,11 @@ public class ScriptableSingleton<T> : ScriptableObject where T : ScriptableSingl
 	{
 		get
 		{
-			// With nothing cached, the first access builds a default in-memory instance and runs
-			// OnCreate once; Init is not called here.
+			// With nothing cached, the first access loads the asset from ResourcePath; only when
+			// there is none does it build a default in-memory instance and run OnCreate once. Init
+			// is not called here.
+			if (cachedInstance == null)
+				cachedInstance = Resources.Load<T>(ResourcePath);
 			if (cachedInstance == null)
 			{
 				Debug.LogError("No instance of " + FileName + " found, using default values");

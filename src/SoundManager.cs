@@ -229,6 +229,8 @@ public class SoundManager : MonoBehaviour
     //******** BGM再生 ********************************
     public void PlayMainBGM()
     {
+        // The clear music's loop coroutine stops, as in PlayBGM.
+        this.StopCoroutine(loopBgmCoroutineName);
         if (bgm_Main != null)
         {
             // Restarts only when the clip differs or playback stopped, so repeated calls do not
@@ -533,6 +535,7 @@ public class SoundManager : MonoBehaviour
                 audioSources_Effect[i].Stop();
             }
         }
+        voiceEffectQueue.Clear();
         audioSource_VoiceEffect.Stop();
         audioSource_GameStateEffect.Stop();
         audioSource_SkillEffect.Stop();

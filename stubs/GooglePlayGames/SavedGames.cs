@@ -8,7 +8,10 @@ namespace GooglePlayGames.BasicApi.SavedGame
 
     public enum ConflictResolutionStrategy { UseLongestPlaytime }
 
-    public interface ISavedGameMetadata { }
+    public interface ISavedGameMetadata
+    {
+        TimeSpan TotalTimePlayed { get; }
+    }
 
     public interface ISavedGameClient
     {
@@ -35,6 +38,8 @@ namespace GooglePlayGames.BasicApi.SavedGame
     internal class SavedGameMetadata : ISavedGameMetadata
     {
         internal string Filename;
+        // Only the bytes are kept: a saved game reads back as played for no time.
+        public TimeSpan TotalTimePlayed => TimeSpan.Zero;
     }
 
     internal class SavedGameClient : ISavedGameClient

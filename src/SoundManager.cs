@@ -49,6 +49,8 @@ public class SoundManager : MonoBehaviour
     //コルーチン関係
     readonly string loopBgmCoroutineName = "DoPlayLoopBGM";
     readonly string voiceEffectCoroutineName = "PlayVoiceEffect";
+    // Set between PauseAll and ResumeAll: a paused BGM is not one that has ended.
+    bool isPausedAll;
 
 
     public static SoundManager Instance
@@ -303,8 +305,8 @@ public class SoundManager : MonoBehaviour
         while (true)
         {
             // Also fires if anything else stops the BGM, so StopBGM must stop this coroutine
-            // first.
-            if (!audioSource_BGM.isPlaying)
+            // first. A pause waits for the resume.
+            if (!audioSource_BGM.isPlaying && !isPausedAll)
             {
                 AudioClip tempClip = clip;
                 audioSource_BGM.clip = tempClip;
@@ -546,6 +548,7 @@ public class SoundManager : MonoBehaviour
     public void PauseAll()
     {
         //効果音になにが再生されているか
+        isPausedAll = true;
         audioSource_BGM.Pause();
         audioSource_VoiceEffect.Pause();
         audioSource_GameStateEffect.Pause();
@@ -563,6 +566,7 @@ public class SoundManager : MonoBehaviour
     //******** BGM_Effect再開 ********************************
     public void ResumeAll()
     {
+        isPausedAll = false;
         audioSource_BGM.UnPause();
         audioSource_VoiceEffect.UnPause();
         audioSource_GameStateEffect.UnPause();

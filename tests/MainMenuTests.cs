@@ -116,7 +116,7 @@ public class MainMenuTests : StandInFixture
         closed(null);
 
         SaveData.coin = 0;
-        SaveData.LoadFromBytes(File.ReadAllBytes(Directory.GetFiles(Path.Combine(folder, "SavedGames"))[0]));
+        SaveData.LoadFromBytes(File.ReadAllBytes(Directory.GetFiles(Path.Combine(folder, "SavedGames"), "*.bin")[0]));
         Assert.Equal(77, SaveData.coin);
     }
 }

@@ -89,7 +89,7 @@ public class SaveAndSignInTests : StandInFixture
         Assert.Equal(7, SaveData.TrophyData.count_KillLadyBug);
         Assert.Equal(1, SaveData.TrophyData.count_ThreeCombo);
 
-        string file = Directory.GetFiles(Path.Combine(folder, "SavedGames"))[0];
+        string file = Directory.GetFiles(Path.Combine(folder, "SavedGames"), "*.bin")[0];
         File.WriteAllBytes(file, File.ReadAllBytes(file)[..10]);
         Restart();
         SaveData.AddCoin(5);
@@ -98,6 +98,25 @@ public class SaveAndSignInTests : StandInFixture
         Assert.Equal(0, SaveData.bestStage);
         Assert.Equal(0, SaveData.TrophyData.count_KillLadyBug);
         Assert.False(SaveData.HasClearedStage(3));
+    }
+
+    // The played time a cloud save carries (the service keeps the longest) is the play of every run, 10 s and then 5 s.
+    [Fact]
+    public void CloudSavePlayedTimeAddsUpEachRunsPlay()
+    {
+        SignIn();
+        StandIn.Step(600);
+        SaveData.SavePrefs();
+        Restart();
+        LoadFromCloud();
+        StandIn.Step(300);
+        SaveData.SavePrefs();
+
+        string name = Path.GetFileNameWithoutExtension(Directory.GetFiles(Path.Combine(folder, "SavedGames"), "*.bin")[0]);
+        System.TimeSpan played = default;
+        PlayGamesPlatform.Instance.SavedGame.OpenWithAutomaticConflictResolution(name, GooglePlayGames.BasicApi.DataSource.ReadCacheOrNetwork,
+            GooglePlayGames.BasicApi.SavedGame.ConflictResolutionStrategy.UseLongestPlaytime, (status, game) => played = game.TotalTimePlayed);
+        Assert.InRange(played.TotalSeconds, 14.9, 15.2);
     }
 
     [Fact]

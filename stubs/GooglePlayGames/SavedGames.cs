@@ -1,4 +1,4 @@
-// Stand-in for GooglePlayGames.BasicApi.SavedGame (Google Play Games plugin): saved games kept as files in StandIn.DataFolder/SavedGames/<name>.bin.
+// Stand-in for GooglePlayGames.BasicApi.SavedGame (Google Play Games plugin): saved games kept as files in StandIn.DataFolder/SavedGames/<name>.bin, their played time in <name>.bin.played.
 using System;
 using System.IO;
 
@@ -22,24 +22,27 @@ namespace GooglePlayGames.BasicApi.SavedGame
             Action<SavedGameRequestStatus, ISavedGameMetadata> callback);
     }
 
-    // Only the bytes of a saved game are kept, so the description and played time have no reader.
+    // The bytes and the played time of a saved game are kept; the description has no reader.
     public struct SavedGameMetadataUpdate
     {
+        internal TimeSpan? PlayedTime;
+
         public class Builder
         {
+            TimeSpan? playedTime;
+
             public Builder WithUpdatedDescription(string description) { return this; }
 
-            public Builder WithUpdatedPlayedTime(TimeSpan playedTime) { return this; }
+            public Builder WithUpdatedPlayedTime(TimeSpan playedTime) { this.playedTime = playedTime; return this; }
 
-            public SavedGameMetadataUpdate Build() { return new SavedGameMetadataUpdate(); }
+            public SavedGameMetadataUpdate Build() { return new SavedGameMetadataUpdate { PlayedTime = playedTime }; }
         }
     }
 
     internal class SavedGameMetadata : ISavedGameMetadata
     {
         internal string Filename;
-        // Only the bytes are kept: a saved game reads back as played for no time.
-        public TimeSpan TotalTimePlayed => TimeSpan.Zero;
+        public TimeSpan TotalTimePlayed { get; internal set; }
     }
 
     internal class SavedGameClient : ISavedGameClient
@@ -65,7 +68,12 @@ namespace GooglePlayGames.BasicApi.SavedGame
         {
             if (!platform.IsAuthenticated()) callback(SavedGameRequestStatus.AuthenticationError, null);
             else if (string.IsNullOrEmpty(filename)) callback(SavedGameRequestStatus.BadInputError, null);
-            else callback(SavedGameRequestStatus.Success, new SavedGameMetadata { Filename = filename });
+            else
+            {
+                string played = PathOf(filename) + ".played";
+                callback(SavedGameRequestStatus.Success, new SavedGameMetadata { Filename = filename,
+                    TotalTimePlayed = File.Exists(played) ? TimeSpan.FromTicks(long.Parse(File.ReadAllText(played))) : TimeSpan.Zero });
+            }
         }
 
         public void ReadBinaryData(ISavedGameMetadata metadata, Action<SavedGameRequestStatus, byte[]> completedCallback)
@@ -93,6 +101,11 @@ namespace GooglePlayGames.BasicApi.SavedGame
             string path = PathOf(game.Filename);
             Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(path)));
             File.WriteAllBytes(path, updatedBinaryData);
+            if (updateForMetadata.PlayedTime.HasValue)
+            {
+                game.TotalTimePlayed = updateForMetadata.PlayedTime.Value;
+                File.WriteAllText(path + ".played", game.TotalTimePlayed.Ticks.ToString());
+            }
             callback?.Invoke(SavedGameRequestStatus.Success, game);
         }
     }

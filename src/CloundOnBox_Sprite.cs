@@ -37,10 +37,10 @@ public class CloundOnBox_Sprite : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        velocity = new Vector3(speed, 0);
-        // The cloud moves toward positive x, so it respawns at startPositionX once x reaches
-        // finishX, with new height, shadow offset, speed and scale speed.
-        if (_cloud.localPosition.x >= finishX)
+        velocity = new Vector3(-speed, 0);
+        // The cloud moves toward negative x, from startPositionX to finishX, so it respawns at
+        // startPositionX once x reaches finishX, with new height, shadow offset, speed and scale speed.
+        if (_cloud.localPosition.x <= finishX)
         {
             _cloud.localPosition = new Vector3(startPositionX, Random.Range(minY, maxY), 0f);
             // Shadow sits 45 to 25 units below the cloud, from -30 plus a value in [-15, 5].

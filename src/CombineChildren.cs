@@ -60,7 +60,8 @@ public class CombineChildren : MonoBehaviour
                 continue;
             }
             Renderer ar = meshFilter.GetComponent<Renderer>();
-            if (ar.sharedMaterial == null)
+            // A filter whose renderer an earlier run destroyed has nothing left to combine.
+            if (ar == null || ar.sharedMaterial == null)
             {
                 continue;
             }
@@ -80,10 +81,10 @@ public class CombineChildren : MonoBehaviour
             Destroy(ar);
         }
 
+        // Each material's group becomes one submesh of the combined mesh, drawn with that material.
+        List<CombineInstance> subMeshes = new List<CombineInstance>();
         foreach (Material material in materials.Values)
         {
-            // Each material overwrites the same single mesh and material, so only the last
-            // material's group remains when there are several.
             if (combinedObject == null)
             {
                 combinedObject = new GameObject(string.Format(nameFormat, gameObject.name));
@@ -102,18 +103,18 @@ public class CombineChildren : MonoBehaviour
                 combinedRenderer.motionVectors = false;
                 combinedRenderer.lightProbeUsage = UnityEngine.Rendering.LightProbeUsage.Off;
                 combinedRenderer.reflectionProbeUsage = UnityEngine.Rendering.ReflectionProbeUsage.Off;
-
-                // mergeSubMeshes and useMatrices are both true, giving one submesh drawn with the
-                // group's material.
-                combinedFilter.mesh.CombineMeshes(instancesByMaterial[material.name].ToArray(), true, true);
-                combinedRenderer.material = material;
             }
-            else
-            {
-                combinedFilter.mesh.Clear();
-                combinedFilter.mesh.CombineMeshes(instancesByMaterial[material.name].ToArray(), true, true);
-                combinedRenderer.material = material;
-            }
+            // mergeSubMeshes and useMatrices are both true, giving the group one mesh.
+            Mesh groupMesh = new Mesh();
+            groupMesh.CombineMeshes(instancesByMaterial[material.name].ToArray(), true, true);
+            subMeshes.Add(new CombineInstance() { mesh = groupMesh });
+        }
+        if (subMeshes.Count > 0)
+        {
+            combinedFilter.mesh.Clear();
+            // mergeSubMeshes false keeps one submesh per group, in the order of the materials.
+            combinedFilter.mesh.CombineMeshes(subMeshes.ToArray(), false, false);
+            combinedRenderer.sharedMaterials = new List<Material>(materials.Values).ToArray();
         }
         instancesByMaterial.Clear();
         materials.Clear();

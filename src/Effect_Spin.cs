@@ -33,33 +33,34 @@ public class Effect_Spin : MonoBehaviour
 				// Only the first non-zero axis of _direction is checked for the limit.
 				if (_direction.x != 0f) {
 					if (IsSpin > 0f) {
-						if (targetTransform.localRotation.eulerAngles.x >= limit_Rotation) {
+						if (targetTransform.localRotation.eulerAngles.x >= limit_Rotation && targetTransform.localRotation.eulerAngles.x < 180f) {
 							IsSpin = -1;
 						}
 					} else if (IsSpin < 0f) {
 						// Euler angles read 0 to 360, so a negative tilt of limit shows as 360
-						// minus limit; with limit 30 the turn back happens at 330.
-						if (targetTransform.localRotation.eulerAngles.x >= 360f - limit_Rotation) {
+						// minus limit; with limit 30 the turn back happens at 330. Angles below 180
+						// are the positive side, which is passed on the way there.
+						if (targetTransform.localRotation.eulerAngles.x <= 360f - limit_Rotation && targetTransform.localRotation.eulerAngles.x > 180f) {
 							IsSpin = 1;
 						}
 					}
 				} else if (_direction.y != 0f) {
 					if (IsSpin > 0f) {
-						if (targetTransform.localRotation.eulerAngles.y >= limit_Rotation) {
+						if (targetTransform.localRotation.eulerAngles.y >= limit_Rotation && targetTransform.localRotation.eulerAngles.y < 180f) {
 							IsSpin = -1;
 						}
 					} else if (IsSpin < 0f) {
-						if (targetTransform.localRotation.eulerAngles.y >= 360f - limit_Rotation) {
+						if (targetTransform.localRotation.eulerAngles.y <= 360f - limit_Rotation && targetTransform.localRotation.eulerAngles.y > 180f) {
 							IsSpin = 1;
 						}
 					}
 				} else if (_direction.z != 0f) {
 					if (IsSpin > 0f) {
-						if (targetTransform.localRotation.eulerAngles.z >= limit_Rotation) {
+						if (targetTransform.localRotation.eulerAngles.z >= limit_Rotation && targetTransform.localRotation.eulerAngles.z < 180f) {
 							IsSpin = -1;
 						}
 					} else if (IsSpin < 0f) {
-						if (targetTransform.localRotation.eulerAngles.z >= 360f - limit_Rotation) {
+						if (targetTransform.localRotation.eulerAngles.z <= 360f - limit_Rotation && targetTransform.localRotation.eulerAngles.z > 180f) {
 							IsSpin = 1;
 						}
 					}

@@ -58,7 +58,8 @@ public class UIEffect_NumberChange : MonoBehaviour
         _font = fontKind;
 
         // The first call after Reset only places the digit; later calls with a different value
-        // animate toward it.
+        // animate toward it, and during a roll every call retargets it (currentNumber is then only
+        // the digit passing by).
         if (!isSet)
         {
             isSet = true;
@@ -94,7 +95,7 @@ public class UIEffect_NumberChange : MonoBehaviour
                 _spriteNumber_Bottom.sprite = GamePlaySceneResources.Instance.sprites_Number_Score[changeNumber];
             }
         }
-        else if (currentNumber != number)
+        else if (currentNumber != number || doChangeIncrease || doChangeDecrease)
         {
             QueueNumberChange(number, setKind);
         }

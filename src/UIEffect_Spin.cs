@@ -23,12 +23,13 @@ public class UIEffect_Spin : MonoBehaviour
 
         if(limit_Rotation != 0)
         {
-            // Euler z is read as 0 to 360, so a limit of 20 turns back at 20 and again at 340.
-            if (targetRectTransform.localRotation.eulerAngles.z >= limit_Rotation)
+            // Euler z is read as 0 to 360, so a limit of 20 turns back at 20 and again at 340;
+            // below 180 is the positive side, above it the negative.
+            if (targetRectTransform.localRotation.eulerAngles.z >= limit_Rotation && targetRectTransform.localRotation.eulerAngles.z < 180f)
             {
                 _speedVec = new Vector3(0, 0, -_speed);
             }
-            else if (targetRectTransform.localRotation.eulerAngles.z >= 360f - limit_Rotation)
+            else if (targetRectTransform.localRotation.eulerAngles.z <= 360f - limit_Rotation && targetRectTransform.localRotation.eulerAngles.z > 180f)
             {
                 _speedVec = new Vector3(0, 0, _speed);
             }

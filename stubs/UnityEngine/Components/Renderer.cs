@@ -20,7 +20,11 @@ namespace UnityEngine
             get => mats.Length > 0 ? mats[0] : null;
             set { if (mats.Length == 0) mats = new Material[1]; mats[0] = value; ownMaterial = false; }
         }
-        public Material[] sharedMaterials => (Material[])mats.Clone();
+        public Material[] sharedMaterials
+        {
+            get => (Material[])mats.Clone();
+            set { mats = (Material[])value.Clone(); ownMaterial = false; }
+        }
 
         // As in Unity, reading material gives this renderer its own copy of the shared one (a new one if none).
         public Material material

@@ -52,8 +52,9 @@ public class GameResultManager : MonoBehaviour
 	[Obfuscator.Attribute.DoNotRename]
 	public void DoBackButton()
 	{
-		// Setting this flag makes the key check in Update skip, so ExitStage is not scheduled
-		// twice.
+		// Setting this flag makes the key check in Update and a second press here skip, so
+		// ExitStage is not scheduled twice.
+		if (isActionCloseButton) return;
 		isActionCloseButton = true;
 		ScheduleClose();
 	}

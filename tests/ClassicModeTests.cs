@@ -64,6 +64,27 @@ public class ClassicModeTests : StandInFixture
         Assert.Equal(1, SaveData.bestStage);
     }
 
+    // The result's close button pressed twice within the half second before the exit: the stage is left once, its
+    // transition closing without starting over.
+    [Fact]
+    public void TheResultsCloseButtonPressedTwiceLeavesTheStageOnce()
+    {
+        var game = Play(GameMode.ClassicMode, 2, (3, 10));
+        StandIn.HoldKey(KeyCode.RightArrow);
+        LoseAndGetResult(game);
+        game.resultManager.DoBackButton();
+        StandIn.Step(20);
+        game.resultManager.DoBackButton();
+        float fill = 0f;
+        for (int i = 0; i < 300 && Active == nameof(SceneKind.Scene_02_Game); i++)
+        {
+            StandIn.Step();
+            Assert.True(Transition_Controller.Instance.GetFillAmount() >= fill);
+            fill = Transition_Controller.Instance.GetFillAmount();
+        }
+        Assert.Equal(nameof(SceneKind.Scene_01_Main), Active);
+    }
+
     // Stage 100, the last: once its mobs are gone the congratulations shows instead of a stage 101; its button,
     // shown after 5 s, leads to the result, which counts 50000 a remaining life and stores stage 100 as cleared.
     [Fact]

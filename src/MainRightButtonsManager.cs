@@ -67,8 +67,8 @@ public class MainRightButtonsManager : MonoBehaviour
             }
             else
             {
-                // Only minutes and seconds are drawn. A cooldown of an hour or more shows only the
-                // remainder, so 1:05:30 reads as 05:30.
+                // Hours, minutes and seconds, so 1:05:30 reads as 01:05:30.
+                GetNumbers(image_CoolTime_Hour_WatchVideo, (int)timeSpan.TotalHours);
                 GetNumbers(image_CoolTime_Min_WatchVideo, timeSpan.Minutes);
                 GetNumbers(image_CoolTime_Sec_WatchVideo, timeSpan.Seconds);
             }

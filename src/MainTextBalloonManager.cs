@@ -50,11 +50,11 @@ public class MainTextBalloonManager : MonoBehaviour {
     IEnumerator BalloonLoop() {
         yield return new WaitForSeconds(1f);
         // Picking the same index again just draws again at once, with no wait. With only one
-        // visible balloon, this loop would never yield.
+        // visible balloon, that one is shown again.
         while (true) {
             // The upper bound is exclusive, so the pick is in 0..visibleCount-1.
             nextIndex = Random.Range(0, visibleCount);
-            if (currentIndex != nextIndex) {
+            if (currentIndex != nextIndex || visibleCount <= 1) {
                 currentIndex = nextIndex;
                 ShowBalloon(currentIndex);
                 yield return new WaitForSeconds(5f);

@@ -24,6 +24,8 @@ public class Main_CharacterManager : MonoBehaviour
 	public void SpawnCharacter()
 	{
 		selectedController = GameResources.FindCharacter(SaveData.SelectedCharacter);
+		// The cached Animator belonged to the character shown before.
+		anim = null;
 		if (selectedController != null)
 		{
 			skillIconManager.SetSkillIcon(selectedController._skillType, false);
@@ -79,12 +81,14 @@ public class Main_CharacterManager : MonoBehaviour
 		if (selectedController != null)
 		{
 			GameResources.AttachUserCharacter(selectedController.gameObject);
+			selectedController = null;
 		}
 	}
 	[DoNotRename]
 	public void AnimationCharacter()
 	{
-		// The Animator is looked up once and then reused on later taps.
+		// The Animator is looked up once and then reused on later taps, until another character
+		// is spawned.
 		if (anim == null)
 		{
 			anim = selectedController.GetComponentInChildren<Animator>();

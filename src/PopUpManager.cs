@@ -85,6 +85,7 @@ public class PopUpManager : MonoBehaviour
     public void ShowPopup(string message, OkButtonCallBack_void okCallBack = null)
     {
         isPopup = true;
+        CancelPendingHide();
 
         objectReward.SetActive(false);
 
@@ -114,6 +115,7 @@ public class PopUpManager : MonoBehaviour
     public void ShowRewardCoins(int openValue, OkButtonCallBack_void okCallBack)
     {
         isPopup = true;
+        CancelPendingHide();
 
         string language = LanguageManager.GetSentence(LanguageKind.Blank_GotCoins);
 
@@ -145,6 +147,7 @@ public class PopUpManager : MonoBehaviour
     public void ShowWatchVideoPrompt(OkButtonCallBack_void okCallBack)
     {
         isPopup = true;
+        CancelPendingHide();
 
         objectReward.SetActive(true);
 
@@ -178,6 +181,7 @@ public class PopUpManager : MonoBehaviour
     public void ShowPopup(PopupKind kind, bool YesAndNo, OkButtonCallBack_void okCallBack, OkButtonCallBack_void cancelCallBack)
     {
         isPopup = true;
+        CancelPendingHide();
 
         // The reward image is shown only for the watch-video coin prompt.
         if (kind == PopupKind.WatchVideo_EarnCoin)
@@ -263,6 +267,7 @@ public class PopUpManager : MonoBehaviour
     public void ShowLoadStatus(PopupKind kind, float waitTime)
     {
         isPopup = true;
+        CancelPendingHide();
 
         viewTextField.rectTransform.localPosition = Vector3.zero;
 
@@ -304,9 +309,14 @@ public class PopUpManager : MonoBehaviour
         viewTextField.enabled = false;
         viewTextField.enabled = true;
 
-        // Each call starts its own coroutine; an earlier pending one still hides the panel when
-        // its delay ends, even over a newer popup.
+        // The hide is cancelled if another popup opens before the delay ends.
         StartCoroutine(HideAfterDelay(waitTime));
+    }
+    // A hide still pending from an earlier timed popup would close the popup now opening.
+    void CancelPendingHide()
+    {
+        CancelInvoke("Hide");
+        StopAllCoroutines();
     }
     //  일정 시간 후 팝업을 숨김
     //---------------------------------------------------------------
@@ -321,6 +331,7 @@ public class PopUpManager : MonoBehaviour
     public void ShowTimedMessage(string objString, float waitTime)
     {
         isPopup = true;
+        CancelPendingHide();
         viewTextField.rectTransform.localPosition = Vector3.zero;
         objectReward.SetActive(false);
 
@@ -339,7 +350,8 @@ public class PopUpManager : MonoBehaviour
         viewTextField.enabled = false;
         viewTextField.enabled = true;
 
-        // A wait time of zero leaves the message up until something else hides it.
+        // A wait time of zero leaves the message up until something else hides it; the hide is
+        // cancelled if another popup opens first.
         if (waitTime != 0)
         {
             Invoke("Hide", waitTime);

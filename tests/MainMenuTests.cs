@@ -1,5 +1,7 @@
 using System;
+using System.Threading.Tasks;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class MainMenuTests : StandInFixture
@@ -102,5 +104,85 @@ public class MainMenuTests : StandInFixture
         SaveData.VideoWatchTime = DateTime.Now.AddSeconds(-1);
         StandIn.Step();
         Assert.False(button.isGray);
+    }
+
+    // A cooldown of an hour or more: its hour digits show, as the scene's two hour images do.
+    [Fact]
+    public void TheVideoCooldownShowsItsHours()
+    {
+        CloseLaunchPopup();
+        var right = menu._rightButtonsManager;
+        var hours = right.image_CoolTime_Hour_WatchVideo = new[] { new GameObject("Hour0").AddComponent<Image>(), new GameObject("Hour1").AddComponent<Image>() };
+        SaveData.VideoWatchTime = DateTime.Now.AddHours(12).AddMinutes(5);
+        right.RefreshCoolTime();
+        StandIn.Step();
+        Assert.Same(GameResources.NumberSprites[1], hours[0].sprite);
+        Assert.Same(GameResources.NumberSprites[2], hours[1].sprite);
+    }
+
+    // One balloon to show (the scene's last two are for signed-in players only): it shows again and again, and the
+    // menu goes on.
+    [Fact]
+    public void ASingleBalloonShowsAgainWithoutFreezingTheMenu()
+    {
+        CloseLaunchPopup();
+        var balloons = new GameObject("Balloons").AddComponent<MainTextBalloonManager>();
+        var balloon = new GameObject("Balloon");
+        balloons._balloons = new[] { balloon };
+        balloons._anis = new[] { balloon.AddComponent<Animator>() };
+        StandIn.Step();
+        balloons.StartBalloonLoop();
+        // The first showing ends after 1 + 5 + 1 s; a frozen loop never lets the steps return.
+        var steps = Task.Run(() => StandIn.Step(60 * 9));
+        Assert.True(steps.Wait(TimeSpan.FromSeconds(20)));
+        Assert.True(balloon.activeSelf);
+    }
+
+    // A status (a load result) and a timed message, each followed within its second by another popup: that popup
+    // stays open until it is answered.
+    [Fact]
+    public void ATimedPopupsHideDoesNotCloseTheNextPopup()
+    {
+        CloseLaunchPopup();
+        var popup = PopUpManager.Instance;
+        int answered = 0;
+        popup.ShowLoadStatus(PopupKind.LoadSuccessfully, 1f);
+        StandIn.Step(30);
+        popup.ShowPopup(PopupKind.QuitGame, true, () => answered++);
+        StandIn.Step(90);
+        Assert.True(popup.isPopup);
+        popup.ButtonOK();
+
+        popup.ShowTimedMessage("saved", 1f);
+        StandIn.Step(30);
+        popup.ShowPopup(PopupKind.QuitGame, true, () => answered++);
+        StandIn.Step(90);
+        Assert.True(popup.isPopup);
+        popup.ButtonOK();
+        Assert.Equal(2, answered);
+    }
+
+    // The shown character swapped for another (a cloud load's selection, as RefreshCoinDisplay brings it), and handed
+    // back and asked for again.
+    [Fact]
+    public void TheMenusCharacterCanBeSwappedHandedBackAndShownAgain()
+    {
+        Content.Register(new[] { 10 });
+        GameResources.Initialize();
+        ReopenMenu();
+        CloseLaunchPopup();
+        var shown = menu.main_CharacterManager;
+        shown.AnimationCharacter();
+        SaveData.SelectedCharacter = 10;
+        menu.RefreshCoinDisplay();
+        var character = GameResources.FindCharacter(10);
+        Assert.Same(shown.parent_Character, character.transform.parent);
+        shown.AnimationCharacter();
+        Assert.Equal(100, character.GetComponentInChildren<Animator>().GetInteger(StringKeys.State));
+
+        shown.DestroyCurrentCharacter();
+        Assert.NotSame(shown.parent_Character, character.transform.parent);
+        shown.Reset();
+        Assert.Same(shown.parent_Character, character.transform.parent);
     }
 }

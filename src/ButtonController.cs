@@ -73,6 +73,9 @@ public class ButtonController : MonoBehaviour
 			// Snap back to the normal pose before the animator is stopped, so a greyed button
 			// freezes unpressed.
 			GetAnimator.PlayInFixedTime( "Button_Normal" );
+			// A requested state is applied on the animator's next update, which a disabled
+			// animator never runs, so it is applied here.
+			GetAnimator.Update( 0f );
 			GetAnimator.enabled = false;
 		}
 		else

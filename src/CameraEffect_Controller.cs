@@ -33,11 +33,13 @@ public class CameraEffect_Controller : MonoBehaviour {
         // Resetting first keeps a restarted shake from drifting off its base position.
         _camera.transform.localPosition = _startPosition;
         StopCoroutine(_shake);
+        StopCoroutine(_shake_direction);
         StartCoroutine(_shake);
     }
 
     public void StopShake() {
         StopCoroutine(_shake);
+        StopCoroutine(_shake_direction);
         _camera.transform.localRotation = _startRotation;
         _camera.transform.localPosition = _startPosition;
     }

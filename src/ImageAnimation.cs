@@ -25,7 +25,8 @@ public class ImageAnimation : MonoBehaviour
         if (delayTime != 0)
         {
             // A negative counter hides the image for delayTime. The first change comes after
-            // delayTime + indexTime.
+            // delayTime + indexTime; it lands on index 0, as after the wait below.
+            _tempIndex = -1;
             _tempTime = -delayTime;
             _image.enabled = false;
         }

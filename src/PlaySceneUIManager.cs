@@ -178,8 +178,8 @@ public class PlaySceneUIManager : MonoBehaviour
     public void ShowStageCount(int stageCount)
     {
         ui_StageCount.ShowNumber(stageCount);
-        // DoStage is not stopped first, so calling this twice within two seconds runs two timers,
-        // and the earlier one hides the banner early.
+        // The earlier DoStage is stopped first, so it cannot hide the new banner early.
+        StopCoroutine(_doStageName);
         StartCoroutine(_doStageName);
     }
 

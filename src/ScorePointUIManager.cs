@@ -29,7 +29,7 @@ public class ScorePointUIManager : MonoBehaviour {
 	//数字ではないものを入れる関数
 	public void ShowPlaceholder(int num) {
 	    list_number=new List<int>();
-	    if (num == -1) {
+	    if (num < 0) {
 		    list_number.Add(9);
 		    list_number.Add(9);
 		    list_number.Add(0);

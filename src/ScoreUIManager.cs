@@ -26,8 +26,6 @@ public class ScoreUIManager : MonoBehaviour
 	bool[] extraHits;
 		List<int> scoreDigits;
 	int digitCount;
-	int effectStep;
-	float effectSpeed=8;
 	Vector3 extraScale=new Vector3(1.3f,1.3f,1);
 	Color iconColor;
 	readonly string effectExtraForEffectRoutine="DoEffectExtra_ForEffect";
@@ -139,15 +137,11 @@ public class ScoreUIManager : MonoBehaviour
 	{
 		StartCoroutine(effectExtraForEffectRoutine,index);
 	}
-	/// <summary>
-	/// Shared by both letter routines, so two letters animating at once disturb each other's
-	/// timing.
-	/// </summary>
-	float effectTimer;
+	// Each letter routine keeps its own timer and step, so two letters animating at once do not
+	// disturb each other's timing.
 	IEnumerator DoEffectExtra_ForEffect(int index)
 	{
-		effectTimer=0;
-		effectStep=0;
+		float effectTimer=0;
 		while(true)
 		{
 			// At 8 per second the grow takes about 1/8 s.
@@ -170,9 +164,9 @@ public class ScoreUIManager : MonoBehaviour
 	/// </summary>
 	IEnumerator DoEffectExtra(int index)
 	{
-		effectTimer=0;
-		effectStep=0;
-		effectSpeed=8;
+		float effectTimer=0;
+		int effectStep=0;
+		float effectSpeed=8;
 		while(true)
 		{
 			effectTimer+=Time.deltaTime*effectSpeed;

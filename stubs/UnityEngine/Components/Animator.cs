@@ -16,6 +16,8 @@ namespace UnityEngine
         public void PlayInFixedTime(string stateName, int layer = -1, float fixedTime = float.NegativeInfinity) { currentState = stateName; }
         public void CrossFadeInFixedTime(string stateName, float fixedTransitionDuration) { currentState = stateName; }
         public void Stop() { currentState = null; }
+        // Evaluates the animator at once; with no clip playing there is nothing more to apply.
+        public void Update(float deltaTime) { }
 
         public void SetInteger(string name, int value) { ints[name] = value; }
         public int GetInteger(string name) => ints.TryGetValue(name, out int v) ? v : 0;

@@ -98,9 +98,10 @@ public static class Scenes
         Common();
         // The settings popup is authored hidden (the menu ignores Escape while it shows).
         (main.settingPopup = Add<Setting_Controller>()).gameObject.SetActive(false);
-        // The watch-video button of the right-hand panel, with the two-digit minutes and seconds of its cooldown.
+        // The watch-video button of the right-hand panel, with the two-digit hours, minutes and seconds of its cooldown.
         var right = main._rightButtonsManager = Add<MainRightButtonsManager>();
         right.button_WatchVideo = Button("Button_WatchVideo", main.gameObject, nameof(MainSceneManager.ShowRewardVideoPopup));
+        right.image_CoolTime_Hour_WatchVideo = new[] { Add<Image>("Hour0"), Add<Image>("Hour1") };
         right.image_CoolTime_Min_WatchVideo = new[] { Add<Image>("Min0"), Add<Image>("Min1") };
         right.image_CoolTime_Sec_WatchVideo = new[] { Add<Image>("Sec0"), Add<Image>("Sec1") };
         // The background play's wipe between its maps, which it finds by name.

@@ -985,7 +985,7 @@ public class Box_Controller : MonoBehaviour
 				this.temp_UITextEffect = this.tempGameObject.GetComponent<UI_TextEffect_Controller>();
 				if(this.temp_UITextEffect != null)
 				{
-					this.temp_UITextEffect.PlaySecondEffect();
+					this.temp_UITextEffect.PlayBoomEffect();
 					this.temp_UITextEffect = null;
 				}
 			}

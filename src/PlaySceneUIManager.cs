@@ -166,7 +166,7 @@ public class PlaySceneUIManager : MonoBehaviour
 
     public void PlayHurryUpEffect()
     {
-        effect_HurryUp.PlayFirstEffect();
+        effect_HurryUp.PlayHurryUpEffect();
     }
 
     #region StageCount
@@ -517,7 +517,7 @@ public class PlaySceneUIManager : MonoBehaviour
 
     public void ShowExtraText(int rareScore)
     {
-        uiTextEffectExtra.PlayThirdEffect();
+        uiTextEffectExtra.PlayExtraEffect();
       
     }
     #endregion

@@ -34,7 +34,7 @@ public class UI_TextEffect_Controller : MonoBehaviour
 		}
 
 	}
-	public void PlayFirstEffect()
+	public void PlayHurryUpEffect()
 	{
 		// Toggling off then on restarts the object even if it is already showing.
 		if (this.gameObject.activeSelf)
@@ -43,7 +43,7 @@ public class UI_TextEffect_Controller : MonoBehaviour
 		this.gameObject.SetActive (true);
 		this._ANI.Play (StringKeys.EffectTextHurryup);
 	}
-    public void PlaySecondEffect()
+    public void PlayBoomEffect()
     {
         if (this.gameObject.activeSelf)
             this.gameObject.SetActive(false);
@@ -51,7 +51,7 @@ public class UI_TextEffect_Controller : MonoBehaviour
         this.gameObject.SetActive(true);
         this._ANI.Play(StringKeys.EffectTextBoomName); 
     }
-    public void PlayThirdEffect()
+    public void PlayExtraEffect()
     {
         if (this.gameObject.activeSelf)
             this.gameObject.SetActive(false);
@@ -72,7 +72,7 @@ public class UI_TextEffect_Controller : MonoBehaviour
         _listnumber = CharacterUnlockRules.GetDigits(amount, _digitCount);
 
         for (int i = 0; i < comboNumbers.Length; i++)
-        {;
+        {
             if (i < _digitCount)
             {
                 // Digits are filled in reverse, so the last image gets the first digit; e.g. 42

@@ -61,7 +61,7 @@ public class ButtonController_Group : MonoBehaviour
 			{
 				TouchProgress();
 				MouseProgress();
-				if (_isBack && Input.GetKeyDown(KeyCode.Escape) && ButtonAllState() && !PopUpManager.Instance.isPopup )
+				if (_isBack && Input.GetKeyDown(KeyCode.Escape) && NoGroupButtonTriggered() && !PopUpManager.Instance.isPopup )
 				{
 					isButtoned = true;
 					isSelecting = true;
@@ -84,7 +84,7 @@ public class ButtonController_Group : MonoBehaviour
 	/// <summary>
 	/// True when no group member is triggered. An empty array gives true.
 	/// </summary>
-	bool ButtonAllState()
+	bool NoGroupButtonTriggered()
 	{
 		for (int i = 0; i < groupButtons.Length; ++i)
 		{
@@ -118,7 +118,7 @@ public class ButtonController_Group : MonoBehaviour
 			ray = _camera.ScreenPointToRay(Input.mousePosition);
 			if (Physics.Raycast(ray, out hit))
 			{
-				if (hit.collider.gameObject == this.gameObject && !isSelecting && ButtonAllState())
+				if (hit.collider.gameObject == this.gameObject && !isSelecting && NoGroupButtonTriggered())
 				{
 					isSelecting = true;
 					_target.SendMessage("SelectButton");
@@ -161,7 +161,7 @@ public class ButtonController_Group : MonoBehaviour
 					ray = _camera.ScreenPointToRay(Input.GetTouch(i).position);
 					if (Physics.Raycast(ray, out hit))
 					{
-						if (hit.collider.gameObject == this.gameObject && this.ButtonAllState() )
+						if (hit.collider.gameObject == this.gameObject && this.NoGroupButtonTriggered() )
 						{
 							isSelecting = true;
 							touch = Input.GetTouch(i);

@@ -58,9 +58,9 @@ public class ButtonEffect : MonoBehaviour
 	/// false hides: double speed, and LateUpdate deactivates the object once State leaves 1. true
 	/// restores speed and reactivates it.
 	/// </summary>
-	public void SetPlaybackDirection(bool nomalSpeed)
+	public void SetVisible(bool visible)
 	{
-		if (!nomalSpeed)
+		if (!visible)
 		{
 			Anim.speed = 2;
 			isHiding = true;

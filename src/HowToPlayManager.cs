@@ -266,14 +266,14 @@ public class HowToPlayManager : MonoBehaviour
 
 		// arrow
 		if(pageIndex == 0)
-			arrow_Left.SetPlaybackDirection(false);
+			arrow_Left.SetVisible(false);
 		else
-			arrow_Left.SetPlaybackDirection(true);
+			arrow_Left.SetVisible(true);
 
 		if(pageIndex == maxPageIndex)
-			arrow_Right.SetPlaybackDirection(false);
+			arrow_Right.SetVisible(false);
 		else
-			arrow_Right.SetPlaybackDirection(true);
+			arrow_Right.SetVisible(true);
 	}
 	#endregion
 	

@@ -17,13 +17,13 @@ public class Effect_ColorAlphaSprite : MonoBehaviour
 	float time_Delta;
 	float time_Wait;
 	float time_ResetWait;
-	int IsVisible = 1;
+	int fadeSign = 1;
 
 
 	// Use this for initialization
 	void Start ()
 	{
-		IsVisible = 1;
+		fadeSign = 1;
 		time_Delta = 0f;
 		time_Wait = 0f;
 		time_ResetWait = 1.5f;
@@ -43,24 +43,24 @@ public class Effect_ColorAlphaSprite : MonoBehaviour
 
 			if (time_Delta >= time_ResetWait) {
 
-				if (IsVisible > 0) {
+				if (fadeSign > 0) {
 					for (int a = 0; a < _images.Length; a++) {
 						_colorMain [a].a = maxAlpha;
 					}
 					// At the peak the alpha is set to maxAlpha and the next phase fades out.
-					IsVisible = -1;
+					fadeSign = -1;
 				} else {
 					for (int a = 0; a < _images.Length; a++) {
 						// After fade-out the alpha is 0, not minAlpha, for the whole pause.
 						_colorMain [a].a = 0f;
 					}
-					IsVisible = 1;
+					fadeSign = 1;
 					time_Wait = 2.5f;
 				}
 
 				time_Delta = 0f;
 			} else {
-				if (IsVisible > 0) {
+				if (fadeSign > 0) {
 					for (int a = 0; a < _images.Length; a++) {
 						_colorMain [a].a = Mathf.SmoothStep (minAlpha, maxAlpha, time_Delta / time_ResetWait);
 					}

@@ -26,10 +26,10 @@ public class Effect_Color_SpriteRenderer : MonoBehaviour
 			_images [a].color = _colorFinal;
 		}
 
-		StartCoroutine (RoutineChangeAlpha ());
+		StartCoroutine (RoutineChangeColor ());
 	}
 
-	IEnumerator RoutineChangeAlpha ()
+	IEnumerator RoutineChangeColor ()
 	{
 		while (true) {
 

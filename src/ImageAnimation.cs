@@ -16,25 +16,25 @@ public class ImageAnimation : MonoBehaviour
 
     public bool _editor_FoldOut_Images;
 
-    private float _tempTime;
-    private int _tempIndex;
+    private float _frameTimer;
+    private int _frameIndex;
 
     private void OnEnable()
     {
-        _tempIndex = 0;
+        _frameIndex = 0;
         if (delayTime != 0)
         {
             // A negative counter hides the image for delayTime. The first change comes after
             // delayTime + indexTime; it lands on index 0, as after the wait below.
-            _tempIndex = -1;
-            _tempTime = -delayTime;
+            _frameIndex = -1;
+            _frameTimer = -delayTime;
             _image.enabled = false;
         }
         else
         {
-            _tempTime = 0;
+            _frameTimer = 0;
             _image.enabled = true;
-            _image.sprite = sprites[_tempIndex];
+            _image.sprite = sprites[_frameIndex];
         }
         if (isRandom)
         {
@@ -51,34 +51,34 @@ public class ImageAnimation : MonoBehaviour
     {
         if (_image != null)
         {
-            _tempTime += Time.deltaTime;
-            if (_tempTime >= indexTime)
+            _frameTimer += Time.deltaTime;
+            if (_frameTimer >= indexTime)
             {
-                _tempTime = 0;
-                _tempIndex++;
+                _frameTimer = 0;
+                _frameIndex++;
 
-                if (_tempIndex >= sprites.Length) // if reach last index
+                if (_frameIndex >= sprites.Length) // if reach last index
                 {
                     if (useWaitTime) // useWaitTime
                     {
                         // Set to -1 so the next increment lands on 0. The negative counter keeps
                         // the image hidden for waitTime + indexTime.
-                        _tempIndex = -1;
+                        _frameIndex = -1;
                         if (isRandom)
                         {
                             waitTime = Random.Range(random_MinWaitTime, random_MaxWaitTime);
                         }
-                        _tempTime = -waitTime;
+                        _frameTimer = -waitTime;
                         _image.enabled = false;
                     }
                     else
                     {
-                        _tempIndex = 0;
+                        _frameIndex = 0;
                         if (!_image.enabled)
                         {
                             _image.enabled = true;
                         }
-                        _image.sprite = sprites[_tempIndex];
+                        _image.sprite = sprites[_frameIndex];
                     }
                 }
                 else
@@ -87,7 +87,7 @@ public class ImageAnimation : MonoBehaviour
                     {
                         _image.enabled = true;
                     }
-                    _image.sprite = sprites[_tempIndex];
+                    _image.sprite = sprites[_frameIndex];
                 }
             }
         }

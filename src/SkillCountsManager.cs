@@ -13,7 +13,7 @@ public class SkillCountsManager : MonoBehaviour
     VoidDelegate onFinished;
     readonly string countAnimation="Ani_SkillCounts";
     readonly string hideAnimation="Hide";
-    public void ShowCount(int aIndex,Vector3 aPos,VoidDelegate aCallback=null)
+    public void ShowCount(int aCount,Vector3 aPos,VoidDelegate aCallback=null)
     {
         onFinished=aCallback;
         if(cachedTransform==null)
@@ -22,7 +22,7 @@ public class SkillCountsManager : MonoBehaviour
         }
         // Raises the counter 5 units above the given position and shifts it slightly in x and z.
         cachedTransform.position=aPos+new Vector3(-0.5f,5f,-0.5f);
-        count=aIndex;
+        count=aCount;
         // Counts above the number of sprites are clamped to the highest one; counts below 1 hide
         // the counter instead of showing it.
         if(count>sprites_Count.Length)

@@ -24,7 +24,7 @@ public class UIBoxFlyEffect : MonoBehaviour
     private Vector3 scale2;
 
     // swap time anim
-    private Vector3 aa;
+    private Vector3 swap;
 
     private bool isFlying;
 
@@ -74,13 +74,13 @@ public class UIBoxFlyEffect : MonoBehaviour
                 trIc.localPosition = p2;
                 trSh.localScale = scale2;
 
-                aa = p1;
+                swap = p1;
                 p1 = p2;
-                p2 = aa;
+                p2 = swap;
 
-                aa = scale1;
+                swap = scale1;
                 scale1 = scale2;
-                scale2 = aa;
+                scale2 = swap;
             } 
             else
             {

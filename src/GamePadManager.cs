@@ -11,7 +11,7 @@ public class GamePadManager : MonoBehaviour
 	private Character_Controller _character;
 	public Camera _camera;
 	private readonly string STRING_MapTool_Ground = "MapTool_Ground";
-	private readonly string STRING_Image = "PadTouchCollider";
+	private readonly string STRING_PadTouchCollider = "PadTouchCollider";
 	private readonly string STRING_Pad_ButtonX = "Image_Push_Normal";
 	private readonly string STRING_Pad_ButtonSkill = "Image_Skill_Normal";
 	private Ray _ray;
@@ -46,14 +46,14 @@ public class GamePadManager : MonoBehaviour
 	public SkillCountsManager _skillCount;
 	private PadImageController beforePadImageController;
 	private PadImageController tempPadImageController;
-	private Vector3 tempVector3 = Vector3.zero;
+	private Vector3 dragOffset = Vector3.zero;
 	private float minDragValue = 0.5f;
 	private float maxDragValue = 2f;
 	public Vector3 mousePos;
 	[SerializeField]
 	private Vector3 basicCenterPosition;
 	public Image[] padArrows;
-	private float tempPadAlpha;
+	private float padAlpha;
 	[SerializeField]
 	private float _time_Skill;
 	[SerializeField]
@@ -67,8 +67,8 @@ public class GamePadManager : MonoBehaviour
 	private bool _lockPush;
 	private Direction moveDirection;
 	private Direction dragDirection;
-	private float tempValueX;
-	private float tempValueY;
+	private float absOffsetX;
+	private float absOffsetZ;
 	[SerializeField]
 	private Vector3 currentTouchPosition;
 	private VoidDelegate finished_CountDown;
@@ -78,7 +78,7 @@ public class GamePadManager : MonoBehaviour
 	{
 		canUseSkillStop = false;
 		_effectScale_SkillButton.Reset();
-		if ((Object)_skillCount != (Object)null)
+		if (_skillCount != null)
 		{
 			_skillCount.Hide();
 		}
@@ -155,19 +155,19 @@ public class GamePadManager : MonoBehaviour
 	}
 	private void Start()
 	{
-		if ((Object)_camera == (Object)null)
+		if (_camera == null)
 		{
 			_camera = Camera.main;
 		}
-		padArrowTransform.gameObject.SetActive(value: true);
-		ui_touchPoint.gameObject.SetActive(value: false);
+		padArrowTransform.gameObject.SetActive(true);
+		ui_touchPoint.gameObject.SetActive(false);
 		basicCenterPosition = padArrowTransform.position;
 		centerPosition = basicCenterPosition;
 		ResetSkillState();
 	}
 	public void ResetSkillState()
 	{
-		if ((Object)_skillCount != (Object)null)
+		if (_skillCount != null)
 		{
 			_skillCount.Hide();
 		}
@@ -222,7 +222,7 @@ public class GamePadManager : MonoBehaviour
 			{
 				centerPosition = basicCenterPosition;
 				padArrowTransform.position = centerPosition;
-				ui_touchPoint.gameObject.SetActive(value: false);
+				ui_touchPoint.gameObject.SetActive(false);
 				ShowDirectionArrow(Direction.None);
 			}
 		}
@@ -253,19 +253,19 @@ public class GamePadManager : MonoBehaviour
 	}
 	private IEnumerator DoHidePad()
 	{
-		tempPadAlpha = padArrows[0].color.a;
+		padAlpha = padArrows[0].color.a;
 		// The loop runs until the first arrow's alpha hits 0 at 1 alpha per second. padArrows must
 		// hold at least one element.
 		while (padArrows[0].color.a > 0f)
 		{
-			tempPadAlpha -= Time.deltaTime;
-			if (tempPadAlpha <= 0f)
+			padAlpha -= Time.deltaTime;
+			if (padAlpha <= 0f)
 			{
-				tempPadAlpha = 0f;
+				padAlpha = 0f;
 			}
 			for (int i = 0; i < padArrows.Length; i++)
 			{
-				padArrows[i].color = new Color(1f, 1f, 1f, tempPadAlpha);
+				padArrows[i].color = new Color(1f, 1f, 1f, padAlpha);
 			}
 			yield return null;
 		}
@@ -318,7 +318,7 @@ public class GamePadManager : MonoBehaviour
 	public void ShowSkillCountDown(int count, VoidDelegate finished)
 	{
 		finished_CountDown = finished;
-		if ((Object)_skillCount == (Object)null)
+		if (_skillCount == null)
 		{
 			GameObject gameObject = GameResources.SpawnFromPool("SkillCounts");
 			_skillCount = gameObject.GetComponent<SkillCountsManager>();
@@ -328,7 +328,7 @@ public class GamePadManager : MonoBehaviour
 	public void ShowAttachedSkillCount(int count, VoidDelegate finished)
 	{
 		finished_CountDown = finished;
-		if ((Object)_skillCount == (Object)null)
+		if (_skillCount == null)
 		{
 			GameObject gameObject = GameResources.SpawnFromPool("SkillCounts");
 			_skillCount = gameObject.GetComponent<SkillCountsManager>();
@@ -360,12 +360,12 @@ public class GamePadManager : MonoBehaviour
 	}
 	private void UpdateTouchInput()
 	{
-		padArrowTransform.gameObject.SetActive(value: true);
+		padArrowTransform.gameObject.SetActive(true);
 		UpdateTouchButtons();
 		for (int i = 0; i < Input.touchCount; i++)
 		{
 			_touch = Input.GetTouch(i);
-			if (_touch.position.x < (float)Screen.width / 2f)
+			if (_touch.position.x < Screen.width / 2f)
 			{
 				// The hide timer only counts down while the left side is touched. After 2 s the
 				// arrows fade out once, and releasing restores them.
@@ -377,33 +377,33 @@ public class GamePadManager : MonoBehaviour
 					StartCoroutine("DoHidePad");
 				}
 				_ray = _camera.ScreenPointToRay(_touch.position);
-				if (Physics.Raycast(_ray, out _hit) && string.Equals(_hit.collider.name, STRING_Image))
+				if (Physics.Raycast(_ray, out _hit) && string.Equals(_hit.collider.name, STRING_PadTouchCollider))
 				{
 					currentTouchPosition = _hit.point;
 					ui_touchPoint.position = currentTouchPosition;
 					if (!ui_touchPoint.gameObject.activeSelf)
 					{
-						ui_touchPoint.gameObject.SetActive(value: true);
+						ui_touchPoint.gameObject.SetActive(true);
 					}
 					currentTouchPosition.y = 0f;
 				}
 				// Offset from the pad centre, flattened to the ground plane; a touch that misses
 				// the pad collider reuses the last hit point.
-				tempVector3 = currentTouchPosition - centerPosition;
-				tempVector3.y = 0f;
+				dragOffset = currentTouchPosition - centerPosition;
+				dragOffset.y = 0f;
 				// Dead zone: drags shorter than minDragValue (0.5) give no direction. The vector
 				// is then rescaled to length 0.5, which keeps its axis ratio, so the axis
 				// comparison below is unchanged.
-				if (tempVector3.sqrMagnitude >= minDragValue * minDragValue)
+				if (dragOffset.sqrMagnitude >= minDragValue * minDragValue)
 				{
-					tempVector3 = (currentTouchPosition - centerPosition).normalized * minDragValue;
-					tempValueX = Mathf.Abs(tempVector3.x);
-					tempValueY = Mathf.Abs(tempVector3.z);
+					dragOffset = (currentTouchPosition - centerPosition).normalized * minDragValue;
+					absOffsetX = Mathf.Abs(dragOffset.x);
+					absOffsetZ = Mathf.Abs(dragOffset.z);
 					// The larger axis wins. An exact diagonal (|x| == |z|) yields None rather than
 					// picking one.
-					if (tempValueX > tempValueY)
+					if (absOffsetX > absOffsetZ)
 					{
-						if (tempVector3.x > 0f)
+						if (dragOffset.x > 0f)
 						{
 							dragDirection = Direction.Right;
 						}
@@ -412,9 +412,9 @@ public class GamePadManager : MonoBehaviour
 							dragDirection = Direction.Left;
 						}
 					}
-					else if (tempValueX < tempValueY)
+					else if (absOffsetX < absOffsetZ)
 					{
-						if (tempVector3.z > 0f)
+						if (dragOffset.z > 0f)
 						{
 							dragDirection = Direction.Up;
 						}
@@ -481,7 +481,7 @@ public class GamePadManager : MonoBehaviour
 		ui_touchPoint.position = centerPosition;
 		if (ui_touchPoint.gameObject.activeSelf)
 		{
-			ui_touchPoint.gameObject.SetActive(value: false);
+			ui_touchPoint.gameObject.SetActive(false);
 		}
 		if (!isShowPad)
 		{
@@ -502,7 +502,7 @@ public class GamePadManager : MonoBehaviour
 			for (int i = 0; i < Input.touchCount; i++)
 			{
 				_touch = Input.GetTouch(i);
-				if (_touch.position.x > (float)Screen.width / 2f)
+				if (_touch.position.x > Screen.width / 2f)
 				{
 					_ray = _camera.ScreenPointToRay(_touch.position);
 					if (Physics.Raycast(_ray, out _hit))
@@ -515,7 +515,7 @@ public class GamePadManager : MonoBehaviour
 							if (!button_Push.activeSelf)
 							{
 								_touchButtonX = true;
-								button_Push.SetActive(value: true);
+								button_Push.SetActive(true);
 								_effect_Push.Play();
 							}
 							else
@@ -554,44 +554,44 @@ public class GamePadManager : MonoBehaviour
 		_touchButtonX = false;
 		_touchButtonSkill = false;
 		_touchButtonSkillStop = false;
-		button_Push.SetActive(value: false);
+		button_Push.SetActive(false);
 	}
 	private void ShowDirectionArrow(Direction direction)
 	{
 		if (direction == Direction.None)
 		{
-			arrow_Up.SetActive(value: false);
-			arrow_Down.SetActive(value: false);
-			arrow_Right.SetActive(value: false);
-			arrow_Left.SetActive(value: false);
+			arrow_Up.SetActive(false);
+			arrow_Down.SetActive(false);
+			arrow_Right.SetActive(false);
+			arrow_Left.SetActive(false);
 		}
 		else if (direction == Direction.Right)
 		{
-			arrow_Up.SetActive(value: false);
-			arrow_Down.SetActive(value: false);
-			arrow_Right.SetActive(value: true);
-			arrow_Left.SetActive(value: false);
+			arrow_Up.SetActive(false);
+			arrow_Down.SetActive(false);
+			arrow_Right.SetActive(true);
+			arrow_Left.SetActive(false);
 		}
 		else if (direction == Direction.Left)
 		{
-			arrow_Up.SetActive(value: false);
-			arrow_Down.SetActive(value: false);
-			arrow_Right.SetActive(value: false);
-			arrow_Left.SetActive(value: true);
+			arrow_Up.SetActive(false);
+			arrow_Down.SetActive(false);
+			arrow_Right.SetActive(false);
+			arrow_Left.SetActive(true);
 		}
 		else if (direction == Direction.Up)
 		{
-			arrow_Up.SetActive(value: true);
-			arrow_Down.SetActive(value: false);
-			arrow_Right.SetActive(value: false);
-			arrow_Left.SetActive(value: false);
+			arrow_Up.SetActive(true);
+			arrow_Down.SetActive(false);
+			arrow_Right.SetActive(false);
+			arrow_Left.SetActive(false);
 		}
 		else if (direction == Direction.Down)
 		{
-			arrow_Up.SetActive(value: false);
-			arrow_Down.SetActive(value: true);
-			arrow_Right.SetActive(value: false);
-			arrow_Left.SetActive(value: false);
+			arrow_Up.SetActive(false);
+			arrow_Down.SetActive(true);
+			arrow_Right.SetActive(false);
+			arrow_Left.SetActive(false);
 		}
 	}
 }

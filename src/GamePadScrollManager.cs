@@ -14,7 +14,7 @@ public class GamePadScrollManager : MonoBehaviour
 	private void Start()
 	{
 		dragDirection = Direction.None;
-		if ((Object)_camera == (Object)null)
+		if (_camera == null)
 		{
 			_camera = Camera.main;
 		}

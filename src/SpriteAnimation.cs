@@ -62,11 +62,11 @@ public class SpriteAnimation : MonoBehaviour
 			if(isRepeat)
 			{
 				waitTime=Random.Range(min_WaitTime,max_WaitTime);
-				StartCoroutine(xDoAnimInfinity());
+				StartCoroutine(DoAnimInfinity());
 			}
 			else
 			{			
-				StartCoroutine(xDoAnim());
+				StartCoroutine(DoAnim());
 			}
 			
 		}
@@ -88,14 +88,14 @@ public class SpriteAnimation : MonoBehaviour
 			frameTimer=0;
 		}
 		_sprite.sprite=sprites[frameIndex];
-		StartCoroutine(xDoAnim());
+		StartCoroutine(DoAnim());
 	}
 	public void StopPlay()
 	{
 		_sprite.sprite=null;
 		ReleaseToPool();
 	}
-	IEnumerator xDoAnim()
+	IEnumerator DoAnim()
 	{
 		while(true)
 		{
@@ -120,7 +120,7 @@ public class SpriteAnimation : MonoBehaviour
 			yield return null;
 		}
 	}
-	IEnumerator xDoAnimInfinity()
+	IEnumerator DoAnimInfinity()
 	{
 		while(true)
 		{

@@ -18,14 +18,14 @@ public class TouchTailEffectController : MonoBehaviour
 
     private void Update()
     {
-        GetTouchPosition();
+        FollowTouch();
     }
 
     /// <summary>
     /// Follows only the first touch; the particles start once per touch and stop when all fingers
     /// lift.
     /// </summary>
-    private void GetTouchPosition()
+    private void FollowTouch()
     {
         if (Input.touchCount > 0)
         {

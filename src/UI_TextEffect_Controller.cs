@@ -68,8 +68,7 @@ public class UI_TextEffect_Controller : MonoBehaviour
         // minus sign too.
         int _digitCount = amount.ToString().Length;
 
-        List<int> _listnumber = new List<int>();
-        _listnumber = CharacterUnlockRules.GetDigits(amount, _digitCount);
+        List<int> _listnumber = CharacterUnlockRules.GetDigits(amount, _digitCount);
 
         for (int i = 0; i < comboNumbers.Length; i++)
         {

@@ -799,7 +799,7 @@ public class Box_Controller : MonoBehaviour
 				{
 					if(GamePlayManager.Instance._gameMode == GameMode.InfinityMode)
 					{
-						GamePlayManager.Instance.SetPartyTime(CharacterUnlockRules.cameraDistance);
+						GamePlayManager.Instance.SetPartyTime(CharacterUnlockRules.partyTimeLength);
 						GamePlayManager.Instance.SpawnNextWaveOrReview();
 
 					}

@@ -34,15 +34,15 @@ public static class CharacterUnlockRules
     #endregion
 
     #region button size option
-    public static float cameraDistance = 13.5f;
+    public static float partyTimeLength = 13.5f;
     #endregion 
 
     #region Event Stack animation size
-    static float AniamtionWallInOut = 50f;
-    public static Vector3 rightRotation = new Vector3(0f, 90f, AniamtionWallInOut);
-    public static Vector3 leftRotation = new Vector3(0f, -90f, -AniamtionWallInOut);
-    public static Vector3 upRotation = new Vector3(AniamtionWallInOut, 0f, 0f);
-    public static Vector3 downRotation = new Vector3(-AniamtionWallInOut, 180f, 0f);
+    static float modelTiltAngle = 50f;
+    public static Vector3 rightRotation = new Vector3(0f, 90f, modelTiltAngle);
+    public static Vector3 leftRotation = new Vector3(0f, -90f, -modelTiltAngle);
+    public static Vector3 upRotation = new Vector3(modelTiltAngle, 0f, 0f);
+    public static Vector3 downRotation = new Vector3(-modelTiltAngle, 180f, 0f);
 
     public static Vector3 rightOffset = new Vector3(0.5f, 0f, 0f);
     public static Vector3 leftOffset = new Vector3(-0.5f, 0f, 0f);
@@ -51,176 +51,176 @@ public static class CharacterUnlockRules
     #endregion
 
     #region event stack win and lose animation play time 
-    public static float moveDuration = 3f;
-    public static float rotateDuration = 3f;
+    public static float stupidDuration = 3f;
+    public static float stupidCooldown = 3f;
     #endregion
 
 
     #region event stack wall stack in and out speed
-    public static float minScale = 0.94f;
-    public static float sideScale = 0.75f;
+    public static float gameSpeedScale = 0.94f;
+    public static float mobSpeedScale = 0.75f;
     #endregion
     #region time to start animation
 
-    public static float maxScale = 1.25f;
+    public static float userSpeedScale = 1.25f;
     #endregion
 
     public static float cameraHeight = 3f;
 
-    static int SetTestLotto43 = 2;
-    static int SetTestLotto57 = 5;
-    public static int PrimaryCount
+    static int _normalMoveLimit = 2;
+    static int _fasterMoveCount = 5;
+    public static int NormalMoveLimit
     {
         get
         {
-            return SetTestLotto43;
+            return _normalMoveLimit;
         }
         set
         {
-            SetTestLotto43 = value;
+            _normalMoveLimit = value;
         }
     }
-    public static int SecondaryCount
+    public static int FasterMoveCount
     {
         get
         {
-            return SetTestLotto57;
+            return _fasterMoveCount;
         }
         set
         {
-            SetTestLotto57 = value;
+            _fasterMoveCount = value;
         }
     }
 
     #region snow animation speed
-    static float SetsnowSpeed = 1f;
+    static float _normalMobSpeed = 1f;
     public static float zoomStep = 0.03f;
-    public static float PrimaryDelay
+    public static float NormalMobSpeed
     {
         get
         {
-            return SetsnowSpeed;
+            return _normalMobSpeed;
         }
         set
         {
-            SetsnowSpeed = value;
+            _normalMobSpeed = value;
         }
     }
     #endregion
     #region stone animation speed
-    static float Stone1Speed = 1.15f;
+    static float _pushBoxMobSpeed = 1.15f;
     public static float moveSpeed = 0.003f;
-    public static float stone1Speed
+    public static float PushBoxMobSpeed
     {
         get
         {
-            return Stone1Speed;
+            return _pushBoxMobSpeed;
         }
         set
         {
-            Stone1Speed = value;
+            _pushBoxMobSpeed = value;
         }
     }
     #endregion
     #region stone animation speed
 
-    static float Stone2Speed = 0.5f;
-    public static float SecondaryDelay
+    static float _pushBoxAttackSpeed = 0.5f;
+    public static float PushBoxAttackSpeed
     {
         get
         {
-            return Stone2Speed;
+            return _pushBoxAttackSpeed;
         }
         set
         {
-            Stone2Speed = value;
+            _pushBoxAttackSpeed = value;
         }
     }
     #endregion
     #region hidden animation speed
-    static float setHiddenSpeed = 1.3f;
+    static float _shootMobSpeed = 1.3f;
     public static float rotateSpeed = 0.003f;
-    public static float SecondaryScale
+    public static float ShootMobSpeed
     {
         get
         {
-            return setHiddenSpeed;
+            return _shootMobSpeed;
         }
         set
         {
-            setHiddenSpeed = value;
+            _shootMobSpeed = value;
         }
     }
     #endregion
     #region annoyer animation speed
 
-    static float Annoyer1Speed = 1.0f;
-    public static float SideDelay
+    static float _shootAttackSpeed = 1.0f;
+    public static float ShootAttackSpeed
     {
         get
         {
-            return Annoyer1Speed;
+            return _shootAttackSpeed;
         }
         set
         {
-            Annoyer1Speed = value;
+            _shootAttackSpeed = value;
         }
     }
     #endregion
     #region monster animation speed
-    static float Annoyer2Speed = 1.05f;
+    static float _moveAndPushBoxMobSpeed = 1.05f;
     public static float scrollSpeed = 0.003f;
-    public static float SideScaleSpeed
+    public static float MoveAndPushBoxMobSpeed
     {
         get
         {
-            return Annoyer2Speed;
+            return _moveAndPushBoxMobSpeed;
         }
         set
         {
-            Annoyer2Speed = value;
+            _moveAndPushBoxMobSpeed = value;
         }
     }
     #endregion
     #region honey animation speed
-    static float SetHoneySpeed = 1f;
-    public static float FallbackScale
+    static float _defaultAttackSpeed = 1f;
+    public static float DefaultAttackSpeed
     {
         get
         {
-            return SetHoneySpeed;
+            return _defaultAttackSpeed;
         }
         set
         {
-            SetHoneySpeed = value;
+            _defaultAttackSpeed = value;
         }
     }
     #endregion
     #region frigde animation speed
-    static float SetFridgeSpeed = 0.7f;
-    public static float FallbackDelay
+    static float _moveAndPushBoxWalkSpeed = 0.7f;
+    public static float MoveAndPushBoxWalkSpeed
     {
         get
         {
-            return SetFridgeSpeed;
+            return _moveAndPushBoxWalkSpeed;
         }
         set
         {
-            SetFridgeSpeed = value;
+            _moveAndPushBoxWalkSpeed = value;
         }
     }
     #endregion
     #region food prohibit animation speed
-    static float SetFoodjumpSpeed = 1.4f;
-    public static float FallbackSpeed
+    static float _fasterStateSpeed = 1.4f;
+    public static float FasterStateSpeed
     {
         get
         {
-            return SetFoodjumpSpeed;
+            return _fasterStateSpeed;
         }
         set
         {
-            SetFoodjumpSpeed = value;
+            _fasterStateSpeed = value;
         }
     }
     #endregion

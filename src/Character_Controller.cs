@@ -86,7 +86,7 @@ public class Character_Controller : MonoBehaviour
                 _speed = speed_basic;
             }
 
-            return _speed * CharacterUnlockRules.maxScale * CharacterUnlockRules.minScale;
+            return _speed * CharacterUnlockRules.userSpeedScale * CharacterUnlockRules.gameSpeedScale;
 		}
     }
 
@@ -2390,7 +2390,7 @@ public class Character_Controller : MonoBehaviour
 
     /// <summary>
     /// Party time keeps the character invincible; the timer is left open when all boxes are broken,
-    /// else set to cameraDistance + 3 seconds. Ending it gives 3 seconds.
+    /// else set to partyTimeLength + 3 seconds. Ending it gives 3 seconds.
     /// </summary>
     public void SetPartyTime(bool _state)
     {
@@ -2407,7 +2407,7 @@ public class Character_Controller : MonoBehaviour
             }
             else
             {
-                SetInvincibleFor(CharacterUnlockRules.cameraDistance + 3.0f);
+                SetInvincibleFor(CharacterUnlockRules.partyTimeLength + 3.0f);
             }
         }
 

@@ -1610,7 +1610,7 @@ public class GamePlayManager : MonoBehaviour
                 }
 
                 //파티타임 가동
-                SetPartyTime(CharacterUnlockRules.cameraDistance);
+                SetPartyTime(CharacterUnlockRules.partyTimeLength);
 
                 AddScore(1, 3000);
                 SaveData.AddCandyBoxUses(1);

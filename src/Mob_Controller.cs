@@ -148,7 +148,7 @@ public class Mob_Controller : MonoBehaviour
                 {
                     if (this._info.attackType == MobAttackType.MoveAndPushBox)
                     {
-                        this._speed = this._info.speed * CharacterUnlockRules.FallbackDelay;
+                        this._speed = this._info.speed * CharacterUnlockRules.MoveAndPushBoxWalkSpeed;
                     }
                     else
                     {
@@ -157,7 +157,7 @@ public class Mob_Controller : MonoBehaviour
                 }
                 else
                 {
-                    this._speed = this._info.speed * CharacterUnlockRules.FallbackSpeed;
+                    this._speed = this._info.speed * CharacterUnlockRules.FasterStateSpeed;
                 }
 
                 if (this._mobCondition == MobCondition.Angry)
@@ -189,23 +189,23 @@ public class Mob_Controller : MonoBehaviour
             }
 
             // The final per-type factor is applied after every modifier. A type not listed here
-            // gets only minScale.
+            // gets only gameSpeedScale.
             if (this._info.attackType == MobAttackType.Normal)
             {
-                return this._speed * CharacterUnlockRules.PrimaryDelay * CharacterUnlockRules.minScale * CharacterUnlockRules.sideScale;
+                return this._speed * CharacterUnlockRules.NormalMobSpeed * CharacterUnlockRules.gameSpeedScale * CharacterUnlockRules.mobSpeedScale;
             } else if (this._info.attackType == MobAttackType.PushBox)
             {
-                return this._speed * CharacterUnlockRules.stone1Speed * CharacterUnlockRules.minScale * CharacterUnlockRules.sideScale;
+                return this._speed * CharacterUnlockRules.PushBoxMobSpeed * CharacterUnlockRules.gameSpeedScale * CharacterUnlockRules.mobSpeedScale;
             } else if (this._info.attackType == MobAttackType.Shoot)
             {
-                return this._speed * CharacterUnlockRules.SecondaryScale * CharacterUnlockRules.minScale * CharacterUnlockRules.sideScale;
+                return this._speed * CharacterUnlockRules.ShootMobSpeed * CharacterUnlockRules.gameSpeedScale * CharacterUnlockRules.mobSpeedScale;
             } else if (this._info.attackType == MobAttackType.MoveAndPushBox)
             {
-                return this._speed * CharacterUnlockRules.SideScaleSpeed * CharacterUnlockRules.minScale * CharacterUnlockRules.sideScale;
+                return this._speed * CharacterUnlockRules.MoveAndPushBoxMobSpeed * CharacterUnlockRules.gameSpeedScale * CharacterUnlockRules.mobSpeedScale;
             }
             else
             {
-                return this._speed * CharacterUnlockRules.minScale;
+                return this._speed * CharacterUnlockRules.gameSpeedScale;
             }
 
         }
@@ -389,7 +389,7 @@ public class Mob_Controller : MonoBehaviour
         this._targetMapUnit = null;
         this.findCount = 0;
         this._speedState = Mob_Controller.SpeedState.Normal;
-        this._normalMoveLimit = CharacterUnlockRules.PrimaryCount;
+        this._normalMoveLimit = CharacterUnlockRules.NormalMoveLimit;
         this._targetingBox = null;
         this._targetGroundHoney = null;
         this.isSmartMob = false;
@@ -834,15 +834,15 @@ public class Mob_Controller : MonoBehaviour
             }
             else if (this._info.attackType == MobAttackType.PushBox)
             {
-                this._animator.SetFloat(StringKeys.SpeedKey, 1.0f * CharacterUnlockRules.SecondaryDelay);
+                this._animator.SetFloat(StringKeys.SpeedKey, 1.0f * CharacterUnlockRules.PushBoxAttackSpeed);
             }
             else if (this._info.attackType == MobAttackType.Shoot)
             {
-                this._animator.SetFloat(StringKeys.SpeedKey, 1.0f * CharacterUnlockRules.SideDelay);
+                this._animator.SetFloat(StringKeys.SpeedKey, 1.0f * CharacterUnlockRules.ShootAttackSpeed);
             }
             else
             {
-                this._animator.SetFloat(StringKeys.SpeedKey, 1.0f * CharacterUnlockRules.FallbackScale);
+                this._animator.SetFloat(StringKeys.SpeedKey, 1.0f * CharacterUnlockRules.DefaultAttackSpeed);
             }
             if (this._animator.GetInteger(StringKeys.State) != ANIM_INDEX_ATTACK)
             {
@@ -879,15 +879,15 @@ public class Mob_Controller : MonoBehaviour
             }
             else if (this._info.attackType == MobAttackType.PushBox)
             {
-                this._animator.SetFloat(StringKeys.SpeedKey, 1.0f * CharacterUnlockRules.SecondaryDelay);
+                this._animator.SetFloat(StringKeys.SpeedKey, 1.0f * CharacterUnlockRules.PushBoxAttackSpeed);
             }
             else if (this._info.attackType == MobAttackType.Shoot)
             {
-                this._animator.SetFloat(StringKeys.SpeedKey, 1.0f * CharacterUnlockRules.SideDelay);
+                this._animator.SetFloat(StringKeys.SpeedKey, 1.0f * CharacterUnlockRules.ShootAttackSpeed);
             }
             else
             {
-                this._animator.SetFloat(StringKeys.SpeedKey, 1.0f * CharacterUnlockRules.FallbackScale);
+                this._animator.SetFloat(StringKeys.SpeedKey, 1.0f * CharacterUnlockRules.DefaultAttackSpeed);
             }
             if (this._animator.GetInteger(StringKeys.State) != ANIM_INDEX_ATTACK)
             {
@@ -2214,19 +2214,19 @@ public class Mob_Controller : MonoBehaviour
     }
 
     /// <summary>
-    /// Runs in a chain: the stupid spell lasts moveDuration, then another rotateDuration passes
+    /// Runs in a chain: the stupid spell lasts stupidDuration, then another stupidCooldown passes
     /// before it can trigger again.
     /// </summary>
     private IEnumerator ResetStupid()
     {
-        yield return new WaitForSeconds(CharacterUnlockRules.moveDuration);
+        yield return new WaitForSeconds(CharacterUnlockRules.stupidDuration);
         this._isStupid = false;
         StartCoroutine(this.RESET_READY_STUPID_COROUTINE);
     }
 
     private IEnumerator ResetReadyStupid()
     {
-        yield return new WaitForSeconds(CharacterUnlockRules.rotateDuration);
+        yield return new WaitForSeconds(CharacterUnlockRules.stupidCooldown);
         this._canBeStupid = true;
     }
 
@@ -2236,13 +2236,13 @@ public class Mob_Controller : MonoBehaviour
         {
             // MoveAndPushBox alternates between walk speeds. findCount drops by one per direction
             // choice. Once it falls below -_normalMoveLimit, the mob switches to Faster and
-            // findCount is set to SecondaryCount. Counting that back down to exactly 0 returns it
+            // findCount is set to FasterMoveCount. Counting that back down to exactly 0 returns it
             // to Normal. For example, with a limit of 5 the sprint starts on the 6th choice, since
             // findCount must reach -6.
             this.findCount--;
             if (this._speedState != SpeedState.Faster && findCount < -this._normalMoveLimit)
             {
-                this.findCount = CharacterUnlockRules.SecondaryCount;
+                this.findCount = CharacterUnlockRules.FasterMoveCount;
                 this._speedState = SpeedState.Faster;
                 if (this._mobCondition == MobCondition.Angry)
                 {
@@ -2255,7 +2255,7 @@ public class Mob_Controller : MonoBehaviour
             }
             else if (this._speedState == SpeedState.Faster && findCount == 0)
             {
-                this._normalMoveLimit = CharacterUnlockRules.PrimaryCount;
+                this._normalMoveLimit = CharacterUnlockRules.NormalMoveLimit;
                 this._speedState = SpeedState.Normal;
                 if (this._mobCondition == MobCondition.Angry)
                 {
@@ -2480,8 +2480,8 @@ public class Mob_Controller : MonoBehaviour
                 bool directionChosen = false;
                 // When chasing with a choice of sides, a failed path may fill a counter at a 30%
                 // chance (any stage in infinity mode, past stage 4 otherwise). The mob may also
-                // turn "stupid" for moveDuration, wandering randomly; it cannot do so again until
-                // rotateDuration more seconds have passed.
+                // turn "stupid" for stupidDuration, wandering randomly; it cannot do so again until
+                // stupidCooldown more seconds have passed.
                 if ((this._followUser != null || this._targetGroundHoney != null) && this._walkDirections.Count >= 2)
                 {
                     if (this._targetDirection == Direction.None)
@@ -2520,7 +2520,7 @@ public class Mob_Controller : MonoBehaviour
                     }
                     else
                     {
-                        if (this._targetGroundHoney == null && this._canBeStupid == true && this._isStupid == false && this._mobCondition != MobCondition.Angry && CharacterUnlockRules.moveDuration > 0 && UnityEngine.Random.Range(0, 100) < 30)
+                        if (this._targetGroundHoney == null && this._canBeStupid == true && this._isStupid == false && this._mobCondition != MobCondition.Angry && CharacterUnlockRules.stupidDuration > 0 && UnityEngine.Random.Range(0, 100) < 30)
                         {
                             this._canBeStupid = false;
                             this._isStupid = true;

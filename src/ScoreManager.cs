@@ -90,7 +90,7 @@ public class ScoreManager
         //추가 목숨 
         if (value == 1 && _life_1p >= 10)
         {
-            GamePlayManager.Instance.SetPartyTime(CharacterUnlockRules.cameraDistance); 
+            GamePlayManager.Instance.SetPartyTime(CharacterUnlockRules.partyTimeLength); 
             GamePlayManager.Instance.StunAllMobs(3.0f); 
             GamePlayManager.Instance.ShakeCamera(); 
         }

@@ -299,7 +299,7 @@ public class GamePlayManager : MonoBehaviour
                     StopCoroutine(STRING_PlayPartyTime);
 
                     //맵 파티타임 종료.
-                    mapData_Controller.SetAllPaused(false);
+                    mapData_Controller.SetAllPartyMode(false);
 
                     _isWaitPlayWaveTime = false;
                     isPartyTime = false;
@@ -841,7 +841,7 @@ public class GamePlayManager : MonoBehaviour
             if (isPartyTime)
             {
                 //맵 파티타임 종료.
-                mapData_Controller.SetAllPaused(false);
+                mapData_Controller.SetAllPartyMode(false);
 
                 _isWaitPlayWaveTime = false;
                 isPartyTime = false;
@@ -975,7 +975,7 @@ public class GamePlayManager : MonoBehaviour
             if (isPartyTime)
             {
                 //맵 파티타임 종료.
-                mapData_Controller.SetAllPaused(false);
+                mapData_Controller.SetAllPartyMode(false);
 
                 _isWaitPlayWaveTime = false;
                 isPartyTime = false;
@@ -1716,7 +1716,7 @@ public class GamePlayManager : MonoBehaviour
     IEnumerator PlayPartyTime(float t)
     {
         //맵 파티타임 연출.
-        mapData_Controller.SetAllPaused(true);
+        mapData_Controller.SetAllPartyMode(true);
 
         //웨이브 진행 비활성.
         _isWaitPlayWaveTime = true;
@@ -1739,7 +1739,7 @@ public class GamePlayManager : MonoBehaviour
         }
 
         //맵 파티타임 종료.
-        mapData_Controller.SetAllPaused(false);
+        mapData_Controller.SetAllPartyMode(false);
 
         _isWaitPlayWaveTime = false;
         isPartyTime = false;
@@ -1785,7 +1785,7 @@ public class GamePlayManager : MonoBehaviour
 
     public void StunAllMobs(float stunTime)
     {
-        mapData_Controller.TickMobs(stunTime);
+        mapData_Controller.StunMobs(stunTime);
 
         //몹 스턴 대기
         StopCoroutine(STRING_WaitStunAllMob);

@@ -27,7 +27,7 @@ public class MapData_Controller : MonoBehaviour {
     //Mob List
     public List<Box_Controller> boxes = new List<Box_Controller>();
     public List<Mob_Controller> mobs = new List<Mob_Controller>();
-    List<Mob_Controller> remoteMobs = new List<Mob_Controller>();
+    List<Mob_Controller> reserveMobs = new List<Mob_Controller>();
     public Character_Controller userCharacter;
 
     //Ground List
@@ -101,16 +101,16 @@ public class MapData_Controller : MonoBehaviour {
 
     //Temp References
     Box_Controller tBox;
-    string tPlaceHolder = "Ground_Inside_2";
+    string tGroundInside2 = "Ground_Inside_2";
     string tIceLight = "Effect_IceLight";
     string tGround = "Ground_Outside";
     string tObsWater = "GroundObstacle_Water";
     string tObsMud = "GroundObstacle_Mud";
-    int tStage;
+    int tUserCount;
     GameObject tGO;
     MapSaveUnit tSavedUnit;
     int tIndex;
-    int moveInMob;
+    int tMobCount;
     int tX, tY;
     int check;
 
@@ -174,7 +174,7 @@ public class MapData_Controller : MonoBehaviour {
     //MapDataSetting
     public bool LoadStage(int stage, int userCount, bool isTest) {
         _stage = stage;
-        tStage = userCount;
+        tUserCount = userCount;
         _isTest = isTest;
         // This goes through Instance rather than this object, so it clears the list on the scene's
         // main controller.
@@ -312,7 +312,7 @@ public class MapData_Controller : MonoBehaviour {
     void SpawnMobs() {
         mobs = new List<Mob_Controller>();
         if (GamePlayManager.Instance._gameMode != GameMode.InfinityMode || !isGamePlayScene) {
-            remoteMobs = new List<Mob_Controller>();
+            reserveMobs = new List<Mob_Controller>();
             if (_stage <= 4) {
                 for (int height = 0; height < GameConfig.MinMapSize; height++) {
                     for (int width = 0; width < GameConfig.DefaultMapSize; width++) {
@@ -341,16 +341,16 @@ public class MapData_Controller : MonoBehaviour {
                 if (tIndex >= 100)
                     tIndex = 69;
                 tStageRandMobCount = 1f;
-                moveInMob = GameConfig.MapLayoutTable[tIndex, 0];
+                tMobCount = GameConfig.MapLayoutTable[tIndex, 0];
                 // The mob counts are multiplied by tStageRandMobCount, which is fixed at 1 here,
                 // so the table values are used as they are.
-                SpawnMobBatch(MobAttackType.Normal, (int)(moveInMob * tStageRandMobCount));
-                moveInMob = GameConfig.MapLayoutTable[tIndex, 1];
-                SpawnMobBatch(MobAttackType.PushBox, (int)(moveInMob * tStageRandMobCount));
-                moveInMob = GameConfig.MapLayoutTable[tIndex, 2];
-                SpawnMobBatch(MobAttackType.Shoot, (int)(moveInMob * tStageRandMobCount));
-                moveInMob = GameConfig.MapLayoutTable[tIndex, 3];
-                SpawnMobBatch(MobAttackType.MoveAndPushBox, (int)(moveInMob * tStageRandMobCount));
+                SpawnMobBatch(MobAttackType.Normal, (int)(tMobCount * tStageRandMobCount));
+                tMobCount = GameConfig.MapLayoutTable[tIndex, 1];
+                SpawnMobBatch(MobAttackType.PushBox, (int)(tMobCount * tStageRandMobCount));
+                tMobCount = GameConfig.MapLayoutTable[tIndex, 2];
+                SpawnMobBatch(MobAttackType.Shoot, (int)(tMobCount * tStageRandMobCount));
+                tMobCount = GameConfig.MapLayoutTable[tIndex, 3];
+                SpawnMobBatch(MobAttackType.MoveAndPushBox, (int)(tMobCount * tStageRandMobCount));
                 if (_stage > 30) {
                     // The extra bonus grows every 5 stages and is capped at 8. For example, stage
                     // 31 gives 6/5 - 5 = 1, and from stage 66 on it gives 8.
@@ -381,7 +381,7 @@ public class MapData_Controller : MonoBehaviour {
                 tSavedUnit.stagbeetleAttackOn = 0;
                 tSavedUnit.bulletUserOn = 0;
                 //UserCharacter
-                if (tStage > 0 && tSavedUnit.userSpawn == 1 && tStage >= 1) {
+                if (tUserCount > 0 && tSavedUnit.userSpawn == 1 && tUserCount >= 1) {
                     userCharacter = GameResources.FindCharacter(SaveData.SelectedCharacter);
                     tGO = userCharacter != null ? userCharacter.gameObject : null;
                     if (tGO != null) {
@@ -398,7 +398,7 @@ public class MapData_Controller : MonoBehaviour {
                         // character 0, as at the intro, the whole stage is loaded again and this
                         // scan stops.
                         SaveData.SelectedCharacter = 0;
-                        LoadStage(_stage, tStage, _isTest);
+                        LoadStage(_stage, tUserCount, _isTest);
                         return;
                     }
                 }
@@ -422,7 +422,7 @@ public class MapData_Controller : MonoBehaviour {
                     // Walkable ground tiles and the ice light are spawned only on snow maps. Other
                     // map kinds get nothing for ground value 2.
                     if (_mapKind == MapKind.Snow_001) {
-                        tGO = GameResources.SpawnFromPool(tPlaceHolder);
+                        tGO = GameResources.SpawnFromPool(tGroundInside2);
                         tGO.transform.parent = groundPossibleIceParent.transform;
                         tGO.transform.localPosition = tSavedUnit.position;
                         grounds.Add(tGO);
@@ -469,63 +469,54 @@ public class MapData_Controller : MonoBehaviour {
 
     //Get One Box
     public Box_Controller FindBoxAt(MapSaveUnit unit) {
-        MapSaveUnit moveInSavedUnit = unit;
-        return boxes.Find(x => x.HasColliderMap(moveInSavedUnit) && x.gameObject.activeSelf);
+        return boxes.Find(x => x.HasColliderMap(unit) && x.gameObject.activeSelf);
     }
 
     //Get One Mob
     public Mob_Controller FindMobAt(MapSaveUnit unit) {
-        MapSaveUnit moveInSavedUnit = unit;
-        return mobs.Find(x => x.IsOnUnit(moveInSavedUnit) && x.gameObject.activeSelf);
+        return mobs.Find(x => x.IsOnUnit(unit) && x.gameObject.activeSelf);
     }
     public List<Mob_Controller> FindMobsAt(MapSaveUnit unit) {
-        MapSaveUnit moveInSavedUnit = unit;
-        return mobs.FindAll(x => x.IsOnUnit(moveInSavedUnit) && x.gameObject.activeSelf);
+        return mobs.FindAll(x => x.IsOnUnit(unit) && x.gameObject.activeSelf);
     }
 
     //Get One Item
     public List<Item_Controller> FindItemsAt(MapSaveUnit unit) {
-        MapSaveUnit moveInSavedUnit = unit;
         // Only item types above 6 count here. Bonus and balloon items have their own lookups
         // below.
-        return items.FindAll(x => (int)x._type > 6 && x.HasUnit(moveInSavedUnit) && x.gameObject.activeSelf);
+        return items.FindAll(x => (int)x._type > 6 && x.HasUnit(unit) && x.gameObject.activeSelf);
     }
     public List<Item_Controller> FindBonusItems() {
         return items.FindAll(x => x._type == ItemType.Item_Bonus && x.gameObject.activeSelf);
     }
     public Item_Controller FindBonusItemAt(MapSaveUnit unit) {
-        MapSaveUnit moveInSavedUnit = unit;
-        return items.Find(x => x._type == ItemType.Item_Bonus && x.HasUnit(moveInSavedUnit) && x.gameObject.activeSelf);
+        return items.Find(x => x._type == ItemType.Item_Bonus && x.HasUnit(unit) && x.gameObject.activeSelf);
     }
     public List<Item_Controller> FindBalloonItemsAt(MapSaveUnit unit) {
-        MapSaveUnit moveInSavedUnit = unit;
         // Item types up to 8 are included, plus the coin balloon, so types 7 and 8 match both this
         // lookup and FindItemsAt.
-        return items.FindAll(x => ((int)x._type <= 8 || x._type == ItemType.Item_Balloon_Coin) && x.HasUnit(moveInSavedUnit) && x.gameObject.activeSelf);
+        return items.FindAll(x => ((int)x._type <= 8 || x._type == ItemType.Item_Balloon_Coin) && x.HasUnit(unit) && x.gameObject.activeSelf);
     }
 
     //Get One UserBullet
     public BulletUser_Controller FindUserBulletAt(MapSaveUnit unit) {
-        MapSaveUnit moveInSavedUnit = unit;
-        return userBullets.Find(x => x.ContainsUnit(moveInSavedUnit) && x.gameObject.activeSelf);
+        return userBullets.Find(x => x.ContainsUnit(unit) && x.gameObject.activeSelf);
     }
 
     //Get One Bullet
     public Bullet_Controller FindBulletAt(MapSaveUnit unit) {
-        MapSaveUnit moveInSavedUnit = unit;
-        return bullets.Find(x => x.IsTrackingUnit(moveInSavedUnit) && x.gameObject.activeSelf);
+        return bullets.Find(x => x.IsTrackingUnit(unit) && x.gameObject.activeSelf);
     }
 
     //Get Is Crush Mobs
     public List<Mob_Controller> KillMobsOnBox(Box_Controller box) {
-        Box_Controller moveInBoxController = box;
         // Climbing mobs are not crushed. Each crushed mob raises the box's comboKill before
         // OnPushed is called, so the mob sees the updated count.
-        tMobControllers = mobs.FindAll(x => x.IsOnAnyUnit(moveInBoxController.colliderMapUnits) && !x.isClimbing);
+        tMobControllers = mobs.FindAll(x => x.IsOnAnyUnit(box.colliderMapUnits) && !x.isClimbing);
         if (tMobControllers.Count > 0) {
             for (int i = 0; i < tMobControllers.Count; i++) {
-                moveInBoxController.comboKill++;
-                tMobControllers[i].OnPushed(moveInBoxController);
+                box.comboKill++;
+                tMobControllers[i].OnPushed(box);
             }
         }
         return tMobControllers;
@@ -613,7 +604,7 @@ public class MapData_Controller : MonoBehaviour {
 
     //Make Reserve Mobs
     public void SpawnMobBatch(MobAttackType attackType, int count) {
-        for (int stagCount = 0; stagCount < count; stagCount++) {
+        for (int mobIndex = 0; mobIndex < count; mobIndex++) {
             tGO = GameResources.SpawnFromPool(kMobs + (int)attackType);
             tGO.transform.parent = mobsParent.transform;
             // Reserve mobs wait off the grid at (20, 20) in state None until ReleaseReserveMobs
@@ -622,7 +613,7 @@ public class MapData_Controller : MonoBehaviour {
             tGO.SetActive(true);
             tMobController = tGO.GetComponent<Mob_Controller>();
             if (tMobController != null) {
-                remoteMobs.Add(tMobController);
+                reserveMobs.Add(tMobController);
                 tMobController.ChangeState(MobState.None);
                 tMobController = null;
             }
@@ -634,7 +625,7 @@ public class MapData_Controller : MonoBehaviour {
     }
 
     public void RemoveReserveMob(Mob_Controller mob) {
-        remoteMobs.Remove(mob);
+        reserveMobs.Remove(mob);
     }
 
     //Summon Mobs
@@ -642,12 +633,12 @@ public class MapData_Controller : MonoBehaviour {
         // Picks count cells at the start, so it relies on PickRandomFreeUnits finding that many
         // even when fewer reserve mobs remain.
         tSavedUnits = PickRandomFreeUnits(count);
-        // Each pass moves the reserve mob at index 0. That mob is expected to leave remoteMobs
+        // Each pass moves the reserve mob at index 0. That mob is expected to leave reserveMobs
         // during Spawn, through RemoveReserveMob, so the next pass takes a new one.
         for (int i = 0; i < count; i++) {
-            if (remoteMobs.Count > 0) {
-                mobs.Add(remoteMobs[0]);
-                remoteMobs[0].Spawn(tSavedUnits[i], _mapKind);
+            if (reserveMobs.Count > 0) {
+                mobs.Add(reserveMobs[0]);
+                reserveMobs[0].Spawn(tSavedUnits[i], _mapKind);
             }
         }
     }
@@ -667,8 +658,8 @@ public class MapData_Controller : MonoBehaviour {
     /// Releases every waiting reserve mob at once, and does nothing when none are waiting.
     /// </summary>
     public void ReleaseAllReserveMobs() {
-        if (remoteMobs.Count > 0) {
-            ReleaseReserveMobs(remoteMobs.Count);
+        if (reserveMobs.Count > 0) {
+            ReleaseReserveMobs(reserveMobs.Count);
         }
     }
 
@@ -679,7 +670,7 @@ public class MapData_Controller : MonoBehaviour {
                 mobs[mobCount].Ceremony();
         }
     }
-    public void TickMobs(float stunTime) {
+    public void StunMobs(float stunTime) {
         for (int mobCount = 0; mobCount < mobs.Count; mobCount++) {
             if (!mobs[mobCount].IsDying && mobs[mobCount]._state != MobState.Dead && mobs[mobCount]._state != MobState.Hide && mobs[mobCount]._state != MobState.Pushed)
                 mobs[mobCount].ApplyStun(stunTime);
@@ -758,7 +749,7 @@ public class MapData_Controller : MonoBehaviour {
     }
 
     //Set Party Mode
-    public void SetAllPaused(bool isParty) {
+    public void SetAllPartyMode(bool isParty) {
         for (int i = 0; i < mobs.Count; i++) {
             tMobController = mobs[i];
             if (!tMobController.IsDying) {

@@ -515,7 +515,7 @@ public class Box_Controller : MonoBehaviour
 			if(this.comboKill >= 2 && clearKillMobs == true)
 			{
 				SoundManager.Instance.QueueVoiceEffect(List_EffectSound.Combo);
-				GamePlayManager.Instance.UpdateUiCounter(this.comboKill, pushUserIndex);
+				GamePlayManager.Instance.ShowComboText(this.comboKill, pushUserIndex);
 
 				this.tempGameObject = GameResources.SpawnFromPool(STRING_ItemBalloonScore);
 				this.tempMoveItem = this.tempGameObject.GetComponent<MoveItem_Controller>();
@@ -908,7 +908,7 @@ public class Box_Controller : MonoBehaviour
 		if(this.mobs_BombDamageToMob.Count > 0 && this.comboKill >= 2)
 		{
 			SoundManager.Instance.QueueVoiceEffect(List_EffectSound.Combo);
-			GamePlayManager.Instance.UpdateUiCounter(this.comboKill, this.pushUserIndex);
+			GamePlayManager.Instance.ShowComboText(this.comboKill, this.pushUserIndex);
 
 			this.tempGameObject = GameResources.SpawnFromPool(STRING_ItemBalloonScore);
 			this.tempMoveItem = this.tempGameObject.GetComponent<MoveItem_Controller>();
@@ -1156,7 +1156,7 @@ public class Box_Controller : MonoBehaviour
 						if(this.comboKill >= 2)
 						{
 							SoundManager.Instance.QueueVoiceEffect(List_EffectSound.Combo);
-							GamePlayManager.Instance.UpdateUiCounter(this.comboKill, pushUserIndex);
+							GamePlayManager.Instance.ShowComboText(this.comboKill, pushUserIndex);
 
 							this.tempGameObject = GameResources.SpawnFromPool(STRING_ItemBalloonScore);
 

@@ -244,7 +244,7 @@ public class BulletUser_Controller : MonoBehaviour
                 if (gatedCount >= 2)
                 {
                     SoundManager.Instance.QueueVoiceEffect(List_EffectSound.Combo);
-                    GamePlayManager.Instance.UpdateUiCounter(gatedCount, 1);
+                    GamePlayManager.Instance.ShowComboText(gatedCount, 1);
 
                     _itemObject = GameResources.SpawnFromPool(nameItem_Score);
                     _MoveItem_Controller = _itemObject.GetComponent<MoveItem_Controller>();
@@ -301,7 +301,7 @@ public class BulletUser_Controller : MonoBehaviour
                 if (gatedCount >= 2)
                 {
                     SoundManager.Instance.QueueVoiceEffect(List_EffectSound.Combo);
-                    GamePlayManager.Instance.UpdateUiCounter(gatedCount, 1);
+                    GamePlayManager.Instance.ShowComboText(gatedCount, 1);
 
                     _itemObject = GameResources.SpawnFromPool(nameItem_Score);
                     _MoveItem_Controller = _itemObject.GetComponent<MoveItem_Controller>();
@@ -356,7 +356,7 @@ public class BulletUser_Controller : MonoBehaviour
                         if (gatedCount >= 2)
                         {
                             SoundManager.Instance.QueueVoiceEffect(List_EffectSound.Combo);
-                            GamePlayManager.Instance.UpdateUiCounter(gatedCount, 1);
+                            GamePlayManager.Instance.ShowComboText(gatedCount, 1);
 
                             _itemObject = GameResources.SpawnFromPool(nameItem_Score);
                             _MoveItem_Controller = _itemObject.GetComponent<MoveItem_Controller>();

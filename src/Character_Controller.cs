@@ -1894,7 +1894,7 @@ public class Character_Controller : MonoBehaviour
                         // count resets in SetPartyTime and RePlay.
                         if (comboKill_PartyTime >= 2)
                         {
-                            GamePlayManager.Instance.UpdateUiCounter(comboKill_PartyTime, _userNumber);
+                            GamePlayManager.Instance.ShowComboText(comboKill_PartyTime, _userNumber);
                         }
                     }
                 }

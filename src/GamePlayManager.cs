@@ -683,15 +683,15 @@ public class GamePlayManager : MonoBehaviour
     }
 
     //웨이브 표시 변경.
-    public void AddStagePoints(int addLife)
+    public void ShowWaveNumber(int wave)
     {
         if (playSceneUIManager != null)
         {
-            playSceneUIManager.SetInfinityWave(addLife);
+            playSceneUIManager.SetInfinityWave(wave);
 
-            if (addLife > 0)
+            if (wave > 0)
             {
-                playSceneUIManager.ShowWaveCount(addLife);
+                playSceneUIManager.ShowWaveCount(wave);
             }
         }
     }
@@ -731,7 +731,7 @@ public class GamePlayManager : MonoBehaviour
             //무한 모드인 경우
             if (_gameMode == GameMode.InfinityMode)
             {
-                AddStagePoints(0);
+                ShowWaveNumber(0);
 
                 mobSpawnManager.StopWaves();
 
@@ -2082,9 +2082,9 @@ public class GamePlayManager : MonoBehaviour
     /// <summary>
     /// 몹 수 추가.
     /// </summary>
-    public void ApplyStageBonus(int addLife)
+    public void AddMobCount(int count)
     {
-        scoreManager.AddMobCount(addLife);
+        scoreManager.AddMobCount(count);
 
         // New mobs being added reopen a stage that had been marked cleared.
         if (isClearStage == true)
@@ -2152,9 +2152,9 @@ public class GamePlayManager : MonoBehaviour
     }//몬스터 카운터를 획득하는 함수.
 
     //콤보 문구를 표시하는 함수
-    public void UpdateUiCounter(int _Kind, int _State)
+    public void ShowComboText(int combo, int playerID)
     {
-        playSceneUIManager.ShowComboText(_Kind, _State);
+        playSceneUIManager.ShowComboText(combo, playerID);
     }
 
     //엑스트라 문구 표시.

@@ -328,7 +328,7 @@ public class MapData_Controller : MonoBehaviour {
                             if (tMobController != null) {
                                 tMobController.Spawn(tSavedUnit, _mapKind);
                                 mobs.Add(tMobController);
-                                GamePlayManager.Instance.ApplyStageBonus(1);
+                                GamePlayManager.Instance.AddMobCount(1);
                                 tMobController = null;
                             }
                         }
@@ -357,7 +357,7 @@ public class MapData_Controller : MonoBehaviour {
                     tIndex = (_stage - 1) / 5 - 5;
                     if (tIndex > 8)
                         tIndex = 8;
-                    GamePlayManager.Instance.ApplyStageBonus((int)(tIndex * tStageRandMobCount));
+                    GamePlayManager.Instance.AddMobCount((int)(tIndex * tStageRandMobCount));
                 }
                 GamePlayManager.Instance.UpdateMobCountUi(1);
             }
@@ -621,7 +621,7 @@ public class MapData_Controller : MonoBehaviour {
         }
         // The bonus is applied once for the whole batch, using the requested count, even if some
         // pooled objects had no Mob_Controller.
-        GamePlayManager.Instance.ApplyStageBonus(count);
+        GamePlayManager.Instance.AddMobCount(count);
     }
 
     public void RemoveReserveMob(Mob_Controller mob) {

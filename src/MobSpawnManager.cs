@@ -53,7 +53,7 @@ public class MobSpawnManager : MonoBehaviour {
     void NextWave() {
         ++waveCount;
         SaveData.ReportWave(waveCount);
-        GamePlayManager.Instance.AddStagePoints(waveCount);
+        GamePlayManager.Instance.ShowWaveNumber(waveCount);
         // Wave 1 spawns only enemies, since it adds no boxes.
         if (waveCount > 1) {
             SpawnBoxesOnPage();

@@ -1623,7 +1623,7 @@ public class Mob_Controller : MonoBehaviour
                     this._isMapFree = true;
                     if (this._effect_Hole != null)
                     {
-                        GamePlayManager.Instance.ApplyStageBonus(1);
+                        GamePlayManager.Instance.AddMobCount(1);
                         GamePlayManager.Instance.UpdateMobCountUi(1);
                     }
                 }

@@ -78,17 +78,17 @@ public class ScoreManager
 
     //목숨관련
     //플레이어 목숨
-    public void AddLife(int value)
+    public void AddLife(int playerIndex)
     {
-        // Only a value of 1 has any effect. Lives are capped at 10. The check below runs after the
+        // Only player 1 has any effect. Lives are capped at 10. The check below runs after the
         // increment, so the bonus already fires on the pickup that reaches 10, e.g. going from 9
         // to 10.
-        if (value == 1 && _life_1p < 10)
+        if (playerIndex == 1 && _life_1p < 10)
         {
             _life_1p++;
         }
         //추가 목숨 
-        if (value == 1 && _life_1p >= 10)
+        if (playerIndex == 1 && _life_1p >= 10)
         {
             GamePlayManager.Instance.SetPartyTime(CharacterUnlockRules.partyTimeLength); 
             GamePlayManager.Instance.StunAllMobs(3.0f); 
@@ -105,11 +105,11 @@ public class ScoreManager
     }
     
          
-    public int AddScore(int value, int score)
+    public int AddScore(int playerIndex, int score)
     {
         // Returns the new total for player 1 and 0 for any other player, without changing the
         // score.
-        return value == 1 ? _score_1p += score : 0;
+        return playerIndex == 1 ? _score_1p += score : 0;
     }
    
     //Extra 계산

@@ -193,7 +193,7 @@ public class MapTool : MonoBehaviour
                     else
                         prefab = prefabBox;
 
-					GameObject obj = (GameObject)Instantiate(prefab, Vector3.zero, prefab.transform.localRotation);
+					GameObject obj = Instantiate(prefab, Vector3.zero, prefab.transform.localRotation);
 					obj.name = prefab.name;
 					obj.transform.parent = boxesParent.transform;
 					// Set after parenting so the saved position is read relative to boxesParent;
@@ -208,7 +208,7 @@ public class MapTool : MonoBehaviour
 					// userSpawn is 1-based: 0 means no spawn and a value of 3 picks
 					// prefabUsers[2]. Values above the loaded prefab count throw.
 					GameObject prefab = prefabUsers[mapData.mapSaveUnitRows[iRows].mapSaveUnits[iColums].userSpawn - 1];
-					GameObject obj = (GameObject)Instantiate(prefab, Vector3.zero, prefab.transform.localRotation);
+					GameObject obj = Instantiate(prefab, Vector3.zero, prefab.transform.localRotation);
 					obj.name = prefab.name;
 					obj.transform.parent = usersParent.transform;
 					obj.transform.localPosition = mapData.mapSaveUnitRows[iRows].mapSaveUnits[iColums].position;
@@ -219,7 +219,7 @@ public class MapTool : MonoBehaviour
 				{
 					// Same 1-based rule as userSpawn: mobSpawn 1 uses prefabMobs[0].
 					GameObject prefab = prefabMobs[mapData.mapSaveUnitRows[iRows].mapSaveUnits[iColums].mobSpawn - 1];
-					GameObject obj = (GameObject)Instantiate(prefab, Vector3.zero, prefab.transform.localRotation);
+					GameObject obj = Instantiate(prefab, Vector3.zero, prefab.transform.localRotation);
 					obj.name = prefab.name;
 					obj.transform.parent = mobsParent.transform;
 					obj.transform.localPosition = mapData.mapSaveUnitRows[iRows].mapSaveUnits[iColums].position;
@@ -231,7 +231,7 @@ public class MapTool : MonoBehaviour
 				if (mapData.mapSaveUnitRows[iRows].mapSaveUnits[iColums].ground == 0)
 				{
 					GameObject prefab = prefabGroundInside;
-					GameObject obj = (GameObject)Instantiate(prefab, Vector3.zero, prefab.transform.localRotation);
+					GameObject obj = Instantiate(prefab, Vector3.zero, prefab.transform.localRotation);
 					obj.name = prefab.name;
 					obj.transform.parent = groundsParent.transform;
 					obj.transform.localPosition = mapData.mapSaveUnitRows[iRows].mapSaveUnits[iColums].position;
@@ -245,7 +245,7 @@ public class MapTool : MonoBehaviour
 				if (mapData.mapSaveUnitRows[iRows].mapSaveUnits[iColums].ground == 2)
 				{
 					GameObject prefab = prefabGroundInside2;
-					GameObject obj = (GameObject)Instantiate(prefab, Vector3.zero, prefab.transform.localRotation);
+					GameObject obj = Instantiate(prefab, Vector3.zero, prefab.transform.localRotation);
 					obj.name = prefab.name;
 					obj.transform.parent = groundsParent.transform;
 					obj.transform.localPosition = mapData.mapSaveUnitRows[iRows].mapSaveUnits[iColums].position;
@@ -257,7 +257,7 @@ public class MapTool : MonoBehaviour
 				if (mapData.mapSaveUnitRows[iRows].mapSaveUnits[iColums].ground == 1)
 				{
 					GameObject prefab = prefabGroundOutSide;
-					GameObject obj = (GameObject)Instantiate(prefab, Vector3.zero, prefab.transform.localRotation);
+					GameObject obj = Instantiate(prefab, Vector3.zero, prefab.transform.localRotation);
 					obj.name = prefab.name;
 					obj.transform.parent = groundsParent.transform;
 					obj.transform.localPosition = mapData.mapSaveUnitRows[iRows].mapSaveUnits[iColums].position;
@@ -411,7 +411,7 @@ public class MapTool : MonoBehaviour
                     // the scene agree after this.
                     mapData.mapSaveUnitRows[iRows].mapSaveUnits[iColums].ground = 0;
 
-                    GameObject obj = (GameObject)Instantiate(prefab, Vector3.zero, Quaternion.identity);
+                    GameObject obj = Instantiate(prefab, Vector3.zero, Quaternion.identity);
                     obj.name = prefab.name;
                     obj.transform.parent = groundsParent.transform;
                     obj.transform.localRotation = Quaternion.Euler(new Vector3(90f, 0f, 0f));
@@ -454,7 +454,7 @@ public class MapTool : MonoBehaviour
                 // nothing shown. Unlike LoadMap, short rows are not skipped.
                 if (mapData.mapSaveUnitRows[iRows].mapSaveUnits[iColums].ground == 0)
                 {
-                    GameObject obj = (GameObject)Instantiate(prefab, Vector3.zero, Quaternion.identity);
+                    GameObject obj = Instantiate(prefab, Vector3.zero, Quaternion.identity);
                     obj.name = prefab.name;
                     obj.transform.parent = groundsParent.transform;
                     obj.transform.localPosition = mapData.mapSaveUnitRows[iRows].mapSaveUnits[iColums].position;

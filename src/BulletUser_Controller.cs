@@ -32,7 +32,7 @@ public class BulletUser_Controller : MonoBehaviour
     bool destroyOn;
     bool isDestroy;
 
-    int gatedCount;
+    int comboCount;
 
     List<MapSaveUnit> _result;
     Bullet_Controller _Bullet_Controller;
@@ -109,7 +109,7 @@ public class BulletUser_Controller : MonoBehaviour
     {
         destroyOn = false;
         isDestroy = false;
-        gatedCount = 0;
+        comboCount = 0;
 
         mapUnitStart = _mapUnitTarget;
         mapUnitTarget = mapUnitStart;
@@ -130,7 +130,7 @@ public class BulletUser_Controller : MonoBehaviour
         destroyOn = false;
         isDestroy = false;
         // Resets the combo count for each launch from the pool.
-        gatedCount = 0;
+        comboCount = 0;
         move_speed = speed;
         direction = dir;
         mapUnitStart = _mapUnitTarget;
@@ -235,22 +235,22 @@ public class BulletUser_Controller : MonoBehaviour
             
             if (_Mob_Controller != null)
             {
-                gatedCount++;
+                comboCount++;
                 _Mob_Controller.OnKilled(0, 0);
                 _Mob_Controller = null;
 
                 // Combo rewards start at the second kill. The score pickup receives the running
                 // count, for example 3 on the third kill.
-                if (gatedCount >= 2)
+                if (comboCount >= 2)
                 {
                     SoundManager.Instance.QueueVoiceEffect(List_EffectSound.Combo);
-                    GamePlayManager.Instance.ShowComboText(gatedCount, 1);
+                    GamePlayManager.Instance.ShowComboText(comboCount, 1);
 
                     _itemObject = GameResources.SpawnFromPool(nameItem_Score);
                     _MoveItem_Controller = _itemObject.GetComponent<MoveItem_Controller>();
                     
                     MapData_Controller.Instance.items.Add(_MoveItem_Controller);
-                    _MoveItem_Controller.Initialize(mapUnitStart, direction, gatedCount);
+                    _MoveItem_Controller.Initialize(mapUnitStart, direction, comboCount);
 
                     _itemObject = null;
                     _MoveItem_Controller = null;
@@ -294,20 +294,20 @@ public class BulletUser_Controller : MonoBehaviour
             
             if (_Mob_Controller != null)
             {
-                gatedCount++;
+                comboCount++;
                 _Mob_Controller.OnKilled(0, 0);
                 _Mob_Controller = null;
 
-                if (gatedCount >= 2)
+                if (comboCount >= 2)
                 {
                     SoundManager.Instance.QueueVoiceEffect(List_EffectSound.Combo);
-                    GamePlayManager.Instance.ShowComboText(gatedCount, 1);
+                    GamePlayManager.Instance.ShowComboText(comboCount, 1);
 
                     _itemObject = GameResources.SpawnFromPool(nameItem_Score);
                     _MoveItem_Controller = _itemObject.GetComponent<MoveItem_Controller>();
                     
                     MapData_Controller.Instance.items.Add(_MoveItem_Controller);
-                    _MoveItem_Controller.Initialize(mapUnitStart, direction, gatedCount);
+                    _MoveItem_Controller.Initialize(mapUnitStart, direction, comboCount);
 
                     _itemObject = null;
                     _MoveItem_Controller = null;
@@ -349,14 +349,14 @@ public class BulletUser_Controller : MonoBehaviour
                      
                     if (_Mob_Controller != null)
                     {
-                        gatedCount++;
-                        _Mob_Controller.OnKilled(1, gatedCount);
+                        comboCount++;
+                        _Mob_Controller.OnKilled(1, comboCount);
                         _Mob_Controller = null;
 
-                        if (gatedCount >= 2)
+                        if (comboCount >= 2)
                         {
                             SoundManager.Instance.QueueVoiceEffect(List_EffectSound.Combo);
-                            GamePlayManager.Instance.ShowComboText(gatedCount, 1);
+                            GamePlayManager.Instance.ShowComboText(comboCount, 1);
 
                             _itemObject = GameResources.SpawnFromPool(nameItem_Score);
                             _MoveItem_Controller = _itemObject.GetComponent<MoveItem_Controller>();
@@ -364,7 +364,7 @@ public class BulletUser_Controller : MonoBehaviour
                             MapData_Controller.Instance.items.Add(_MoveItem_Controller);
                             // Direction.None is passed because an area kill has no travel
                             // direction.
-                            _MoveItem_Controller.Initialize(mapUnitOn[i], Direction.None, gatedCount);
+                            _MoveItem_Controller.Initialize(mapUnitOn[i], Direction.None, comboCount);
 
                             _itemObject = null;
                             _MoveItem_Controller = null;

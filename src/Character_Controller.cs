@@ -200,7 +200,7 @@ public class Character_Controller : MonoBehaviour
 
         if (_animator != null)
         {
-            _animator.SetFloat("Number", (float)_characterNumber);
+            _animator.SetFloat("Number", _characterNumber);
         }
     }
 
@@ -756,7 +756,7 @@ public class Character_Controller : MonoBehaviour
 
             SoundManager.Instance.Vibrate();
 
-            tempObject = GameResources.SpawnFromPool(string.Format(STRING_Effect_User_Die_Circle));
+            tempObject = GameResources.SpawnFromPool(STRING_Effect_User_Die_Circle);
             tempObject.transform.position = _transform.position;
 
             ClearColliderUnits();
@@ -888,7 +888,7 @@ public class Character_Controller : MonoBehaviour
 
         if (_animator != null)
         {
-            _animator.SetFloat("Number", (float)_characterNumber);
+            _animator.SetFloat("Number", _characterNumber);
         }
 
         if (_skillType == UserSkillType.Hide || _skillType == UserSkillType.Range)
@@ -2392,10 +2392,10 @@ public class Character_Controller : MonoBehaviour
     /// Party time keeps the character invincible; the timer is left open when all boxes are broken,
     /// else set to partyTimeLength + 3 seconds. Ending it gives 3 seconds.
     /// </summary>
-    public void SetPartyTime(bool _state)
+    public void SetPartyTime(bool _isOn)
     {
         comboKill_PartyTime = 0;
-        isPartyTime = _state;
+        isPartyTime = _isOn;
 
         if (isPartyTime)
         {
@@ -2510,7 +2510,7 @@ public class Character_Controller : MonoBehaviour
             // 0 or the desert map; other map kinds ignore it.
             if (_mapUnit.ground == 2)
             {
-                if (mapData_Controller._mapKind == 0 || mapData_Controller._mapKind == MapKind.Desert_001)
+                if (mapData_Controller._mapKind == MapKind.Forest_001 || mapData_Controller._mapKind == MapKind.Desert_001)
                 {
                     isObstacleMove = true;
                 }
@@ -2570,7 +2570,7 @@ public class Character_Controller : MonoBehaviour
 
         if (_mapUnit.ground == 2)
         {
-            if (mapData_Controller._mapKind == 0 || mapData_Controller._mapKind == MapKind.Desert_001)
+            if (mapData_Controller._mapKind == MapKind.Forest_001 || mapData_Controller._mapKind == MapKind.Desert_001)
             {
                 isObstacleMove = true;
             }

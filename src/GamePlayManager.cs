@@ -594,11 +594,11 @@ public class GamePlayManager : MonoBehaviour
 
     public void GrantAllExtraItems()
     {
-        ApplyItemBonus(1, ItemType.Item_Extra_E);
-        ApplyItemBonus(1, ItemType.Item_Extra_X);
-        ApplyItemBonus(1, ItemType.Item_Extra_T);
-        ApplyItemBonus(1, ItemType.Item_Extra_R);
-        ApplyItemBonus(1, ItemType.Item_Extra_A);
+        CollectExtraItem(1, ItemType.Item_Extra_E);
+        CollectExtraItem(1, ItemType.Item_Extra_X);
+        CollectExtraItem(1, ItemType.Item_Extra_T);
+        CollectExtraItem(1, ItemType.Item_Extra_R);
+        CollectExtraItem(1, ItemType.Item_Extra_A);
     }
 
     //화면 전환 후 데모 맵 재설정 함수.
@@ -1804,23 +1804,23 @@ public class GamePlayManager : MonoBehaviour
     /// </summary>
     public void AddScore(int pID, int p_score)
     {
-        int tempInt = scoreManager.AddScore(pID, p_score);
+        int totalScore = scoreManager.AddScore(pID, p_score);
 
         //점수 시각화.
         if (playSceneUIManager != null)
         {
-            playSceneUIManager.ShowBonusScore(pID, tempInt);
+            playSceneUIManager.ShowBonusScore(pID, totalScore);
         }
 
         // The running total returned by scoreManager is reported only in single-player for player
         // 1.
         if (playerCount == 1 && pID == 1)
         {
-            SaveData.ReportClassicStage(tempInt);
+            SaveData.ReportClassicStage(totalScore);
         }
 
         //1p 생명 추가 최초 조건 달성.
-        if (pID == 1 && scoreManager.bonusLifeOfScore_1P == 0 && tempInt >= 10000)
+        if (pID == 1 && scoreManager.bonusLifeOfScore_1P == 0 && totalScore >= 10000)
         {
             scoreManager.bonusLifeOfScore_1P += 1;
 
@@ -1832,7 +1832,7 @@ public class GamePlayManager : MonoBehaviour
         }
 
         //1p 생명 추가
-        if (pID == 1 && scoreManager.bonusLifeOfScore_1P > 0 && tempInt >= scoreManager.bonusLifeOfScore_1P * 40000)
+        if (pID == 1 && scoreManager.bonusLifeOfScore_1P > 0 && totalScore >= scoreManager.bonusLifeOfScore_1P * 40000)
         {
             scoreManager.bonusLifeOfScore_1P += 1;
 
@@ -1845,7 +1845,7 @@ public class GamePlayManager : MonoBehaviour
     }//플레이어의 점수 획득 함수.
 
     //엑스트라 먹음.
-    public void ApplyItemBonus(int p_id, ItemType _extra)
+    public void CollectExtraItem(int p_id, ItemType _extra)
     {
         playSceneUIManager.AddScore(p_id, (int)_extra);
 
@@ -1853,7 +1853,7 @@ public class GamePlayManager : MonoBehaviour
         {
             SaveData.AddExtraMade(1);
 
-            ShowUiStatus(p_id);
+            ShowExtraText(p_id);
 
             //Sound.
             SoundManager.Instance.PlayEffect(List_EffectSound.ExtraComplete);
@@ -2158,9 +2158,9 @@ public class GamePlayManager : MonoBehaviour
     }
 
     //엑스트라 문구 표시.
-    public void ShowUiStatus(int addCount)
+    public void ShowExtraText(int playerID)
     {
-        playSceneUIManager.ShowExtraText(addCount);
+        playSceneUIManager.ShowExtraText(playerID);
     }
 
     /// <summary>

@@ -325,7 +325,7 @@ public class MoveItem_Controller : Item_Controller {
             )
             {
                 // when balloon up eat item
-                GamePlayManager.Instance.ApplyItemBonus(eatSkillNumber, _type);
+                GamePlayManager.Instance.CollectExtraItem(eatSkillNumber, _type);
 				// Only user 1 has the eat counted in saved data.
 				if (eatSkillNumber == 1) {
 					SaveData.AddExtraBalloonEats (1);

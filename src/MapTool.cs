@@ -304,8 +304,7 @@ public class MapTool : MonoBehaviour
     {
         // Unity's Vector3 == compares approximately, so small float drift still matches. Returns
         // null when nothing is there and the first match if several share a cell.
-        Box_Controller findUnit = boxes.Find(x => x.transform.localPosition == unit.position);
-        return findUnit;
+        return boxes.Find(x => x.transform.localPosition == unit.position);
     }
 
     /// <summary>
@@ -338,8 +337,7 @@ public class MapTool : MonoBehaviour
     /// <param name="data">Input data</param>
     public Character_Controller FindUserAt(MapSaveUnit data)
     {
-        Character_Controller findUnit = users.Find(x => x.transform.localPosition == data.position);
-        return findUnit;
+        return users.Find(x => x.transform.localPosition == data.position);
     }
 
     /// <summary>
@@ -372,8 +370,7 @@ public class MapTool : MonoBehaviour
     /// <param name="data">MapUnit data</param>
     public Mob_Controller FindMobAt(MapSaveUnit data)
     {
-        Mob_Controller findUnit = mobs.Find(x => x.transform.localPosition == (data.position));
-        return findUnit;
+        return mobs.Find(x => x.transform.localPosition == data.position);
     }
 
     /// <summary>
@@ -382,8 +379,7 @@ public class MapTool : MonoBehaviour
     /// <param name="unit">MapSaveUnit Input data</param>
     public GameObject FindGroundAt(MapSaveUnit unit)
     {
-        GameObject findUnit = grounds.Find(x => x.transform.localPosition == unit.position);
-        return findUnit;
+        return grounds.Find(x => x.transform.localPosition == unit.position);
     }
 
     /// <summary>

@@ -211,7 +211,7 @@ public class BulletUser_Controller : MonoBehaviour
                 _transform.position = Vector3.Lerp(mapUnitStart.position, mapUnitTarget.position, _t);
             }
 
-            // If any covered tile now has mapBox > 0, the projectile ends at once with item_out =
+            // If any covered tile now has mapBox > 0, the projectile ends at once with isHit =
             // true, which skips the finishing slide.
             if (mapUnitOn.Find(x => x.mapBox > 0) != null)
             {
@@ -392,7 +392,7 @@ public class BulletUser_Controller : MonoBehaviour
         }
     }
 
-    public void setDestroy(bool item_out)
+    public void setDestroy(bool isHit)
     {
         isMove = false;
         ReleaseAllUnits();
@@ -422,7 +422,7 @@ public class BulletUser_Controller : MonoBehaviour
 
         // Area effects and blocked-tile endings skip the slide and go straight to waiting on
         // particles.
-        if (item_out || !isBullet)
+        if (isHit || !isBullet)
         {
             if (_particle != null)
             {

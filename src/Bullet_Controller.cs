@@ -118,8 +118,7 @@ public class Bullet_Controller : MonoBehaviour {
 			}
 
 			// A box showing up on any occupied cell counts as a hit.
-			MapSaveUnit breack_MapSaveUnit = mapSaveUnits.Find (x=>x.mapBox > 0);
-			if(breack_MapSaveUnit != null){
+			if(mapSaveUnits.Find (x=>x.mapBox > 0) != null){
 				EndFlight (true);
 				return;
 			}
@@ -198,12 +197,12 @@ public class Bullet_Controller : MonoBehaviour {
 		}
 	}
 
-	public void Recycle( bool effectHave = true)
+	public void Recycle( bool removeFromList = true)
 	{
 		ClearBulletOn ();
 		GameResources.ReturnToPool(StringKeys.Bullet, this.gameObject);
 		gameObject.SetActive (false);
-		if (effectHave) {
+		if (removeFromList) {
 			MapData_Controller.Instance.bullets.Remove (this);
 		}
 	}

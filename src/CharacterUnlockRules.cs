@@ -306,33 +306,33 @@ public static class CharacterUnlockRules
     }
     public static List<int> GetDigits(int value, int _length)
     {
-        return GetArrayWork(value, _length, false);
+        return SplitDigits(value, _length, false);
     }
     public static List<int> GetDigitsReversed(int value, int _length)
     {
-        return GetArrayWork(value, _length, true);
+        return SplitDigits(value, _length, true);
     }
     /// <summary>
     /// Digit i is value/10^i minus (value/10^(i+1))*10. For example, 1234 with length 3 gives
     /// [4,3,2] from GetDigits and [2,3,4] reversed. Positions past the number's length come out as
     /// 0. A negative value gives negative digits.
     /// </summary>
-    static List<int> GetArrayWork(int _INT, int _length, bool _FunctionSubtract)
+    static List<int> SplitDigits(int _INT, int _length, bool _reversed)
     {
         // Each call makes a new list, so a list returned earlier is not changed by the next call.
         _listDigit = new List<int>();
-        if (_FunctionSubtract)
+        if (_reversed)
         {
             for (int i = 0; i < _length; i++)
             {
-                _listDigit.Insert(0, (_INT / digitReturn(10, i) - (_INT / digitReturn(10, i + 1) * 10)));
+                _listDigit.Insert(0, (_INT / Power(10, i) - (_INT / Power(10, i + 1) * 10)));
             }
         }
         else
         {
             for (int i = 0; i < _length; i++)
             {
-                _listDigit.Add((_INT / digitReturn(10, i) - (_INT / digitReturn(10, i + 1) * 10)));
+                _listDigit.Add((_INT / Power(10, i) - (_INT / Power(10, i + 1) * 10)));
             }
         }
         return _listDigit;
@@ -341,7 +341,7 @@ public static class CharacterUnlockRules
     /// This returns _digit to the power _num, so (10,3) gives 1000. int overflows once the result
     /// passes int.MaxValue, which for base 10 happens at _num of 10 or more.
     /// </summary>
-    static int digitReturn(int _digit, int _num)
+    static int Power(int _digit, int _num)
     {
         if (_num == 0)
         {

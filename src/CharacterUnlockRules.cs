@@ -386,7 +386,7 @@ public static class CharacterUnlockRules
     public static MapSaveUnit FindOccupiedUnit(MapSaveUnit thisMAP, Direction thisDirec)
     {
         MapSaveUnit _map = GetNeighborUnit(thisMAP, thisDirec);
-        if ((object)_map == (object)thisMAP)
+        if (_map == thisMAP)
         {
             return null;
         }
@@ -401,7 +401,7 @@ public static class CharacterUnlockRules
 
                 // This compares references, so an edge is detected only when the shift returns the
                 // same instance it was given.
-                if ((object)_map == (object)thisMAP)//더이상 진행할곳이 없을경우 null 을 반환한다.
+                if (_map == thisMAP)//더이상 진행할곳이 없을경우 null 을 반환한다.
                 {
                     return null;
                 }

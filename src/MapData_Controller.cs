@@ -696,8 +696,8 @@ public class MapData_Controller : MonoBehaviour {
         }
         return tResult;
     }
-    public void NotifyHoney(bool tf, GroundHoney honey) {
-        if (tf) {
+    public void NotifyHoney(bool isEnter, GroundHoney honey) {
+        if (isEnter) {
             for (int i = 0; i < mobs.Count; i++) {
                 // On enter, only digging mobs are told about the honey. On exit, every living mob
                 // is told.

@@ -60,7 +60,7 @@ public class MapTool : MonoBehaviour
     float xcord;
     float zcord;
 
-    float scaleTile = 0.01f;
+    float gridLineHeight = 0.01f;
 
     /// <summary>
     /// Draw lines
@@ -84,7 +84,7 @@ public class MapTool : MonoBehaviour
             zcord = GameConfig.SmallFontSize;
             for (int i = 0; i < GameConfig.DefaultMapSize + 1; ++i)
             {
-                Gizmos.DrawLine(new Vector3(xcord, scaleTile, -(GameConfig.MinMapSize / 2)), new Vector3(xcord, scaleTile, GameConfig.MinMapSize / 2));
+                Gizmos.DrawLine(new Vector3(xcord, gridLineHeight, -(GameConfig.MinMapSize / 2)), new Vector3(xcord, gridLineHeight, GameConfig.MinMapSize / 2));
                 --xcord;
             }
 
@@ -96,7 +96,7 @@ public class MapTool : MonoBehaviour
             // SmallFontSize.
             for (int i = 0; i < GameConfig.MinMapSize + 1; ++i)
             {
-                Gizmos.DrawLine(new Vector3(-(GameConfig.DefaultMapSize / 2), scaleTile, zcord), new Vector3(GameConfig.DefaultMapSize / 2, scaleTile, zcord));
+                Gizmos.DrawLine(new Vector3(-(GameConfig.DefaultMapSize / 2), gridLineHeight, zcord), new Vector3(GameConfig.DefaultMapSize / 2, gridLineHeight, zcord));
                 --zcord;
             }
             #endregion

@@ -16,7 +16,7 @@ public class ScorePointManager : MonoBehaviour {
 
 	private GameObject _comboObj;   //combo用obj
 	private int _score=0;
-	private int[] combos;
+	private int[] comboScores;
 	private int idx=0;
 	private int _combo;
 	private int comboCount;
@@ -33,7 +33,7 @@ public class ScorePointManager : MonoBehaviour {
 		_combo = comboscount;
 		ShowScore(nums[idx],comboscount);
 		
-		combos=nums;
+		comboScores=nums;
 		comboCount=comboscount;         
 
 		if(comboCount<0){
@@ -41,7 +41,7 @@ public class ScorePointManager : MonoBehaviour {
 		}
 		// _combo was just set to comboscount, so this reduces to Length > 1: chaining only starts
 		// when more than one score was sent.
-		if(combos.Length > comboscount - _combo + 1){
+		if(comboScores.Length > comboscount - _combo + 1){
 			// Stopping first by the same name keeps at most one chain coroutine per popup when a
 			// sequence is restarted.
 			StopCoroutine(DoShowScoresC);
@@ -54,11 +54,11 @@ public class ScorePointManager : MonoBehaviour {
 		idx=num;
 		if(nums.Length > idx){
 			ShowScore(nums[idx],comboscount);
-			combos=nums;
+			comboScores=nums;
 			comboCount=comboscount;
 			// The chain continues while the array is longer than the running combo count, which
 			// grows by one per spawned popup.
-			if(combos.Length > comboscount){
+			if(comboScores.Length > comboscount){
 				StopCoroutine(DoShowScoresC);
 				StartCoroutine(DoShowScoresC);
 			}
@@ -81,7 +81,7 @@ public class ScorePointManager : MonoBehaviour {
 		// The new popup starts at this popup's position, so chained popups appear in the same
 		// place.
 		_comboObj.transform.position = transform.position; //生成位置で上書きした方が良い動きになったため
-		_comboObj.GetComponent<ScorePointManager>().ShowScoreFrom(combos,idx,comboCount);
+		_comboObj.GetComponent<ScorePointManager>().ShowScoreFrom(comboScores,idx,comboCount);
 		_comboObj=null;
 	}
 		//消費ポイント、hODポイント数値変更

@@ -115,9 +115,9 @@ public class GamePlayManager : MonoBehaviour
 
     //보너스 타임 여부
     public bool isBonusTime = false;
-    private readonly Color tempBonusColor = new Color(0.88f, 0.73f, 0.98f, 1f);//보너스 타임의 점멸 색상
+    private readonly Color bonusBlinkColor = new Color(0.88f, 0.73f, 0.98f, 1f);//보너스 타임의 점멸 색상
     private float tempAlpha = 1f;//임시 알파값
-    private float tempTurm = 0.15f;//점멸의 턴
+    private float blinkTerm = 0.15f;//점멸의 턴
 
     //보너스 타임에 적용될 보너스 아이템 블럭들을 담을 리스트
     private List<Item_Controller> tempBonuses;
@@ -1963,10 +1963,10 @@ public class GamePlayManager : MonoBehaviour
         }
         for (int i = 0; i < tempBonuses.Count; i++)
         {
-            tempBonuses[i].SetSpriteColor(tempBonusColor);
+            tempBonuses[i].SetSpriteColor(bonusBlinkColor);
         }
-        // First tinted phase lasts one tempTurm, ending at 9.15s with the default 0.15.
-        while (time_BonusTime < 9f + tempTurm)
+        // First tinted phase lasts one blinkTerm, ending at 9.15s with the default 0.15.
+        while (time_BonusTime < 9f + blinkTerm)
         {
             time_BonusTime += Time.deltaTime;
             yield return null;
@@ -1978,20 +1978,20 @@ public class GamePlayManager : MonoBehaviour
                 tempBonuses[i].SetSpriteColor(Color.white);
             }
 
-            // Blink schedule after the first 9s white phase and one tempTurm tinted phase: pass j
-            // goes white until 9 + tempTurm + tempTurm*(2j+1), then tinted until 9 + tempTurm +
-            // tempTurm*(2j+2). With tempTurm 0.15, pass 0 is white until 9.3s and tinted until
+            // Blink schedule after the first 9s white phase and one blinkTerm tinted phase: pass j
+            // goes white until 9 + blinkTerm + blinkTerm*(2j+1), then tinted until 9 + blinkTerm +
+            // blinkTerm*(2j+2). With blinkTerm 0.15, pass 0 is white until 9.3s and tinted until
             // 9.45s, and pass 4 ends at 10.65s.
-            while (time_BonusTime < 9f + tempTurm + tempTurm * (j + (j + 1)))
+            while (time_BonusTime < 9f + blinkTerm + blinkTerm * (j + (j + 1)))
             {
                 time_BonusTime += Time.deltaTime;
                 yield return null;
             }
             for (int i = 0; i < tempBonuses.Count; i++)
             {
-                tempBonuses[i].SetSpriteColor(tempBonusColor);
+                tempBonuses[i].SetSpriteColor(bonusBlinkColor);
             }
-            while (time_BonusTime < 9f + tempTurm + tempTurm * ((j + 1) * 2))
+            while (time_BonusTime < 9f + blinkTerm + blinkTerm * ((j + 1) * 2))
             {
                 time_BonusTime += Time.deltaTime;
                 yield return null;

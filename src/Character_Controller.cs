@@ -86,7 +86,7 @@ public class Character_Controller : MonoBehaviour
                 _speed = speed_basic;
             }
 
-            return _speed * CharacterUnlockRules.maxScale * CharacterUnlockRules.minScale;
+            return _speed * CharacterUnlockRules.userSpeedScale * CharacterUnlockRules.gameSpeedScale;
 		}
     }
 
@@ -200,7 +200,7 @@ public class Character_Controller : MonoBehaviour
 
         if (_animator != null)
         {
-            _animator.SetFloat("Number", (float)_characterNumber);
+            _animator.SetFloat("Number", _characterNumber);
         }
     }
 
@@ -756,7 +756,7 @@ public class Character_Controller : MonoBehaviour
 
             SoundManager.Instance.Vibrate();
 
-            tempObject = GameResources.SpawnFromPool(string.Format(STRING_Effect_User_Die_Circle));
+            tempObject = GameResources.SpawnFromPool(STRING_Effect_User_Die_Circle);
             tempObject.transform.position = _transform.position;
 
             ClearColliderUnits();
@@ -888,7 +888,7 @@ public class Character_Controller : MonoBehaviour
 
         if (_animator != null)
         {
-            _animator.SetFloat("Number", (float)_characterNumber);
+            _animator.SetFloat("Number", _characterNumber);
         }
 
         if (_skillType == UserSkillType.Hide || _skillType == UserSkillType.Range)
@@ -1894,7 +1894,7 @@ public class Character_Controller : MonoBehaviour
                         // count resets in SetPartyTime and RePlay.
                         if (comboKill_PartyTime >= 2)
                         {
-                            GamePlayManager.Instance.UpdateUiCounter(comboKill_PartyTime, _userNumber);
+                            GamePlayManager.Instance.ShowComboText(comboKill_PartyTime, _userNumber);
                         }
                     }
                 }
@@ -2390,12 +2390,12 @@ public class Character_Controller : MonoBehaviour
 
     /// <summary>
     /// Party time keeps the character invincible; the timer is left open when all boxes are broken,
-    /// else set to cameraDistance + 3 seconds. Ending it gives 3 seconds.
+    /// else set to partyTimeLength + 3 seconds. Ending it gives 3 seconds.
     /// </summary>
-    public void SetPartyTime(bool _state)
+    public void SetPartyTime(bool _isOn)
     {
         comboKill_PartyTime = 0;
-        isPartyTime = _state;
+        isPartyTime = _isOn;
 
         if (isPartyTime)
         {
@@ -2407,7 +2407,7 @@ public class Character_Controller : MonoBehaviour
             }
             else
             {
-                SetInvincibleFor(CharacterUnlockRules.cameraDistance + 3.0f);
+                SetInvincibleFor(CharacterUnlockRules.partyTimeLength + 3.0f);
             }
         }
 
@@ -2510,7 +2510,7 @@ public class Character_Controller : MonoBehaviour
             // 0 or the desert map; other map kinds ignore it.
             if (_mapUnit.ground == 2)
             {
-                if (mapData_Controller._mapKind == 0 || mapData_Controller._mapKind == MapKind.Desert_001)
+                if (mapData_Controller._mapKind == MapKind.Forest_001 || mapData_Controller._mapKind == MapKind.Desert_001)
                 {
                     isObstacleMove = true;
                 }
@@ -2570,7 +2570,7 @@ public class Character_Controller : MonoBehaviour
 
         if (_mapUnit.ground == 2)
         {
-            if (mapData_Controller._mapKind == 0 || mapData_Controller._mapKind == MapKind.Desert_001)
+            if (mapData_Controller._mapKind == MapKind.Forest_001 || mapData_Controller._mapKind == MapKind.Desert_001)
             {
                 isObstacleMove = true;
             }

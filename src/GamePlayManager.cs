@@ -115,9 +115,9 @@ public class GamePlayManager : MonoBehaviour
 
     //보너스 타임 여부
     public bool isBonusTime = false;
-    private readonly Color tempBonusColor = new Color(0.88f, 0.73f, 0.98f, 1f);//보너스 타임의 점멸 색상
+    private readonly Color bonusBlinkColor = new Color(0.88f, 0.73f, 0.98f, 1f);//보너스 타임의 점멸 색상
     private float tempAlpha = 1f;//임시 알파값
-    private float tempTurm = 0.15f;//점멸의 턴
+    private float blinkTerm = 0.15f;//점멸의 턴
 
     //보너스 타임에 적용될 보너스 아이템 블럭들을 담을 리스트
     private List<Item_Controller> tempBonuses;
@@ -299,7 +299,7 @@ public class GamePlayManager : MonoBehaviour
                     StopCoroutine(STRING_PlayPartyTime);
 
                     //맵 파티타임 종료.
-                    mapData_Controller.SetAllPaused(false);
+                    mapData_Controller.SetAllPartyMode(false);
 
                     _isWaitPlayWaveTime = false;
                     isPartyTime = false;
@@ -594,11 +594,11 @@ public class GamePlayManager : MonoBehaviour
 
     public void GrantAllExtraItems()
     {
-        ApplyItemBonus(1, ItemType.Item_Extra_E);
-        ApplyItemBonus(1, ItemType.Item_Extra_X);
-        ApplyItemBonus(1, ItemType.Item_Extra_T);
-        ApplyItemBonus(1, ItemType.Item_Extra_R);
-        ApplyItemBonus(1, ItemType.Item_Extra_A);
+        CollectExtraItem(1, ItemType.Item_Extra_E);
+        CollectExtraItem(1, ItemType.Item_Extra_X);
+        CollectExtraItem(1, ItemType.Item_Extra_T);
+        CollectExtraItem(1, ItemType.Item_Extra_R);
+        CollectExtraItem(1, ItemType.Item_Extra_A);
     }
 
     //화면 전환 후 데모 맵 재설정 함수.
@@ -683,15 +683,15 @@ public class GamePlayManager : MonoBehaviour
     }
 
     //웨이브 표시 변경.
-    public void AddStagePoints(int addLife)
+    public void ShowWaveNumber(int wave)
     {
         if (playSceneUIManager != null)
         {
-            playSceneUIManager.SetInfinityWave(addLife);
+            playSceneUIManager.SetInfinityWave(wave);
 
-            if (addLife > 0)
+            if (wave > 0)
             {
-                playSceneUIManager.ShowWaveCount(addLife);
+                playSceneUIManager.ShowWaveCount(wave);
             }
         }
     }
@@ -731,7 +731,7 @@ public class GamePlayManager : MonoBehaviour
             //무한 모드인 경우
             if (_gameMode == GameMode.InfinityMode)
             {
-                AddStagePoints(0);
+                ShowWaveNumber(0);
 
                 mobSpawnManager.StopWaves();
 
@@ -841,7 +841,7 @@ public class GamePlayManager : MonoBehaviour
             if (isPartyTime)
             {
                 //맵 파티타임 종료.
-                mapData_Controller.SetAllPaused(false);
+                mapData_Controller.SetAllPartyMode(false);
 
                 _isWaitPlayWaveTime = false;
                 isPartyTime = false;
@@ -975,7 +975,7 @@ public class GamePlayManager : MonoBehaviour
             if (isPartyTime)
             {
                 //맵 파티타임 종료.
-                mapData_Controller.SetAllPaused(false);
+                mapData_Controller.SetAllPartyMode(false);
 
                 _isWaitPlayWaveTime = false;
                 isPartyTime = false;
@@ -1610,7 +1610,7 @@ public class GamePlayManager : MonoBehaviour
                 }
 
                 //파티타임 가동
-                SetPartyTime(CharacterUnlockRules.cameraDistance);
+                SetPartyTime(CharacterUnlockRules.partyTimeLength);
 
                 AddScore(1, 3000);
                 SaveData.AddCandyBoxUses(1);
@@ -1716,7 +1716,7 @@ public class GamePlayManager : MonoBehaviour
     IEnumerator PlayPartyTime(float t)
     {
         //맵 파티타임 연출.
-        mapData_Controller.SetAllPaused(true);
+        mapData_Controller.SetAllPartyMode(true);
 
         //웨이브 진행 비활성.
         _isWaitPlayWaveTime = true;
@@ -1739,7 +1739,7 @@ public class GamePlayManager : MonoBehaviour
         }
 
         //맵 파티타임 종료.
-        mapData_Controller.SetAllPaused(false);
+        mapData_Controller.SetAllPartyMode(false);
 
         _isWaitPlayWaveTime = false;
         isPartyTime = false;
@@ -1785,7 +1785,7 @@ public class GamePlayManager : MonoBehaviour
 
     public void StunAllMobs(float stunTime)
     {
-        mapData_Controller.TickMobs(stunTime);
+        mapData_Controller.StunMobs(stunTime);
 
         //몹 스턴 대기
         StopCoroutine(STRING_WaitStunAllMob);
@@ -1804,23 +1804,23 @@ public class GamePlayManager : MonoBehaviour
     /// </summary>
     public void AddScore(int pID, int p_score)
     {
-        int tempInt = scoreManager.AddScore(pID, p_score);
+        int totalScore = scoreManager.AddScore(pID, p_score);
 
         //점수 시각화.
         if (playSceneUIManager != null)
         {
-            playSceneUIManager.ShowBonusScore(pID, tempInt);
+            playSceneUIManager.ShowBonusScore(pID, totalScore);
         }
 
         // The running total returned by scoreManager is reported only in single-player for player
         // 1.
         if (playerCount == 1 && pID == 1)
         {
-            SaveData.ReportClassicStage(tempInt);
+            SaveData.ReportClassicStage(totalScore);
         }
 
         //1p 생명 추가 최초 조건 달성.
-        if (pID == 1 && scoreManager.bonusLifeOfScore_1P == 0 && tempInt >= 10000)
+        if (pID == 1 && scoreManager.bonusLifeOfScore_1P == 0 && totalScore >= 10000)
         {
             scoreManager.bonusLifeOfScore_1P += 1;
 
@@ -1832,7 +1832,7 @@ public class GamePlayManager : MonoBehaviour
         }
 
         //1p 생명 추가
-        if (pID == 1 && scoreManager.bonusLifeOfScore_1P > 0 && tempInt >= scoreManager.bonusLifeOfScore_1P * 40000)
+        if (pID == 1 && scoreManager.bonusLifeOfScore_1P > 0 && totalScore >= scoreManager.bonusLifeOfScore_1P * 40000)
         {
             scoreManager.bonusLifeOfScore_1P += 1;
 
@@ -1845,7 +1845,7 @@ public class GamePlayManager : MonoBehaviour
     }//플레이어의 점수 획득 함수.
 
     //엑스트라 먹음.
-    public void ApplyItemBonus(int p_id, ItemType _extra)
+    public void CollectExtraItem(int p_id, ItemType _extra)
     {
         playSceneUIManager.AddScore(p_id, (int)_extra);
 
@@ -1853,7 +1853,7 @@ public class GamePlayManager : MonoBehaviour
         {
             SaveData.AddExtraMade(1);
 
-            ShowUiStatus(p_id);
+            ShowExtraText(p_id);
 
             //Sound.
             SoundManager.Instance.PlayEffect(List_EffectSound.ExtraComplete);
@@ -1963,10 +1963,10 @@ public class GamePlayManager : MonoBehaviour
         }
         for (int i = 0; i < tempBonuses.Count; i++)
         {
-            tempBonuses[i].SetSpriteColor(tempBonusColor);
+            tempBonuses[i].SetSpriteColor(bonusBlinkColor);
         }
-        // First tinted phase lasts one tempTurm, ending at 9.15s with the default 0.15.
-        while (time_BonusTime < 9f + tempTurm)
+        // First tinted phase lasts one blinkTerm, ending at 9.15s with the default 0.15.
+        while (time_BonusTime < 9f + blinkTerm)
         {
             time_BonusTime += Time.deltaTime;
             yield return null;
@@ -1978,20 +1978,20 @@ public class GamePlayManager : MonoBehaviour
                 tempBonuses[i].SetSpriteColor(Color.white);
             }
 
-            // Blink schedule after the first 9s white phase and one tempTurm tinted phase: pass j
-            // goes white until 9 + tempTurm + tempTurm*(2j+1), then tinted until 9 + tempTurm +
-            // tempTurm*(2j+2). With tempTurm 0.15, pass 0 is white until 9.3s and tinted until
+            // Blink schedule after the first 9s white phase and one blinkTerm tinted phase: pass j
+            // goes white until 9 + blinkTerm + blinkTerm*(2j+1), then tinted until 9 + blinkTerm +
+            // blinkTerm*(2j+2). With blinkTerm 0.15, pass 0 is white until 9.3s and tinted until
             // 9.45s, and pass 4 ends at 10.65s.
-            while (time_BonusTime < 9f + tempTurm + tempTurm * (j + (j + 1)))
+            while (time_BonusTime < 9f + blinkTerm + blinkTerm * (j + (j + 1)))
             {
                 time_BonusTime += Time.deltaTime;
                 yield return null;
             }
             for (int i = 0; i < tempBonuses.Count; i++)
             {
-                tempBonuses[i].SetSpriteColor(tempBonusColor);
+                tempBonuses[i].SetSpriteColor(bonusBlinkColor);
             }
-            while (time_BonusTime < 9f + tempTurm + tempTurm * ((j + 1) * 2))
+            while (time_BonusTime < 9f + blinkTerm + blinkTerm * ((j + 1) * 2))
             {
                 time_BonusTime += Time.deltaTime;
                 yield return null;
@@ -2082,9 +2082,9 @@ public class GamePlayManager : MonoBehaviour
     /// <summary>
     /// 몹 수 추가.
     /// </summary>
-    public void ApplyStageBonus(int addLife)
+    public void AddMobCount(int count)
     {
-        scoreManager.AddMobCount(addLife);
+        scoreManager.AddMobCount(count);
 
         // New mobs being added reopen a stage that had been marked cleared.
         if (isClearStage == true)
@@ -2152,15 +2152,15 @@ public class GamePlayManager : MonoBehaviour
     }//몬스터 카운터를 획득하는 함수.
 
     //콤보 문구를 표시하는 함수
-    public void UpdateUiCounter(int _Kind, int _State)
+    public void ShowComboText(int combo, int playerID)
     {
-        playSceneUIManager.ShowComboText(_Kind, _State);
+        playSceneUIManager.ShowComboText(combo, playerID);
     }
 
     //엑스트라 문구 표시.
-    public void ShowUiStatus(int addCount)
+    public void ShowExtraText(int playerID)
     {
-        playSceneUIManager.ShowExtraText(addCount);
+        playSceneUIManager.ShowExtraText(playerID);
     }
 
     /// <summary>

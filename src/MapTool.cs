@@ -60,7 +60,7 @@ public class MapTool : MonoBehaviour
     float xcord;
     float zcord;
 
-    float scaleTile = 0.01f;
+    float gridLineHeight = 0.01f;
 
     /// <summary>
     /// Draw lines
@@ -84,7 +84,7 @@ public class MapTool : MonoBehaviour
             zcord = GameConfig.SmallFontSize;
             for (int i = 0; i < GameConfig.DefaultMapSize + 1; ++i)
             {
-                Gizmos.DrawLine(new Vector3(xcord, scaleTile, -(GameConfig.MinMapSize / 2)), new Vector3(xcord, scaleTile, GameConfig.MinMapSize / 2));
+                Gizmos.DrawLine(new Vector3(xcord, gridLineHeight, -(GameConfig.MinMapSize / 2)), new Vector3(xcord, gridLineHeight, GameConfig.MinMapSize / 2));
                 --xcord;
             }
 
@@ -96,7 +96,7 @@ public class MapTool : MonoBehaviour
             // SmallFontSize.
             for (int i = 0; i < GameConfig.MinMapSize + 1; ++i)
             {
-                Gizmos.DrawLine(new Vector3(-(GameConfig.DefaultMapSize / 2), scaleTile, zcord), new Vector3(GameConfig.DefaultMapSize / 2, scaleTile, zcord));
+                Gizmos.DrawLine(new Vector3(-(GameConfig.DefaultMapSize / 2), gridLineHeight, zcord), new Vector3(GameConfig.DefaultMapSize / 2, gridLineHeight, zcord));
                 --zcord;
             }
             #endregion
@@ -193,7 +193,7 @@ public class MapTool : MonoBehaviour
                     else
                         prefab = prefabBox;
 
-					GameObject obj = (GameObject)Instantiate(prefab, Vector3.zero, prefab.transform.localRotation);
+					GameObject obj = Instantiate(prefab, Vector3.zero, prefab.transform.localRotation);
 					obj.name = prefab.name;
 					obj.transform.parent = boxesParent.transform;
 					// Set after parenting so the saved position is read relative to boxesParent;
@@ -208,7 +208,7 @@ public class MapTool : MonoBehaviour
 					// userSpawn is 1-based: 0 means no spawn and a value of 3 picks
 					// prefabUsers[2]. Values above the loaded prefab count throw.
 					GameObject prefab = prefabUsers[mapData.mapSaveUnitRows[iRows].mapSaveUnits[iColums].userSpawn - 1];
-					GameObject obj = (GameObject)Instantiate(prefab, Vector3.zero, prefab.transform.localRotation);
+					GameObject obj = Instantiate(prefab, Vector3.zero, prefab.transform.localRotation);
 					obj.name = prefab.name;
 					obj.transform.parent = usersParent.transform;
 					obj.transform.localPosition = mapData.mapSaveUnitRows[iRows].mapSaveUnits[iColums].position;
@@ -219,7 +219,7 @@ public class MapTool : MonoBehaviour
 				{
 					// Same 1-based rule as userSpawn: mobSpawn 1 uses prefabMobs[0].
 					GameObject prefab = prefabMobs[mapData.mapSaveUnitRows[iRows].mapSaveUnits[iColums].mobSpawn - 1];
-					GameObject obj = (GameObject)Instantiate(prefab, Vector3.zero, prefab.transform.localRotation);
+					GameObject obj = Instantiate(prefab, Vector3.zero, prefab.transform.localRotation);
 					obj.name = prefab.name;
 					obj.transform.parent = mobsParent.transform;
 					obj.transform.localPosition = mapData.mapSaveUnitRows[iRows].mapSaveUnits[iColums].position;
@@ -231,7 +231,7 @@ public class MapTool : MonoBehaviour
 				if (mapData.mapSaveUnitRows[iRows].mapSaveUnits[iColums].ground == 0)
 				{
 					GameObject prefab = prefabGroundInside;
-					GameObject obj = (GameObject)Instantiate(prefab, Vector3.zero, prefab.transform.localRotation);
+					GameObject obj = Instantiate(prefab, Vector3.zero, prefab.transform.localRotation);
 					obj.name = prefab.name;
 					obj.transform.parent = groundsParent.transform;
 					obj.transform.localPosition = mapData.mapSaveUnitRows[iRows].mapSaveUnits[iColums].position;
@@ -245,7 +245,7 @@ public class MapTool : MonoBehaviour
 				if (mapData.mapSaveUnitRows[iRows].mapSaveUnits[iColums].ground == 2)
 				{
 					GameObject prefab = prefabGroundInside2;
-					GameObject obj = (GameObject)Instantiate(prefab, Vector3.zero, prefab.transform.localRotation);
+					GameObject obj = Instantiate(prefab, Vector3.zero, prefab.transform.localRotation);
 					obj.name = prefab.name;
 					obj.transform.parent = groundsParent.transform;
 					obj.transform.localPosition = mapData.mapSaveUnitRows[iRows].mapSaveUnits[iColums].position;
@@ -257,7 +257,7 @@ public class MapTool : MonoBehaviour
 				if (mapData.mapSaveUnitRows[iRows].mapSaveUnits[iColums].ground == 1)
 				{
 					GameObject prefab = prefabGroundOutSide;
-					GameObject obj = (GameObject)Instantiate(prefab, Vector3.zero, prefab.transform.localRotation);
+					GameObject obj = Instantiate(prefab, Vector3.zero, prefab.transform.localRotation);
 					obj.name = prefab.name;
 					obj.transform.parent = groundsParent.transform;
 					obj.transform.localPosition = mapData.mapSaveUnitRows[iRows].mapSaveUnits[iColums].position;
@@ -304,8 +304,7 @@ public class MapTool : MonoBehaviour
     {
         // Unity's Vector3 == compares approximately, so small float drift still matches. Returns
         // null when nothing is there and the first match if several share a cell.
-        Box_Controller findUnit = boxes.Find(x => x.transform.localPosition == unit.position);
-        return findUnit;
+        return boxes.Find(x => x.transform.localPosition == unit.position);
     }
 
     /// <summary>
@@ -338,8 +337,7 @@ public class MapTool : MonoBehaviour
     /// <param name="data">Input data</param>
     public Character_Controller FindUserAt(MapSaveUnit data)
     {
-        Character_Controller findUnit = users.Find(x => x.transform.localPosition == data.position);
-        return findUnit;
+        return users.Find(x => x.transform.localPosition == data.position);
     }
 
     /// <summary>
@@ -372,8 +370,7 @@ public class MapTool : MonoBehaviour
     /// <param name="data">MapUnit data</param>
     public Mob_Controller FindMobAt(MapSaveUnit data)
     {
-        Mob_Controller findUnit = mobs.Find(x => x.transform.localPosition == (data.position));
-        return findUnit;
+        return mobs.Find(x => x.transform.localPosition == data.position);
     }
 
     /// <summary>
@@ -382,8 +379,7 @@ public class MapTool : MonoBehaviour
     /// <param name="unit">MapSaveUnit Input data</param>
     public GameObject FindGroundAt(MapSaveUnit unit)
     {
-        GameObject findUnit = grounds.Find(x => x.transform.localPosition == unit.position);
-        return findUnit;
+        return grounds.Find(x => x.transform.localPosition == unit.position);
     }
 
     /// <summary>
@@ -411,7 +407,7 @@ public class MapTool : MonoBehaviour
                     // the scene agree after this.
                     mapData.mapSaveUnitRows[iRows].mapSaveUnits[iColums].ground = 0;
 
-                    GameObject obj = (GameObject)Instantiate(prefab, Vector3.zero, Quaternion.identity);
+                    GameObject obj = Instantiate(prefab, Vector3.zero, Quaternion.identity);
                     obj.name = prefab.name;
                     obj.transform.parent = groundsParent.transform;
                     obj.transform.localRotation = Quaternion.Euler(new Vector3(90f, 0f, 0f));
@@ -454,7 +450,7 @@ public class MapTool : MonoBehaviour
                 // nothing shown. Unlike LoadMap, short rows are not skipped.
                 if (mapData.mapSaveUnitRows[iRows].mapSaveUnits[iColums].ground == 0)
                 {
-                    GameObject obj = (GameObject)Instantiate(prefab, Vector3.zero, Quaternion.identity);
+                    GameObject obj = Instantiate(prefab, Vector3.zero, Quaternion.identity);
                     obj.name = prefab.name;
                     obj.transform.parent = groundsParent.transform;
                     obj.transform.localPosition = mapData.mapSaveUnitRows[iRows].mapSaveUnits[iColums].position;

@@ -29,20 +29,20 @@ public class GoogleCloudManager : MonoBehaviour {
     #endregion
     #region 저장
 
-    public void LoadSavedGame() {
+    public void SaveGame() {
         if (!GpgsManager.Inst.IsSignedIn) {
             return;
         }
 
         // Save
-        DoSave(Log_DefaultFileName, true);
+        OpenSavedGame(Log_DefaultFileName, true);
     }
 
-    private void DoSave(string filename, bool canWait) {
+    private void OpenSavedGame(string filename, bool isSave) {
         ISavedGameClient savedGameClient = PlayGamesPlatform.Instance.SavedGame;
 
         if (savedGameClient == null) {
-            if (!canWait) {
+            if (!isSave) {
                 PlatformManager.Instance.isDoneLoadData = State_Progress.None;
             }
             else {
@@ -50,7 +50,7 @@ public class GoogleCloudManager : MonoBehaviour {
             }
         }
         else {
-            if (canWait) {
+            if (isSave) {
                 savedGameClient.OpenWithAutomaticConflictResolution(filename, DataSource.ReadCacheOrNetwork, ConflictResolutionStrategy.UseLongestPlaytime, SaveCallback);
             }
             else {
@@ -86,7 +86,7 @@ public class GoogleCloudManager : MonoBehaviour {
     #endregion
     #region 로드
 
-    public void SaveGame() {
+    public void LoadGame() {
         // Load
         if (!GpgsManager.Inst.IsSignedIn) {
             PopUpManager.Instance.ShowPopup(PopupKind.NeedGoogleLogin, false, (() => {
@@ -94,7 +94,7 @@ public class GoogleCloudManager : MonoBehaviour {
             }));
         }
         else {
-            DoSave(Log_DefaultFileName, false);
+            OpenSavedGame(Log_DefaultFileName, false);
         }
     }
 

@@ -237,7 +237,7 @@ public class IntroSceneManager : MonoBehaviour
         if (PlatformManager.Instance.isHaveData == State_Progress.Success)
 		{
 			PlatformManager.Instance.isDoneLoadData = State_Progress.Doing;
-			GoogleCloudManager.Instance.SaveGame();
+			GoogleCloudManager.Instance.LoadGame();
 			while(PlatformManager.Instance.isDoneLoadData == State_Progress.Doing)
 				yield return null;
 				
@@ -259,7 +259,7 @@ public class IntroSceneManager : MonoBehaviour
 						() =>
 						{
 							PlatformManager.Instance.isDoneLoadData = State_Progress.Doing;
-							GoogleCloudManager.Instance.SaveGame();
+							GoogleCloudManager.Instance.LoadGame();
 						}
 					);
 					while(true)
@@ -284,7 +284,7 @@ public class IntroSceneManager : MonoBehaviour
 				{
 					PlatformManager.Instance.isDoneLoadData = State_Progress.Doing;
 					PopUpManager.Instance.ShowLoadStatus(PopupKind.LoadFailedTryAgain, 1.0f);
-					GoogleCloudManager.Instance.SaveGame();
+					GoogleCloudManager.Instance.LoadGame();
 					while(PlatformManager.Instance.isDoneLoadData == State_Progress.Doing)
 						yield return null;
 					

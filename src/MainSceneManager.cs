@@ -284,12 +284,12 @@ public class MainSceneManager : MonoBehaviour
             yield return null;
         }
 
-        // Reached only when the cloud save exists; the flow calls SaveGame and then waits on
+        // Reached only when the cloud save exists; the flow calls LoadGame and then waits on
         // isDoneLoadData, which the cloud manager is expected to set away from Doing.
         if (PlatformManager.Instance.isHaveData == State_Progress.Success)
         {
             PlatformManager.Instance.isDoneLoadData = State_Progress.Doing;
-            GoogleCloudManager.Instance.SaveGame();
+            GoogleCloudManager.Instance.LoadGame();
             while (PlatformManager.Instance.isDoneLoadData == State_Progress.Doing)
             {
                 yield return null;
@@ -310,7 +310,7 @@ public class MainSceneManager : MonoBehaviour
                     }, () =>
                     {
                         PlatformManager.Instance.isDoneLoadData = State_Progress.Doing;
-                        GoogleCloudManager.Instance.SaveGame();
+                        GoogleCloudManager.Instance.LoadGame();
                     });
 
                     // The flow waits for the popup to close before checking the load state, so a
@@ -340,7 +340,7 @@ public class MainSceneManager : MonoBehaviour
                 {
                     PlatformManager.Instance.isDoneLoadData = State_Progress.Doing;
                     PopUpManager.Instance.ShowLoadStatus(PopupKind.LoadFailedTryAgain, 1f);
-                    GoogleCloudManager.Instance.SaveGame();
+                    GoogleCloudManager.Instance.LoadGame();
                     while (PlatformManager.Instance.isDoneLoadData == State_Progress.Doing)
                     {
                         yield return null;

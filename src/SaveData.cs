@@ -273,7 +273,7 @@ public static class SaveData
     {
         PlayerPrefs.SetInt(KeyPlayedTutorial, GameManager.Instance.playedTutorial ? 1 : 0);
 
-        GoogleCloudManager.Instance.LoadSavedGame();
+        GoogleCloudManager.Instance.SaveGame();
     }
 
     public static void DeleteAllPrefs()

@@ -115,7 +115,7 @@ public class CharacterSelectTests : StandInFixture
             FB.LoggedEvents.FindAll(e => e.StartsWith("LogPurchase")));
         // The cloud save brings both back.
         SaveData.Reset();
-        GoogleCloudManager.Instance.SaveGame();
+        GoogleCloudManager.Instance.LoadGame();
         Assert.True(SaveData.HasClearedStage(10) && SaveData.HasClearedStage(50));
     }
 

@@ -45,7 +45,7 @@ public class SaveAndSignInTests : StandInFixture
     {
         GoogleCloudManager.Instance.HasSavedData();
         Assert.Equal(State_Progress.Success, PlatformManager.Instance.isHaveData);
-        GoogleCloudManager.Instance.SaveGame();
+        GoogleCloudManager.Instance.LoadGame();
         Assert.Equal(State_Progress.Success, PlatformManager.Instance.isDoneLoadData);
     }
 

@@ -252,13 +252,13 @@ public class MainSceneManager : MonoBehaviour
     [DoNotRename]
     public void PressShowLeaderBoard()
     {
-        PlatformManager.Instance.SaveCloudData();
+        PlatformManager.Instance.ShowLeaderboard();
     }
 
     [DoNotRename]
     public void PressShowAchievements()
     {
-        PlatformManager.Instance.LoadCloudData();
+        PlatformManager.Instance.ShowAchievements();
     }
 
     [DoNotRename]

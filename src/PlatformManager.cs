@@ -93,7 +93,7 @@ public class PlatformManager : MonoBehaviour {
     /// <summary>
     /// Shows the archevement on gp.
     /// </summary>
-    public void LoadCloudData() {
+    public void ShowAchievements() {
         // 플레이GP을 호출
         if (GpgsManager.Inst.IsSignedIn) {
             GpgsManager.Inst.ShowAchievements();
@@ -112,7 +112,7 @@ public class PlatformManager : MonoBehaviour {
     /// <summary>
     /// Shows the all leader board gp.
     /// </summary>
-    public void SaveCloudData() {
+    public void ShowLeaderboard() {
         // 플레이GP을 호출
         if (GpgsManager.Inst.IsSignedIn) {
             GpgsManager.Inst.ShowLeaderboard();

@@ -192,7 +192,7 @@ public class GameManager : MonoBehaviour // singleton design pattern
     public void open_GameModesKey()
     {
         playedTutorial = true;
-        SaveData.ParseDailyRewardTime(GameConfig.MaxMapValue - 1);
+        SaveData.RaiseBestStage(GameConfig.MaxMapValue - 1);
         SaveData.SavePrefs();
     }
 }

@@ -126,14 +126,14 @@ public class GameResultManager : MonoBehaviour
         {
             if (GamePlayManager.Instance.gameClear)
             {
-                SaveData.ParseDailyRewardTime(GamePlayManager.Instance._gameStage);
+                SaveData.RaiseBestStage(GamePlayManager.Instance._gameStage);
 
             }
             else 
             {
                 // A failed run did not clear the stage it reached, so the recorded value is one
                 // less. Failing stage 5 records 4.
-                SaveData.ParseDailyRewardTime(GamePlayManager.Instance._gameStage - 1);
+                SaveData.RaiseBestStage(GamePlayManager.Instance._gameStage - 1);
             }
 
             if (SaveData.TrySetBestScoreClassic(scoreManager.GetScore_1P))

@@ -21,7 +21,7 @@ public class PauseUIManager : MonoBehaviour
         {
             if (GamePlayManager.Instance._gameMode == GameMode.ClassicMode)
             {
-                SaveData.ParseDailyRewardTime(GamePlayManager.Instance._gameStage - 1);
+                SaveData.RaiseBestStage(GamePlayManager.Instance._gameStage - 1);
             }
             GamePlayManager.Instance.ExitStage();
         }
@@ -46,7 +46,7 @@ public class PauseUIManager : MonoBehaviour
             gameObject.SetActive(false);
             if (GamePlayManager.Instance._gameMode == GameMode.ClassicMode)
             {
-                SaveData.ParseDailyRewardTime(GamePlayManager.Instance._gameStage - 1);
+                SaveData.RaiseBestStage(GamePlayManager.Instance._gameStage - 1);
             }
             GamePlayManager.Instance.RetryStageFromMenu();
         }

@@ -288,7 +288,7 @@ public static class SaveData
     /// <summary>
     /// Raises bestStage to the given stage and never lowers it.
     /// </summary>
-    public static void ParseDailyRewardTime(int stage)
+    public static void RaiseBestStage(int stage)
     {
         if (bestStage < stage)
             bestStage = stage;

@@ -73,7 +73,7 @@ public class SaveAndSignInTests : StandInFixture
         PlayingClassic();
         SaveData.AddCoin(120);
         SaveData.AddClearedStage(3);
-        SaveData.ParseDailyRewardTime(12);
+        SaveData.RaiseBestStage(12);
         SaveData.TrySetBestScoreClassic(4500);
         SaveData.AddLadyBugKills(7);
         SaveData.AddThreeCombo(1);

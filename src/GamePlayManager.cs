@@ -862,7 +862,7 @@ public class GamePlayManager : MonoBehaviour
             //클래식 모드인 경우
             if (_gameMode == GameMode.ClassicMode)
             {
-                SaveData.ReportClassicScore(_gameStage);
+                SaveData.ReportClassicStage(_gameStage);
 
                 //마지막 스테이지 클리어시 승리
                 if (_gameStage == GameConfig.MaxMapValue)
@@ -1816,7 +1816,7 @@ public class GamePlayManager : MonoBehaviour
         // 1.
         if (playerCount == 1 && pID == 1)
         {
-            SaveData.ReportClassicStage(tempInt);
+            SaveData.ReportClassicScore(tempInt);
         }
 
         //1p 생명 추가 최초 조건 달성.

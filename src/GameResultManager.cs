@@ -150,7 +150,7 @@ public class GameResultManager : MonoBehaviour
             PlatformManager.Instance.SubmitValue(scoreManager.GetScore_1P);
         }
 
-        SaveData.ReportClassicStage(scoreManager.GetScore_1P);
+        SaveData.ReportClassicScore(scoreManager.GetScore_1P);
 
         SaveData.SavePrefs();
 

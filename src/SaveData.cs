@@ -377,20 +377,20 @@ public static class SaveData
         }
     }
 
-    public static void ReportClassicScore(int score)
-    {
-        if (GamePlayManager.Instance._gameMode == GameMode.PracticeMode)
-            return;
-
-        GpgsManager.Inst.ReportStageProgress(score, false);
-    }
-
     public static void ReportClassicStage(int stage)
     {
         if (GamePlayManager.Instance._gameMode == GameMode.PracticeMode)
             return;
 
-        GpgsManager.Inst.ReportScoreProgress(stage);
+        GpgsManager.Inst.ReportStageProgress(stage, false);
+    }
+
+    public static void ReportClassicScore(int score)
+    {
+        if (GamePlayManager.Instance._gameMode == GameMode.PracticeMode)
+            return;
+
+        GpgsManager.Inst.ReportScoreProgress(score);
     }
 
 

@@ -64,7 +64,7 @@ public class AdsManager : MonoBehaviour
         DestroyImmediate(this.gameObject);
     }
 
-    public void ShowRewardedAd(VoidDelegate compeletedCallback, VoidDelegate failedCallback =null)
+    public void ShowVideoAd(VoidDelegate compeletedCallback, VoidDelegate failedCallback =null)
     {
         isFailedWatch = false;
         _triggerAdFailed = failedCallback;
@@ -72,10 +72,10 @@ public class AdsManager : MonoBehaviour
 
         // The network is checked before any provider is asked; on a failed check only the failure
         // callback runs.
-        StartCoroutine(SubStartAd(RealRewardAd));
+        StartCoroutine(SubStartAd(RealVideoAd));
     }
 
-    private void RealRewardAd()
+    private void RealVideoAd()
     {
         if (_adColonyManager.IsAdReady(false))
             _adColonyManager.ShowSkipAd(_triggerAdompleted);
@@ -98,13 +98,13 @@ public class AdsManager : MonoBehaviour
         GameManager.Instance.TimeFlow();
     }
 
-    public void ShowInterstitialAd(VoidDelegate compeletedCallback, VoidDelegate failedCallback = null)
+    public void ShowRewardedAd(VoidDelegate compeletedCallback, VoidDelegate failedCallback = null)
     {
         isFailedWatch = false;
         _triggerAdFailed = failedCallback;
         _triggerAdompleted = compeletedCallback;
 
-        // Despite the name, this path plays the rewarded placements used for continuing a game.
+        // This path plays the rewarded placements used for continuing a game.
         StartCoroutine(SubStartAd(RealAd_ContinueGame));
     }
 

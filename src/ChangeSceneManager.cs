@@ -106,7 +106,7 @@ public class ChangeSceneManager : MonoBehaviour
             // This is a 3-second fallback: if no ad callback arrives by then, the ad is cancelled
             // and the scene is activated anyway.
             StartCoroutine("WaitToAdsShow");
-            AdsManager.Instance.ShowRewardedAd(() => 
+            AdsManager.Instance.ShowVideoAd(() => 
             {//Compelet
                 // The 120-second timer restarts only after a completed ad; after a failure it
                 // stays ready.

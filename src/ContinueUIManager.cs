@@ -217,7 +217,7 @@ public class ContinueUIManager : MonoBehaviour
 
         object_LockScreen.SetActive(true);
 
-        AdsManager.Instance.ShowInterstitialAd(delegate ()
+        AdsManager.Instance.ShowRewardedAd(delegate ()
         {
             object_LockScreen.SetActive(false);
             continueCount--;

@@ -173,7 +173,7 @@ public class MainSceneManager : MonoBehaviour
             PopUpManager.Instance.ShowWatchVideoPrompt(() => 
             {
                 PopUpManager.Instance.ShowLockScreen(); 
-                AdsManager.Instance.ShowInterstitialAd(RewardLaunchAdCoin, () => 
+                AdsManager.Instance.ShowRewardedAd(RewardLaunchAdCoin, () => 
                 {
                     PopUpManager.Instance.HideLockScreen(); 
                 });
@@ -584,7 +584,7 @@ public class MainSceneManager : MonoBehaviour
     void WatchRewardVideo()
     {
         PopUpManager.Instance.ShowLockScreen();
-        AdsManager.Instance.ShowInterstitialAd(AdvertiseRewardCoin, () =>
+        AdsManager.Instance.ShowRewardedAd(AdvertiseRewardCoin, () =>
         {
             PopUpManager.Instance.HideLockScreen();
         });

@@ -147,7 +147,7 @@ public class CharacterSelectSceneManager : MonoBehaviour
 		if(pressedButton == false)
 		{
 			// Only characters the player already owns can be chosen.
-			if(SaveData.HasClearedStage(selectCharacter) == true)
+			if(SaveData.HasOwnedCharacter(selectCharacter) == true)
 			{
 				pressedButton = true;
 				AnimationCharacter();
@@ -206,7 +206,7 @@ public class CharacterSelectSceneManager : MonoBehaviour
 		pressedButton = false;
 
 		// Ownership is recorded and saved before the revenue is reported.
-		SaveData.AddClearedStage(selectCharacter);
+		SaveData.AddOwnedCharacter(selectCharacter);
 
 		CharacterListButton _btn = Find_CharacterButton(selectCharacterIndex);
 

@@ -12,13 +12,13 @@ public static class SaveData
     public static int BestWaveInfinity = 0;
     public static TrophyPlayData TrophyData;
     public static int ReviewPopupCountClassic = 0;
-    public static int GetClearedStageCount()
+    public static int GetOwnedCharacterCount()
     {
-        if (clearedStages == null)
+        if (ownedCharacters == null)
             return 0;
-        return clearedStages.Count;
+        return ownedCharacters.Count;
     }
-    private static List<int> clearedStages = null;
+    private static List<int> ownedCharacters = null;
     public static void MarkDailyRewardTaken()
     {
         DailyRewardTime = DateTime.Now;
@@ -44,18 +44,18 @@ public static class SaveData
     private static readonly string KeyPlayedTutorial = "PLAYEDTUTORIAL";
 
     /// <summary>
-    /// Joins stage ids with underscores, e.g. [0, 3, 7] gives "0_3_7". Expects clearedStages to be
-    /// set by ParseClearedStages or Reset first.
+    /// Joins character numbers with underscores, e.g. [0, 3, 7] gives "0_3_7". Expects
+    /// ownedCharacters to be set by ParseOwnedCharacters or Reset first.
     /// </summary>
-    public static string SerializeClearedStages()
+    public static string SerializeOwnedCharacters()
     {
         string infos = string.Empty;
-        for (int i = 0; i < clearedStages.Count; i++)
+        for (int i = 0; i < ownedCharacters.Count; i++)
         {
             if (i != 0)
                 infos += "_";
 
-            infos += string.Format("{0}", clearedStages[i]);
+            infos += string.Format("{0}", ownedCharacters[i]);
         }
         return infos;
     }
@@ -63,37 +63,37 @@ public static class SaveData
     /// Rebuilds the list from an underscore-joined string such as "0_3_7". Pieces that do not parse
     /// as integers are skipped, so empty or junk input ends up with no entries.
     /// </summary>
-    public static void ParseClearedStages(string text)
+    public static void ParseOwnedCharacters(string text)
     {
         string[] strs = text.Split('_');
-        clearedStages = new List<int>();
+        ownedCharacters = new List<int>();
         for (int i = 0; i < strs.Length; i++)
         {
             int getId = 0;
             if (int.TryParse(strs[i], out getId))
-                clearedStages.Add(getId);
+                ownedCharacters.Add(getId);
         }
 
         // An empty list is replaced by a single 0 and the character choice goes back to 0, so the
         // list is never left empty after parsing.
-        if (clearedStages.Count == 0)
+        if (ownedCharacters.Count == 0)
         {
-            clearedStages.Add(0);
+            ownedCharacters.Add(0);
             SelectedCharacter = 0;
         }
     }
 
-    public static bool HasClearedStage(int stage)
+    public static bool HasOwnedCharacter(int characterNumber)
     {
-        return clearedStages.Contains(stage);
+        return ownedCharacters.Contains(characterNumber);
     }
     /// <summary>
     /// Keeps the list free of duplicates; expects the list to be initialised.
     /// </summary>
-    public static void AddClearedStage(int stage)
+    public static void AddOwnedCharacter(int characterNumber)
     {
-        if (!clearedStages.Contains(stage))
-            clearedStages.Add(stage);
+        if (!ownedCharacters.Contains(characterNumber))
+            ownedCharacters.Add(characterNumber);
     }
 
 
@@ -119,7 +119,7 @@ public static class SaveData
         bw.Write(TrophyData.SaveDatasToString());
         bw.Write(coin);
         bw.Write(SelectedCharacter);
-        bw.Write(SerializeClearedStages());
+        bw.Write(SerializeOwnedCharacters());
 
         // Times are stored with the default ToString format of the current culture and read back
         // with DateTime.TryParse, so a parse failure falls back to the defaults in
@@ -159,7 +159,7 @@ public static class SaveData
             TrophyData.LoadDatas(br.ReadString());
             coin = br.ReadInt32();
             SelectedCharacter = br.ReadInt32();
-            ParseClearedStages(br.ReadString());
+            ParseOwnedCharacters(br.ReadString());
 
             ParseVideoWatchTime(br.ReadString());
             ReadDailyRewardTime(br.ReadString());
@@ -200,8 +200,8 @@ public static class SaveData
     }
 
     /// <summary>
-    /// Also sets the selected stage to 1 and seeds clearedStages with a single 0, matching what
-    /// ParseClearedStages does for empty input.
+    /// Also sets the selected stage to 1 and seeds ownedCharacters with a single 0, matching what
+    /// ParseOwnedCharacters does for empty input.
     /// </summary>
     public static void Reset()
     {
@@ -214,8 +214,8 @@ public static class SaveData
         coin = 0;
         GameManager.Instance.selectStage = 1;
         SelectedCharacter = 0;
-        clearedStages = new List<int>();
-        clearedStages.Add(0);
+        ownedCharacters = new List<int>();
+        ownedCharacters.Add(0);
 
         VideoWatchTime = DateTime.Now;
         DailyRewardTime = DateTime.Now;
@@ -231,7 +231,7 @@ public static class SaveData
 
     private static readonly string KeySaveGameStage = "SaveGameStage";
     /// <summary>
-    /// Reads each value from local PlayerPrefs with a zero default; cleared stages default to "0".
+    /// Reads each value from local PlayerPrefs with a zero default; owned characters default to "0".
     /// </summary>
     public static void LoadFromPrefs()
     {
@@ -243,7 +243,7 @@ public static class SaveData
         TrophyData.LoadPrefs();
 
         SelectedCharacter = PlayerPrefs.GetInt(KeySelectCharacter, 0);
-        ParseClearedStages(PlayerPrefs.GetString(KeyHaveCharacters, "0"));
+        ParseOwnedCharacters(PlayerPrefs.GetString(KeyHaveCharacters, "0"));
         coin = PlayerPrefs.GetInt(KeyCoin, 0);
         ParseVideoWatchTime(PlayerPrefs.GetString(KeyTimeCanWatchVideo));
         ReadDailyRewardTime(PlayerPrefs.GetString(KeyTimeGotDailyReward));

@@ -23,49 +23,49 @@ public class GpgsManager : MonoBehaviour
     //업적마다 ID값
     private readonly string[] trophyAwardBestStage = new string[] { "ACHIEVEMENT_ID_STAGE_1", "ACHIEVEMENT_ID_STAGE_2", "ACHIEVEMENT_ID_STAGE_3" };
     //Wave 업적 달성 단계 별 스테이지
-    private readonly int[] trophyAwardWaveByStage = new int[] { 1, 26, 51, 76 };
+    private readonly int[] trophyLevelStageCount = new int[] { 1, 26, 51, 76 };
     //Wave 업적 달성 단계 별 ID값
-    private readonly string[] trophyAwardWaveStage = new string[] { "ACHIEVEMENT_ID_LEVEL_1", "ACHIEVEMENT_ID_LEVEL_2", "ACHIEVEMENT_ID_LEVEL_3", "ACHIEVEMENT_ID_LEVEL_4" };
+    private readonly string[] trophyAwardLevel = new string[] { "ACHIEVEMENT_ID_LEVEL_1", "ACHIEVEMENT_ID_LEVEL_2", "ACHIEVEMENT_ID_LEVEL_3", "ACHIEVEMENT_ID_LEVEL_4" };
     //점수 업적 달성 단계 별 목표
-    private readonly int[] trophyAwardGetCandyCount = new int[] { 10000, 50000, 100000 };
+    private readonly int[] trophyScoreCount = new int[] { 10000, 50000, 100000 };
     //점수 업적 달성 단계 별 ID
-    private readonly string[] trophyAwardCandy = new string[] { "ACHIEVEMENT_ID_SCORE_1", "ACHIEVEMENT_ID_SCORE_2", "ACHIEVEMENT_ID_SCORE_3" };
+    private readonly string[] trophyAwardScore = new string[] { "ACHIEVEMENT_ID_SCORE_1", "ACHIEVEMENT_ID_SCORE_2", "ACHIEVEMENT_ID_SCORE_3" };
     //몹 처치 업적 달성 목표
-    private readonly int[] trophyAwardGetExtraBallonCount = new int[] { 100, 1000 };
+    private readonly int[] trophyKillMobsCount = new int[] { 100, 1000 };
     //몹 처치 업적 달성 ID
-    private readonly string[] trophyAwardBallon = new string[] { "ACHIEVEMENT_ID_KILL_MOBS_1", "ACHIEVEMENT_ID_KILL_MOBS_2" };
+    private readonly string[] trophyAwardKillMobs = new string[] { "ACHIEVEMENT_ID_KILL_MOBS_1", "ACHIEVEMENT_ID_KILL_MOBS_2" };
     //폭탄 업적 달성 목표
-    private readonly int[] trophyAwardMakeExtraCount = new int[] { 10, 50, 100 };
+    private readonly int[] trophyBombCount = new int[] { 10, 50, 100 };
     //폭탄 업적 달성 ID
-    private readonly string[] trophyAwardMakeExtra = new string[] { "ACHIEVEMENT_ID_BOMB_1", "ACHIEVEMENT_ID_BOMB_2", "ACHIEVEMENT_ID_BOMB_3" };
+    private readonly string[] trophyAwardBomb = new string[] { "ACHIEVEMENT_ID_BOMB_1", "ACHIEVEMENT_ID_BOMB_2", "ACHIEVEMENT_ID_BOMB_3" };
     //스턴 업적 달성 목표
-    private readonly int trophyAwardWaveMax = 100;
+    private readonly int trophyStunCount = 100;
     //캔디 박스 업적 달성 단계 별 목표
-    private readonly int[] trophyAwardWaveBy = new int[] { 1, 10, 50 };
+    private readonly int[] trophyCandyBoxCount = new int[] { 1, 10, 50 };
     //캔디 박스 업적 달성 단계 ID값
-    private readonly string[] trophyAwardWave = new string[] { "ACHIEVEMENT_ID_CANDY_BOX_1", "ACHIEVEMENT_ID_CANDY_BOX_2", "ACHIEVEMENT_ID_CANDY_BOX_3" };
+    private readonly string[] trophyAwardCandyBox = new string[] { "ACHIEVEMENT_ID_CANDY_BOX_1", "ACHIEVEMENT_ID_CANDY_BOX_2", "ACHIEVEMENT_ID_CANDY_BOX_3" };
     //버그 밟기 업적 달성 목표
-    private readonly int trophyAwardLocationCountMax = 250;
+    private readonly int trophyStepOnBugsCount = 250;
     //풍선 획득 업적 달성 단계별 목표
-    private readonly int[] trophyAwardLocationCountBy = new int[] { 50, 100 };
+    private readonly int[] trophyBalloonCount = new int[] { 50, 100 };
     //엑스트라 생성 업적 달성 단계별 목표
-    private readonly int[] trophyAwardCollectItemLocationCount = new int[] { 1, 50 };
+    private readonly int[] trophyMakeExtraCount = new int[] { 1, 50 };
     //엑스트라 생성 업적 ID 값
-    private readonly string[] trophyAwardCollectItemLocation = new string[] { "ACHIEVEMENT_ID_MAKE_EXTRA_1", "ACHIEVEMENT_ID_MAKE_EXTRA_2" };
+    private readonly string[] trophyAwardMakeExtra = new string[] { "ACHIEVEMENT_ID_MAKE_EXTRA_1", "ACHIEVEMENT_ID_MAKE_EXTRA_2" };
     //웨이브 업적 달성 목표
-    private readonly int trophyAward3ComboMax = 10;
+    private readonly int trophyWaveCount = 10;
     //일반 박스 파괴 업적 달성 단계
-    private readonly int[] trophyAward3ComboBy = new int[] { 100, 1000 };
+    private readonly int[] trophyNormalBoxCount = new int[] { 100, 1000 };
     //일반 박스 파괴 업적 ID 값
-    private readonly string[] trophyAward3Combo = new string[] { "ACHIEVEMENT_ID_NORMAL_BOX_1", "ACHIEVEMENT_ID_NORMAL_BOX_2" };
+    private readonly string[] trophyAwardNormalBox = new string[] { "ACHIEVEMENT_ID_NORMAL_BOX_1", "ACHIEVEMENT_ID_NORMAL_BOX_2" };
     //전체 박스 파괴 업적 달성 단계
-    private readonly int[] trophyAwardKillMobRangeCounts = new int[] { 10, 50 };
+    private readonly int[] trophyAllBoxCount = new int[] { 10, 50 };
     //전체 박스 파괴 업적 ID
-    private readonly string[] trophyAwardKillMobRanges = new string[] { "ACHIEVEMENT_ID_ALL_BOX_1", "ACHIEVEMENT_ID_ALL_BOX_2" };
+    private readonly string[] trophyAwardAllBox = new string[] { "ACHIEVEMENT_ID_ALL_BOX_1", "ACHIEVEMENT_ID_ALL_BOX_2" };
     //얼음 타일 걷기 업적 달성 단계
-    private readonly int[] trophyAwardKillMobNormalCounts = new int[] { 10, 50, 100 };
+    private readonly int[] trophyIceWalkCount = new int[] { 10, 50, 100 };
     //얼음 타일 걷기 업적 ID
-    private readonly string[] trophyAwardKillMobNormals = new string[] { "ACHIEVEMENT_ID_ICE_WALK_1", "ACHIEVEMENT_ID_ICE_WALK_2", "ACHIEVEMENT_ID_ICE_WALK_3" };
+    private readonly string[] trophyAwardIceWalk = new string[] { "ACHIEVEMENT_ID_ICE_WALK_1", "ACHIEVEMENT_ID_ICE_WALK_2", "ACHIEVEMENT_ID_ICE_WALK_3" };
     //3연속 킬 업적 달성 목표
     private readonly int trophyAwardThreeComboCount = 3;
     #endregion
@@ -392,14 +392,14 @@ public class GpgsManager : MonoBehaviour
         if (!IsSignedIn)
             return;
 
-        for (int i = 0; i < trophyAwardWaveStage.Length; i++)
+        for (int i = 0; i < trophyAwardLevel.Length; i++)
         {
             // Tiers are unlocked outright at 100 rather than reported as partial progress. A stage
             // of 26 unlocks both the first and the second tier.
-            if (score >= trophyAwardWaveByStage[i] && !FindAchievement(trophyAwardWaveStage[i]))
+            if (score >= trophyLevelStageCount[i] && !FindAchievement(trophyAwardLevel[i]))
             {
-                Social.ReportProgress(trophyAwardWaveStage[i], 100.0f, null);
-                AddDicAchievements(trophyAwardWaveStage[i]);
+                Social.ReportProgress(trophyAwardLevel[i], 100.0f, null);
+                AddDicAchievements(trophyAwardLevel[i]);
             }
         }
     }
@@ -410,12 +410,12 @@ public class GpgsManager : MonoBehaviour
         if (!IsSignedIn)
             return;
 
-        for (int i = 0; i < trophyAwardCandy.Length; i++)
+        for (int i = 0; i < trophyAwardScore.Length; i++)
         {
-            if (score >= trophyAwardGetCandyCount[i] && !FindAchievement(trophyAwardCandy[i]))
+            if (score >= trophyScoreCount[i] && !FindAchievement(trophyAwardScore[i]))
             {
-                Social.ReportProgress(trophyAwardCandy[i], 100.0f, null);
-                AddDicAchievements(trophyAwardCandy[i]);
+                Social.ReportProgress(trophyAwardScore[i], 100.0f, null);
+                AddDicAchievements(trophyAwardScore[i]);
             }
         }
     }
@@ -426,10 +426,10 @@ public class GpgsManager : MonoBehaviour
         if (!IsSignedIn)
             return;
 
-        for (int i = 0; i < trophyAwardBallon.Length; i++)
+        for (int i = 0; i < trophyAwardKillMobs.Length; i++)
         {
-            if (check || value >= trophyAwardGetExtraBallonCount[i])
-                CheckAchievement(value, trophyAwardGetExtraBallonCount[i], trophyAwardBallon[i]);
+            if (check || value >= trophyKillMobsCount[i])
+                CheckAchievement(value, trophyKillMobsCount[i], trophyAwardKillMobs[i]);
         }
     }
 
@@ -440,23 +440,23 @@ public class GpgsManager : MonoBehaviour
             return;
 
         // Each mob type shares the first kill target, 100, as both its gate and its goal.
-        if (check || value >= trophyAwardGetExtraBallonCount[0])
+        if (check || value >= trophyKillMobsCount[0])
         {
             if (type == MobAttackType.Normal)
             {
-                CheckAchievement(value, trophyAwardGetExtraBallonCount[0], "ACHIEVEMENT_ID_KILL_LADYBUG");
+                CheckAchievement(value, trophyKillMobsCount[0], "ACHIEVEMENT_ID_KILL_LADYBUG");
             }
             else if (type == MobAttackType.MoveAndPushBox)
             {
-                CheckAchievement(value, trophyAwardGetExtraBallonCount[0], "ACHIEVEMENT_ID_KILL_FIRE_ANT");
+                CheckAchievement(value, trophyKillMobsCount[0], "ACHIEVEMENT_ID_KILL_FIRE_ANT");
             }
             else if (type == MobAttackType.PushBox)
             {
-                CheckAchievement(value, trophyAwardGetExtraBallonCount[0], "ACHIEVEMENT_ID_KILL_STAG_BEETLE");
+                CheckAchievement(value, trophyKillMobsCount[0], "ACHIEVEMENT_ID_KILL_STAG_BEETLE");
             }
             else
             {
-                CheckAchievement(value, trophyAwardGetExtraBallonCount[0], "ACHIEVEMENT_ID_KILL_FIREFLY");
+                CheckAchievement(value, trophyKillMobsCount[0], "ACHIEVEMENT_ID_KILL_FIREFLY");
             }
         }
     }
@@ -467,10 +467,10 @@ public class GpgsManager : MonoBehaviour
         if (!IsSignedIn)
             return;
 
-        for (int i = 0; i < trophyAwardMakeExtra.Length; i++)
+        for (int i = 0; i < trophyAwardBomb.Length; i++)
         {
-            if (check || value >= trophyAwardMakeExtraCount[i])
-                CheckAchievement(value, trophyAwardMakeExtraCount[i], trophyAwardMakeExtra[i]);
+            if (check || value >= trophyBombCount[i])
+                CheckAchievement(value, trophyBombCount[i], trophyAwardBomb[i]);
         }
     }
 
@@ -480,8 +480,8 @@ public class GpgsManager : MonoBehaviour
         if (!IsSignedIn)
             return;
 
-        if (check || value >= trophyAwardWaveMax)
-            CheckAchievement(value, trophyAwardWaveMax, "ACHIEVEMENT_ID_STUN");
+        if (check || value >= trophyStunCount)
+            CheckAchievement(value, trophyStunCount, "ACHIEVEMENT_ID_STUN");
     }
 
     //캔디 박스 사용
@@ -490,10 +490,10 @@ public class GpgsManager : MonoBehaviour
         if (!IsSignedIn)
             return;
 
-        for (int i = 0; i < trophyAwardWave.Length; i++)
+        for (int i = 0; i < trophyAwardCandyBox.Length; i++)
         {
-            if (check || value >= trophyAwardWaveBy[i])
-                CheckAchievement(value, trophyAwardWaveBy[i], trophyAwardWave[i]);
+            if (check || value >= trophyCandyBoxCount[i])
+                CheckAchievement(value, trophyCandyBoxCount[i], trophyAwardCandyBox[i]);
         }
     }
 
@@ -503,9 +503,9 @@ public class GpgsManager : MonoBehaviour
         if (!IsSignedIn)
             return;
 
-        if (check || value >= trophyAwardLocationCountMax)
+        if (check || value >= trophyStepOnBugsCount)
         {
-            CheckAchievement(value, trophyAwardLocationCountMax, "ACHIEVEMENT_ID_STEP_ON_BUGS");
+            CheckAchievement(value, trophyStepOnBugsCount, "ACHIEVEMENT_ID_STEP_ON_BUGS");
         }
     }
 
@@ -515,16 +515,16 @@ public class GpgsManager : MonoBehaviour
         if (!IsSignedIn)
             return;
 
-        // The gate and the goal are both trophyAwardLocationCountBy[0], 50.
-        if (check || value >= trophyAwardLocationCountBy[0])
+        // The gate and the goal are both trophyBalloonCount[0], 50.
+        if (check || value >= trophyBalloonCount[0])
         {
             if (type == ItemType.Item_Balloon_Water)
             {
-                CheckAchievement(value, trophyAwardLocationCountBy[0], "ACHIEVEMENT_ID_WATER_BALLOON");
+                CheckAchievement(value, trophyBalloonCount[0], "ACHIEVEMENT_ID_WATER_BALLOON");
             }
             else if (type == ItemType.Item_Balloon_Mud)
             {
-                CheckAchievement(value, trophyAwardLocationCountBy[0], "ACHIEVEMENT_ID_MUD_BALLOON");
+                CheckAchievement(value, trophyBalloonCount[0], "ACHIEVEMENT_ID_MUD_BALLOON");
             }
         }
     }
@@ -535,9 +535,9 @@ public class GpgsManager : MonoBehaviour
         if (!IsSignedIn)
             return;
 
-        // The gate and the goal are both trophyAwardLocationCountBy[1], 100.
-        if (check || value >= trophyAwardLocationCountBy[1])
-            CheckAchievement(value, trophyAwardLocationCountBy[1], "ACHIEVEMENT_ID_EXTRA_BALLOON");
+        // The gate and the goal are both trophyBalloonCount[1], 100.
+        if (check || value >= trophyBalloonCount[1])
+            CheckAchievement(value, trophyBalloonCount[1], "ACHIEVEMENT_ID_EXTRA_BALLOON");
     }
 
     //exstra 생성
@@ -546,10 +546,10 @@ public class GpgsManager : MonoBehaviour
         if (!IsSignedIn)
             return;
 
-        for (int i = 0; i < trophyAwardCollectItemLocation.Length; i++)
+        for (int i = 0; i < trophyAwardMakeExtra.Length; i++)
         {
-            if (check || value >= trophyAwardCollectItemLocationCount[i])
-                CheckAchievement(value, trophyAwardCollectItemLocationCount[i], trophyAwardCollectItemLocation[i]);
+            if (check || value >= trophyMakeExtraCount[i])
+                CheckAchievement(value, trophyMakeExtraCount[i], trophyAwardMakeExtra[i]);
         }
     }
 
@@ -559,9 +559,9 @@ public class GpgsManager : MonoBehaviour
         if (!IsSignedIn)
             return;
 
-        // The best wave is compared against trophyAward3ComboMax, which is 10, and is unlocked
+        // The best wave is compared against trophyWaveCount, which is 10, and is unlocked
         // outright.
-        if (value >= trophyAward3ComboMax && !FindAchievement("ACHIEVEMENT_ID_BEST_WAVE"))
+        if (value >= trophyWaveCount && !FindAchievement("ACHIEVEMENT_ID_BEST_WAVE"))
         {
             Social.ReportProgress("ACHIEVEMENT_ID_BEST_WAVE", 100.0f, null);
             AddDicAchievements("ACHIEVEMENT_ID_BEST_WAVE");
@@ -574,10 +574,10 @@ public class GpgsManager : MonoBehaviour
         if (!IsSignedIn)
             return;
 
-        for (int i = 0; i < trophyAward3Combo.Length; i++)
+        for (int i = 0; i < trophyAwardNormalBox.Length; i++)
         {
-            if (check || value >= trophyAward3ComboBy[i])
-                CheckAchievement(value, trophyAward3ComboBy[i], trophyAward3Combo[i]);
+            if (check || value >= trophyNormalBoxCount[i])
+                CheckAchievement(value, trophyNormalBoxCount[i], trophyAwardNormalBox[i]);
         }
     }
 
@@ -588,8 +588,8 @@ public class GpgsManager : MonoBehaviour
             return;
 
         // The jelly box achievement uses the first normal box target, 100.
-        if (check || value >= trophyAward3ComboBy[0])
-            CheckAchievement(value, trophyAward3ComboBy[0], "ACHIEVEMENT_ID_JELLY_BOX");
+        if (check || value >= trophyNormalBoxCount[0])
+            CheckAchievement(value, trophyNormalBoxCount[0], "ACHIEVEMENT_ID_JELLY_BOX");
     }
 
     //파괴된 전체 박스
@@ -598,10 +598,10 @@ public class GpgsManager : MonoBehaviour
         if (!IsSignedIn)
             return;
 
-        for (int i = 0; i < trophyAwardKillMobRanges.Length; i++)
+        for (int i = 0; i < trophyAwardAllBox.Length; i++)
         {
-            if (check || value >= trophyAwardKillMobRangeCounts[i])
-                CheckAchievement(value, trophyAwardKillMobRangeCounts[i], trophyAwardKillMobRanges[i]);
+            if (check || value >= trophyAllBoxCount[i])
+                CheckAchievement(value, trophyAllBoxCount[i], trophyAwardAllBox[i]);
         }
     }
 
@@ -611,10 +611,10 @@ public class GpgsManager : MonoBehaviour
         if (!IsSignedIn)
             return;
 
-        for (int i = 0; i < trophyAwardKillMobNormals.Length; i++)
+        for (int i = 0; i < trophyAwardIceWalk.Length; i++)
         {
-            if (check || value >= trophyAwardKillMobNormalCounts[i])
-                CheckAchievement(value, trophyAwardKillMobNormalCounts[i], trophyAwardKillMobNormals[i]);
+            if (check || value >= trophyIceWalkCount[i])
+                CheckAchievement(value, trophyIceWalkCount[i], trophyAwardIceWalk[i]);
         }
     }
 

@@ -163,7 +163,7 @@ public class GpgsManager : MonoBehaviour
         OnFailOp = null;
     }
 
-    public void SignOut2()
+    public void SignOut()
     {
         if (IsSignedIn)
             (Social.Active as PlayGamesPlatform).SignOut();
@@ -369,7 +369,7 @@ public class GpgsManager : MonoBehaviour
     }
 
     //Best 스테이지 달성 업적
-    public void ReportStageProgress(int score, bool check)
+    public void ReportStageProgress(int stage, bool check)
     {
         if (!IsSignedIn)
             return;
@@ -378,16 +378,16 @@ public class GpgsManager : MonoBehaviour
         {
             // When check is true, every tier is reported, including tiers that are not yet
             // reached, so partial progress reaches the service. When check is false, only tiers
-            // the score has reached are sent.
-            if (check || score >= trophyStageCount[i])
+            // the stage has reached are sent.
+            if (check || stage >= trophyStageCount[i])
             {
-                CheckAchievement(score, trophyStageCount[i], trophyAwardBestStage[i]);
+                CheckAchievement(stage, trophyStageCount[i], trophyAwardBestStage[i]);
             }
         }
     }
 
     //시작 스테이지 달성 업적
-    public void ReportLevelProgress(int score)
+    public void ReportLevelProgress(int stage)
     {
         if (!IsSignedIn)
             return;
@@ -396,7 +396,7 @@ public class GpgsManager : MonoBehaviour
         {
             // Tiers are unlocked outright at 100 rather than reported as partial progress. A stage
             // of 26 unlocks both the first and the second tier.
-            if (score >= trophyLevelStageCount[i] && !FindAchievement(trophyAwardLevel[i]))
+            if (stage >= trophyLevelStageCount[i] && !FindAchievement(trophyAwardLevel[i]))
             {
                 Social.ReportProgress(trophyAwardLevel[i], 100.0f, null);
                 AddDicAchievements(trophyAwardLevel[i]);

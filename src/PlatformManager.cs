@@ -78,7 +78,7 @@ public class PlatformManager : MonoBehaviour {
 
     public void SignOut() {
         if (GpgsManager.Inst.IsSignedIn) {
-            GpgsManager.Inst.SignOut2();
+            GpgsManager.Inst.SignOut();
         }
     }
 

@@ -69,7 +69,7 @@ public class CharacterListButton : MonoBehaviour
         if (_character != null) {
             // Price is only built when a character exists, so an empty slot keeps its previous
             // price string.
-            _priceString = string.Format ("{0}", CharacterNames.GetLocalizedName (_characterNumber));
+            _priceString = string.Format ("{0}", CharacterNames.GetLocalizedPrice (_characterNumber));
         }
 
         if (isCenter) {

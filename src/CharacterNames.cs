@@ -10,41 +10,41 @@ public class CharacterNames
     public const string DataVersion = "qylv03";
 
     public static Dictionary<int, string> CharacterKeys;
-    public static Dictionary<int, string> LocalizedNames;
+    public static Dictionary<int, string> LocalizedPrices;
 
     /// <summary>
     /// Needs LoadCharacterKeys first. Ids are looked up from 0 up to an estimated bound: 27 keys
     /// give (26*5)+10 = 140, which covers the largest id, 131.
     /// </summary>
-    public static void LoadLocalizedNames()
+    public static void LoadLocalizedPrices()
     {
-        LocalizedNames = new Dictionary<int, string>();
+        LocalizedPrices = new Dictionary<int, string>();
 
         int range = (int)((CharacterKeys.Count - 1) * 5f) + 10;
 
-        string ki;
+        string price;
 
         for (int i = 0; i < range; i++)
         {
             if (CharacterKeys.ContainsKey(i))
             {
                 // The stored value is the store's localized price for the product key.
-                ki = InAppManager.Instance.GetLocalizedPrice(CharacterKeys[i]);                
-                LocalizedNames.Add(i, ki);
+                price = InAppManager.Instance.GetLocalizedPrice(CharacterKeys[i]);                
+                LocalizedPrices.Add(i, price);
             }
         }
     }
 
     /// <summary>
-    /// Returns "error" when names are not loaded or the id is unknown.
+    /// Returns "error" when prices are not loaded or the id is unknown.
     /// </summary>
-    public static string GetLocalizedName(int j)
+    public static string GetLocalizedPrice(int index)
     {
-        if(LocalizedNames != null)
+        if(LocalizedPrices != null)
         {
-            if(LocalizedNames.ContainsKey(j))
+            if(LocalizedPrices.ContainsKey(index))
             {
-                return LocalizedNames[j];
+                return LocalizedPrices[index];
             }
         }
         return "error";
@@ -65,8 +65,8 @@ public class CharacterNames
     public static void LoadCharacterKeys()
     {
         CharacterKeys = new Dictionary<int, string>();
-        // Ids follow tens plus 0 or 1; a new id above the bound in LoadLocalizedNames would never
-        // get a name.
+        // Ids follow tens plus 0 or 1; a new id above the bound in LoadLocalizedPrices would never
+        // get a price.
         CharacterKeys.Add(1, "ch_anty");
         CharacterKeys.Add(10, "ch_sakura");
         CharacterKeys.Add(11, "ch_kenshin");

@@ -99,7 +99,7 @@ public class IntroSceneManager : MonoBehaviour
 		yield return StartCoroutine(PlatformManager.Instance.WaitForLogin());
 		
 		CharacterNames.LoadCharacterKeys();
-		CharacterNames.LoadLocalizedNames();
+		CharacterNames.LoadLocalizedPrices();
 
 		Transition_Controller.Instance.SetLoadMessage(LanguageManager.GetSentence(LanguageKind.Loading_LoadSoundData));
 		yield return StartCoroutine(_soundManager.LoadSoundResources());

@@ -16,7 +16,7 @@ public class PurchaseFlow {
 
 	public static void Retry() {
 		CharacterNames.LoadCharacterKeys();
-		CharacterNames.LoadLocalizedNames();
+		CharacterNames.LoadLocalizedPrices();
 	}
 
 	public static void OnPurchaseResult(string result) {

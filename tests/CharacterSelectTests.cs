@@ -37,7 +37,7 @@ public class CharacterSelectTests : StandInFixture
         LanguageManager.LoadResources();
         CharacterNames.LoadCharacterKeys();
         InAppManager.Instance.InitializePurchasing();
-        CharacterNames.LoadLocalizedNames();
+        CharacterNames.LoadLocalizedPrices();
         GameResources.Initialize();
         SceneManager.LoadScene(nameof(SceneKind.Scene_05_CharacterSelect));
         StandIn.Step(60);

@@ -48,7 +48,7 @@ public class GameManager : MonoBehaviour // singleton design pattern
                 GameObject originalObject = Resources.Load<GameObject>(StringKeys.GameManagerPath);
 
                 // 로드한 Manager 프리팹을 인스턴스화
-				GameObject instantiateObject = (GameObject)GameObject.Instantiate(originalObject, Vector3.zero, Quaternion.identity);
+				GameObject instantiateObject = GameObject.Instantiate(originalObject, Vector3.zero, Quaternion.identity);
                 instantiateObject.name = StringKeys.GameManagerName;
 
                 _instance = instantiateObject.GetComponent<GameManager>();
@@ -136,7 +136,7 @@ public class GameManager : MonoBehaviour // singleton design pattern
 
 
         // A new ResourceManager is instantiated on every call of DoInit.
-        currentManager = (GameObject)Instantiate(obj_ResourceManager, Vector3.zero, Quaternion.identity);
+        currentManager = Instantiate(obj_ResourceManager, Vector3.zero, Quaternion.identity);
         ResourceManager rm = currentManager.GetComponent<ResourceManager>();
         
         if ((rm != null)) 

@@ -155,7 +155,7 @@ public static class GameResources
 		groupParent = GetOrCreateGroup(HiddenRoot, "UserCharacters");
 		for (int i = 0; i < items.Length; ++i)
 		{
-			workObject = UnityEngine.Object.Instantiate(items[i], groupParent) as GameObject;
+			workObject = UnityEngine.Object.Instantiate(items[i], groupParent);
 			temp = workObject.GetComponent<Character_Controller>();
 			// Event characters are skipped while the event unlock is off; the instance already
 			// created on the line above is destroyed.
@@ -211,7 +211,7 @@ public static class GameResources
 		groupParent = GetOrCreateGroup(HiddenRoot, "UserDeadCharacters");
 		for (int i = 0; i < items.Length; ++i)
 		{
-			workObject = UnityEngine.Object.Instantiate(items[i], groupParent) as GameObject;
+			workObject = UnityEngine.Object.Instantiate(items[i], groupParent);
 			temp = workObject.GetComponent<CharacterDead_Controller>();
 			// Same filter as for live characters; the skipped instance is also destroyed.
 			if (!CharacterUnlockRules.eventUnlockActive && CharacterUnlockRules.IsEventCharacter((int)temp._characterNumber))
@@ -864,7 +864,7 @@ public static class GameResources
 			{
 				for (int i = 0; i < info.size; ++i)
 				{
-					workObject = (GameObject)UnityEngine.Object.Instantiate(info.obj);
+					workObject = UnityEngine.Object.Instantiate(info.obj);
 					workObject.name = info.name;
 					workObject.transform.parent = groupParent;
 
@@ -878,7 +878,7 @@ public static class GameResources
 			newQueue = new Queue<GameObject>();
 			for (int i = 0; i < info.size; ++i)
 			{
-				workObject = (GameObject)UnityEngine.Object.Instantiate(info.obj);
+				workObject = UnityEngine.Object.Instantiate(info.obj);
 				workObject.name = info.name;
 				workObject.transform.SetParent(groupParent);
 
@@ -948,7 +948,7 @@ public static class GameResources
 	{
 		// Index 4 is the entry after the four map kinds' textures, so the folder must hold at
 		// least five.
-		return GroundInsideTextures[4];
+		return GroundInsideTextures[(int)MapKind.Lengh];
 	}
 	//***************************************************
 

@@ -62,9 +62,9 @@ public class LoadAssetBundleManager : MonoBehaviour {
 
             for(int i = 0; i < loadedObjects.Length; i++)
             {
-                // Tries every kind value from 0 to 92 by its enum name, so the bound must match
-                // the number of LanguageTextureKind values.
-                for (int j = 0; j < 93; j++)
+                // Tries every kind value from 0 to 92 by its enum name; Lenght is the number of
+                // LanguageTextureKind values.
+                for (int j = 0; j < (int)LanguageTextureKind.Lenght; j++)
                 {
                     if(string.Compare(loadedObjects[i].name, ((LanguageTextureKind)j).ToString()) == 0)
                     {

@@ -195,9 +195,8 @@ public static class GameResources
 
 	public static Character_Controller FindCharacter(int characterNumber)
 	{
-		int number = characterNumber;
 		return Characters.Find(delegate(Character_Controller x) {
-			return x._characterNumber == number;
+			return x._characterNumber == characterNumber;
 		});
 	}
 
@@ -228,9 +227,8 @@ public static class GameResources
 
 	public static CharacterDead_Controller FindDeadCharacter(int characterNumber)
 	{
-		int number = characterNumber;
 		return DeadCharacters.Find(delegate(CharacterDead_Controller x) {
-			return x._characterNumber == number;
+			return x._characterNumber == characterNumber;
 		});
 	}
 	//***************************************************

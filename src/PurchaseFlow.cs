@@ -314,8 +314,7 @@ public class CharacterInfoLanguageDataTable : GenericData <CharacterInfoLanguage
 
 	public CharacterInfoLanguageDatas FindByLanguage(SystemLanguage language)
 	{
-		var key	= language;
-		var found = dataList.Find (x => x.language == key);
+		var found = dataList.Find (x => x.language == language);
 
 		if(found != null) 
 			return found;
@@ -383,10 +382,9 @@ public class CharacterInfoLanguageDatas
 	// 텍스트
 	public string[] GetCharacterTexts(int characterNumber)
 	{
-		var number	= characterNumber;
 		var texts = new string[3];
 
-		CharacterInfoLanguageData data = datas.Find (x => x.characterNumber == number);
+		CharacterInfoLanguageData data = datas.Find (x => x.characterNumber == characterNumber);
 
 		if(data != null) {
 
@@ -472,8 +470,7 @@ public class GameLanguageDataTable : GenericData <GameLanguageDataTable>
 
 	public GameLanguageDatas FindByLanguage(SystemLanguage language)
 	{
-		var key = language;
-		var found = dataList.Find (x => x.language == key);
+		var found = dataList.Find (x => x.language == language);
 
 		if(found != null) 
 			return found;
@@ -538,8 +535,7 @@ public class GameLanguageDatas
 	// 텍스트
 	public string GetSentence(LanguageKind languageKind)
 	{
-		var kind = languageKind;
-		var data = datas.Find (x => x.kind == kind);
+		var data = datas.Find (x => x.kind == languageKind);
 
 		if(data != null) {
 
@@ -658,8 +654,7 @@ public class LanguageTextures
 
 	public Sprite GetSprite(LanguageTextureKind textureKind)
 	{
-		var kind = textureKind;
-		var data = Textures.Find (x => x.kind == kind);
+		var data = Textures.Find (x => x.kind == textureKind);
 
 		if(data != null) {
 

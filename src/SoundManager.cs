@@ -308,8 +308,7 @@ public class SoundManager : MonoBehaviour
             // first. A pause waits for the resume.
             if (!audioSource_BGM.isPlaying && !isPausedAll)
             {
-                AudioClip tempClip = clip;
-                audioSource_BGM.clip = tempClip;
+                audioSource_BGM.clip = clip;
                 audioSource_BGM.loop = true;
                 audioSource_BGM.Play();
                 yield break;
@@ -603,10 +602,9 @@ public class SoundManager : MonoBehaviour
     //******** SE再生 ********************************
     public AudioSource PlayCharacterVoice(string voiceName)
     {
-        string characterName = voiceName;
         // Find returns a default entry when nothing matches, so the check below tests its name
         // rather than null.
-        SoundResourceCharacter_Info voiceInfo = list_CharacterVoice.Find(x=>x._name == characterName);
+        SoundResourceCharacter_Info voiceInfo = list_CharacterVoice.Find(x=>x._name == voiceName);
         if (!string.IsNullOrEmpty(voiceInfo._name))
         {
             AudioClip tempClip = voiceInfo._clip;
@@ -628,9 +626,8 @@ public class SoundManager : MonoBehaviour
     //******** SE再生 ********************************
     public void PlayCharacterSkill(int characterIndex)
     {
-        int characterNumber = characterIndex;
         // Matches on the numeric value of _kind, so characterIndex must equal that enum value.
-        SoundResourceCharacterSkill_Info skillInfo = list_CharacterSkill.Find(x=>(int)x._kind == characterNumber);
+        SoundResourceCharacterSkill_Info skillInfo = list_CharacterSkill.Find(x=>(int)x._kind == characterIndex);
         if (!string.IsNullOrEmpty(skillInfo._name))
         {
             AudioClip tempClip = skillInfo._clip;

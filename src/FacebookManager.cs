@@ -63,22 +63,22 @@ public class FacebookManager : MonoBehaviour
 
     public void LogCharacterPurchase(float purchasePrice, int characterIndex)
     {
-        Dictionary<string, object> tutorial_params = new Dictionary<string, object>();
-        tutorial_params["Purchase_Character"] = CharacterNames.GetCharacterKey(characterIndex);
+        Dictionary<string, object> parameters = new Dictionary<string, object>();
+        parameters["Purchase_Character"] = CharacterNames.GetCharacterKey(characterIndex);
         // The price is always reported in KRW.
-        FB.LogPurchase(purchasePrice, "KRW", tutorial_params);
+        FB.LogPurchase(purchasePrice, "KRW", parameters);
     }
 
-    public void LogCharacterPick(bool firstflag, int characterIndex)
+    public void LogCharacterPick(bool isFirstPick, int characterIndex)
     {
-        Dictionary<string, object> tutorial_params = new Dictionary<string, object>();
-        if (firstflag)
+        Dictionary<string, object> parameters = new Dictionary<string, object>();
+        if (isFirstPick)
         {
-            tutorial_params["New_Character"] = CharacterNames.GetCharacterKey(characterIndex);
+            parameters["New_Character"] = CharacterNames.GetCharacterKey(characterIndex);
         }
         else
         {
-            tutorial_params["Again_Character"] = CharacterNames.GetCharacterKey(characterIndex);
+            parameters["Again_Character"] = CharacterNames.GetCharacterKey(characterIndex);
         }
 
         // Each pick is logged with a fixed value of 100 and a parameter that tells a first pick
@@ -86,7 +86,7 @@ public class FacebookManager : MonoBehaviour
         FB.LogAppEvent(
             "Pick_Character",
             100.0f,
-            tutorial_params
+            parameters
         );
     }
 

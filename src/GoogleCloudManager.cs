@@ -8,7 +8,7 @@ using GooglePlayGames.OurUtils;
 
 public class GoogleCloudManager : MonoBehaviour {
     #region 변수, 프로퍼티 선언
-    private const string Log_DefaultFileName = "BugsBoxM_PlayerData";
+    private const string SaveFileName = "BugsBoxM_PlayerData";
     // Time.time at this run's last save: the play since then is added to the saved total.
     private float playtimeSavedAt = 0f;
     static GoogleCloudManager _instance = null;
@@ -35,7 +35,7 @@ public class GoogleCloudManager : MonoBehaviour {
         }
 
         // Save
-        OpenSavedGame(Log_DefaultFileName, true);
+        OpenSavedGame(SaveFileName, true);
     }
 
     private void OpenSavedGame(string filename, bool isSave) {
@@ -94,7 +94,7 @@ public class GoogleCloudManager : MonoBehaviour {
             }));
         }
         else {
-            OpenSavedGame(Log_DefaultFileName, false);
+            OpenSavedGame(SaveFileName, false);
         }
     }
 
@@ -141,7 +141,7 @@ public class GoogleCloudManager : MonoBehaviour {
             }));
         }
         else {
-            DoCheck(Log_DefaultFileName);
+            DoCheck(SaveFileName);
         }
     }
 

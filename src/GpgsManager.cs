@@ -357,14 +357,14 @@ public class GpgsManager : MonoBehaviour
             // stages against a target of 10 gives 250, and the raw value is what gets reported. A
             // target of zero would divide by zero, so every target array must stay above zero.
             float result = (float)score / value;
-            float pers = result * 100;
+            float percent = result * 100;
 
             // The local entry is marked complete before reporting, so a later call for the same id
             // is skipped by FindAchievement.
-            if (pers >= 100)
+            if (percent >= 100)
                 AddDicAchievements(id);
 
-            Social.ReportProgress(id, pers, null);
+            Social.ReportProgress(id, percent, null);
         }
     }
 

@@ -139,7 +139,7 @@ public class UnityAdsManager : MonoBehaviour
         _triggerVideoCompleted = null;
     }
 
-    private IEnumerator ResetCooltime()
+    private IEnumerator PauseWhileAdShows()
     {
         // Pauses the game while an ad is showing and afterwards restores the time scale that was
         // saved before the pause.

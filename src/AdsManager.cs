@@ -92,9 +92,9 @@ public class AdsManager : MonoBehaviour
         }
     }
 
-    public void FinishAdWatch(bool isShow)
+    public void FinishAdWatch(bool isReward)
     {
-        _adColonyManager.CancelAd(isShow);
+        _adColonyManager.CancelAd(isReward);
         GameManager.Instance.TimeFlow();
     }
 

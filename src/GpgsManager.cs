@@ -231,7 +231,7 @@ public class GpgsManager : MonoBehaviour
         isLoadedAchievements = true;
     }
 
-    void AddDicAchievements(string id)
+    void MarkAchievementDone(string id)
     {
         // Ids that were never loaded are not added. Until LoadAchievements has filled the
         // dictionary, completions are not tracked locally.
@@ -256,7 +256,7 @@ public class GpgsManager : MonoBehaviour
         SaveData.SavePrefs();
     }
 
-    bool FindAchievement(string id)
+    bool IsAchievementDone(string id)
     {
         if (dicAchievements.ContainsKey(id))
         {
@@ -347,22 +347,22 @@ public class GpgsManager : MonoBehaviour
     }
 
     //업적 진행도 보고
-    void CheckAchievement(int score, int value, string id)
+    void CheckAchievement(int score, int target, string id)
     {
         // Achievements already known as complete locally are never reported again. An id that is
         // missing from the dictionary counts as not complete and is always reported.
-        if (!FindAchievement(id))
+        if (!IsAchievementDone(id))
         {
             // Progress is score divided by target, times 100, and is not clamped. For example, 25
             // stages against a target of 10 gives 250, and the raw value is what gets reported. A
             // target of zero would divide by zero, so every target array must stay above zero.
-            float result = (float)score / value;
+            float result = (float)score / target;
             float percent = result * 100;
 
             // The local entry is marked complete before reporting, so a later call for the same id
-            // is skipped by FindAchievement.
+            // is skipped by IsAchievementDone.
             if (percent >= 100)
-                AddDicAchievements(id);
+                MarkAchievementDone(id);
 
             Social.ReportProgress(id, percent, null);
         }
@@ -396,10 +396,10 @@ public class GpgsManager : MonoBehaviour
         {
             // Tiers are unlocked outright at 100 rather than reported as partial progress. A stage
             // of 26 unlocks both the first and the second tier.
-            if (stage >= trophyLevelStageCount[i] && !FindAchievement(trophyAwardLevel[i]))
+            if (stage >= trophyLevelStageCount[i] && !IsAchievementDone(trophyAwardLevel[i]))
             {
                 Social.ReportProgress(trophyAwardLevel[i], 100.0f, null);
-                AddDicAchievements(trophyAwardLevel[i]);
+                MarkAchievementDone(trophyAwardLevel[i]);
             }
         }
     }
@@ -412,10 +412,10 @@ public class GpgsManager : MonoBehaviour
 
         for (int i = 0; i < trophyAwardScore.Length; i++)
         {
-            if (score >= trophyScoreCount[i] && !FindAchievement(trophyAwardScore[i]))
+            if (score >= trophyScoreCount[i] && !IsAchievementDone(trophyAwardScore[i]))
             {
                 Social.ReportProgress(trophyAwardScore[i], 100.0f, null);
-                AddDicAchievements(trophyAwardScore[i]);
+                MarkAchievementDone(trophyAwardScore[i]);
             }
         }
     }
@@ -561,10 +561,10 @@ public class GpgsManager : MonoBehaviour
 
         // The best wave is compared against trophyWaveCount, which is 10, and is unlocked
         // outright.
-        if (value >= trophyWaveCount && !FindAchievement("ACHIEVEMENT_ID_BEST_WAVE"))
+        if (value >= trophyWaveCount && !IsAchievementDone("ACHIEVEMENT_ID_BEST_WAVE"))
         {
             Social.ReportProgress("ACHIEVEMENT_ID_BEST_WAVE", 100.0f, null);
-            AddDicAchievements("ACHIEVEMENT_ID_BEST_WAVE");
+            MarkAchievementDone("ACHIEVEMENT_ID_BEST_WAVE");
         }
     }
 
@@ -624,10 +624,10 @@ public class GpgsManager : MonoBehaviour
         if (!IsSignedIn)
             return;
 
-        if (value >= trophyAwardThreeComboCount && !FindAchievement("ACHIEVEMENT_ID_THREE_COMBO"))
+        if (value >= trophyAwardThreeComboCount && !IsAchievementDone("ACHIEVEMENT_ID_THREE_COMBO"))
         {
             Social.ReportProgress("ACHIEVEMENT_ID_THREE_COMBO", 100.0f, null);
-            AddDicAchievements("ACHIEVEMENT_ID_THREE_COMBO");
+            MarkAchievementDone("ACHIEVEMENT_ID_THREE_COMBO");
         }
     }
 }

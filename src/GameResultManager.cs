@@ -120,7 +120,7 @@ public class GameResultManager : MonoBehaviour
                 // The best wave is saved only when this run sets a new best score.
                 SaveData.SetBestWaveInfinity(scoreManager._waveCount);
             }
-            PlatformManager.Instance.SubmitScore(scoreManager.GetScore_1P);
+            PlatformManager.Instance.SubmitInfinityScore(scoreManager.GetScore_1P);
         }
         else if (GamePlayManager.Instance._gameMode == GameMode.ClassicMode)
         {
@@ -147,7 +147,7 @@ public class GameResultManager : MonoBehaviour
                     SaveData.SetClearStageClassic(GamePlayManager.Instance._gameStage - 1);
                 }
             }
-            PlatformManager.Instance.SubmitValue(scoreManager.GetScore_1P);
+            PlatformManager.Instance.SubmitClassicScore(scoreManager.GetScore_1P);
         }
 
         SaveData.ReportClassicScore(scoreManager.GetScore_1P);

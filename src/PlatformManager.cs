@@ -127,11 +127,11 @@ public class PlatformManager : MonoBehaviour {
             }));
         }
     }
-    public void SubmitValue(int score) {
+    public void SubmitClassicScore(int score) {
         GpgsManager.Inst.ReportTotalScore(score);
     }
 
-    public void SubmitScore(int score) {
+    public void SubmitInfinityScore(int score) {
         GpgsManager.Inst.ReportSecondaryScore(score);
     }
     #endregion

@@ -73,30 +73,30 @@ public struct TrophyPlayData
     /// </summary>
     public string SaveDatasToString()
     {
-        string names = string.Empty;
-        names = string.Format(StringKeys.FormatPattern, StringKeys.Underscore, trophyAwardAll);
-        names += string.Format(StringKeys.FormatPattern, StringKeys.Underscore, bestStage);
-        names += string.Format(StringKeys.FormatPattern, StringKeys.Underscore, bestWave);
-        names += string.Format(StringKeys.FormatPattern, StringKeys.Underscore, count_KillMobs);
-        names += string.Format(StringKeys.FormatPattern, StringKeys.Underscore, count_KillLadyBug);
-        names += string.Format(StringKeys.FormatPattern, StringKeys.Underscore, count_KillStagbeetle);
-        names += string.Format(StringKeys.FormatPattern, StringKeys.Underscore, count_KillFireFly);
-        names += string.Format(StringKeys.FormatPattern, StringKeys.Underscore, count_KillFireAnt);
-        names += string.Format(StringKeys.FormatPattern, StringKeys.Underscore, count_UseBomb);
-        names += string.Format(StringKeys.FormatPattern, StringKeys.Underscore, count_UseStun);
-        names += string.Format(StringKeys.FormatPattern, StringKeys.Underscore, count_UseCandyBox);
-        names += string.Format(StringKeys.FormatPattern, StringKeys.Underscore, count_StepOnBugs);
-        names += string.Format(StringKeys.FormatPattern, StringKeys.Underscore, count_UseWaterBalloon);
-        names += string.Format(StringKeys.FormatPattern, StringKeys.Underscore, count_UseMudBalloon);
-        names += string.Format(StringKeys.FormatPattern, StringKeys.Underscore, count_EatEXTRABalloon);
-        names += string.Format(StringKeys.FormatPattern, StringKeys.Underscore, count_MakeEXTRA);
-        names += string.Format(StringKeys.FormatPattern, StringKeys.Underscore, count_BreakNormalBox);
-        names += string.Format(StringKeys.FormatPattern, StringKeys.Underscore, count_BreakJellyBox);
-        names += string.Format(StringKeys.FormatPattern, StringKeys.Underscore, count_BreakAllBox);
-        names += string.Format(StringKeys.FormatPattern, StringKeys.Underscore, count_WalkOnIceTile);
-        names += string.Format(StringKeys.FormatPattern, StringKeys.Underscore, count_ThreeCombo);
+        string datas = string.Empty;
+        datas = string.Format(StringKeys.FormatPattern, StringKeys.Underscore, trophyAwardAll);
+        datas += string.Format(StringKeys.FormatPattern, StringKeys.Underscore, bestStage);
+        datas += string.Format(StringKeys.FormatPattern, StringKeys.Underscore, bestWave);
+        datas += string.Format(StringKeys.FormatPattern, StringKeys.Underscore, count_KillMobs);
+        datas += string.Format(StringKeys.FormatPattern, StringKeys.Underscore, count_KillLadyBug);
+        datas += string.Format(StringKeys.FormatPattern, StringKeys.Underscore, count_KillStagbeetle);
+        datas += string.Format(StringKeys.FormatPattern, StringKeys.Underscore, count_KillFireFly);
+        datas += string.Format(StringKeys.FormatPattern, StringKeys.Underscore, count_KillFireAnt);
+        datas += string.Format(StringKeys.FormatPattern, StringKeys.Underscore, count_UseBomb);
+        datas += string.Format(StringKeys.FormatPattern, StringKeys.Underscore, count_UseStun);
+        datas += string.Format(StringKeys.FormatPattern, StringKeys.Underscore, count_UseCandyBox);
+        datas += string.Format(StringKeys.FormatPattern, StringKeys.Underscore, count_StepOnBugs);
+        datas += string.Format(StringKeys.FormatPattern, StringKeys.Underscore, count_UseWaterBalloon);
+        datas += string.Format(StringKeys.FormatPattern, StringKeys.Underscore, count_UseMudBalloon);
+        datas += string.Format(StringKeys.FormatPattern, StringKeys.Underscore, count_EatEXTRABalloon);
+        datas += string.Format(StringKeys.FormatPattern, StringKeys.Underscore, count_MakeEXTRA);
+        datas += string.Format(StringKeys.FormatPattern, StringKeys.Underscore, count_BreakNormalBox);
+        datas += string.Format(StringKeys.FormatPattern, StringKeys.Underscore, count_BreakJellyBox);
+        datas += string.Format(StringKeys.FormatPattern, StringKeys.Underscore, count_BreakAllBox);
+        datas += string.Format(StringKeys.FormatPattern, StringKeys.Underscore, count_WalkOnIceTile);
+        datas += string.Format(StringKeys.FormatPattern, StringKeys.Underscore, count_ThreeCombo);
 
-        return names;
+        return datas;
     }
 
     /// <summary>

@@ -149,17 +149,17 @@ public static class GameResources
 		int index = 0;
 		int number = 0;
 		Characters = new List<Character_Controller>();
-		Character_Controller temp;
+		Character_Controller character;
 		GameObject[] items = Resources.LoadAll<GameObject>("Prefabs/Users");
 
 		groupParent = GetOrCreateGroup(HiddenRoot, "UserCharacters");
 		for (int i = 0; i < items.Length; ++i)
 		{
 			workObject = UnityEngine.Object.Instantiate(items[i], groupParent);
-			temp = workObject.GetComponent<Character_Controller>();
+			character = workObject.GetComponent<Character_Controller>();
 			// Event characters are skipped while the event unlock is off; the instance already
 			// created on the line above is destroyed.
-			if (!CharacterUnlockRules.eventUnlockActive && CharacterUnlockRules.IsEventCharacter(temp._characterNumber))
+			if (!CharacterUnlockRules.eventUnlockActive && CharacterUnlockRules.IsEventCharacter(character._characterNumber))
 			{
 				UnityEngine.Object.Destroy(workObject);
 				continue;
@@ -177,7 +177,7 @@ public static class GameResources
 			number = 0;
 			for (int j = 0; j < Characters.Count; ++j)
 			{
-				if (Characters[j]._characterNumber > temp._characterNumber)
+				if (Characters[j]._characterNumber > character._characterNumber)
 				{
 					if (number == 0 || Characters[j]._characterNumber < number)
 					{
@@ -187,9 +187,9 @@ public static class GameResources
 				}
 			}
 			if (number == 0)
-				Characters.Add(temp);
+				Characters.Add(character);
 			else
-				Characters.Insert (index, temp);
+				Characters.Insert (index, character);
 		}
 	}
 
@@ -204,16 +204,16 @@ public static class GameResources
 	private static void LoadDeadCharacters()
 	{
 		DeadCharacters = new List<CharacterDead_Controller>();
-		CharacterDead_Controller temp;
+		CharacterDead_Controller deadCharacter;
 		GameObject[] items = Resources.LoadAll<GameObject>("Prefabs/UsersDead");
 
 		groupParent = GetOrCreateGroup(HiddenRoot, "UserDeadCharacters");
 		for (int i = 0; i < items.Length; ++i)
 		{
 			workObject = UnityEngine.Object.Instantiate(items[i], groupParent);
-			temp = workObject.GetComponent<CharacterDead_Controller>();
+			deadCharacter = workObject.GetComponent<CharacterDead_Controller>();
 			// Same filter as for live characters; the skipped instance is also destroyed.
-			if (!CharacterUnlockRules.eventUnlockActive && CharacterUnlockRules.IsEventCharacter((int)temp._characterNumber))
+			if (!CharacterUnlockRules.eventUnlockActive && CharacterUnlockRules.IsEventCharacter((int)deadCharacter._characterNumber))
 			{
 				UnityEngine.Object.Destroy(workObject);
 				continue;
@@ -221,7 +221,7 @@ public static class GameResources
 
 			workObject.name = items[i].name;
 			workObject.transform.localPosition = Vector3.zero;
-			DeadCharacters.Add(temp);
+			DeadCharacters.Add(deadCharacter);
 		}
 	}
 
@@ -814,23 +814,23 @@ public static class GameResources
 		int count = VisibleRoot.transform.childCount;
 		if (count > 0)
 		{
-			int smallcount = 0;
+			int childCount = 0;
 			for (int i = count - 1; i >= 0; --i)
 			{
 				workObject = VisibleRoot.transform.GetChild(i).gameObject;
-				smallcount = workObject.transform.childCount;
+				childCount = workObject.transform.childCount;
 
 				// Children are walked from the last index down because ReturnToPool reparents each
 				// one, which shifts the indices of later siblings. The child's name is used as the
 				// pool key, which matches because RegisterResource names each instance after its
 				// key.
-				for (int j = smallcount - 1; j >= 0; --j)
+				for (int j = childCount - 1; j >= 0; --j)
 				{
 					tempObject = workObject.transform.GetChild(j).gameObject;
 					ReturnToPool(tempObject.name, tempObject);
 				}
 
-				smallcount = 0;
+				childCount = 0;
 			}
 
 			workObject = null;
@@ -896,20 +896,20 @@ public static class GameResources
 		groupNameBuilder.Append(groupName);
 		groupNameBuilder.Append("_Group");
 
-		Transform temp = null;
+		Transform group = null;
 		try
 		{
-			temp = parent.transform.FindChild(groupNameBuilder.ToString());
+			group = parent.transform.FindChild(groupNameBuilder.ToString());
 		}
 		catch(Exception ex)
 		{
 			Debug.Log("GetParent Try Failed.");
-			temp = null;
+			group = null;
 		}
 
 		// Group objects are created on demand with the name key + "_Group" and local position
 		// zero. Any lookup failure falls through to creating a new group.
-		if(temp == null)
+		if(group == null)
 		{
 			tempObject = new GameObject();
 			tempObject.name = groupNameBuilder.ToString();
@@ -920,7 +920,7 @@ public static class GameResources
 		}
 		else
 		{
-			return temp.transform;
+			return group.transform;
 		}
 	}
 

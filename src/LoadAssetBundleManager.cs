@@ -57,8 +57,8 @@ public class LoadAssetBundleManager : MonoBehaviour {
         {
             loadedObjects = myBundle.LoadAllAssets<Sprite>();
 
-            LanguageTextures uploadData = new LanguageTextures();
-            uploadData.Language = CharacterUnlockRules.defaultLanguage;
+            LanguageTextures languageTextures = new LanguageTextures();
+            languageTextures.Language = CharacterUnlockRules.defaultLanguage;
 
             for(int i = 0; i < loadedObjects.Length; i++)
             {
@@ -69,17 +69,17 @@ public class LoadAssetBundleManager : MonoBehaviour {
                     if(string.Compare(loadedObjects[i].name, ((LanguageTextureKind)j).ToString()) == 0)
                     {
                         // 현재 사용중인 번역 텍스트 저장해두기
-                        GameLanguageTextureData tempData = new GameLanguageTextureData();
-                        tempData.kind = (LanguageTextureKind)j;
-                        tempData.sprite = loadedObjects[i];
-                        uploadData.AddTexture(tempData);
-                        tempData = null;
+                        GameLanguageTextureData textureData = new GameLanguageTextureData();
+                        textureData.kind = (LanguageTextureKind)j;
+                        textureData.sprite = loadedObjects[i];
+                        languageTextures.AddTexture(textureData);
+                        textureData = null;
                     }
                 }
             }
 
             // 저장해둔 정보로 변경
-            LanguageManager.SetTextureLanguage(uploadData);
+            LanguageManager.SetTextureLanguage(languageTextures);
 
             // Unload(false) frees the bundle but keeps the loaded sprites alive for
             // LanguageManager to use.

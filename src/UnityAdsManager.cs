@@ -21,9 +21,9 @@ public class UnityAdsManager : MonoBehaviour
         Advertisement.Initialize(AdID, false);
     }
 
-    public void ShowVideoAd(VoidDelegate triggerAdompleted_10Coin)
+    public void ShowVideoAd(VoidDelegate completedCallback)
     {
-        _triggerVideoCompleted = triggerAdompleted_10Coin;
+        _triggerVideoCompleted = completedCallback;
 
         // An empty placement ID is turned into null so that the Advertisement calls receive null
         // rather than an empty string.
@@ -39,15 +39,15 @@ public class UnityAdsManager : MonoBehaviour
         {
             Advertisement.Show(_video_placementID, options);
         }
-        else if (triggerAdompleted_10Coin != null)
+        else if (completedCallback != null)
         {// 광고 없을 시 그냥 보상 해줌
-            triggerAdompleted_10Coin.Invoke();
+            completedCallback.Invoke();
         }
     }
 
-    public void ShowRewardedVideoAd(VoidDelegate triggerAdompleted_ContinueGame)
+    public void ShowRewardedVideoAd(VoidDelegate completedCallback)
     {
-        _triggerAdompleted = triggerAdompleted_ContinueGame;
+        _triggerAdompleted = completedCallback;
 
         if (string.Equals(_rewardedVideo_placementID, System.String.Empty))
         {

@@ -624,10 +624,10 @@ public class SoundManager : MonoBehaviour
         return null;
     }
     //******** SE再生 ********************************
-    public void PlayCharacterSkill(int characterIndex)
+    public void PlayCharacterSkill(int characterNumber)
     {
-        // Matches on the numeric value of _kind, so characterIndex must equal that enum value.
-        SoundResourceCharacterSkill_Info skillInfo = list_CharacterSkill.Find(x=>(int)x._kind == characterIndex);
+        // Matches on the numeric value of _kind, so characterNumber must equal that enum value.
+        SoundResourceCharacterSkill_Info skillInfo = list_CharacterSkill.Find(x=>(int)x._kind == characterNumber);
         if (!string.IsNullOrEmpty(skillInfo._name))
         {
             AudioClip tempClip = skillInfo._clip;

@@ -149,17 +149,17 @@ public static class GameResources
 		int index = 0;
 		int number = 0;
 		Characters = new List<Character_Controller>();
-		Character_Controller temp;
+		Character_Controller character;
 		GameObject[] items = Resources.LoadAll<GameObject>("Prefabs/Users");
 
 		groupParent = GetOrCreateGroup(HiddenRoot, "UserCharacters");
 		for (int i = 0; i < items.Length; ++i)
 		{
-			workObject = UnityEngine.Object.Instantiate(items[i], groupParent) as GameObject;
-			temp = workObject.GetComponent<Character_Controller>();
+			workObject = UnityEngine.Object.Instantiate(items[i], groupParent);
+			character = workObject.GetComponent<Character_Controller>();
 			// Event characters are skipped while the event unlock is off; the instance already
 			// created on the line above is destroyed.
-			if (!CharacterUnlockRules.eventUnlockActive && CharacterUnlockRules.IsEventCharacter(temp._characterNumber))
+			if (!CharacterUnlockRules.eventUnlockActive && CharacterUnlockRules.IsEventCharacter(character._characterNumber))
 			{
 				UnityEngine.Object.Destroy(workObject);
 				continue;
@@ -177,7 +177,7 @@ public static class GameResources
 			number = 0;
 			for (int j = 0; j < Characters.Count; ++j)
 			{
-				if (Characters[j]._characterNumber > temp._characterNumber)
+				if (Characters[j]._characterNumber > character._characterNumber)
 				{
 					if (number == 0 || Characters[j]._characterNumber < number)
 					{
@@ -187,17 +187,16 @@ public static class GameResources
 				}
 			}
 			if (number == 0)
-				Characters.Add(temp);
+				Characters.Add(character);
 			else
-				Characters.Insert (index, temp);
+				Characters.Insert (index, character);
 		}
 	}
 
 	public static Character_Controller FindCharacter(int characterNumber)
 	{
-		int number = characterNumber;
 		return Characters.Find(delegate(Character_Controller x) {
-			return x._characterNumber == number;
+			return x._characterNumber == characterNumber;
 		});
 	}
 
@@ -205,16 +204,16 @@ public static class GameResources
 	private static void LoadDeadCharacters()
 	{
 		DeadCharacters = new List<CharacterDead_Controller>();
-		CharacterDead_Controller temp;
+		CharacterDead_Controller deadCharacter;
 		GameObject[] items = Resources.LoadAll<GameObject>("Prefabs/UsersDead");
 
 		groupParent = GetOrCreateGroup(HiddenRoot, "UserDeadCharacters");
 		for (int i = 0; i < items.Length; ++i)
 		{
-			workObject = UnityEngine.Object.Instantiate(items[i], groupParent) as GameObject;
-			temp = workObject.GetComponent<CharacterDead_Controller>();
+			workObject = UnityEngine.Object.Instantiate(items[i], groupParent);
+			deadCharacter = workObject.GetComponent<CharacterDead_Controller>();
 			// Same filter as for live characters; the skipped instance is also destroyed.
-			if (!CharacterUnlockRules.eventUnlockActive && CharacterUnlockRules.IsEventCharacter((int)temp._characterNumber))
+			if (!CharacterUnlockRules.eventUnlockActive && CharacterUnlockRules.IsEventCharacter((int)deadCharacter._characterNumber))
 			{
 				UnityEngine.Object.Destroy(workObject);
 				continue;
@@ -222,15 +221,14 @@ public static class GameResources
 
 			workObject.name = items[i].name;
 			workObject.transform.localPosition = Vector3.zero;
-			DeadCharacters.Add(temp);
+			DeadCharacters.Add(deadCharacter);
 		}
 	}
 
 	public static CharacterDead_Controller FindDeadCharacter(int characterNumber)
 	{
-		int number = characterNumber;
 		return DeadCharacters.Find(delegate(CharacterDead_Controller x) {
-			return x._characterNumber == number;
+			return x._characterNumber == characterNumber;
 		});
 	}
 	//***************************************************
@@ -816,23 +814,23 @@ public static class GameResources
 		int count = VisibleRoot.transform.childCount;
 		if (count > 0)
 		{
-			int smallcount = 0;
+			int childCount = 0;
 			for (int i = count - 1; i >= 0; --i)
 			{
 				workObject = VisibleRoot.transform.GetChild(i).gameObject;
-				smallcount = workObject.transform.childCount;
+				childCount = workObject.transform.childCount;
 
 				// Children are walked from the last index down because ReturnToPool reparents each
 				// one, which shifts the indices of later siblings. The child's name is used as the
 				// pool key, which matches because RegisterResource names each instance after its
 				// key.
-				for (int j = smallcount - 1; j >= 0; --j)
+				for (int j = childCount - 1; j >= 0; --j)
 				{
 					tempObject = workObject.transform.GetChild(j).gameObject;
 					ReturnToPool(tempObject.name, tempObject);
 				}
 
-				smallcount = 0;
+				childCount = 0;
 			}
 
 			workObject = null;
@@ -864,7 +862,7 @@ public static class GameResources
 			{
 				for (int i = 0; i < info.size; ++i)
 				{
-					workObject = (GameObject)UnityEngine.Object.Instantiate(info.obj);
+					workObject = UnityEngine.Object.Instantiate(info.obj);
 					workObject.name = info.name;
 					workObject.transform.parent = groupParent;
 
@@ -878,7 +876,7 @@ public static class GameResources
 			newQueue = new Queue<GameObject>();
 			for (int i = 0; i < info.size; ++i)
 			{
-				workObject = (GameObject)UnityEngine.Object.Instantiate(info.obj);
+				workObject = UnityEngine.Object.Instantiate(info.obj);
 				workObject.name = info.name;
 				workObject.transform.SetParent(groupParent);
 
@@ -898,20 +896,20 @@ public static class GameResources
 		groupNameBuilder.Append(groupName);
 		groupNameBuilder.Append("_Group");
 
-		Transform temp = null;
+		Transform group = null;
 		try
 		{
-			temp = parent.transform.FindChild(groupNameBuilder.ToString());
+			group = parent.transform.FindChild(groupNameBuilder.ToString());
 		}
 		catch(Exception ex)
 		{
 			Debug.Log("GetParent Try Failed.");
-			temp = null;
+			group = null;
 		}
 
 		// Group objects are created on demand with the name key + "_Group" and local position
 		// zero. Any lookup failure falls through to creating a new group.
-		if(temp == null)
+		if(group == null)
 		{
 			tempObject = new GameObject();
 			tempObject.name = groupNameBuilder.ToString();
@@ -922,7 +920,7 @@ public static class GameResources
 		}
 		else
 		{
-			return temp.transform;
+			return group.transform;
 		}
 	}
 
@@ -948,7 +946,7 @@ public static class GameResources
 	{
 		// Index 4 is the entry after the four map kinds' textures, so the folder must hold at
 		// least five.
-		return GroundInsideTextures[4];
+		return GroundInsideTextures[(int)MapKind.Lengh];
 	}
 	//***************************************************
 

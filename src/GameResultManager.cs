@@ -120,20 +120,20 @@ public class GameResultManager : MonoBehaviour
                 // The best wave is saved only when this run sets a new best score.
                 SaveData.SetBestWaveInfinity(scoreManager._waveCount);
             }
-            PlatformManager.Instance.SubmitScore(scoreManager.GetScore_1P);
+            PlatformManager.Instance.SubmitInfinityScore(scoreManager.GetScore_1P);
         }
         else if (GamePlayManager.Instance._gameMode == GameMode.ClassicMode)
         {
             if (GamePlayManager.Instance.gameClear)
             {
-                SaveData.ParseDailyRewardTime(GamePlayManager.Instance._gameStage);
+                SaveData.RaiseBestStage(GamePlayManager.Instance._gameStage);
 
             }
             else 
             {
                 // A failed run did not clear the stage it reached, so the recorded value is one
                 // less. Failing stage 5 records 4.
-                SaveData.ParseDailyRewardTime(GamePlayManager.Instance._gameStage - 1);
+                SaveData.RaiseBestStage(GamePlayManager.Instance._gameStage - 1);
             }
 
             if (SaveData.TrySetBestScoreClassic(scoreManager.GetScore_1P))
@@ -147,10 +147,10 @@ public class GameResultManager : MonoBehaviour
                     SaveData.SetClearStageClassic(GamePlayManager.Instance._gameStage - 1);
                 }
             }
-            PlatformManager.Instance.SubmitValue(scoreManager.GetScore_1P);
+            PlatformManager.Instance.SubmitClassicScore(scoreManager.GetScore_1P);
         }
 
-        SaveData.ReportClassicStage(scoreManager.GetScore_1P);
+        SaveData.ReportClassicScore(scoreManager.GetScore_1P);
 
         SaveData.SavePrefs();
 

@@ -78,7 +78,7 @@ public class PlatformManager : MonoBehaviour {
 
     public void SignOut() {
         if (GpgsManager.Inst.IsSignedIn) {
-            GpgsManager.Inst.SignOut2();
+            GpgsManager.Inst.SignOut();
         }
     }
 
@@ -93,7 +93,7 @@ public class PlatformManager : MonoBehaviour {
     /// <summary>
     /// Shows the archevement on gp.
     /// </summary>
-    public void LoadCloudData() {
+    public void ShowAchievements() {
         // 플레이GP을 호출
         if (GpgsManager.Inst.IsSignedIn) {
             GpgsManager.Inst.ShowAchievements();
@@ -112,7 +112,7 @@ public class PlatformManager : MonoBehaviour {
     /// <summary>
     /// Shows the all leader board gp.
     /// </summary>
-    public void SaveCloudData() {
+    public void ShowLeaderboard() {
         // 플레이GP을 호출
         if (GpgsManager.Inst.IsSignedIn) {
             GpgsManager.Inst.ShowLeaderboard();
@@ -127,11 +127,11 @@ public class PlatformManager : MonoBehaviour {
             }));
         }
     }
-    public void SubmitValue(int score) {
+    public void SubmitClassicScore(int score) {
         GpgsManager.Inst.ReportTotalScore(score);
     }
 
-    public void SubmitScore(int score) {
+    public void SubmitInfinityScore(int score) {
         GpgsManager.Inst.ReportSecondaryScore(score);
     }
     #endregion

@@ -8,7 +8,7 @@ public class Main_CharacterManager : MonoBehaviour
 	Transform _transform = null;
 	public Transform parent_Character;
 	public SkillIconManager skillIconManager;
-	Transform _tmp_TransformAA = null;
+	Transform characterTransform = null;
 	Character_Controller selectedController = null;
 	Animator anim = null;
 	public GameObject specialIcon;
@@ -29,13 +29,13 @@ public class Main_CharacterManager : MonoBehaviour
 		if (selectedController != null)
 		{
 			skillIconManager.SetSkillIcon(selectedController._skillType, false);
-			_tmp_TransformAA = selectedController.transform;
-			_tmp_TransformAA.parent = parent_Character;
+			characterTransform = selectedController.transform;
+			characterTransform.parent = parent_Character;
 
-			_tmp_TransformAA.localPosition = Vector3.zero;
-			_tmp_TransformAA.localRotation = Quaternion.Euler(new Vector3(-65f, -15f, 0f));
+			characterTransform.localPosition = Vector3.zero;
+			characterTransform.localRotation = Quaternion.Euler(new Vector3(-65f, -15f, 0f));
 			selectedController._transform_Character.localPosition = Vector3.zero;
-			_tmp_TransformAA.localScale = Vector3.one * 230f;
+			characterTransform.localScale = Vector3.one * 230f;
 			// sharedMaterials are the material assets themselves, so this puts the normal texture
 			// on every renderer that shares them, not just this one.
 			for (int i = 0; i < selectedController._meshRenderer.sharedMaterials.Length; i++)

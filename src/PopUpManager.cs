@@ -15,7 +15,7 @@ public class PopUpManager : MonoBehaviour
     private OkButtonCallBack_void cancelCallBack;
     private VoidDelegate void_Runtime;
     static PopUpManager _instance = null;
-    bool _Focus_Cancel = false;
+    bool keepOpenOnOk = false;
     public bool isPopup = false;                        // 팝업창이 사용되고 있는지 확인
     public Popup_PrivacyPolicy popup_PrivacyPolicy;
     public Image background = null;                     // 그림자
@@ -172,10 +172,10 @@ public class PopUpManager : MonoBehaviour
     }
     //  3. 팝업창 호출 (보상형 뜨워주는 버튼)
     //---------------------------------------------------------------
-    public void ShowPopup(PopupKind kind, bool Ck, OkButtonCallBack_void okCallBack)
+    public void ShowPopup(PopupKind kind, bool YesAndNo, OkButtonCallBack_void okCallBack)
     {
         // Cancel callback is null here, so No only hides the popup.
-        ShowPopup(kind, Ck, okCallBack, null);
+        ShowPopup(kind, YesAndNo, okCallBack, null);
     }
 
     public void ShowPopup(PopupKind kind, bool YesAndNo, OkButtonCallBack_void okCallBack, OkButtonCallBack_void cancelCallBack)
@@ -368,7 +368,7 @@ public class PopUpManager : MonoBehaviour
     {
         // OK callback is cleared so a later OK press cannot run the callback meant for this popup.
         okCallBack = null;
-        _Focus_Cancel = false;
+        keepOpenOnOk = false;
 
         Hide();
 
@@ -390,7 +390,7 @@ public class PopUpManager : MonoBehaviour
     {
         // Makes the next ButtonOK run its callback but leave the panel open; the flag is consumed
         // by that one press or by ButtonCancel.
-        _Focus_Cancel = true;
+        keepOpenOnOk = true;
     }
 
     /// <summary>
@@ -400,9 +400,9 @@ public class PopUpManager : MonoBehaviour
     public void ButtonOK()
     {
         // 구글플레이에서 창이 정지되어 코스츔을 받고 돌아온 경우.
-        if (_Focus_Cancel)
+        if (keepOpenOnOk)
         {
-            _Focus_Cancel = false;
+            keepOpenOnOk = false;
         }
         else
         {

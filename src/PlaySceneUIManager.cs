@@ -54,7 +54,7 @@ public class PlaySceneUIManager : MonoBehaviour
     /// Off-screen parking spot; hidden elements are moved here as well as deactivated, so a stray
     /// activation does not show them mid-screen.
     /// </summary>
-    private Vector3 hezePosition = new Vector3(0, 1000, 0);
+    private Vector3 hiddenPosition = new Vector3(0, 1000, 0);
 
     //우승 버튼 
     public ButtonController button_Congraturation;
@@ -86,7 +86,7 @@ public class PlaySceneUIManager : MonoBehaviour
     {
         ui_Ready.SetActive(false);
         ui_Go.gameObject.SetActive(false);
-        isShowingReady = false;
+        isShowingExtraEffect = false;
     }
 
     //UI 초기화
@@ -95,7 +95,7 @@ public class PlaySceneUIManager : MonoBehaviour
     {
         // Cleared here so a stage that starts while the extra effect is still running lets hits
         // light the letters again.
-        isShowingReady = false;
+        isShowingExtraEffect = false;
 
         ui_Score_1P.SetVisible(true, totalMonsterCount);
         ResetUI();
@@ -235,14 +235,14 @@ public class PlaySceneUIManager : MonoBehaviour
     /// </summary>
     public void AddScore(int hitCombo, int score)
     {
-        if (!isShowingReady)
+        if (!isShowingExtraEffect)
         {
             ui_Score_1P.LightUpExtra(score); 
         }
         ui_Score_1P.MarkExtraHit(score);
     }
 
-    void DoWait(int index)
+    void RefreshExtraSprites(int index)
     {
         ui_Score_1P.RefreshExtraSprites();
 
@@ -253,7 +253,7 @@ public class PlaySceneUIManager : MonoBehaviour
         ui_Score_1P.LightUpExtraForEffect(index);
     }
 
-    void StartUIEffect(int player_Index)
+    void ResetExtraSprites(int player_Index)
     {
         ui_Score_1P.ResetExtraSprites(); 
     }
@@ -262,7 +262,7 @@ public class PlaySceneUIManager : MonoBehaviour
     /// <summary>
     /// True from StartExtraEffect until DoExtraEffect ends, and also cleared by ShowStageInfo.
     /// </summary>
-    bool isShowingReady;
+    bool isShowingExtraEffect;
     public void ResetExtraScore()
     {
         ui_Score_1P.ResetExtraHits(); 
@@ -273,15 +273,15 @@ public class PlaySceneUIManager : MonoBehaviour
     /// </summary>
     public void StartExtraEffect(int lifeCount)
     {
-        isShowingReady = true;
-        doExtra = 1;
+        isShowingExtraEffect = true;
+        extraEffectPlayer = 1;
         ui_Score_1P.ResetExtraHits();
         
         StopCoroutine(_doExtraEffectName);
         StartCoroutine(_doExtraEffectName);
     }
 
-    int doExtra;
+    int extraEffectPlayer;
     /// <summary>
     /// Light-up sequence for the five letters: two sweeps of letters 1 to 5 at 0.1 s steps, then
     /// three flashes of all five, each after a 0.2 s pause and a reset. It lasts about 2.1 s in
@@ -289,15 +289,15 @@ public class PlaySceneUIManager : MonoBehaviour
     /// </summary>
     IEnumerator DoExtraEffect()
     {
-        // Read once at the start, so a later change to doExtra does not affect a run in progress.
-        int index = doExtra; 
+        // Read once at the start, so a later change to extraEffectPlayer does not affect a run in progress.
+        int index = extraEffectPlayer; 
 
         if (index == 1)
         {
             ui_Score_1P.StopAllEffects();
         }
 
-        StartUIEffect(index);
+        ResetExtraSprites(index);
         PlayEffect(index, 1);
 
         yield return new WaitForSeconds(0.1f);
@@ -313,7 +313,7 @@ public class PlaySceneUIManager : MonoBehaviour
         PlayEffect(index, 5);
 
         yield return new WaitForSeconds(0.2f);
-        StartUIEffect(index);
+        ResetExtraSprites(index);
         yield return new WaitForSeconds(0.1f);
         PlayEffect(index, 1);
 
@@ -330,7 +330,7 @@ public class PlaySceneUIManager : MonoBehaviour
         PlayEffect(index, 5);
 
         yield return new WaitForSeconds(0.2f);
-        StartUIEffect(index);
+        ResetExtraSprites(index);
         yield return new WaitForSeconds(0.1f);
         PlayEffect(index, 1);
         PlayEffect(index, 2);
@@ -339,7 +339,7 @@ public class PlaySceneUIManager : MonoBehaviour
         PlayEffect(index, 5);
 
         yield return new WaitForSeconds(0.2f);
-        StartUIEffect(index);
+        ResetExtraSprites(index);
         yield return new WaitForSeconds(0.1f);
         PlayEffect(index, 1);
         PlayEffect(index, 2);
@@ -348,7 +348,7 @@ public class PlaySceneUIManager : MonoBehaviour
         PlayEffect(index, 5);
 
         yield return new WaitForSeconds(0.2f);
-        StartUIEffect(index);
+        ResetExtraSprites(index);
         yield return new WaitForSeconds(0.1f);
         PlayEffect(index, 1);
         PlayEffect(index, 2);
@@ -357,14 +357,14 @@ public class PlaySceneUIManager : MonoBehaviour
         PlayEffect(index, 5);
 
         yield return new WaitForSeconds(0.2f);
-        // The final reset is followed by DoWait, which redraws the letters from their stored
+        // The final reset is followed by RefreshExtraSprites, which redraws the letters from their stored
         // state.
-        StartUIEffect(index);
-        DoWait(index);
+        ResetExtraSprites(index);
+        RefreshExtraSprites(index);
 
         if (index == 1)
         {
-            isShowingReady = false;
+            isShowingExtraEffect = false;
         }
     }
     #endregion
@@ -463,25 +463,25 @@ public class PlaySceneUIManager : MonoBehaviour
     //Initialize UI State
     public void ResetUI()
     {
-        // Every transient element is moved to hezePosition and deactivated, so ShowStageInfo
+        // Every transient element is moved to hiddenPosition and deactivated, so ShowStageInfo
         // starts from a blank overlay.
-        ui_Go.gameObject.transform.localPosition = hezePosition;
+        ui_Go.gameObject.transform.localPosition = hiddenPosition;
         ui_Go.gameObject.SetActive(false);
 
-        ui_Ready.transform.localPosition = hezePosition;
+        ui_Ready.transform.localPosition = hiddenPosition;
         ui_Ready.gameObject.SetActive(false);
 
-        ui_Clear.Hide(hezePosition);
+        ui_Clear.Hide(hiddenPosition);
         ui_Clear.gameObject.SetActive(false);
 
-        ui_Fail.Hide(hezePosition);
+        ui_Fail.Hide(hiddenPosition);
         ui_Fail.gameObject.SetActive(false);
 
         ui_result.gameObject.SetActive(false);
-        ui_StageCount.transform.localPosition = hezePosition;
+        ui_StageCount.transform.localPosition = hiddenPosition;
         ui_StageCount.gameObject.SetActive(false);
 
-        ui_WaveCount.transform.localPosition = hezePosition;
+        ui_WaveCount.transform.localPosition = hiddenPosition;
         ui_WaveCount.gameObject.SetActive(false);
 
         effect_Complete.ReleaseToPool();

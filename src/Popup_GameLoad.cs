@@ -8,7 +8,7 @@ public class Popup_GameLoad : MonoBehaviour {
     bool isButtoned = false;
 
     public Animator _animator;
-    private VoidDelegate finishEvent;
+    private VoidDelegate saveStageEvent;
     private VoidDelegate startEvent;
     private VoidDelegate closeEvent;
 
@@ -17,16 +17,15 @@ public class Popup_GameLoad : MonoBehaviour {
     /// <summary>
     /// Callbacks in order: load saved stage, start from the beginning, close. Any may be null.
     /// </summary>
-    public void Show(VoidDelegate dele1, VoidDelegate dele2 ,VoidDelegate dele3)
+    public void Show(VoidDelegate onSaveStage, VoidDelegate onBeginning ,VoidDelegate onClose)
     {
         PopUpManager.Instance.isPopup = true;
         isButtoned = false;
-        finishEvent = dele1;
-        startEvent = dele2;
-        closeEvent = dele3;
+        saveStageEvent = onSaveStage;
+        startEvent = onBeginning;
+        closeEvent = onClose;
 
-        int stage = SaveData.SavedStage;
-        _stage_Save.ShowNumber(stage);
+        _stage_Save.ShowNumber(SaveData.SavedStage);
 
         gameObject.SetActive(true);
     }
@@ -38,9 +37,9 @@ public class Popup_GameLoad : MonoBehaviour {
     public void Button_StartSaveStage () {
         if(!isButtoned)
         {
-            if (finishEvent != null)
+            if (saveStageEvent != null)
             {
-                finishEvent();
+                saveStageEvent();
             }
             isButtoned = true;
             PopUpManager.Instance.isPopup = false;

@@ -47,12 +47,12 @@ public class StageButton : MonoBehaviour
         boxflyEffect = GetComponentInChildren<UIBoxFlyEffect>();
     }
 
-    public void SetStage(int astage)
+    public void SetStage(int stage)
     {
-        _stageNumber = astage;
+        _stageNumber = stage;
         // Only stages up to one past the best cleared stage are shown; zero, negative or further
         // stages hide the button while still keeping the number.
-        if ((astage <= 0) || (_stageNumber > SaveData.bestStage + 1))
+        if ((stage <= 0) || (_stageNumber > SaveData.bestStage + 1))
         {
             gameObject.SetActive(false);
         }

@@ -99,7 +99,7 @@ public class CharacterSelectSceneManager : MonoBehaviour
 		ChangeSceneManager.Instance.LoadScene(SceneKind.Scene_06_OpenCharacterBox, true);
 	}
 
-	int tempInt;
+	int characterIndex;
 
 	public void PlayEntranceAnimation()
 	{
@@ -128,15 +128,15 @@ public class CharacterSelectSceneManager : MonoBehaviour
 		{
 			// Slot 3 holds the selected character and the other slots take the indices around it.
 			// Indices may fall below zero or beyond the last character here.
-			tempInt = selectCharacterIndex-(3-Loop);
+			characterIndex = selectCharacterIndex-(3-Loop);
 
-			if(tempInt == selectCharacterIndex)
+			if(characterIndex == selectCharacterIndex)
 			{
-				buttons_List[Loop].Configure(tempInt, true);
+				buttons_List[Loop].Configure(characterIndex, true);
 			}
 			else
 			{
-				buttons_List[Loop].Configure(tempInt, false);
+				buttons_List[Loop].Configure(characterIndex, false);
 			}
 		}
 	}
@@ -254,11 +254,11 @@ public class CharacterSelectSceneManager : MonoBehaviour
 			// settles onto the centre. This keeps a press from also dragging the carousel.
 			if(btn_Buy.IsSelecting == true || btn_Select.IsSelecting == true || btn_Back.IsSelecting == true)
 			{
-				CheckCenter_1();
+				CheckCenter();
 			}
 			else
 			{
-				CheckMouseInput2();
+				CheckTouchInput();
 			}
 
 			ButtonUpdate();
@@ -508,16 +508,16 @@ public class CharacterSelectSceneManager : MonoBehaviour
 		}	
 	}
 
-	void CheckCenter_1()
+	void CheckCenter()
 	{
 		// A button counts as centred only when its scale exceeds 0.9. Among those, the largest
 		// wins. If none qualifies, the strip keeps drifting at minimum speed in the last direction
 		// moved until one does.
-		tempScale = 0.9f;
+		minCenterScale = 0.9f;
 
 		if(centerButton != null)
 		{
-			if(centerButton._transformImages.localScale.x < tempScale)
+			if(centerButton._transformImages.localScale.x < minCenterScale)
 			{
 				button_CharacterAnimation.SetActive(false);
 				centerButton = null;
@@ -528,7 +528,7 @@ public class CharacterSelectSceneManager : MonoBehaviour
 		{
 			for(int Loop = 0; Loop < buttons_List.Length; Loop++)
 			{
-				if(tempScale < buttons_List[Loop]._transformImages.localScale.x)
+				if(minCenterScale < buttons_List[Loop]._transformImages.localScale.x)
 				{
 					if(centerButton == null)
 					{
@@ -619,7 +619,7 @@ public class CharacterSelectSceneManager : MonoBehaviour
 
 	public float maxScrollSpeed = 40f;
 
-	float tempScale = 0.7f;
+	float minCenterScale = 0.7f;
 
 	float minDrag = 10f;
 
@@ -636,7 +636,7 @@ public class CharacterSelectSceneManager : MonoBehaviour
 
 	bool pressedButton = false;
 
-	void CheckMouseInput2()
+	void CheckTouchInput()
 	{
 		if(Input.touchCount > 0)
 		{
@@ -769,7 +769,7 @@ public class CharacterSelectSceneManager : MonoBehaviour
 			}
 			else
 			{
-				CheckCenter_1();
+				CheckCenter();
 			}
 		}
 	}

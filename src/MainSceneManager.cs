@@ -130,7 +130,7 @@ public class MainSceneManager : MonoBehaviour
 
         // The camera prefab is instantiated only to take its game-play manager and map controller,
         // then it is released and the references are dropped.
-        obj_MobPlayCamera = (GameObject)Instantiate(prefab_mobPlayCamera, Vector3.zero, Quaternion.identity);
+        obj_MobPlayCamera = Instantiate(prefab_mobPlayCamera, Vector3.zero, Quaternion.identity);
         obj_MobPlayCamera.transform.position = new Vector3(0f, 12f, 0f);
         obj_MobPlayCamera.transform.rotation = Quaternion.Euler(new Vector3(90f, 0f, 0f));
         obj_MobPlayCamera.name = "MobPlayCamera";
@@ -156,11 +156,11 @@ public class MainSceneManager : MonoBehaviour
             object_GoogleButtons.SetActive(false);
         }
 
-        Transition_Controller.Instance.HideTransition(onTransitionShowCompleted);
+        Transition_Controller.Instance.HideTransition(onTransitionHideCompleted);
     }
 
 
-    void onTransitionShowCompleted()
+    void onTransitionHideCompleted()
     {
         object_LogoEffect.SetActive(true);
 
@@ -437,7 +437,7 @@ public class MainSceneManager : MonoBehaviour
     void Update()
     {
         // No input or login handling runs until the opening transition has finished and
-        // onTransitionShowCompleted has run.
+        // onTransitionHideCompleted has run.
         if (!isInitialized) return;
 
         if (!isInputEnabled)
@@ -515,7 +515,6 @@ public class MainSceneManager : MonoBehaviour
     public GameObject object_LogoEffect;
     void changeScene(SceneKind sceneKind)
     {
-        SceneKind scene = sceneKind;
         // A transition only starts when the fill is 0, which means the screen is not already
         // covered; otherwise the request is dropped and isChangingScene stays true.
         if (Transition_Controller.Instance.GetFillAmount() == 0f)
@@ -531,7 +530,7 @@ public class MainSceneManager : MonoBehaviour
                 clearButtons();
 
 
-                ChangeSceneManager.Instance.LoadScene(scene, true);
+                ChangeSceneManager.Instance.LoadScene(sceneKind, true);
             });
         }
     }
@@ -701,7 +700,6 @@ public class MainSceneManager : MonoBehaviour
         else if(key == 3)
         {
             isChangingScene = true;
-            GameManager.Instance.selectedMode = GameMode.None;
             GameManager.Instance.selectedMode = GameMode.None;
             changeScene(SceneKind.Scene_04_HowToPlay);
         }

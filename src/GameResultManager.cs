@@ -17,7 +17,7 @@ public class GameResultManager : MonoBehaviour
 	/// Both tally coroutines share this flag. Pressing X during the score count also speeds up the
 	/// bonus count that follows.
 	/// </summary>
-	private bool isStopBillingScore;
+	private bool isFastCount;
 
 	private readonly string kScheduleInvoke = "InvokeVoid";
 	private readonly string kCoroutine_DoResultEffect = "DoResultEffect";
@@ -26,13 +26,13 @@ public class GameResultManager : MonoBehaviour
 
 	private bool isActiveCloseButton;
 	private bool isActionCloseButton;
-	private float score_billingTime;
+	private float score_countTime;
 
 	void Start ()
 	{
 		isActiveCloseButton = false;
 		isActionCloseButton = false;
-		isStopBillingScore = false;
+		isFastCount = false;
 	}
 	
 	void Update ()
@@ -78,7 +78,7 @@ public class GameResultManager : MonoBehaviour
 
 	public void ShowResult(ScoreManager scoreManager)
 	{
-        isStopBillingScore = false;
+        isFastCount = false;
         this.scoreManager = scoreManager;
         score_1P.ShowScoreDigits(0);
         bonusScore_1P.ShowScoreDigits(0);
@@ -100,7 +100,7 @@ public class GameResultManager : MonoBehaviour
     private IEnumerator DoResultEffect()
     {
         // The score tally finishes before the bonus tally starts, because both use
-        // score_billingTime.
+        // score_countTime.
         yield return StartCoroutine(kCoroutine_DoCalculateScore);
 
         yield return StartCoroutine(kCoroutine_DoCalculatePlayTime);
@@ -164,7 +164,7 @@ public class GameResultManager : MonoBehaviour
 
     private IEnumerator DoCalculateScore()
     {
-        score_billingTime = 0;
+        score_countTime = 0;
         float showScore_1P = 0;
         float getScore_1P = scoreManager.GetScore_1P;
         
@@ -177,23 +177,23 @@ public class GameResultManager : MonoBehaviour
         SoundManager.Instance.PlayLoopEffect(List_EffectSound.Count_Short);
         while (true)
         {
-            if (!isStopBillingScore)
+            if (!isFastCount)
             {
                 if (Input.GetKeyDown(KeyCode.X) || Input.GetKeyDown(KeyCode.JoystickButton0))
                 {
-                    isStopBillingScore = true;
+                    isFastCount = true;
                 }
             }
-            if (isStopBillingScore)
+            if (isFastCount)
             {
                 // The count normally takes 1 s. After X it runs ten times faster, in about 0.1 s.
-                score_billingTime += Time.deltaTime * 10;
+                score_countTime += Time.deltaTime * 10;
             }
             else
             {
-                score_billingTime += Time.deltaTime;
+                score_countTime += Time.deltaTime;
             }
-            if (score_billingTime >= 1)
+            if (score_countTime >= 1)
             {
                 // Snaps to the exact final score, because Lerp with t below 1 stays short of it.
                 showScore_1P = (int)getScore_1P;
@@ -201,7 +201,7 @@ public class GameResultManager : MonoBehaviour
                 SoundManager.Instance.StopLoopEffect(List_EffectSound.Count_Short);
                 break;
             }
-            showScore_1P = Mathf.Lerp(0, getScore_1P, score_billingTime);
+            showScore_1P = Mathf.Lerp(0, getScore_1P, score_countTime);
             score_1P.ShowScoreDigits((int)showScore_1P);
             // Half the last frame time, so the loop still yields once per frame at most.
             yield return new WaitForSeconds(Time.deltaTime / 2);
@@ -228,33 +228,33 @@ public class GameResultManager : MonoBehaviour
         }
         yield return new WaitForSeconds(0.5f);
         SoundManager.Instance.PlayLoopEffect(List_EffectSound.Count_Short);
-        score_billingTime = 0;
+        score_countTime = 0;
         while (true)
         {
-            if (!isStopBillingScore)
+            if (!isFastCount)
             {
                 if (Input.GetKeyDown(KeyCode.X) || Input.GetKeyDown(KeyCode.JoystickButton0))
                 {
-                    isStopBillingScore = true;
+                    isFastCount = true;
                 }
             }
-            if (isStopBillingScore)
+            if (isFastCount)
             {
-                score_billingTime += Time.deltaTime * 10;
+                score_countTime += Time.deltaTime * 10;
             }
             else
             {
-                score_billingTime += Time.deltaTime;
+                score_countTime += Time.deltaTime;
             }
-            if (score_billingTime >= 1)
+            if (score_countTime >= 1)
             {
                 bonus_1P = totalBonus_1P;
                 lastTime_1P = playTime_1P;
             }
             else
             {
-                bonus_1P = Mathf.Lerp(0, totalBonus_1P, score_billingTime);
-                lastTime_1P = Mathf.Lerp(0, playTime_1P, score_billingTime);
+                bonus_1P = Mathf.Lerp(0, totalBonus_1P, score_countTime);
+                lastTime_1P = Mathf.Lerp(0, playTime_1P, score_countTime);
             }
             // Guards against a negative value reaching the digit display.
             if (bonus_1P < 0)
@@ -262,7 +262,7 @@ public class GameResultManager : MonoBehaviour
                 bonus_1P = 0;
             }
             bonusScore_1P.ShowScoreDigits((int)bonus_1P);
-            if(score_billingTime >= 1)
+            if(score_countTime >= 1)
             {
                 SoundManager.Instance.StopLoopEffect(List_EffectSound.Count_Short);
                 break;

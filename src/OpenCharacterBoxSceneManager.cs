@@ -137,26 +137,26 @@ public class OpenCharacterBoxSceneManager : MonoBehaviour
         // Roll in 0..99 against a threshold that falls as the owned share grows: under 20% owned
         // gives an 80% chance of new, under 30% gives 60, under 50% gives 40, otherwise 20. With 3
         // of 20 owned (0.15), a roll below 80 gives a new one.
-        int i = CharacterUnlockRules.PickRandomValue(0, 100);
-        float f = (float)SaveData.GetClearedStageCount() / (float)GameResources.Characters.Count;
-        bool refValue = false;
-        if (f < 0.2f)
+        int roll = CharacterUnlockRules.PickRandomValue(0, 100);
+        float ownedShare = (float)SaveData.GetClearedStageCount() / GameResources.Characters.Count;
+        bool giveNew = false;
+        if (ownedShare < 0.2f)
         {
-            if (i < 80) { refValue = true; }
+            if (roll < 80) { giveNew = true; }
         }
-        else if (f < 0.3f)
+        else if (ownedShare < 0.3f)
         {
-            if (i < 60) { refValue = true; }
+            if (roll < 60) { giveNew = true; }
         }
-        else if (f < 0.5f)
+        else if (ownedShare < 0.5f)
         {
-            if (i < 40) { refValue = true; }
+            if (roll < 40) { giveNew = true; }
         }
         else
         {
-            if (i < 20) { refValue = true; }
+            if (roll < 20) { giveNew = true; }
         }
-        return refValue;
+        return giveNew;
     }
 
     /// <summary>
@@ -173,22 +173,22 @@ public class OpenCharacterBoxSceneManager : MonoBehaviour
             Character_Controller obj = GameResources.Characters[i].GetComponent<Character_Controller>();
             if (obj != null)
             {
-                int tempValue = obj._characterNumber;
-                if (m_ShownIsNewCharacter && !SaveData.HasClearedStage(tempValue) ||
-                    !m_ShownIsNewCharacter && SaveData.HasClearedStage(tempValue))
+                int number = obj._characterNumber;
+                if (m_ShownIsNewCharacter && !SaveData.HasClearedStage(number) ||
+                    !m_ShownIsNewCharacter && SaveData.HasClearedStage(number))
                 {
                     // Each normal character goes in 10 times and each special one 3 times, so with
                     // 4 normal and 1 special the special one is drawn 3 times in 43.
-                    int ect;
-                    if (CharacterUnlockRules.IsSpecialCharacter(tempValue))
+                    int copies;
+                    if (CharacterUnlockRules.IsSpecialCharacter(number))
                     {
-                        ect = 3;
+                        copies = 3;
                     }
                     else
                     {
-                        ect = 10;
+                        copies = 10;
                     }
-                    for (int j = 0; j < ect; j++) { list.Add(tempValue); }
+                    for (int j = 0; j < copies; j++) { list.Add(number); }
                 }
             }
         }

@@ -24,12 +24,12 @@ public class MainMenuLanguageManager : MonoBehaviour
     /// Index 0 returns the Default artwork and any other index returns the Active artwork. Any kind
     /// that is not Classic, Infinite or Practice falls through to the How To Play artwork.
     /// </summary>
-    public Sprite GetButtonSprite(int __index)
+    public Sprite GetButtonSprite(int index)
     {
         if (_kind == MainBtnKind.ClassicMode)
         {
             // classic button
-            if (__index == 0)
+            if (index == 0)
             {
                 return LanguageManager.GetSprite(LanguageTextureKind.Main_Btn_ClassicMode_Default);
             }
@@ -41,7 +41,7 @@ public class MainMenuLanguageManager : MonoBehaviour
         else if (_kind == MainBtnKind.InfiniteMode)
         {
             // infinitemode button
-            if (__index == 0)
+            if (index == 0)
             {
                 return LanguageManager.GetSprite(LanguageTextureKind.Main_Btn_InfiniteMode_Default);
             }
@@ -53,7 +53,7 @@ public class MainMenuLanguageManager : MonoBehaviour
         else if (_kind == MainBtnKind.PracticeMode)
         {
             // practicemode button
-            if (__index == 0)
+            if (index == 0)
             {
                 return LanguageManager.GetSprite(LanguageTextureKind.Main_Btn_PracticeMode_Default);
             }
@@ -65,7 +65,7 @@ public class MainMenuLanguageManager : MonoBehaviour
         else
         {
             // how to play button
-            if (__index == 0)
+            if (index == 0)
             {
                 return LanguageManager.GetSprite(LanguageTextureKind.Main_Btn_HowToPlay_Default);
             }

@@ -68,14 +68,14 @@ public class MainRightButtonsManager : MonoBehaviour
             else
             {
                 // Hours, minutes and seconds, so 1:05:30 reads as 01:05:30.
-                GetNumbers(image_CoolTime_Hour_WatchVideo, (int)timeSpan.TotalHours);
-                GetNumbers(image_CoolTime_Min_WatchVideo, timeSpan.Minutes);
-                GetNumbers(image_CoolTime_Sec_WatchVideo, timeSpan.Seconds);
+                ShowDigits(image_CoolTime_Hour_WatchVideo, (int)timeSpan.TotalHours);
+                ShowDigits(image_CoolTime_Min_WatchVideo, timeSpan.Minutes);
+                ShowDigits(image_CoolTime_Sec_WatchVideo, timeSpan.Seconds);
             }
         }
     }
 
-    void GetNumbers(Image[] imageData, int number)
+    void ShowDigits(Image[] digitImages, int number)
     {
         // Two digit images are available, so the value is clamped to 99 to keep the indexes within
         // 0-9.
@@ -94,8 +94,8 @@ public class MainRightButtonsManager : MonoBehaviour
             one = number;
         }
 
-        imageData[0].sprite = GameResources.NumberSprites[ten];
-        imageData[1].sprite = GameResources.NumberSprites[one];
+        digitImages[0].sprite = GameResources.NumberSprites[ten];
+        digitImages[1].sprite = GameResources.NumberSprites[one];
     }
 
     /// <summary>

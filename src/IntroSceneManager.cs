@@ -23,9 +23,9 @@ public class IntroSceneManager : MonoBehaviour
 	public AudioSource _audioLogo;
 	public SoundManager _soundManager;
 	private Color color;
-	private float delta;
-	private float dofade;
-	private int fade;
+	private float fadeSpeed;
+	private float frameTime;
+	private int fadeDirection;
 	private float BGMVolum;
 	private float SEVolum;
 	#endregion
@@ -178,27 +178,27 @@ public class IntroSceneManager : MonoBehaviour
 		_audioLogo.time = 6.8f;
 		_audioLogo.Play();
 		// 로고 sprite 0.5f만큼 지속
-        fade = 1;
-        delta = 0.9f;
-        // dofade is sampled once and reused for every fade, so the fade speed depends on the first
+        fadeDirection = 1;
+        fadeSpeed = 0.9f;
+        // frameTime is sampled once and reused for every fade, so the fade speed depends on the first
         // frame's duration, not the current one.
-        dofade = Time.deltaTime;
+        frameTime = Time.deltaTime;
         color = _obnotixLogo.color;
         while (color.a < 1f)
         {
-            color.a += dofade * delta * fade;
+            color.a += frameTime * fadeSpeed * fadeDirection;
             _obnotixLogo.color = color;
             yield return null;
         }
 		yield return new WaitForSeconds(0.5f);
-		fade = -1;
-        delta = 0.7f;
-        dofade = Time.deltaTime;
+		fadeDirection = -1;
+        fadeSpeed = 0.7f;
+        frameTime = Time.deltaTime;
         color = _obnotixLogo.color;
         // Alpha can fall below 0 on the last step, so it is set back to exactly 0 after the loop.
         while (color.a > 0f)
         {
-            color.a += dofade * delta * fade;
+            color.a += frameTime * fadeSpeed * fadeDirection;
             _obnotixLogo.color = color;
             yield return null;
         }
@@ -206,12 +206,12 @@ public class IntroSceneManager : MonoBehaviour
         _obnotixLogo.color = color;
 		// 게임 이미지랑 텍스트는 페이드 인 시작
         color = _gameLogo.color;
-        fade = 1;
-        delta = 1.5f;
+        fadeDirection = 1;
+        fadeSpeed = 1.5f;
         yield return new WaitForSeconds(0.1f);
         while (color.a < 1f)
         {
-            color.a += dofade * delta * fade;
+            color.a += frameTime * fadeSpeed * fadeDirection;
             _gameLogo.color = color;
             _gameLogo_CopyRight.color = color;
             yield return null;

@@ -17,11 +17,11 @@ public class ResultScoreManager : MonoBehaviour
     /// </summary>
     public void ShowScoreDigits(int score)
     {
-        List<int> getScore = new List<int>();
+        List<int> digits = new List<int>();
 
         int scoreLength = score.ToString().Length;
 
-        getScore = CharacterUnlockRules.GetDigits(score, scoreLength);
+        digits = CharacterUnlockRules.GetDigits(score, scoreLength);
         for (int i = 0; i < ui_sprites_score.Length; i++)
         {
             if (i < scoreLength)
@@ -31,11 +31,11 @@ public class ResultScoreManager : MonoBehaviour
                 // sprites.
                 if (isTotal)
                 {
-                    ui_sprites_score[i].sprite = GamePlaySceneResources.Instance.sprites_Number_Score[getScore[i]];
+                    ui_sprites_score[i].sprite = GamePlaySceneResources.Instance.sprites_Number_Score[digits[i]];
                 }
                 else
                 {
-                    ui_sprites_score[i].sprite = GameResources.NumberSprites[getScore[i]];
+                    ui_sprites_score[i].sprite = GameResources.NumberSprites[digits[i]];
                 }
                 ui_sprites_score[i].SetNativeSize(); 
             }

@@ -112,17 +112,17 @@ public class PopUpManager : MonoBehaviour
     }
     //  숫자 그대로 넣어준다.
     //---------------------------------------------------------------
-    public void ShowRewardCoins(int openValue, OkButtonCallBack_void okCallBack)
+    public void ShowRewardCoins(int coins, OkButtonCallBack_void okCallBack)
     {
         isPopup = true;
         CancelPendingHide();
 
-        string language = LanguageManager.GetSentence(LanguageKind.Blank_GotCoins);
+        string format = LanguageManager.GetSentence(LanguageKind.Blank_GotCoins);
 
         objectReward.SetActive(false);
 
         viewTextField.fontSize = 40;
-        viewTextField.text = string.Format(language, openValue);
+        viewTextField.text = string.Format(format, coins);
         viewTextField.rectTransform.localPosition = AnchoredPosition;
 
         Btn_Yes.SetActive(false);

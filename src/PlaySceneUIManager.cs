@@ -73,8 +73,8 @@ public class PlaySceneUIManager : MonoBehaviour
     private readonly string _doExtraEffectName = "DoExtraEffect";
     private readonly string _doReadyName = "DoReady";
 
-    private readonly string _congaAnimationName = "Ani_End";
-    private readonly string _congaAnimationHideName = "Ani_End_Hide";
+    private readonly string _congratulationAnimationName = "Ani_End";
+    private readonly string _congratulationAnimationHideName = "Ani_End_Hide";
     private readonly string _countAnimationName = "Count";
 
     /// <summary>
@@ -134,11 +134,11 @@ public class PlaySceneUIManager : MonoBehaviour
     public void PlayCongratulation()
     {
         ani_Congratutration.gameObject.SetActive(true);
-        ani_Congratutration.Play(_congaAnimationName);
+        ani_Congratutration.Play(_congratulationAnimationName);
     }
     public void HideCongratulation()
     {
-        ani_Congratutration.Play(_congaAnimationHideName);
+        ani_Congratutration.Play(_congratulationAnimationHideName);
         
     }
     public void ShowCongratulationButton()
@@ -371,11 +371,11 @@ public class PlaySceneUIManager : MonoBehaviour
 
     #region Extra
     //Extra Item
-    public void ShowBonusScore(int pIndex, int typeValue)
+    public void ShowBonusScore(int playerIndex, int score)
     {
-        if (pIndex == 1)
+        if (playerIndex == 1)
         {
-            ui_Score_1P.ShowScore(typeValue);
+            ui_Score_1P.ShowScore(score);
         }
     }
 

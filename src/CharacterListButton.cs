@@ -284,17 +284,17 @@ public class CharacterListButton : MonoBehaviour
         intPosition = newPos;
     }
 
-    public void Hide (int stage)
+    public void Hide (int characterIndex)
     {
         // The index is stored so a later Configure can reuse it once the button is shown again.
-        _characterIndex = stage;
+        _characterIndex = characterIndex;
         gameObject.SetActive (false);
     }
 
-    public void SetSpeedScale (float newspeed_scroll)
+    public void SetSpeedScale (float factor)
     {
         // The base speed of 5 is multiplied by the given factor, so a factor of 2 gives 10.
-        this.speed_scroll = SpeedScroll * newspeed_scroll;
+        this.speed_scroll = SpeedScroll * factor;
     }
 
     public void StartScroll(Direction dir)

@@ -42,7 +42,7 @@ public class CharacterSelectSceneManager : MonoBehaviour
 
 	bool turnOnSpotLight = false;
 
-	bool tempTurnOnSpotLight = false;
+	bool newTurnOnSpotLight = false;
 
 	public static CharacterSelectSceneManager Instance
 	{ 
@@ -263,7 +263,7 @@ public class CharacterSelectSceneManager : MonoBehaviour
 
 			ButtonUpdate();
 
-			tempTurnOnSpotLight = false;
+			newTurnOnSpotLight = false;
 			for(int Loop = 0; Loop < buttons_List.Length; Loop++)
 			{
 				// The spotlight is on only while some button sits within ±100 of the centre. The
@@ -272,15 +272,15 @@ public class CharacterSelectSceneManager : MonoBehaviour
 				{
 					if(buttons_List[Loop].ownRectTransform.localPosition.x < 100)
 					{
-						tempTurnOnSpotLight = true;
+						newTurnOnSpotLight = true;
 						break;
 					}
 				}
 			}
 
-			if(turnOnSpotLight != tempTurnOnSpotLight)
+			if(turnOnSpotLight != newTurnOnSpotLight)
 			{
-				turnOnSpotLight = tempTurnOnSpotLight;
+				turnOnSpotLight = newTurnOnSpotLight;
 				spotlight.SetSpotlightState(turnOnSpotLight);
 				if(_infoController.IsActive() == true && turnOnSpotLight == false)
 				{
@@ -684,44 +684,44 @@ public class CharacterSelectSceneManager : MonoBehaviour
 				{
 					// This is the left bound. Once character 0 reaches the centre, further
 					// rightward dragging is cancelled, and if it has overshot it is pushed back.
-					tempButton = Find_CharacterButton(0);
+					edgeButton = Find_CharacterButton(0);
 
-					if(tempButton != null)
+					if(edgeButton != null)
 					{
-						if(tempButton.ownRectTransform.localPosition.x > -(minScrollSpeed * 0.5f))
+						if(edgeButton.ownRectTransform.localPosition.x > -(minScrollSpeed * 0.5f))
 						{
-							if(tempButton.ownRectTransform.localPosition.x < minScrollSpeed * 0.5f)
+							if(edgeButton.ownRectTransform.localPosition.x < minScrollSpeed * 0.5f)
 							{
 								_scrollDelta = 0;
 							}
-							else if(tempButton.ownRectTransform.localPosition.x > minScrollSpeed * 0.5f)
+							else if(edgeButton.ownRectTransform.localPosition.x > minScrollSpeed * 0.5f)
 							{
 								_scrollDelta = -minScrollSpeed;
 							}
 						}
 					}
 
-					tempButton = null;
+					edgeButton = null;
 				}
 				else if(_scrollDelta < 0)
 				{
 					// This is the right bound for the last character, mirroring the check for
 					// character 0.
-					tempButton = Find_CharacterButton(lastCharacter);
+					edgeButton = Find_CharacterButton(lastCharacter);
 
-					if(tempButton != null)
+					if(edgeButton != null)
 					{
-						if(tempButton.ownRectTransform.localPosition.x > -(minScrollSpeed * 0.5f) && tempButton.ownRectTransform.localPosition.x < minScrollSpeed * 0.5f)
+						if(edgeButton.ownRectTransform.localPosition.x > -(minScrollSpeed * 0.5f) && edgeButton.ownRectTransform.localPosition.x < minScrollSpeed * 0.5f)
 						{
 							_scrollDelta = 0;
 						}
-						else if(tempButton.ownRectTransform.localPosition.x < -(minScrollSpeed * 0.5f))
+						else if(edgeButton.ownRectTransform.localPosition.x < -(minScrollSpeed * 0.5f))
 						{
 							_scrollDelta = minScrollSpeed;
 						}
 					}
 
-					tempButton = null;
+					edgeButton = null;
 				}
 			}
 		}
@@ -779,7 +779,7 @@ public class CharacterSelectSceneManager : MonoBehaviour
 	[SerializeField]
 	bool isTouchScrolling = false;
 
-	CharacterListButton tempButton;
+	CharacterListButton edgeButton;
 
 	Touch scrollCurrentTouch;
 

@@ -303,10 +303,10 @@ public class HowToPlayManager : MonoBehaviour
 	#endregion
 
 	#region CheckPressButton
-	void CheckPressButton(Direction DIR)
+	void CheckPressButton(Direction dir)
 	{
 		_time_checkPressButton = 0f;
-		dir_checkPressButton = DIR;
+		dir_checkPressButton = dir;
 		doCheckPressButton = true;
 	}
 	void StopCheckPressButton()

@@ -154,44 +154,44 @@ public class Transition_Controller : MonoBehaviour
 	IEnumerator DoTransitionEffect()
 	{
 		float amount = 1f;
-		float tempValue = 0f;
+		float fill = 0f;
 
 		ui_TransitionImage.fillAmount = 0f;
 		
 		ui_TransitionImage.fillClockwise = true;
 		
-		tempValue = 0f;
+		fill = 0f;
 		amount = 1f;
 		while(ui_TransitionImage.fillAmount < 1f)
 		{
 			// timeValue of 2 makes each half of the wipe last about 0.5 seconds.
-			tempValue += amount * Time.smoothDeltaTime * timeValue;
+			fill += amount * Time.smoothDeltaTime * timeValue;
 			
-			if(tempValue > 1f)
+			if(fill > 1f)
 			{
-				tempValue = 1f;
+				fill = 1f;
 			}
 			
-			ui_TransitionImage.fillAmount = tempValue;
+			ui_TransitionImage.fillAmount = fill;
 			// fillAmount is clamped to exactly 1 or 0, which is what ends each loop.
 			yield return new WaitForEndOfFrame();
 		}
 
-		tempValue = 1f;
+		fill = 1f;
 		amount = 1f;
 		
 		ui_TransitionImage.fillClockwise = false;
 		
 		while(ui_TransitionImage.fillAmount > 0f)
 		{
-			tempValue -= amount * Time.smoothDeltaTime * timeValue;
+			fill -= amount * Time.smoothDeltaTime * timeValue;
 			
-			if(tempValue < 0f)
+			if(fill < 0f)
 			{
-				tempValue = 0f;
+				fill = 0f;
 			}
 			
-			ui_TransitionImage.fillAmount = tempValue;
+			ui_TransitionImage.fillAmount = fill;
 			yield return new WaitForEndOfFrame();
 		}
 		
@@ -203,26 +203,26 @@ public class Transition_Controller : MonoBehaviour
 	IEnumerator DoTransitionShowEffect()
 	{
 		float amount = 1f;
-		float tempValue = 0f;
+		float fill = 0f;
 		
 		ui_TransitionImage.fillAmount = 0f;
 		
 		ui_TransitionImage.fillClockwise = true;
 		
-		tempValue = 0f;
+		fill = 0f;
 		amount = 1f;
 		
 		while(ui_TransitionImage.fillAmount < 1f)
 		{
 			// Unscaled time lets the cover finish even while the game is paused.
-			tempValue += amount * Time.unscaledDeltaTime * timeValue;
+			fill += amount * Time.unscaledDeltaTime * timeValue;
 			
-			if(tempValue > 1f)
+			if(fill > 1f)
 			{
-				tempValue = 1f;
+				fill = 1f;
 			}
 			
-			ui_TransitionImage.fillAmount = tempValue;
+			ui_TransitionImage.fillAmount = fill;
 			yield return new WaitForEndOfFrame();
 		}
 
@@ -237,11 +237,11 @@ public class Transition_Controller : MonoBehaviour
 	IEnumerator DoTransitionHideEffect()
 	{
 		float amount = 1f;
-		float tempValue = 0f;
+		float fill = 0f;
 
 		ui_TransitionImage.fillAmount = 1f;
 		
-		tempValue = 1f;
+		fill = 1f;
 		amount = 1f;
 		
 		ui_TransitionImage.fillClockwise = false;
@@ -251,14 +251,14 @@ public class Transition_Controller : MonoBehaviour
 
 		while(ui_TransitionImage.fillAmount > 0f)
 		{
-			tempValue -= amount * Time.smoothDeltaTime * timeValue;
+			fill -= amount * Time.smoothDeltaTime * timeValue;
 			
-			if(tempValue < 0f)
+			if(fill < 0f)
 			{
-				tempValue = 0f;
+				fill = 0f;
 			}
 			
-			ui_TransitionImage.fillAmount = tempValue;
+			ui_TransitionImage.fillAmount = fill;
 			yield return new WaitForEndOfFrame();
 		}
 		

@@ -139,10 +139,10 @@ public class StageButton : MonoBehaviour
         object_BoxIamage.SetActive(true);
 
         // 画面に表示しているステージ番号にもとづいて、マップボックス画像を変化、ボックスエフェクトの色を変化させる
-        UpdateBoxNumber();
+        UpdateMapBox();
     }
 
-    private void UpdateBoxNumber()
+    private void UpdateMapBox()
     {
         // The map kind from the stage number drives both the box sprite and the effect colour, so
         // the two always match.

@@ -228,7 +228,7 @@ public class ContinueUIManager : MonoBehaviour
             if (!GamePlayManager.Instance.IsStageCleared())
             {
                 GamePlayManager.Instance.scoreManager.AddLife(1);
-                GamePlayManager.Instance.playSceneUIManager.SetExtraStatus(1, GamePlayManager.Instance.scoreManager._life_1p, true);
+                GamePlayManager.Instance.playSceneUIManager.ShowLifeCount(1, GamePlayManager.Instance.scoreManager._life_1p, true);
             }
             GamePlayManager.Instance.ShowPauseButton();
             GamePlayManager.Instance.playSceneUIManager.StartCount(delegate ()
@@ -273,7 +273,7 @@ public class ContinueUIManager : MonoBehaviour
             if (!GamePlayManager.Instance.IsStageCleared())
             {
                 GamePlayManager.Instance.scoreManager.AddLife(1);
-                GamePlayManager.Instance.playSceneUIManager.SetExtraStatus(1, GamePlayManager.Instance.scoreManager._life_1p, true);
+                GamePlayManager.Instance.playSceneUIManager.ShowLifeCount(1, GamePlayManager.Instance.scoreManager._life_1p, true);
             }
             GamePlayManager.Instance.ShowPauseButton();
             GamePlayManager.Instance.playSceneUIManager.StartCount(delegate ()

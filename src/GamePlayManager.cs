@@ -2053,7 +2053,7 @@ public class GamePlayManager : MonoBehaviour
 
         if (playerID == 1)
         {
-            playSceneUIManager.SetExtraStatus(playerID, scoreManager._life_1p, true);
+            playSceneUIManager.ShowLifeCount(playerID, scoreManager._life_1p, true);
         }
     }
 
@@ -2066,7 +2066,7 @@ public class GamePlayManager : MonoBehaviour
 
         if (playerID == 1)
         {
-            playSceneUIManager.SetExtraStatus(playerID, scoreManager._life_1p, false);
+            playSceneUIManager.ShowLifeCount(playerID, scoreManager._life_1p, false);
         }
     }
 

@@ -380,11 +380,11 @@ public class PlaySceneUIManager : MonoBehaviour
     }
 
     //Extra Type을 체크하는 UI Score Animation
-    public void SetExtraStatus(int playerIndex, int type, bool onOff)
+    public void ShowLifeCount(int playerIndex, int lifeCount, bool isLifeUp)
     {
         if (playerIndex == 1)
         {
-            ui_Score_1P.ChangeLifeCount(type, onOff);
+            ui_Score_1P.ChangeLifeCount(lifeCount, isLifeUp);
         }
     }
     #endregion

@@ -42,7 +42,7 @@ public class CharacterSelectSceneManager : MonoBehaviour
 
 	bool turnOnSpotLight = false;
 
-	bool tempTurnOnSpotLight = false;
+	bool newTurnOnSpotLight = false;
 
 	public static CharacterSelectSceneManager Instance
 	{ 
@@ -99,7 +99,7 @@ public class CharacterSelectSceneManager : MonoBehaviour
 		ChangeSceneManager.Instance.LoadScene(SceneKind.Scene_06_OpenCharacterBox, true);
 	}
 
-	int tempInt;
+	int characterIndex;
 
 	public void PlayEntranceAnimation()
 	{
@@ -128,15 +128,15 @@ public class CharacterSelectSceneManager : MonoBehaviour
 		{
 			// Slot 3 holds the selected character and the other slots take the indices around it.
 			// Indices may fall below zero or beyond the last character here.
-			tempInt = selectCharacterIndex-(3-Loop);
+			characterIndex = selectCharacterIndex-(3-Loop);
 
-			if(tempInt == selectCharacterIndex)
+			if(characterIndex == selectCharacterIndex)
 			{
-				buttons_List[Loop].Configure(tempInt, true);
+				buttons_List[Loop].Configure(characterIndex, true);
 			}
 			else
 			{
-				buttons_List[Loop].Configure(tempInt, false);
+				buttons_List[Loop].Configure(characterIndex, false);
 			}
 		}
 	}
@@ -254,16 +254,16 @@ public class CharacterSelectSceneManager : MonoBehaviour
 			// settles onto the centre. This keeps a press from also dragging the carousel.
 			if(btn_Buy.IsSelecting == true || btn_Select.IsSelecting == true || btn_Back.IsSelecting == true)
 			{
-				CheckCenter_1();
+				CheckCenter();
 			}
 			else
 			{
-				CheckMouseInput2();
+				CheckTouchInput();
 			}
 
 			ButtonUpdate();
 
-			tempTurnOnSpotLight = false;
+			newTurnOnSpotLight = false;
 			for(int Loop = 0; Loop < buttons_List.Length; Loop++)
 			{
 				// The spotlight is on only while some button sits within ±100 of the centre. The
@@ -272,15 +272,15 @@ public class CharacterSelectSceneManager : MonoBehaviour
 				{
 					if(buttons_List[Loop].ownRectTransform.localPosition.x < 100)
 					{
-						tempTurnOnSpotLight = true;
+						newTurnOnSpotLight = true;
 						break;
 					}
 				}
 			}
 
-			if(turnOnSpotLight != tempTurnOnSpotLight)
+			if(turnOnSpotLight != newTurnOnSpotLight)
 			{
-				turnOnSpotLight = tempTurnOnSpotLight;
+				turnOnSpotLight = newTurnOnSpotLight;
 				spotlight.SetSpotlightState(turnOnSpotLight);
 				if(_infoController.IsActive() == true && turnOnSpotLight == false)
 				{
@@ -508,16 +508,16 @@ public class CharacterSelectSceneManager : MonoBehaviour
 		}	
 	}
 
-	void CheckCenter_1()
+	void CheckCenter()
 	{
 		// A button counts as centred only when its scale exceeds 0.9. Among those, the largest
 		// wins. If none qualifies, the strip keeps drifting at minimum speed in the last direction
 		// moved until one does.
-		tempScale = 0.9f;
+		minCenterScale = 0.9f;
 
 		if(centerButton != null)
 		{
-			if(centerButton._transformImages.localScale.x < tempScale)
+			if(centerButton._transformImages.localScale.x < minCenterScale)
 			{
 				button_CharacterAnimation.SetActive(false);
 				centerButton = null;
@@ -528,7 +528,7 @@ public class CharacterSelectSceneManager : MonoBehaviour
 		{
 			for(int Loop = 0; Loop < buttons_List.Length; Loop++)
 			{
-				if(tempScale < buttons_List[Loop]._transformImages.localScale.x)
+				if(minCenterScale < buttons_List[Loop]._transformImages.localScale.x)
 				{
 					if(centerButton == null)
 					{
@@ -619,7 +619,7 @@ public class CharacterSelectSceneManager : MonoBehaviour
 
 	public float maxScrollSpeed = 40f;
 
-	float tempScale = 0.7f;
+	float minCenterScale = 0.7f;
 
 	float minDrag = 10f;
 
@@ -636,7 +636,7 @@ public class CharacterSelectSceneManager : MonoBehaviour
 
 	bool pressedButton = false;
 
-	void CheckMouseInput2()
+	void CheckTouchInput()
 	{
 		if(Input.touchCount > 0)
 		{
@@ -684,44 +684,44 @@ public class CharacterSelectSceneManager : MonoBehaviour
 				{
 					// This is the left bound. Once character 0 reaches the centre, further
 					// rightward dragging is cancelled, and if it has overshot it is pushed back.
-					tempButton = Find_CharacterButton(0);
+					edgeButton = Find_CharacterButton(0);
 
-					if(tempButton != null)
+					if(edgeButton != null)
 					{
-						if(tempButton.ownRectTransform.localPosition.x > -(minScrollSpeed * 0.5f))
+						if(edgeButton.ownRectTransform.localPosition.x > -(minScrollSpeed * 0.5f))
 						{
-							if(tempButton.ownRectTransform.localPosition.x < minScrollSpeed * 0.5f)
+							if(edgeButton.ownRectTransform.localPosition.x < minScrollSpeed * 0.5f)
 							{
 								_scrollDelta = 0;
 							}
-							else if(tempButton.ownRectTransform.localPosition.x > minScrollSpeed * 0.5f)
+							else if(edgeButton.ownRectTransform.localPosition.x > minScrollSpeed * 0.5f)
 							{
 								_scrollDelta = -minScrollSpeed;
 							}
 						}
 					}
 
-					tempButton = null;
+					edgeButton = null;
 				}
 				else if(_scrollDelta < 0)
 				{
 					// This is the right bound for the last character, mirroring the check for
 					// character 0.
-					tempButton = Find_CharacterButton(lastCharacter);
+					edgeButton = Find_CharacterButton(lastCharacter);
 
-					if(tempButton != null)
+					if(edgeButton != null)
 					{
-						if(tempButton.ownRectTransform.localPosition.x > -(minScrollSpeed * 0.5f) && tempButton.ownRectTransform.localPosition.x < minScrollSpeed * 0.5f)
+						if(edgeButton.ownRectTransform.localPosition.x > -(minScrollSpeed * 0.5f) && edgeButton.ownRectTransform.localPosition.x < minScrollSpeed * 0.5f)
 						{
 							_scrollDelta = 0;
 						}
-						else if(tempButton.ownRectTransform.localPosition.x < -(minScrollSpeed * 0.5f))
+						else if(edgeButton.ownRectTransform.localPosition.x < -(minScrollSpeed * 0.5f))
 						{
 							_scrollDelta = minScrollSpeed;
 						}
 					}
 
-					tempButton = null;
+					edgeButton = null;
 				}
 			}
 		}
@@ -769,7 +769,7 @@ public class CharacterSelectSceneManager : MonoBehaviour
 			}
 			else
 			{
-				CheckCenter_1();
+				CheckCenter();
 			}
 		}
 	}
@@ -779,7 +779,7 @@ public class CharacterSelectSceneManager : MonoBehaviour
 	[SerializeField]
 	bool isTouchScrolling = false;
 
-	CharacterListButton tempButton;
+	CharacterListButton edgeButton;
 
 	Touch scrollCurrentTouch;
 

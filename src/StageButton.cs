@@ -47,12 +47,12 @@ public class StageButton : MonoBehaviour
         boxflyEffect = GetComponentInChildren<UIBoxFlyEffect>();
     }
 
-    public void SetStage(int astage)
+    public void SetStage(int stage)
     {
-        _stageNumber = astage;
+        _stageNumber = stage;
         // Only stages up to one past the best cleared stage are shown; zero, negative or further
         // stages hide the button while still keeping the number.
-        if ((astage <= 0) || (_stageNumber > SaveData.bestStage + 1))
+        if ((stage <= 0) || (_stageNumber > SaveData.bestStage + 1))
         {
             gameObject.SetActive(false);
         }
@@ -139,10 +139,10 @@ public class StageButton : MonoBehaviour
         object_BoxIamage.SetActive(true);
 
         // 画面に表示しているステージ番号にもとづいて、マップボックス画像を変化、ボックスエフェクトの色を変化させる
-        UpdateBoxNumber();
+        UpdateMapBox();
     }
 
-    private void UpdateBoxNumber()
+    private void UpdateMapBox()
     {
         // The map kind from the stage number drives both the box sprite and the effect colour, so
         // the two always match.

@@ -36,11 +36,11 @@ public class StagBeetleAttackMachine : MonoBehaviour
 	/// Stores the attack's tile count, direction and first tile, then runs the sweep as a coroutine
 	/// started by name.
 	/// </summary>
-	public void StartAttack(int am_xx_count, Direction am_xx_direction, MapSaveUnit am_xx_pushMap)
+	public void StartAttack(int count, Direction direction, MapSaveUnit pushMap)
 	{
-		_count = am_xx_count;
-		_direction = am_xx_direction;
-		_pushMap = am_xx_pushMap;
+		_count = count;
+		_direction = direction;
+		_pushMap = pushMap;
 
 		StartCoroutine( STRING_DoAttackFront);
 	}

@@ -1829,7 +1829,7 @@ public class Character_Controller : MonoBehaviour
                 {
                     // A mob that is hidden and not digging cannot touch the player, so its entry
                     // is nulled here and skipped by the later loops.
-                    if (mob_DamageUpdates[j] != null && mob_DamageUpdates[j].IsDigging == false && mob_DamageUpdates[j]._state == MobState.Hide)
+                    if (mob_DamageUpdates[j] != null && mob_DamageUpdates[j].HasEmerged == false && mob_DamageUpdates[j]._state == MobState.Hide)
                     {
                         mob_DamageUpdates[j] = null;
 

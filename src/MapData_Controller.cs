@@ -710,7 +710,7 @@ public class MapData_Controller : MonoBehaviour {
             for (int i = 0; i < mobs.Count; i++) {
                 // On enter, only digging mobs are told about the honey. On exit, every living mob
                 // is told.
-                if (!mobs[i].IsDying && mobs[i].IsDigging && mobs[i]._state != MobState.Dead) {
+                if (!mobs[i].IsDying && mobs[i].HasEmerged && mobs[i]._state != MobState.Dead) {
                     mobs[i].OnHoneyEnter(honey);
                 }
             }
@@ -724,7 +724,7 @@ public class MapData_Controller : MonoBehaviour {
     }
     public void StopDiggingMobs() {
         for (int i = 0; i < mobs.Count; i++) {
-            if (!mobs[i].IsDying && mobs[i].IsDigging && mobs[i]._state != MobState.Dead) {
+            if (!mobs[i].IsDying && mobs[i].HasEmerged && mobs[i]._state != MobState.Dead) {
                 mobs[i].ChangeState(MobState.StopAndIdle);
             }
         }

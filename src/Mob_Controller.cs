@@ -227,7 +227,7 @@ public class Mob_Controller : MonoBehaviour
         }
     }
 
-    public bool IsDigging
+    public bool HasEmerged
     {
         get
         {

@@ -43,7 +43,7 @@ public class StageRules2Tests : StandInFixture
             foreach (var (r, c) in new[] { (9, 2), (11, 2), (10, 1), (10, 3) }) map.Unit(r, c).ground = 1;
         });
         var mob = MapData_Controller.Instance.mobs.Find(m => m.currentMapUnit == At(3, 13));
-        Run(() => mob.IsDigging && mob._state != MobState.ComeOut, 120);
+        Run(() => mob.HasEmerged && mob._state != MobState.ComeOut, 120);
         Walk(KeyCode.RightArrow, 3, 9);
         UseSkill();
         Run(() => mob._state == MobState.Dead, 60);
@@ -161,7 +161,7 @@ public class StageRules2Tests : StandInFixture
             MoreResources(3);
         }, 3);
         var mob = MapData_Controller.Instance.mobs[0];
-        Run(() => mob.IsDigging && mob._state != MobState.ComeOut, 120);
+        Run(() => mob.HasEmerged && mob._state != MobState.ComeOut, 120);
         Walk(KeyCode.RightArrow, 3, 9);
         StandIn.PressKey(KeyCode.C);
         StandIn.Step();

@@ -229,7 +229,7 @@ public class StageRulesTests : StandInFixture
         // The player and a ladybug shut in two cells side by side.
         var game = Play(map => { Pen(map, 3, 9); foreach (var (r, c) in new[] { (2, 8), (4, 8), (3, 7) }) map.Unit(r, c).ground = 1; });
         var mob = MapData_Controller.Instance.mobs[0];
-        Run(() => mob.IsDigging && mob._state != MobState.ComeOut, 120); // out of its hole (walking onto a rising mob sends it back)
+        Run(() => mob.HasEmerged && mob._state != MobState.ComeOut, 120); // out of its hole (walking onto a rising mob sends it back)
         StandIn.HoldKey(KeyCode.RightArrow);
         Run(() => Player.State == CharacterState.Damage, 300);
         StandIn.ReleaseKey(KeyCode.RightArrow);

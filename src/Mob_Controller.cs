@@ -332,9 +332,9 @@ public class Mob_Controller : MonoBehaviour
     /// Uses a property block so the angry texture applies to this renderer only. Clearing the block
     /// brings back the shared material texture set in Spawn.
     /// </summary>
-    private void SetAngryTexture(bool _Input)
+    private void SetAngryTexture(bool isAngry)
     {
-        if (_Input == true)
+        if (isAngry == true)
         {
             materialBlock.SetTexture("_MainTex", _body_TextureAngry);
             _meshRenderer.SetPropertyBlock(materialBlock);
@@ -984,7 +984,7 @@ public class Mob_Controller : MonoBehaviour
         {
             // While stunned or angry, UpdateState does not run, so this handles boxes vanishing
             // from under a climbing mob. It drops the mob to whichever of its two cells is empty.
-            // A drop forced mid-climb (isBasicClimb true) adds a 3-second stun.
+            // A drop forced mid-climb (isForcedDrop true) adds a 3-second stun.
             if (this.colliderMapUnits.Find(x => x.mapBox <= 0) != null)
             {
                 if (this.nextMapUnit != this.currentMapUnit)
@@ -1065,7 +1065,7 @@ public class Mob_Controller : MonoBehaviour
         }   
     }
 
-    private void FinishClimb(MapSaveUnit map, bool isBasicClimb)
+    private void FinishClimb(MapSaveUnit map, bool isForcedDrop)
     {
         this.isClimbing = false;
         this._isInvincible = false;
@@ -1103,7 +1103,7 @@ public class Mob_Controller : MonoBehaviour
             this._particleEffect_Angry = null;
         }
 
-        if (isBasicClimb == true)
+        if (isForcedDrop == true)
         {
             this.ApplyStun(3.0f);
         }
@@ -1190,7 +1190,7 @@ public class Mob_Controller : MonoBehaviour
 		this.ChangeState(MobState.Ceremony);
 	}
 
-    public void ApplyStun(float hideTime)
+    public void ApplyStun(float duration)
     {
         if (this._animator != null)
         {
@@ -1253,7 +1253,7 @@ public class Mob_Controller : MonoBehaviour
 
         // A new stun restarts the timer and replaces the remaining duration; stuns do not add up.
         this._conditionTime = 0.0f;
-        this._stunDuration = hideTime;
+        this._stunDuration = duration;
 
     }
 
@@ -2297,9 +2297,9 @@ public class Mob_Controller : MonoBehaviour
 
         if (this._followUser == null)
         {
-            // SearchPartyUser reuses _targetMapUnits, replacing the list with the surrounding
+            // FindNearUserUnit reuses _targetMapUnits, replacing the list with the surrounding
             // units.
-            this._nearUserUnit = this.SearchPartyUser();
+            this._nearUserUnit = this.FindNearUserUnit();
             if (this.isSmartMob == false && this._nearUserUnit != null)
             {
                 this._targetUser = MapData_Controller.Instance.userCharacter;
@@ -2878,7 +2878,7 @@ public class Mob_Controller : MonoBehaviour
     /// <summary>
     /// Returns the first unit within range 3 that the player stands on, or null if there is none.
     /// </summary>
-    private MapSaveUnit SearchPartyUser()
+    private MapSaveUnit FindNearUserUnit()
     {
         this._targetMapUnits = MapData_Controller.Instance.GetSurroundingUnits(this.currentMapUnit, 3);
         for (int i = 0; i < this._targetMapUnits.Count; i++)
@@ -3243,7 +3243,7 @@ public class Mob_Controller : MonoBehaviour
     /// The passed honey is not used. The target is reassigned from the map's nearest assignment for
     /// the current unit.
     /// </summary>
-    public void OnHoneyEnter(GroundHoney g)
+    public void OnHoneyEnter(GroundHoney honey)
     {
         this._targetGroundHoney = MapData_Controller.Instance.AssignHoneyTarget(this.currentMapUnit);
     }
@@ -3252,9 +3252,9 @@ public class Mob_Controller : MonoBehaviour
     /// The current target is cleared only if it is the honey that left, and then reassigned from
     /// the map.
     /// </summary>
-    public void OnHoneyExit(GroundHoney go)
+    public void OnHoneyExit(GroundHoney honey)
     {
-        if (this._targetGroundHoney == go)
+        if (this._targetGroundHoney == honey)
         {
             this._targetGroundHoney = null;
         }

@@ -419,7 +419,7 @@ public class Box_Controller : MonoBehaviour
 			}
 
 			// A mapBox value of 2 marks a candy box on that cell.
-			if(this.tempMap != this.currentMapUnit && i != 0 && this.tempMap.mapBox == 2)
+			if(this.tempMap != this.currentMapUnit && i != 0 && this.tempMap.mapBox == (int)BoxType.Box_Candy)
 			{
 				this.tempBox = MapData_Controller.Instance.FindBoxAt(this.tempMap);
 
@@ -892,7 +892,7 @@ public class Box_Controller : MonoBehaviour
 
 			// A mapBox value of 3 marks a bomb box on that cell; the type is checked again before
 			// igniting.
-			if(this.bombRangeMaps[i].mapBox == 3)
+			if(this.bombRangeMaps[i].mapBox == (int)BoxType.Box_Bomb)
 			{
 				this.tempBox = MapData_Controller.Instance.FindBoxAt(this.bombRangeMaps[i]);
 

@@ -149,7 +149,7 @@ public class MobSpawnManager : MonoBehaviour {
             // An item box may also go on a unit holding item 12, and that item is released when the
             // box is placed. Bomb and jelly boxes need no item condition.
             if (((currentUnit.mapBox == 0) && ((currentUnit.userOn == 0) && (currentUnit.mobOn == 0))) && ((currentUnit.itemOn == 0) || (
-                currentUnit.itemOn == 12))) {
+                currentUnit.itemOn == (int)ItemType.Item_Bonus))) {
                 // Units next to a player (radius 1) are skipped, so a box never appears beside or
                 // on the player.
                 surroundingUnits = MapData_Controller.Instance.GetSurroundingUnits(currentUnit, 1);
@@ -159,7 +159,7 @@ public class MobSpawnManager : MonoBehaviour {
                     }
                 }
                 if (!nearUser) {
-                    if (currentUnit.itemOn == 12) {
+                    if (currentUnit.itemOn == (int)ItemType.Item_Bonus) {
                         MapData_Controller.Instance.FindBonusItemAt(currentUnit).ReleaseObject();
                     }
                     boxObject = GameResources.SpawnFromPool(itemBoxName);

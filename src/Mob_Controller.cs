@@ -1882,13 +1882,13 @@ public class Mob_Controller : MonoBehaviour
                         {                           
                             if (this._walkDirections.Count == 0 || this.IsChargeReady())
                             {
-                                if (this._selectedPathDirections.Contains(this._targetDirection) && this._searchMapUnit.mapBox == 1)
+                                if (this._selectedPathDirections.Contains(this._targetDirection) && this._searchMapUnit.mapBox == (int)BoxType.Box_Normal)
                                 {
                                     this._findMapUnitDirections.Add(this._targetDirection);
                                     this._targetMapUnits.Add(this._searchMapUnit);
                                 }
                             }
-                            else if (CharacterUnlockRules.FindOccupiedUnit(this.currentMapUnit, this._targetDirection) != null && this._searchMapUnit.mapBox == 1)
+                            else if (CharacterUnlockRules.FindOccupiedUnit(this.currentMapUnit, this._targetDirection) != null && this._searchMapUnit.mapBox == (int)BoxType.Box_Normal)
                             {
                                 this._findMapUnitDirections.Add(this._targetDirection);
                                 this._targetMapUnits.Add(this._searchMapUnit);
@@ -1897,7 +1897,7 @@ public class Mob_Controller : MonoBehaviour
                     }
                     else
                     {
-                        if (CharacterUnlockRules.FindOccupiedUnit(this.currentMapUnit, this._targetDirection) != null && this._searchMapUnit.mapBox == 1)
+                        if (CharacterUnlockRules.FindOccupiedUnit(this.currentMapUnit, this._targetDirection) != null && this._searchMapUnit.mapBox == (int)BoxType.Box_Normal)
                         {
                             this._findMapUnitDirections.Add(this._targetDirection);
                             this._targetMapUnits.Add(this._searchMapUnit);
@@ -2686,7 +2686,7 @@ public class Mob_Controller : MonoBehaviour
                     {
                         this.ChangeState(MobState.Attack);
                     }
-                    else if (this._info.attackType != MobAttackType.Normal && this._nearUserUnit != null && (int)this._mobCondition >= 2 && this._readyToAttack == true && this._targetGroundHoney == null)
+                    else if (this._info.attackType != MobAttackType.Normal && this._nearUserUnit != null && this._mobCondition >= MobCondition.Angry && this._readyToAttack == true && this._targetGroundHoney == null)
                     {
                         this.ChangeState(MobState.Attack);
                     }

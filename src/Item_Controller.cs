@@ -29,7 +29,7 @@ public class Item_Controller : MonoBehaviour {
 
 	}
 
-	public virtual void Initialize (MapSaveUnit colliderMap, Direction dir, int col) {
+	public virtual void Initialize (MapSaveUnit colliderMap, Direction dir, int combo) {
 
 	}
 

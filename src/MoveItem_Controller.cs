@@ -18,7 +18,7 @@ public class MoveItem_Controller : Item_Controller {
 	private readonly string AnimatorBlend = "Blend";
 	private Vector3 createPosition = new Vector3(-0.5f, 0.0f, -0.5f);
 
-	public override void Initialize(MapSaveUnit toCreateUnit, Direction direction, int depth)
+	public override void Initialize(MapSaveUnit toCreateUnit, Direction direction, int combo)
 	{
 		IsArmed = false;
 		IsConsumed = false;
@@ -58,10 +58,10 @@ public class MoveItem_Controller : Item_Controller {
 		nextDirection = nextDirectionArray [Random.Range (0, nextDirectionArray.Count)];
 		Initialize (toCreateUnit, nextDirection, toCreateUnit.position);
 
-		if (depth <= 5) {
-			// Score grows with depth and caps at 15000, e.g. depth 2 gives 2000, depth 3 gives
-			// 5000, depth 5 gives 11000.
-			_score = 2000 + (depth - 2) * 3000;
+		if (combo <= 5) {
+			// Score grows with combo and caps at 15000, e.g. combo 2 gives 2000, combo 3 gives
+			// 5000, combo 5 gives 11000.
+			_score = 2000 + (combo - 2) * 3000;
 		} else {
 			_score = 15000;
 		}
@@ -216,7 +216,7 @@ public class MoveItem_Controller : Item_Controller {
 				if (MapData_Controller.Instance.userCharacter._skillType != UserSkillType.Hide
 				    || MapData_Controller.Instance.userCharacter.State != CharacterState.DoingSkill) {
 					collidUnit = colliderMaps[i];
-					DiedByViolence (colliderMaps[i].userOn);
+					PopByUser (colliderMaps[i].userOn);
 					return true;
 				}
 			}
@@ -224,7 +224,7 @@ public class MoveItem_Controller : Item_Controller {
 				tmpWoodBox = MapData_Controller.Instance.FindBoxAt (colliderMaps [i]);
 				if (tmpWoodBox != null && tmpWoodBox.pushUserIndex > 0) {
 					collidUnit = colliderMaps [i];
-					BoxOnUser (tmpWoodBox.pushUserIndex);
+					PopByBox (tmpWoodBox.pushUserIndex);
 					tmpWoodBox = null;
 					return true;
 				}
@@ -241,7 +241,7 @@ public class MoveItem_Controller : Item_Controller {
 			}
 			if (colliderMaps [i].bulletUserOn > 0) {
 				collidUnit = colliderMaps [i];
-				DiedByViolence (1);
+				PopByUser (1);
 				return true;
 			}
 			if (colliderMaps [i].stagbeetleAttackOn > 0) {
@@ -270,7 +270,7 @@ public class MoveItem_Controller : Item_Controller {
 		PlayBalloonEat (userOnIndex);
 	}
 
-	private void DiedByViolence(int violenceIndex) {
+	private void PopByUser(int userIndex) {
 		if (IsConsumed) {
 			return;
 		}
@@ -278,10 +278,10 @@ public class MoveItem_Controller : Item_Controller {
 		anim.SetInteger (StringKeys.State, 1);
 		State = 1;
 		ClearUnits ();
-		PlayBalloonEat (violenceIndex);
+		PlayBalloonEat (userIndex);
 	}
 
-	private void BoxOnUser(int pushUserIndex) {
+	private void PopByBox(int pushUserIndex) {
 		if (IsConsumed) {
 			return;
 		}
@@ -300,12 +300,12 @@ public class MoveItem_Controller : Item_Controller {
 		}
 	}
 
-	private void PlayBalloonEat(int eatSkillNumber) {
+	private void PlayBalloonEat(int userIndex) {
 		// Index 3 or above is replaced by a random 1 or 2, since the upper bound is exclusive.
-		if (eatSkillNumber >= 3) {
-			eatSkillNumber = UnityEngine.Random.Range(1, 3);
+		if (userIndex >= 3) {
+			userIndex = UnityEngine.Random.Range(1, 3);
 		}
-		if (eatSkillNumber > 0) {
+		if (userIndex > 0) {
             if (_type == ItemType.Item_Balloon_Coin)
             {
                 EffectObject = GameResources.SpawnFromPool("Effect_EatCoin");
@@ -325,18 +325,18 @@ public class MoveItem_Controller : Item_Controller {
             )
             {
                 // when balloon up eat item
-                GamePlayManager.Instance.ApplyItemBonus(eatSkillNumber, _type);
+                GamePlayManager.Instance.ApplyItemBonus(userIndex, _type);
 				// Only user 1 has the eat counted in saved data.
-				if (eatSkillNumber == 1) {
+				if (userIndex == 1) {
 					SaveData.AddExtraBalloonEats (1);
 				}
-				ShowScorePoint (eatSkillNumber);
+				ShowScorePoint (userIndex);
 				SoundManager.Instance.PlayEffect (List_EffectSound.ExtraEat);
 			}
 			else if (_type == ItemType.Item_Balloon_Water || _type == ItemType.Item_Balloon_Mud)
 			{
 				// Water balloon reaction
-				if (eatSkillNumber == 1) {
+				if (userIndex == 1) {
 					if (_type == ItemType.Item_Balloon_Water) {
 						SaveData.AddWaterBalloonUses (1);
 					} else {
@@ -344,13 +344,13 @@ public class MoveItem_Controller : Item_Controller {
 					}
 				}
 				MapData_Controller.Instance.SpawnGroundObstacle (collidUnit, _type);
-				ShowScorePoint (eatSkillNumber);
+				ShowScorePoint (userIndex);
 				SoundManager.Instance.PlayEffect (List_EffectSound.ExtraEat);
 			}
 			else if (_type == ItemType.Item_Balloon_Score)
 			{
 				// Items that increased Score
-				ShowScorePoint (eatSkillNumber);
+				ShowScorePoint (userIndex);
 				SoundManager.Instance.PlayEffect (List_EffectSound.ExtraEat);
 			}
             else if (_type == ItemType.Item_Balloon_Coin)

@@ -86,7 +86,7 @@ public class Box_Controller : MonoBehaviour
 	private float     t_move;
 	private float     t_wait;
 	private float 	  waitTime;
-	private float  	  tempFloat;
+	private float  	  fuseTime;
 
 	private Direction shakeDirection;
 
@@ -120,7 +120,7 @@ public class Box_Controller : MonoBehaviour
 
     private MoveItem_Controller tempMoveItem;
 
-	private int tempInt;
+	private int itemRoll;
 
 	private Item_Controller tempItem;
 	private UI_TextEffect_Controller temp_UITextEffect;
@@ -933,19 +933,19 @@ public class Box_Controller : MonoBehaviour
 	{
 		// Drop weights for the range 0-100: a value of 45 or less gives Power, up to 65 gives
 		// BonusMaker, up to 90 gives Stun, and anything above gives Honey.
-		tempInt = CharacterUnlockRules.PickRandomValue(0, 100);
+		itemRoll = CharacterUnlockRules.PickRandomValue(0, 100);
 
-		if(tempInt <= 45)
+		if(itemRoll <= 45)
 		{
 			this.tempGameObject = GameResources.SpawnFromPool(STRING_ItemPower);
 			this.tempGameObject.transform.position = currentMapUnit.position + new Vector3(-0.5f,-0.5f,-0.5f);
 		}
-		else if(tempInt <= 65)
+		else if(itemRoll <= 65)
 		{
 			this.tempGameObject = GameResources.SpawnFromPool(STRING_ItemBonusMaker);
 			this.tempGameObject.transform.position = currentMapUnit.position + new Vector3(-0.5f,-0.5f,-0.5f);
 		}
-		else if(tempInt <= 90)
+		else if(itemRoll <= 90)
 		{
 			this.tempGameObject = GameResources.SpawnFromPool(STRING_ItemStun);
 			this.tempGameObject.transform.position = currentMapUnit.position + new Vector3(-0.5f,-0.5f,-0.5f);
@@ -1573,7 +1573,7 @@ public class Box_Controller : MonoBehaviour
 		}
 	}
 
-    public void StopCandyCircleEffect()
+    public void PlayCandyCircleEffect()
 	{
 		this.effect_CandyCircle.SpawnFromPool();
 	}
@@ -1620,11 +1620,11 @@ public class Box_Controller : MonoBehaviour
 	/// </summary>
 	IEnumerator DoFireOnBomb()
 	{
-		this.tempFloat = 0f;
+		this.fuseTime = 0f;
 
-		while(this.tempFloat < 1f)
+		while(this.fuseTime < 1f)
 		{
-			this.tempFloat += Time.deltaTime;
+			this.fuseTime += Time.deltaTime;
 			if(this.sound_EffectFireOn != null && !this.sound_EffectFireOn.isPlaying)
 			{
 				this.sound_EffectFireOn = SoundManager.Instance.PlayUniqueEffect(List_EffectSound.Bomb_Fire);

@@ -1671,7 +1671,7 @@ public class GamePlayManager : MonoBehaviour
 
                 for (int i = 0; i < blocks.Count; i++)
                 {
-                    blocks[i].StopCandyCircleEffect();
+                    blocks[i].PlayCandyCircleEffect();
                     blocks[i].SetOnHeartBox(true);
                 }
             }

@@ -16,18 +16,18 @@ public class GroundHoney:MonoBehaviour
     private bool isPlaying;
 
     private SkillCountsManager counts;
-    private readonly String honey = "GroundObject";
+    private readonly String poolName = "GroundObject";
 
-    private float startTime = 10.0f;
+    private float lifeTime = 10.0f;
 
     /// <summary>
     /// 객체 생성시 셋팅
     /// </summary>
-    public void Activate(GroundObejctType type,MapSaveUnit _map,float start)
+    public void Activate(GroundObejctType type,MapSaveUnit _map,float duration)
     {
-        // start is the lifetime in seconds; for non-honey types its whole part is also the number
+        // duration is the lifetime in seconds; for non-honey types its whole part is also the number
         // shown by the counter.
-        startTime = start;
+        lifeTime = duration;
         currentMap = _map;
         transform.position = currentMap.position;
         // Only the child matching the type stays visible; the pooled object may still show a
@@ -51,13 +51,13 @@ public class GroundHoney:MonoBehaviour
         else
         {
             _animator.SetFloat("Type", 1.0f);
-            GameObject tempH = GameResources.SpawnFromPool("SkillCounts");
-            if (tempH != null)
+            GameObject countsObject = GameResources.SpawnFromPool("SkillCounts");
+            if (countsObject != null)
             {
-                counts = tempH.GetComponent<SkillCountsManager>();
+                counts = countsObject.GetComponent<SkillCountsManager>();
                 if (counts != null)
                 {
-                    counts.ShowCount((int)start,_map.position,null);
+                    counts.ShowCount((int)duration,_map.position,null);
                 }
             }
         }
@@ -77,7 +77,7 @@ public class GroundHoney:MonoBehaviour
         if (isPlaying)
         {
             currentTime += Time.deltaTime;
-            if (currentTime >= startTime)
+            if (currentTime >= lifeTime)
             {
                 Deactivate();
             }
@@ -110,7 +110,7 @@ public class GroundHoney:MonoBehaviour
             counts.ReturnToPool();
             counts = null;
         }
-        GameResources.ReturnToPool(honey, gameObject);
+        GameResources.ReturnToPool(poolName, gameObject);
     }
 
     

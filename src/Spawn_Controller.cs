@@ -154,8 +154,7 @@ public class Spawn_Controller : MonoBehaviour
 			_move_obj.Initialize (spawnUnit, _direction, target);
 		}
         SoundManager.Instance.PlayEffect(List_EffectSound.BalloonSpawn);
-        // The cast needs MoveItem_Controller to be an Item_Controller, or it throws.
-        MapData_Controller.Instance.items.Add((Item_Controller)_move_obj);
+        MapData_Controller.Instance.items.Add(_move_obj);
 		
 	}
 	

@@ -74,8 +74,8 @@ public class MobSpawnManager : MonoBehaviour {
         GamePlayManager.Instance.FinishInfinityWave();
     }
     public bool IsWaveMidpoint() {
-        // This is waveCount % 10 == 5, so it is true on waves 5, 15, 25 and so on.
-        if ((waveCount - ((waveCount / 10) * 10)) == 5) {
+        // True on waves 5, 15, 25 and so on.
+        if (waveCount % 10 == 5) {
             return true;
         }
         return false;

@@ -21,7 +21,7 @@ public class DieAnimation_Controller : MonoBehaviour
     /// </summary>
     public Boolean addForce;
 
-    private float lastTime;
+    private float elapsedTime;
 
     private Animator Dead_Animator;
     private Vector3 forceDirection;
@@ -85,7 +85,7 @@ public class DieAnimation_Controller : MonoBehaviour
         {
             Dead_Animator.enabled = true;
         }
-        lastTime = 0.0f;
+        elapsedTime = 0.0f;
         if (addForce)
         {
             ExplodeRandomly();
@@ -99,7 +99,7 @@ public class DieAnimation_Controller : MonoBehaviour
     void OnDisable()
     {
        
-        lastTime = 0.0f;
+        elapsedTime = 0.0f;
         for (int i = 0; i < bodies.Length; i++)
         {
             bodies[i].transform.localPosition = bodiesPoints[i];
@@ -109,8 +109,8 @@ public class DieAnimation_Controller : MonoBehaviour
 
     void Update()
     {
-        lastTime += Time.deltaTime;
-        if (lastTime >= lifeTime)
+        elapsedTime += Time.deltaTime;
+        if (elapsedTime >= lifeTime)
         {
             GameResources.ReturnToPool(_name, gameObject);
             // Reapplies the block created in Awake after returning to the pool, replacing any
@@ -119,7 +119,7 @@ public class DieAnimation_Controller : MonoBehaviour
         }
     }
 
-    public void SetTexture(Texture temp)
+    public void SetTexture(Texture texture)
     {
         for (int i = 0; i < childMeshs.Length; i++)
         {
@@ -127,7 +127,7 @@ public class DieAnimation_Controller : MonoBehaviour
             // change affects only this object.
             if (childMeshs[i] != null)
             {
-                childMeshs[i].material.mainTexture = temp;
+                childMeshs[i].material.mainTexture = texture;
             }
         }
     }

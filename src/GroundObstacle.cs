@@ -39,7 +39,7 @@ public class GroundObstacle : MonoBehaviour {
         isPlaying = false;
     }
 
-	public void Spawn(MapSaveUnit _temp,List<MapSaveUnit> units)
+	public void Spawn(MapSaveUnit unit,List<MapSaveUnit> units)
     {
         currentUnit = units;
 		if (_transform == null) {

@@ -1391,30 +1391,30 @@ public class Mob_Controller : MonoBehaviour
                 die_animation.ApplyPropertyBlock(this.materialBlock);
                 this.effect.transform.localScale = this.gameObject.transform.localScale;
                 this.effect.transform.position = this.gameObject.transform.position;
-                Direction randomDirection;
+                Direction corpseDirection;
                 // A crushed mob's corpse faces the way the box was moving; otherwise a random
                 // direction is used. Each direction also offsets the corpse one cell-width away
                 // from the box side.
                 if (this._targetingBox == null)
                 {
-                    randomDirection = (Direction)UnityEngine.Random.Range(0, 4);
+                    corpseDirection = (Direction)UnityEngine.Random.Range(0, 4);
                 }
                 else
                 {
-                    randomDirection = this._targetingBox.MoveDirection;
+                    corpseDirection = this._targetingBox.MoveDirection;
                 }
                 
-                if (randomDirection == Direction.Left)
+                if (corpseDirection == Direction.Left)
                 {
                     this.effect.transform.position = this.gameObject.transform.position + new Vector3(1.0f, 0, 0);
                     this.effect.transform.localRotation = Quaternion.Euler(new Vector3(0, 90.0f, 0));
                 }
-                else if (randomDirection == Direction.Right)
+                else if (corpseDirection == Direction.Right)
                 {
                     this.effect.transform.position = this.gameObject.transform.position + new Vector3(-1.0f, 0, 0);
                     this.effect.transform.localRotation = Quaternion.Euler(new Vector3(0, -90.0f, 0));
                 }
-                else if (randomDirection == Direction.Up)
+                else if (corpseDirection == Direction.Up)
                 {
                     this.effect.transform.position = this.gameObject.transform.position + new Vector3(0, 0, -1.5f);
                     this.effect.transform.localRotation = Quaternion.Euler(new Vector3(0, 180.0f, 0));

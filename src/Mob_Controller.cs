@@ -633,7 +633,7 @@ public class Mob_Controller : MonoBehaviour
         this._intelligence += add;
     }
 
-    public bool IsAttackReady()
+    public bool IsClimbReady()
     {
         if (this._intelligence >= this._maxIntelligence)
         {
@@ -2438,7 +2438,7 @@ public class Mob_Controller : MonoBehaviour
             {
                 this.ChangeState(MobState.Attack);
             }
-            else if (this.IsAttackReady() == true && this._info.attackType != MobAttackType.MoveAndPushBox)
+            else if (this.IsClimbReady() == true && this._info.attackType != MobAttackType.MoveAndPushBox)
             {
                 this.ChangeState(MobState.ClimbBox);
             }
@@ -2663,7 +2663,7 @@ public class Mob_Controller : MonoBehaviour
                             }
                         }
 
-                        if (this.IsAttackReady() && this._info.attackType != MobAttackType.MoveAndPushBox)
+                        if (this.IsClimbReady() && this._info.attackType != MobAttackType.MoveAndPushBox)
                         {
                             this.ChangeState(MobState.ClimbBox);
                         }
@@ -2690,7 +2690,7 @@ public class Mob_Controller : MonoBehaviour
                     {
                         this.ChangeState(MobState.Attack);
                     }
-                    else if (this.IsAttackReady() && this._info.attackType != MobAttackType.MoveAndPushBox)
+                    else if (this.IsClimbReady() && this._info.attackType != MobAttackType.MoveAndPushBox)
                     {
                         this.ChangeState(MobState.ClimbBox);
                     }

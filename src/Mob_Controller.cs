@@ -509,7 +509,7 @@ public class Mob_Controller : MonoBehaviour
         }
     }
 
-    public void ExitUnit(MapSaveUnit unit)
+    public void KeepOnlyUnit(MapSaveUnit unit)
     {
         // Detaches from every unit except the given one, and lowers each detached unit's mobOn so
         // the map's per-cell mob counts stay balanced with EnterUnit. The i-- keeps the index on
@@ -1735,10 +1735,10 @@ public class Mob_Controller : MonoBehaviour
             // every frame after 0.3 adds the unit only once.
             if (this._moveTime >= 0.7f)
             {
-                this.ExitUnit(this.nextMapUnit);
+                this.KeepOnlyUnit(this.nextMapUnit);
             }
 
-            // Runs after the exit check on purpose. ExitUnit keeps only nextMapUnit, and EnterUnit
+            // Runs after the exit check on purpose. KeepOnlyUnit keeps only nextMapUnit, and EnterUnit
             // skips a unit already listed, so the frame order never double-counts mobOn.
             if (this._moveTime >= 0.3f)
             {
@@ -3011,7 +3011,7 @@ public class Mob_Controller : MonoBehaviour
             {
                 this.isClimbing = true;
                 this.EnterUnit(this.nextMapUnit);
-                this.ExitUnit(this.nextMapUnit);
+                this.KeepOnlyUnit(this.nextMapUnit);
             }
         }
 
@@ -3152,7 +3152,7 @@ public class Mob_Controller : MonoBehaviour
             if (this._stateTime >= 0.4f)
             {
                 this.EnterUnit(this.nextMapUnit);
-                this.ExitUnit(this.nextMapUnit);
+                this.KeepOnlyUnit(this.nextMapUnit);
             }
         }
 
@@ -3179,7 +3179,7 @@ public class Mob_Controller : MonoBehaviour
                     this.isClimbing = false;
                 }
                 this.EnterUnit(this.nextMapUnit);
-                this.ExitUnit(this.nextMapUnit);
+                this.KeepOnlyUnit(this.nextMapUnit);
             }
             else
             {

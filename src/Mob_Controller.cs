@@ -2738,9 +2738,9 @@ public class Mob_Controller : MonoBehaviour
     /// <summary>
     /// Coroutines are stopped before dying so a pending scan cannot change state afterwards. The
     /// combo multiplier is capped at 9, so the most a kill scores is 9x the mob's base score. Only
-    /// killType 1 counts toward saved kill stats, and types 1 and 2 award points.
+    /// userIndex 1 counts toward saved kill stats, and users 1 and 2 score points.
     /// </summary>
-    public void OnKilled(int killType, int comboCount)
+    public void OnKilled(int userIndex, int comboCount)
     {
         this.StopAllCoroutines();
         ChangeState(MobState.Dead);
@@ -2750,7 +2750,7 @@ public class Mob_Controller : MonoBehaviour
             comboCount = 9;
         }
 
-        if (killType == 1)
+        if (userIndex == 1)
         {            
             SaveData.AddKillMobs(1);
             if (this._info.attackType == MobAttackType.Normal)
@@ -2771,7 +2771,7 @@ public class Mob_Controller : MonoBehaviour
             }
         }
 
-        if (killType > 0 && killType <= 2)
+        if (userIndex > 0 && userIndex <= 2)
         {
             if (CharacterUnlockRules.defaultLanguage == SystemLanguage.Korean)
             {
@@ -2791,7 +2791,7 @@ public class Mob_Controller : MonoBehaviour
             }
             this.effect.transform.position = base.transform.position;
             this.effect.GetComponent<ScorePointManager>().ShowPoint(this._info.score, comboCount);
-            GamePlayManager.Instance.AddScore(killType, this._info.score * comboCount);
+            GamePlayManager.Instance.AddScore(userIndex, this._info.score * comboCount);
         }
 
         this.ClearUnits();

@@ -16,7 +16,7 @@ public class MoveItem_Controller : Item_Controller {
 	private int nextCreateCount;
 	private int currentMoveCount;
 	private readonly string AnimatorBlend = "Blend";
-	private Vector3 createPosition = new Vector3(-0.5f, 0.0f, -0.5f);
+	private Vector3 cellOffset = new Vector3(-0.5f, 0.0f, -0.5f);
 
 	public override void Initialize(MapSaveUnit toCreateUnit, Direction direction, int combo)
 	{
@@ -83,8 +83,8 @@ public class MoveItem_Controller : Item_Controller {
 		currentUnit = toColMap;
 		// Start drawn at startPosition while moving toward the given unit; both use the same
 		// offset from the cell origin.
-		targetPosition = startPosition + createPosition;
-		currentPosition = currentUnit.position + createPosition;
+		targetPosition = startPosition + cellOffset;
+		currentPosition = currentUnit.position + cellOffset;
 		currentDirection = nextD;
 		this.gameObject.transform.position = targetPosition;
 		if (currentDirection == Direction.Left) {
@@ -150,11 +150,11 @@ public class MoveItem_Controller : Item_Controller {
 						currentUnit = null;
 						IsArmed = false;
 					} else {
-						currentPosition = currentUnit.position + createPosition;
+						currentPosition = currentUnit.position + cellOffset;
 					}
 				} else {
 					targetUnit = currentUnit;
-					targetPosition = targetUnit.position + createPosition;
+					targetPosition = targetUnit.position + cellOffset;
 					if (currentMoveCount <= 0) {
 						// Integer Random.Range excludes the upper bound, so this yields -2 to 2.
 						// Zero is skipped, and a zero sum rejects the exact reverse of the current
@@ -184,7 +184,7 @@ public class MoveItem_Controller : Item_Controller {
 						currentUnit = null;
 						IsArmed = false;
 					} else {
-						currentPosition = currentUnit.position + createPosition;
+						currentPosition = currentUnit.position + cellOffset;
 					}
 				}
 			} else {

@@ -4,12 +4,12 @@ using System.Collections.Generic;
 public class MoveItem_Controller : Item_Controller {
 
 	public ScorePointManager scorePointManager;
-	private MapSaveUnit currentUnit;
-	private MapSaveUnit targetUnit;
+	private MapSaveUnit nextUnit;
+	private MapSaveUnit previousUnit;
 	private MapSaveUnit collidUnit;
 	private Box_Controller tmpWoodBox;
-	private Vector3 currentPosition;
-	private Vector3 targetPosition;
+	private Vector3 nextPosition;
+	private Vector3 previousPosition;
 	private Direction currentDirection;
 	private Direction nextDirection;
 	private List<Direction> nextDirectionArray;
@@ -79,14 +79,14 @@ public class MoveItem_Controller : Item_Controller {
 		anim.SetInteger (StringKeys.State, 0);
 		State = 0;
 		colliderMaps = new List<MapSaveUnit> ();
-		targetUnit = null;
-		currentUnit = toColMap;
+		previousUnit = null;
+		nextUnit = toColMap;
 		// Start drawn at startPosition while moving toward the given unit; both use the same
 		// offset from the cell origin.
-		targetPosition = startPosition + cellOffset;
-		currentPosition = currentUnit.position + cellOffset;
+		previousPosition = startPosition + cellOffset;
+		nextPosition = nextUnit.position + cellOffset;
 		currentDirection = nextD;
-		this.gameObject.transform.position = targetPosition;
+		this.gameObject.transform.position = previousPosition;
 		if (currentDirection == Direction.Left) {
 			anim.SetFloat (AnimatorBlend, 1);
 		} else if (currentDirection == Direction.Right) {
@@ -141,27 +141,27 @@ public class MoveItem_Controller : Item_Controller {
 				LifeTimer = 0.0f;
 				currentMoveCount -= 1;
 				// Snap exactly onto the cell at each step boundary so the lerp leaves no drift.
-				cachedTransform.position = currentPosition;
+				cachedTransform.position = nextPosition;
 
-				if (currentUnit == null) {
-					currentUnit = CharacterUnlockRules.GetNeighborUnit (targetUnit, currentDirection);
-					if (currentUnit == targetUnit) {
+				if (nextUnit == null) {
+					nextUnit = CharacterUnlockRules.GetNeighborUnit (previousUnit, currentDirection);
+					if (nextUnit == previousUnit) {
 						PlayBalloonDestroy();
-						currentUnit = null;
+						nextUnit = null;
 						IsArmed = false;
 					} else {
-						currentPosition = currentUnit.position + cellOffset;
+						nextPosition = nextUnit.position + cellOffset;
 					}
 				} else {
-					targetUnit = currentUnit;
-					targetPosition = targetUnit.position + cellOffset;
+					previousUnit = nextUnit;
+					previousPosition = previousUnit.position + cellOffset;
 					if (currentMoveCount <= 0) {
 						// Integer Random.Range excludes the upper bound, so this yields -2 to 2.
 						// Zero is skipped, and a zero sum rejects the exact reverse of the current
 						// heading, which relies on opposite directions having opposite values.
 						nextDirection = (Direction)UnityEngine.Random.Range (-2, 3);
 						if (nextDirection != Direction.None && nextDirection + (int)currentDirection != 0) {
-							if (CharacterUnlockRules.GetNeighborUnit (targetUnit, nextDirection) != targetUnit) {
+							if (CharacterUnlockRules.GetNeighborUnit (previousUnit, nextDirection) != previousUnit) {
 								currentDirection = nextDirection;
 								currentMoveCount = CharacterUnlockRules.PickRandomValue(5, 25);
 								if (currentDirection == Direction.Left) {
@@ -176,31 +176,31 @@ public class MoveItem_Controller : Item_Controller {
 							}
 						}
 					}
-					currentUnit = CharacterUnlockRules.GetNeighborUnit (targetUnit, currentDirection);
+					nextUnit = CharacterUnlockRules.GetNeighborUnit (previousUnit, currentDirection);
 					// A neighbour lookup that returns the same unit means the edge was reached, so
 					// the balloon pops instead of stepping off the map.
-					if (currentUnit == targetUnit) {
+					if (nextUnit == previousUnit) {
 						PlayBalloonDestroy();
-						currentUnit = null;
+						nextUnit = null;
 						IsArmed = false;
 					} else {
-						currentPosition = currentUnit.position + cellOffset;
+						nextPosition = nextUnit.position + cellOffset;
 					}
 				}
 			} else {
 				// LifeTimer runs 0 to 1 per step, so this glides from the cell just left to the
 				// next cell.
-				cachedTransform.position = Vector3.Lerp (targetPosition, currentPosition, LifeTimer);
+				cachedTransform.position = Vector3.Lerp (previousPosition, nextPosition, LifeTimer);
 			}
 
 			// From 0.35 the balloon already claims the next cell and only releases the previous
 			// one at 0.65, so in between it occupies both and a hit on either cell counts.
-			if (LifeTimer >= 0.65f && targetUnit != null) {
-				RemoveUnit(targetUnit);
+			if (LifeTimer >= 0.65f && previousUnit != null) {
+				RemoveUnit(previousUnit);
 			}
 
-			if (LifeTimer >= 0.35f && currentUnit != null) {
-				AddUnit(currentUnit);
+			if (LifeTimer >= 0.35f && nextUnit != null) {
+				AddUnit(nextUnit);
 			}
 
 			if (CheckCollider ()) {

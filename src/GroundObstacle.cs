@@ -29,7 +29,7 @@ public class GroundObstacle : MonoBehaviour {
     /// </summary>
     private Boolean isPlaying;
     /// <summary>
-    /// The tiles this obstacle occupies; Spawn must run before MapCheck, which uses it.
+    /// The tiles this obstacle occupies; Spawn must run before MarkUnits, which uses it.
     /// </summary>
     private List<MapSaveUnit> currentUnit;
 
@@ -48,7 +48,7 @@ public class GroundObstacle : MonoBehaviour {
 		if (_animator != null) {
 			_animator.PlayInFixedTime ("Ground_Create");
 		}
-        MapCheck(true);
+        MarkUnits(true);
 		currentTime = 0.0f;
 		isPlaying = true;
 	}
@@ -73,13 +73,13 @@ public class GroundObstacle : MonoBehaviour {
         {
             MapData_Controller.Instance.obstacles.Remove(this);
         }
-        MapCheck(false);
+        MarkUnits(false);
 
         // pool에 집어 넣음
         GameResources.ReturnToPool(objectName, gameObject);
     }
 
-    private void MapCheck(Boolean run)
+    private void MarkUnits(Boolean add)
     {
         // Only tiles whose ground is 0 are marked; a water balloon weighs 1 per tile, every other
         // type 5.
@@ -89,7 +89,7 @@ public class GroundObstacle : MonoBehaviour {
             {
                 if (_type == ItemType.Item_Balloon_Water)
                 {
-                    if (run)
+                    if (add)
                     {
                         currentUnit[i].obstacle += 1;
                     }
@@ -100,7 +100,7 @@ public class GroundObstacle : MonoBehaviour {
                 }
                 else
                 {
-                    if (run)
+                    if (add)
                     {
                         currentUnit[i].obstacle += 5;
                     }

@@ -8,8 +8,8 @@ public class Spawn_Controller : MonoBehaviour
 	float time = 0;
 	float spawnTime = 0;
 	int amount = 0;
-	Direction direction = Direction.None;
-	Direction _direction = Direction.None;
+	Direction edge = Direction.None;
+	Direction moveDirection = Direction.None;
 	MoveItem_Controller _move_obj;
 	MapSaveUnit spawnUnit;
 	GameObject tmp_obj;
@@ -110,29 +110,29 @@ public class Spawn_Controller : MonoBehaviour
 	{
 		// Range(-2,3) yields -2 to 2; the value cast to None is replaced by Down, so Down comes up
 		// twice as often.
-		direction = (Direction)(Random.Range (-2, 3));
-		if (direction == Direction.None)
-			direction = Direction.Down;
-		spawnUnit = MapData_Controller.Instance.PickEdgeUnit (direction);
+		edge = (Direction)(Random.Range (-2, 3));
+		if (edge == Direction.None)
+			edge = Direction.Down;
+		spawnUnit = MapData_Controller.Instance.PickEdgeUnit (edge);
 		// The balloon moves opposite to the edge it appears on, with its target one unit up and
 		// one step inward.
-		if (direction == Direction.Left) {
-			_direction = Direction.Right;
+		if (edge == Direction.Left) {
+			moveDirection = Direction.Right;
 			target = spawnUnit.position +new Vector3(-1,1,0);
-		} else if (direction == Direction.Right) {
-			_direction = Direction.Left;
+		} else if (edge == Direction.Right) {
+			moveDirection = Direction.Left;
 			target = spawnUnit.position +new Vector3(1,1,0);
-		} else if (direction == Direction.Up) {
-			_direction = Direction.Down;
+		} else if (edge == Direction.Up) {
+			moveDirection = Direction.Down;
 			target = spawnUnit.position +new Vector3(0,1,1);
 		} else {
-			_direction = Direction.Up;
+			moveDirection = Direction.Up;
 			target = spawnUnit.position + new Vector3(0,1,-1);
 		}
 		if (spawnType == SpawnItemType.SpawnExtra) {
 			tmp_obj = GameResources.SpawnFromPool (EXTRA_BALLOON_HIT_NAME);
 			_move_obj = tmp_obj.GetComponent<MoveItem_Controller> ();
-			_move_obj.Initialize (spawnUnit, _direction, target);
+			_move_obj.Initialize (spawnUnit, moveDirection, target);
 			// The integer Range excludes 6, giving item types 1 to 5.
 			_move_obj._type = (ItemType)Random.Range (1, 6);//1~5
 			_move_obj.RefreshSprite();
@@ -140,7 +140,7 @@ public class Spawn_Controller : MonoBehaviour
         {
 			tmp_obj = GameResources.SpawnFromPool (EXTRA_BALLOON_COIN_NAME);
 			_move_obj = tmp_obj.GetComponent<MoveItem_Controller> ();
-			_move_obj.Initialize (spawnUnit, _direction, target);
+			_move_obj.Initialize (spawnUnit, moveDirection, target);
         }
 		else {
 			// Picks type 7 or 8; only Item_Balloon_Water selects the water balloon, anything else
@@ -151,7 +151,7 @@ public class Spawn_Controller : MonoBehaviour
 			else
 				tmp_obj = GameResources.SpawnFromPool (EXTRA_BALLOON_MUD_NAME);
 			_move_obj = tmp_obj.GetComponent<MoveItem_Controller> ();
-			_move_obj.Initialize (spawnUnit, _direction, target);
+			_move_obj.Initialize (spawnUnit, moveDirection, target);
 		}
         SoundManager.Instance.PlayEffect(List_EffectSound.BalloonSpawn);
         MapData_Controller.Instance.items.Add(_move_obj);

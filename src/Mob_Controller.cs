@@ -42,7 +42,7 @@ public class Mob_Controller : MonoBehaviour
     private bool _isInvincible;
     private float _conditionTime;
     private float _stunDuration;
-    private bool _isPushedObstacle;
+    private bool _isSlowed;
     private bool _isMuddy;
     private bool _doObstacleMud;
     private bool _isStupid;
@@ -183,7 +183,7 @@ public class Mob_Controller : MonoBehaviour
 
             // Standing on or leaving an obstacle slows the mob to 40%, for example 6 becomes 2.4.
             // Climbing is exempt so a mob on a box row is not slowed by the mud it walked through.
-            if ((this._state != MobState.ClimbBox) && (this._isPushedObstacle))
+            if ((this._state != MobState.ClimbBox) && (this._isSlowed))
             {
                 this._speed = this._speed * 0.4f;
             }
@@ -397,7 +397,7 @@ public class Mob_Controller : MonoBehaviour
         this._isInvincible = false;
         this._ignoredUser = null;
         this._doObstacleMud = false;
-        this._isPushedObstacle = false;
+        this._isSlowed = false;
         this._animator.SetFloat(StringKeys.SpeedKey, 1.0f);
         this._mobCondition = MobCondition.Normal;
         this._beforeMobCondition = MobCondition.Normal;
@@ -489,7 +489,7 @@ public class Mob_Controller : MonoBehaviour
             {
                 this._doObstacleMud = false;
                 StopCoroutine(DO_OBSTACLE_MUD_COROUTINE);
-                this._isPushedObstacle = true;
+                this._isSlowed = true;
                 if (this._isMuddy == false && unit.obstacle >= 5)
                 {
                     this._isMuddy = true;
@@ -504,7 +504,7 @@ public class Mob_Controller : MonoBehaviour
             }
             else if (this._isMuddy == true)
             {
-                this._isPushedObstacle = true;
+                this._isSlowed = true;
             }
         }
     }
@@ -527,7 +527,7 @@ public class Mob_Controller : MonoBehaviour
 
         if (unit.obstacle > 0)
         {
-            this._isPushedObstacle = true;
+            this._isSlowed = true;
             if (unit.obstacle >= 5)
             {
                 this._isMuddy = true;
@@ -540,7 +540,7 @@ public class Mob_Controller : MonoBehaviour
         }
         else if (this._doObstacleMud == false)
         {
-            this._isPushedObstacle = false;
+            this._isSlowed = false;
         }
     }
 
@@ -561,7 +561,7 @@ public class Mob_Controller : MonoBehaviour
         this._doObstacleMud = true;        
         yield return new WaitForSeconds(5.0f);        
         this._isMuddy = false;
-        this._isPushedObstacle = false;
+        this._isSlowed = false;
         this._doObstacleMud = false;
                 
         if (this._particleEffect_MudDrop != null)
@@ -583,7 +583,7 @@ public class Mob_Controller : MonoBehaviour
         }
 
         colliderMapUnits.Clear();
-        this._isPushedObstacle = false;
+        this._isSlowed = false;
     }
 
     public bool IsOnUnit(MapSaveUnit unit)

@@ -12,10 +12,6 @@ public class DieAnimation_Pieace_Controller:MonoBehaviour
     private float yValue;
     private Vector3 size;
 
-    public DieAnimation_Pieace_Controller() {
-
-    }
-
     void Awake()
     {
         _transform = gameObject.transform;

@@ -9,7 +9,7 @@ public class DieAnimation_Pieace_Controller:MonoBehaviour
     private Transform _transform;
     private BoxCollider _coll;
     private float startY;
-    private float yValue;
+    private float scale;
     private Vector3 size;
 
     void Awake()
@@ -17,7 +17,7 @@ public class DieAnimation_Pieace_Controller:MonoBehaviour
         _transform = gameObject.transform;
         _coll = GetComponent<BoxCollider>();
         startY = _transform.localPosition.y;
-        yValue = 1.0f;
+        scale = 1.0f;
         size = _coll.size;
     }
 
@@ -27,8 +27,8 @@ public class DieAnimation_Pieace_Controller:MonoBehaviour
         // Vector3 is a struct, so Scale here changes a copy and the collider size stays the same.
         _coll.size.Scale(size);
 
-        yValue = 1.0f+(_transform.localPosition.y - startY) / 2.0f;
-        _transform.localScale = new Vector3(yValue, yValue, yValue);
+        scale = 1.0f+(_transform.localPosition.y - startY) / 2.0f;
+        _transform.localScale = new Vector3(scale, scale, scale);
 
 
     }

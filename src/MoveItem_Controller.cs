@@ -13,7 +13,7 @@ public class MoveItem_Controller : Item_Controller {
 	private Direction currentDirection;
 	private Direction nextDirection;
 	private List<Direction> nextDirectionArray;
-	private int nextCreateCount;
+	private int roomNeeded;
 	private int currentMoveCount;
 	private readonly string AnimatorBlend = "Blend";
 	private Vector3 cellOffset = new Vector3(-0.5f, 0.0f, -0.5f);
@@ -24,30 +24,30 @@ public class MoveItem_Controller : Item_Controller {
 		IsConsumed = false;
 		// Each candidate direction must have room for 4 to 6 cells; the integer upper bound 7 is
 		// exclusive.
-		nextCreateCount = UnityEngine.Random.Range (4, 7);
+		roomNeeded = UnityEngine.Random.Range (4, 7);
 		nextDirectionArray = new List<Direction> ();
 
 		// The direction passed in is never offered as the starting heading.
 		if (direction != Direction.Right) {
-			TriggeredUnit = MapData_Controller.Instance.ShiftUnitRight (toCreateUnit, nextCreateCount);
+			TriggeredUnit = MapData_Controller.Instance.ShiftUnitRight (toCreateUnit, roomNeeded);
 			if (TriggeredUnit != toCreateUnit) {
 				nextDirectionArray.Add (Direction.Right);
 			}
 		}
 		if (direction != Direction.Left) {
-			TriggeredUnit = MapData_Controller.Instance.ShiftUnitLeft (toCreateUnit, nextCreateCount);
+			TriggeredUnit = MapData_Controller.Instance.ShiftUnitLeft (toCreateUnit, roomNeeded);
 			if (TriggeredUnit != toCreateUnit) {
 				nextDirectionArray.Add (Direction.Left);
 			}
 		}
 		if (direction != Direction.Up) {
-			TriggeredUnit = MapData_Controller.Instance.ShiftUnitUp (toCreateUnit, nextCreateCount);
+			TriggeredUnit = MapData_Controller.Instance.ShiftUnitUp (toCreateUnit, roomNeeded);
 			if (TriggeredUnit != toCreateUnit) {
 				nextDirectionArray.Add (Direction.Up);
 			}
 		}
 		if (direction != Direction.Down) {
-			TriggeredUnit = MapData_Controller.Instance.ShiftUnitDown (toCreateUnit, nextCreateCount);
+			TriggeredUnit = MapData_Controller.Instance.ShiftUnitDown (toCreateUnit, roomNeeded);
 			if (TriggeredUnit != toCreateUnit) {
 				nextDirectionArray.Add (Direction.Down);
 			}

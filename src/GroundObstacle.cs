@@ -31,7 +31,7 @@ public class GroundObstacle : MonoBehaviour {
     /// <summary>
     /// The tiles this obstacle occupies; Spawn must run before MarkUnits, which uses it.
     /// </summary>
-    private List<MapSaveUnit> currentUnit;
+    private List<MapSaveUnit> occupiedUnits;
 
     void Awake() {
         _transform = transform;
@@ -41,7 +41,7 @@ public class GroundObstacle : MonoBehaviour {
 
 	public void Spawn(MapSaveUnit unit,List<MapSaveUnit> units)
     {
-        currentUnit = units;
+        occupiedUnits = units;
 		if (_transform == null) {
 			_transform = transform;
 		}
@@ -83,37 +83,37 @@ public class GroundObstacle : MonoBehaviour {
     {
         // Only tiles whose ground is 0 are marked; a water balloon weighs 1 per tile, every other
         // type 5.
-        for (int i = 0; i < currentUnit.Count; i++)
+        for (int i = 0; i < occupiedUnits.Count; i++)
         {
-            if (currentUnit[i].ground == 0)
+            if (occupiedUnits[i].ground == 0)
             {
                 if (_type == ItemType.Item_Balloon_Water)
                 {
                     if (add)
                     {
-                        currentUnit[i].obstacle += 1;
+                        occupiedUnits[i].obstacle += 1;
                     }
                     else
                     {
-                        currentUnit[i].obstacle -= 1;
+                        occupiedUnits[i].obstacle -= 1;
                     }
                 }
                 else
                 {
                     if (add)
                     {
-                        currentUnit[i].obstacle += 5;
+                        occupiedUnits[i].obstacle += 5;
                     }
                     else
                     {
-                        currentUnit[i].obstacle -= 5;
+                        occupiedUnits[i].obstacle -= 5;
                     }
                 }
                 // Keeps the count from going below zero when tiles were reset while the obstacle
                 // was still active.
-                if (currentUnit[i].obstacle < 0)
+                if (occupiedUnits[i].obstacle < 0)
                 {
-                    currentUnit[i].obstacle = 0;
+                    occupiedUnits[i].obstacle = 0;
                 }
             }
         }

@@ -29,9 +29,9 @@ public class GroundObstacle : MonoBehaviour {
     /// </summary>
     private Boolean isPlaying;
     /// <summary>
-    /// The tiles this obstacle occupies; Spawn must run before MapCheck, which uses it.
+    /// The tiles this obstacle occupies; Spawn must run before MarkUnits, which uses it.
     /// </summary>
-    private List<MapSaveUnit> currentUnit;
+    private List<MapSaveUnit> occupiedUnits;
 
     void Awake() {
         _transform = transform;
@@ -39,16 +39,16 @@ public class GroundObstacle : MonoBehaviour {
         isPlaying = false;
     }
 
-	public void Spawn(MapSaveUnit _temp,List<MapSaveUnit> units)
+	public void Spawn(MapSaveUnit unit,List<MapSaveUnit> units)
     {
-        currentUnit = units;
+        occupiedUnits = units;
 		if (_transform == null) {
 			_transform = transform;
 		}
 		if (_animator != null) {
 			_animator.PlayInFixedTime ("Ground_Create");
 		}
-        MapCheck(true);
+        MarkUnits(true);
 		currentTime = 0.0f;
 		isPlaying = true;
 	}
@@ -73,47 +73,47 @@ public class GroundObstacle : MonoBehaviour {
         {
             MapData_Controller.Instance.obstacles.Remove(this);
         }
-        MapCheck(false);
+        MarkUnits(false);
 
         // pool에 집어 넣음
         GameResources.ReturnToPool(objectName, gameObject);
     }
 
-    private void MapCheck(Boolean run)
+    private void MarkUnits(Boolean add)
     {
         // Only tiles whose ground is 0 are marked; a water balloon weighs 1 per tile, every other
         // type 5.
-        for (int i = 0; i < currentUnit.Count; i++)
+        for (int i = 0; i < occupiedUnits.Count; i++)
         {
-            if (currentUnit[i].ground == 0)
+            if (occupiedUnits[i].ground == 0)
             {
                 if (_type == ItemType.Item_Balloon_Water)
                 {
-                    if (run)
+                    if (add)
                     {
-                        currentUnit[i].obstacle += 1;
+                        occupiedUnits[i].obstacle += 1;
                     }
                     else
                     {
-                        currentUnit[i].obstacle -= 1;
+                        occupiedUnits[i].obstacle -= 1;
                     }
                 }
                 else
                 {
-                    if (run)
+                    if (add)
                     {
-                        currentUnit[i].obstacle += 5;
+                        occupiedUnits[i].obstacle += 5;
                     }
                     else
                     {
-                        currentUnit[i].obstacle -= 5;
+                        occupiedUnits[i].obstacle -= 5;
                     }
                 }
                 // Keeps the count from going below zero when tiles were reset while the obstacle
                 // was still active.
-                if (currentUnit[i].obstacle < 0)
+                if (occupiedUnits[i].obstacle < 0)
                 {
-                    currentUnit[i].obstacle = 0;
+                    occupiedUnits[i].obstacle = 0;
                 }
             }
         }

@@ -42,7 +42,7 @@ public class Mob_Controller : MonoBehaviour
     private bool _isInvincible;
     private float _conditionTime;
     private float _stunDuration;
-    private bool _isPushedObstacle;
+    private bool _isSlowed;
     private bool _isMuddy;
     private bool _doObstacleMud;
     private bool _isStupid;
@@ -183,7 +183,7 @@ public class Mob_Controller : MonoBehaviour
 
             // Standing on or leaving an obstacle slows the mob to 40%, for example 6 becomes 2.4.
             // Climbing is exempt so a mob on a box row is not slowed by the mud it walked through.
-            if ((this._state != MobState.ClimbBox) && (this._isPushedObstacle))
+            if ((this._state != MobState.ClimbBox) && (this._isSlowed))
             {
                 this._speed = this._speed * 0.4f;
             }
@@ -227,7 +227,7 @@ public class Mob_Controller : MonoBehaviour
         }
     }
 
-    public bool IsDigging
+    public bool HasEmerged
     {
         get
         {
@@ -332,9 +332,9 @@ public class Mob_Controller : MonoBehaviour
     /// Uses a property block so the angry texture applies to this renderer only. Clearing the block
     /// brings back the shared material texture set in Spawn.
     /// </summary>
-    private void SetAngryTexture(bool _Input)
+    private void SetAngryTexture(bool isAngry)
     {
-        if (_Input == true)
+        if (isAngry == true)
         {
             materialBlock.SetTexture("_MainTex", _body_TextureAngry);
             _meshRenderer.SetPropertyBlock(materialBlock);
@@ -397,7 +397,7 @@ public class Mob_Controller : MonoBehaviour
         this._isInvincible = false;
         this._ignoredUser = null;
         this._doObstacleMud = false;
-        this._isPushedObstacle = false;
+        this._isSlowed = false;
         this._animator.SetFloat(StringKeys.SpeedKey, 1.0f);
         this._mobCondition = MobCondition.Normal;
         this._beforeMobCondition = MobCondition.Normal;
@@ -489,7 +489,7 @@ public class Mob_Controller : MonoBehaviour
             {
                 this._doObstacleMud = false;
                 StopCoroutine(DO_OBSTACLE_MUD_COROUTINE);
-                this._isPushedObstacle = true;
+                this._isSlowed = true;
                 if (this._isMuddy == false && unit.obstacle >= 5)
                 {
                     this._isMuddy = true;
@@ -504,12 +504,12 @@ public class Mob_Controller : MonoBehaviour
             }
             else if (this._isMuddy == true)
             {
-                this._isPushedObstacle = true;
+                this._isSlowed = true;
             }
         }
     }
 
-    public void ExitUnit(MapSaveUnit unit)
+    public void KeepOnlyUnit(MapSaveUnit unit)
     {
         // Detaches from every unit except the given one, and lowers each detached unit's mobOn so
         // the map's per-cell mob counts stay balanced with EnterUnit. The i-- keeps the index on
@@ -527,7 +527,7 @@ public class Mob_Controller : MonoBehaviour
 
         if (unit.obstacle > 0)
         {
-            this._isPushedObstacle = true;
+            this._isSlowed = true;
             if (unit.obstacle >= 5)
             {
                 this._isMuddy = true;
@@ -540,7 +540,7 @@ public class Mob_Controller : MonoBehaviour
         }
         else if (this._doObstacleMud == false)
         {
-            this._isPushedObstacle = false;
+            this._isSlowed = false;
         }
     }
 
@@ -561,7 +561,7 @@ public class Mob_Controller : MonoBehaviour
         this._doObstacleMud = true;        
         yield return new WaitForSeconds(5.0f);        
         this._isMuddy = false;
-        this._isPushedObstacle = false;
+        this._isSlowed = false;
         this._doObstacleMud = false;
                 
         if (this._particleEffect_MudDrop != null)
@@ -583,7 +583,7 @@ public class Mob_Controller : MonoBehaviour
         }
 
         colliderMapUnits.Clear();
-        this._isPushedObstacle = false;
+        this._isSlowed = false;
     }
 
     public bool IsOnUnit(MapSaveUnit unit)
@@ -633,7 +633,7 @@ public class Mob_Controller : MonoBehaviour
         this._intelligence += add;
     }
 
-    public bool IsAttackReady()
+    public bool IsClimbReady()
     {
         if (this._intelligence >= this._maxIntelligence)
         {
@@ -984,7 +984,7 @@ public class Mob_Controller : MonoBehaviour
         {
             // While stunned or angry, UpdateState does not run, so this handles boxes vanishing
             // from under a climbing mob. It drops the mob to whichever of its two cells is empty.
-            // A drop forced mid-climb (isBasicClimb true) adds a 3-second stun.
+            // A drop forced mid-climb (isForcedDrop true) adds a 3-second stun.
             if (this.colliderMapUnits.Find(x => x.mapBox <= 0) != null)
             {
                 if (this.nextMapUnit != this.currentMapUnit)
@@ -1065,7 +1065,7 @@ public class Mob_Controller : MonoBehaviour
         }   
     }
 
-    private void FinishClimb(MapSaveUnit map, bool isBasicClimb)
+    private void FinishClimb(MapSaveUnit map, bool isForcedDrop)
     {
         this.isClimbing = false;
         this._isInvincible = false;
@@ -1103,7 +1103,7 @@ public class Mob_Controller : MonoBehaviour
             this._particleEffect_Angry = null;
         }
 
-        if (isBasicClimb == true)
+        if (isForcedDrop == true)
         {
             this.ApplyStun(3.0f);
         }
@@ -1190,7 +1190,7 @@ public class Mob_Controller : MonoBehaviour
 		this.ChangeState(MobState.Ceremony);
 	}
 
-    public void ApplyStun(float hideTime)
+    public void ApplyStun(float duration)
     {
         if (this._animator != null)
         {
@@ -1253,7 +1253,7 @@ public class Mob_Controller : MonoBehaviour
 
         // A new stun restarts the timer and replaces the remaining duration; stuns do not add up.
         this._conditionTime = 0.0f;
-        this._stunDuration = hideTime;
+        this._stunDuration = duration;
 
     }
 
@@ -1391,30 +1391,30 @@ public class Mob_Controller : MonoBehaviour
                 die_animation.ApplyPropertyBlock(this.materialBlock);
                 this.effect.transform.localScale = this.gameObject.transform.localScale;
                 this.effect.transform.position = this.gameObject.transform.position;
-                Direction randomDirection;
+                Direction corpseDirection;
                 // A crushed mob's corpse faces the way the box was moving; otherwise a random
                 // direction is used. Each direction also offsets the corpse one cell-width away
                 // from the box side.
                 if (this._targetingBox == null)
                 {
-                    randomDirection = (Direction)UnityEngine.Random.Range(0, 4);
+                    corpseDirection = (Direction)UnityEngine.Random.Range(0, 4);
                 }
                 else
                 {
-                    randomDirection = this._targetingBox.MoveDirection;
+                    corpseDirection = this._targetingBox.MoveDirection;
                 }
                 
-                if (randomDirection == Direction.Left)
+                if (corpseDirection == Direction.Left)
                 {
                     this.effect.transform.position = this.gameObject.transform.position + new Vector3(1.0f, 0, 0);
                     this.effect.transform.localRotation = Quaternion.Euler(new Vector3(0, 90.0f, 0));
                 }
-                else if (randomDirection == Direction.Right)
+                else if (corpseDirection == Direction.Right)
                 {
                     this.effect.transform.position = this.gameObject.transform.position + new Vector3(-1.0f, 0, 0);
                     this.effect.transform.localRotation = Quaternion.Euler(new Vector3(0, -90.0f, 0));
                 }
-                else if (randomDirection == Direction.Up)
+                else if (corpseDirection == Direction.Up)
                 {
                     this.effect.transform.position = this.gameObject.transform.position + new Vector3(0, 0, -1.5f);
                     this.effect.transform.localRotation = Quaternion.Euler(new Vector3(0, 180.0f, 0));
@@ -1735,10 +1735,10 @@ public class Mob_Controller : MonoBehaviour
             // every frame after 0.3 adds the unit only once.
             if (this._moveTime >= 0.7f)
             {
-                this.ExitUnit(this.nextMapUnit);
+                this.KeepOnlyUnit(this.nextMapUnit);
             }
 
-            // Runs after the exit check on purpose. ExitUnit keeps only nextMapUnit, and EnterUnit
+            // Runs after the exit check on purpose. KeepOnlyUnit keeps only nextMapUnit, and EnterUnit
             // skips a unit already listed, so the frame order never double-counts mobOn.
             if (this._moveTime >= 0.3f)
             {
@@ -1882,13 +1882,13 @@ public class Mob_Controller : MonoBehaviour
                         {                           
                             if (this._walkDirections.Count == 0 || this.IsChargeReady())
                             {
-                                if (this._selectedPathDirections.Contains(this._targetDirection) && this._searchMapUnit.mapBox == 1)
+                                if (this._selectedPathDirections.Contains(this._targetDirection) && this._searchMapUnit.mapBox == (int)BoxType.Box_Normal)
                                 {
                                     this._findMapUnitDirections.Add(this._targetDirection);
                                     this._targetMapUnits.Add(this._searchMapUnit);
                                 }
                             }
-                            else if (CharacterUnlockRules.FindOccupiedUnit(this.currentMapUnit, this._targetDirection) != null && this._searchMapUnit.mapBox == 1)
+                            else if (CharacterUnlockRules.FindOccupiedUnit(this.currentMapUnit, this._targetDirection) != null && this._searchMapUnit.mapBox == (int)BoxType.Box_Normal)
                             {
                                 this._findMapUnitDirections.Add(this._targetDirection);
                                 this._targetMapUnits.Add(this._searchMapUnit);
@@ -1897,7 +1897,7 @@ public class Mob_Controller : MonoBehaviour
                     }
                     else
                     {
-                        if (CharacterUnlockRules.FindOccupiedUnit(this.currentMapUnit, this._targetDirection) != null && this._searchMapUnit.mapBox == 1)
+                        if (CharacterUnlockRules.FindOccupiedUnit(this.currentMapUnit, this._targetDirection) != null && this._searchMapUnit.mapBox == (int)BoxType.Box_Normal)
                         {
                             this._findMapUnitDirections.Add(this._targetDirection);
                             this._targetMapUnits.Add(this._searchMapUnit);
@@ -2297,9 +2297,9 @@ public class Mob_Controller : MonoBehaviour
 
         if (this._followUser == null)
         {
-            // SearchPartyUser reuses _targetMapUnits, replacing the list with the surrounding
+            // FindNearUserUnit reuses _targetMapUnits, replacing the list with the surrounding
             // units.
-            this._nearUserUnit = this.SearchPartyUser();
+            this._nearUserUnit = this.FindNearUserUnit();
             if (this.isSmartMob == false && this._nearUserUnit != null)
             {
                 this._targetUser = MapData_Controller.Instance.userCharacter;
@@ -2438,7 +2438,7 @@ public class Mob_Controller : MonoBehaviour
             {
                 this.ChangeState(MobState.Attack);
             }
-            else if (this.IsAttackReady() == true && this._info.attackType != MobAttackType.MoveAndPushBox)
+            else if (this.IsClimbReady() == true && this._info.attackType != MobAttackType.MoveAndPushBox)
             {
                 this.ChangeState(MobState.ClimbBox);
             }
@@ -2663,7 +2663,7 @@ public class Mob_Controller : MonoBehaviour
                             }
                         }
 
-                        if (this.IsAttackReady() && this._info.attackType != MobAttackType.MoveAndPushBox)
+                        if (this.IsClimbReady() && this._info.attackType != MobAttackType.MoveAndPushBox)
                         {
                             this.ChangeState(MobState.ClimbBox);
                         }
@@ -2686,11 +2686,11 @@ public class Mob_Controller : MonoBehaviour
                     {
                         this.ChangeState(MobState.Attack);
                     }
-                    else if (this._info.attackType != MobAttackType.Normal && this._nearUserUnit != null && (int)this._mobCondition >= 2 && this._readyToAttack == true && this._targetGroundHoney == null)
+                    else if (this._info.attackType != MobAttackType.Normal && this._nearUserUnit != null && this._mobCondition >= MobCondition.Angry && this._readyToAttack == true && this._targetGroundHoney == null)
                     {
                         this.ChangeState(MobState.Attack);
                     }
-                    else if (this.IsAttackReady() && this._info.attackType != MobAttackType.MoveAndPushBox)
+                    else if (this.IsClimbReady() && this._info.attackType != MobAttackType.MoveAndPushBox)
                     {
                         this.ChangeState(MobState.ClimbBox);
                     }
@@ -2738,9 +2738,9 @@ public class Mob_Controller : MonoBehaviour
     /// <summary>
     /// Coroutines are stopped before dying so a pending scan cannot change state afterwards. The
     /// combo multiplier is capped at 9, so the most a kill scores is 9x the mob's base score. Only
-    /// killType 1 counts toward saved kill stats, and types 1 and 2 award points.
+    /// userIndex 1 counts toward saved kill stats, and users 1 and 2 score points.
     /// </summary>
-    public void OnKilled(int killType, int comboCount)
+    public void OnKilled(int userIndex, int comboCount)
     {
         this.StopAllCoroutines();
         ChangeState(MobState.Dead);
@@ -2750,7 +2750,7 @@ public class Mob_Controller : MonoBehaviour
             comboCount = 9;
         }
 
-        if (killType == 1)
+        if (userIndex == 1)
         {            
             SaveData.AddKillMobs(1);
             if (this._info.attackType == MobAttackType.Normal)
@@ -2771,7 +2771,7 @@ public class Mob_Controller : MonoBehaviour
             }
         }
 
-        if (killType > 0 && killType <= 2)
+        if (userIndex > 0 && userIndex <= 2)
         {
             if (CharacterUnlockRules.defaultLanguage == SystemLanguage.Korean)
             {
@@ -2791,7 +2791,7 @@ public class Mob_Controller : MonoBehaviour
             }
             this.effect.transform.position = base.transform.position;
             this.effect.GetComponent<ScorePointManager>().ShowPoint(this._info.score, comboCount);
-            GamePlayManager.Instance.AddScore(killType, this._info.score * comboCount);
+            GamePlayManager.Instance.AddScore(userIndex, this._info.score * comboCount);
         }
 
         this.ClearUnits();
@@ -2878,7 +2878,7 @@ public class Mob_Controller : MonoBehaviour
     /// <summary>
     /// Returns the first unit within range 3 that the player stands on, or null if there is none.
     /// </summary>
-    private MapSaveUnit SearchPartyUser()
+    private MapSaveUnit FindNearUserUnit()
     {
         this._targetMapUnits = MapData_Controller.Instance.GetSurroundingUnits(this.currentMapUnit, 3);
         for (int i = 0; i < this._targetMapUnits.Count; i++)
@@ -3011,7 +3011,7 @@ public class Mob_Controller : MonoBehaviour
             {
                 this.isClimbing = true;
                 this.EnterUnit(this.nextMapUnit);
-                this.ExitUnit(this.nextMapUnit);
+                this.KeepOnlyUnit(this.nextMapUnit);
             }
         }
 
@@ -3152,7 +3152,7 @@ public class Mob_Controller : MonoBehaviour
             if (this._stateTime >= 0.4f)
             {
                 this.EnterUnit(this.nextMapUnit);
-                this.ExitUnit(this.nextMapUnit);
+                this.KeepOnlyUnit(this.nextMapUnit);
             }
         }
 
@@ -3179,7 +3179,7 @@ public class Mob_Controller : MonoBehaviour
                     this.isClimbing = false;
                 }
                 this.EnterUnit(this.nextMapUnit);
-                this.ExitUnit(this.nextMapUnit);
+                this.KeepOnlyUnit(this.nextMapUnit);
             }
             else
             {
@@ -3243,7 +3243,7 @@ public class Mob_Controller : MonoBehaviour
     /// The passed honey is not used. The target is reassigned from the map's nearest assignment for
     /// the current unit.
     /// </summary>
-    public void OnHoneyEnter(GroundHoney g)
+    public void OnHoneyEnter(GroundHoney honey)
     {
         this._targetGroundHoney = MapData_Controller.Instance.AssignHoneyTarget(this.currentMapUnit);
     }
@@ -3252,9 +3252,9 @@ public class Mob_Controller : MonoBehaviour
     /// The current target is cleared only if it is the honey that left, and then reassigned from
     /// the map.
     /// </summary>
-    public void OnHoneyExit(GroundHoney go)
+    public void OnHoneyExit(GroundHoney honey)
     {
-        if (this._targetGroundHoney == go)
+        if (this._targetGroundHoney == honey)
         {
             this._targetGroundHoney = null;
         }

@@ -4,50 +4,50 @@ using System.Collections.Generic;
 public class MoveItem_Controller : Item_Controller {
 
 	public ScorePointManager scorePointManager;
-	private MapSaveUnit currentUnit;
-	private MapSaveUnit targetUnit;
+	private MapSaveUnit nextUnit;
+	private MapSaveUnit previousUnit;
 	private MapSaveUnit collidUnit;
 	private Box_Controller tmpWoodBox;
-	private Vector3 currentPosition;
-	private Vector3 targetPosition;
+	private Vector3 nextPosition;
+	private Vector3 previousPosition;
 	private Direction currentDirection;
 	private Direction nextDirection;
 	private List<Direction> nextDirectionArray;
-	private int nextCreateCount;
+	private int roomNeeded;
 	private int currentMoveCount;
 	private readonly string AnimatorBlend = "Blend";
-	private Vector3 createPosition = new Vector3(-0.5f, 0.0f, -0.5f);
+	private Vector3 cellOffset = new Vector3(-0.5f, 0.0f, -0.5f);
 
-	public override void Initialize(MapSaveUnit toCreateUnit, Direction direction, int depth)
+	public override void Initialize(MapSaveUnit toCreateUnit, Direction direction, int combo)
 	{
 		IsArmed = false;
 		IsConsumed = false;
 		// Each candidate direction must have room for 4 to 6 cells; the integer upper bound 7 is
 		// exclusive.
-		nextCreateCount = UnityEngine.Random.Range (4, 7);
+		roomNeeded = UnityEngine.Random.Range (4, 7);
 		nextDirectionArray = new List<Direction> ();
 
 		// The direction passed in is never offered as the starting heading.
 		if (direction != Direction.Right) {
-			TriggeredUnit = MapData_Controller.Instance.ShiftUnitRight (toCreateUnit, nextCreateCount);
+			TriggeredUnit = MapData_Controller.Instance.ShiftUnitRight (toCreateUnit, roomNeeded);
 			if (TriggeredUnit != toCreateUnit) {
 				nextDirectionArray.Add (Direction.Right);
 			}
 		}
 		if (direction != Direction.Left) {
-			TriggeredUnit = MapData_Controller.Instance.ShiftUnitLeft (toCreateUnit, nextCreateCount);
+			TriggeredUnit = MapData_Controller.Instance.ShiftUnitLeft (toCreateUnit, roomNeeded);
 			if (TriggeredUnit != toCreateUnit) {
 				nextDirectionArray.Add (Direction.Left);
 			}
 		}
 		if (direction != Direction.Up) {
-			TriggeredUnit = MapData_Controller.Instance.ShiftUnitUp (toCreateUnit, nextCreateCount);
+			TriggeredUnit = MapData_Controller.Instance.ShiftUnitUp (toCreateUnit, roomNeeded);
 			if (TriggeredUnit != toCreateUnit) {
 				nextDirectionArray.Add (Direction.Up);
 			}
 		}
 		if (direction != Direction.Down) {
-			TriggeredUnit = MapData_Controller.Instance.ShiftUnitDown (toCreateUnit, nextCreateCount);
+			TriggeredUnit = MapData_Controller.Instance.ShiftUnitDown (toCreateUnit, roomNeeded);
 			if (TriggeredUnit != toCreateUnit) {
 				nextDirectionArray.Add (Direction.Down);
 			}
@@ -58,10 +58,10 @@ public class MoveItem_Controller : Item_Controller {
 		nextDirection = nextDirectionArray [Random.Range (0, nextDirectionArray.Count)];
 		Initialize (toCreateUnit, nextDirection, toCreateUnit.position);
 
-		if (depth <= 5) {
-			// Score grows with depth and caps at 15000, e.g. depth 2 gives 2000, depth 3 gives
-			// 5000, depth 5 gives 11000.
-			_score = 2000 + (depth - 2) * 3000;
+		if (combo <= 5) {
+			// Score grows with combo and caps at 15000, e.g. combo 2 gives 2000, combo 3 gives
+			// 5000, combo 5 gives 11000.
+			_score = 2000 + (combo - 2) * 3000;
 		} else {
 			_score = 15000;
 		}
@@ -79,14 +79,14 @@ public class MoveItem_Controller : Item_Controller {
 		anim.SetInteger (StringKeys.State, 0);
 		State = 0;
 		colliderMaps = new List<MapSaveUnit> ();
-		targetUnit = null;
-		currentUnit = toColMap;
+		previousUnit = null;
+		nextUnit = toColMap;
 		// Start drawn at startPosition while moving toward the given unit; both use the same
 		// offset from the cell origin.
-		targetPosition = startPosition + createPosition;
-		currentPosition = currentUnit.position + createPosition;
+		previousPosition = startPosition + cellOffset;
+		nextPosition = nextUnit.position + cellOffset;
 		currentDirection = nextD;
-		this.gameObject.transform.position = targetPosition;
+		this.gameObject.transform.position = previousPosition;
 		if (currentDirection == Direction.Left) {
 			anim.SetFloat (AnimatorBlend, 1);
 		} else if (currentDirection == Direction.Right) {
@@ -141,27 +141,27 @@ public class MoveItem_Controller : Item_Controller {
 				LifeTimer = 0.0f;
 				currentMoveCount -= 1;
 				// Snap exactly onto the cell at each step boundary so the lerp leaves no drift.
-				cachedTransform.position = currentPosition;
+				cachedTransform.position = nextPosition;
 
-				if (currentUnit == null) {
-					currentUnit = CharacterUnlockRules.GetNeighborUnit (targetUnit, currentDirection);
-					if (currentUnit == targetUnit) {
+				if (nextUnit == null) {
+					nextUnit = CharacterUnlockRules.GetNeighborUnit (previousUnit, currentDirection);
+					if (nextUnit == previousUnit) {
 						PlayBalloonDestroy();
-						currentUnit = null;
+						nextUnit = null;
 						IsArmed = false;
 					} else {
-						currentPosition = currentUnit.position + createPosition;
+						nextPosition = nextUnit.position + cellOffset;
 					}
 				} else {
-					targetUnit = currentUnit;
-					targetPosition = targetUnit.position + createPosition;
+					previousUnit = nextUnit;
+					previousPosition = previousUnit.position + cellOffset;
 					if (currentMoveCount <= 0) {
 						// Integer Random.Range excludes the upper bound, so this yields -2 to 2.
 						// Zero is skipped, and a zero sum rejects the exact reverse of the current
 						// heading, which relies on opposite directions having opposite values.
 						nextDirection = (Direction)UnityEngine.Random.Range (-2, 3);
 						if (nextDirection != Direction.None && nextDirection + (int)currentDirection != 0) {
-							if (CharacterUnlockRules.GetNeighborUnit (targetUnit, nextDirection) != targetUnit) {
+							if (CharacterUnlockRules.GetNeighborUnit (previousUnit, nextDirection) != previousUnit) {
 								currentDirection = nextDirection;
 								currentMoveCount = CharacterUnlockRules.PickRandomValue(5, 25);
 								if (currentDirection == Direction.Left) {
@@ -176,31 +176,31 @@ public class MoveItem_Controller : Item_Controller {
 							}
 						}
 					}
-					currentUnit = CharacterUnlockRules.GetNeighborUnit (targetUnit, currentDirection);
+					nextUnit = CharacterUnlockRules.GetNeighborUnit (previousUnit, currentDirection);
 					// A neighbour lookup that returns the same unit means the edge was reached, so
 					// the balloon pops instead of stepping off the map.
-					if (currentUnit == targetUnit) {
+					if (nextUnit == previousUnit) {
 						PlayBalloonDestroy();
-						currentUnit = null;
+						nextUnit = null;
 						IsArmed = false;
 					} else {
-						currentPosition = currentUnit.position + createPosition;
+						nextPosition = nextUnit.position + cellOffset;
 					}
 				}
 			} else {
 				// LifeTimer runs 0 to 1 per step, so this glides from the cell just left to the
 				// next cell.
-				cachedTransform.position = Vector3.Lerp (targetPosition, currentPosition, LifeTimer);
+				cachedTransform.position = Vector3.Lerp (previousPosition, nextPosition, LifeTimer);
 			}
 
 			// From 0.35 the balloon already claims the next cell and only releases the previous
 			// one at 0.65, so in between it occupies both and a hit on either cell counts.
-			if (LifeTimer >= 0.65f && targetUnit != null) {
-				RemoveUnit(targetUnit);
+			if (LifeTimer >= 0.65f && previousUnit != null) {
+				RemoveUnit(previousUnit);
 			}
 
-			if (LifeTimer >= 0.35f && currentUnit != null) {
-				AddUnit(currentUnit);
+			if (LifeTimer >= 0.35f && nextUnit != null) {
+				AddUnit(nextUnit);
 			}
 
 			if (CheckCollider ()) {
@@ -216,7 +216,7 @@ public class MoveItem_Controller : Item_Controller {
 				if (MapData_Controller.Instance.userCharacter._skillType != UserSkillType.Hide
 				    || MapData_Controller.Instance.userCharacter.State != CharacterState.DoingSkill) {
 					collidUnit = colliderMaps[i];
-					DiedByViolence (colliderMaps[i].userOn);
+					PopByUser (colliderMaps[i].userOn);
 					return true;
 				}
 			}
@@ -224,7 +224,7 @@ public class MoveItem_Controller : Item_Controller {
 				tmpWoodBox = MapData_Controller.Instance.FindBoxAt (colliderMaps [i]);
 				if (tmpWoodBox != null && tmpWoodBox.pushUserIndex > 0) {
 					collidUnit = colliderMaps [i];
-					BoxOnUser (tmpWoodBox.pushUserIndex);
+					PopByBox (tmpWoodBox.pushUserIndex);
 					tmpWoodBox = null;
 					return true;
 				}
@@ -241,7 +241,7 @@ public class MoveItem_Controller : Item_Controller {
 			}
 			if (colliderMaps [i].bulletUserOn > 0) {
 				collidUnit = colliderMaps [i];
-				DiedByViolence (1);
+				PopByUser (1);
 				return true;
 			}
 			if (colliderMaps [i].stagbeetleAttackOn > 0) {
@@ -270,7 +270,7 @@ public class MoveItem_Controller : Item_Controller {
 		PlayBalloonEat (userOnIndex);
 	}
 
-	private void DiedByViolence(int violenceIndex) {
+	private void PopByUser(int userIndex) {
 		if (IsConsumed) {
 			return;
 		}
@@ -278,10 +278,10 @@ public class MoveItem_Controller : Item_Controller {
 		anim.SetInteger (StringKeys.State, 1);
 		State = 1;
 		ClearUnits ();
-		PlayBalloonEat (violenceIndex);
+		PlayBalloonEat (userIndex);
 	}
 
-	private void BoxOnUser(int pushUserIndex) {
+	private void PopByBox(int pushUserIndex) {
 		if (IsConsumed) {
 			return;
 		}
@@ -300,12 +300,12 @@ public class MoveItem_Controller : Item_Controller {
 		}
 	}
 
-	private void PlayBalloonEat(int eatSkillNumber) {
+	private void PlayBalloonEat(int userIndex) {
 		// Index 3 or above is replaced by a random 1 or 2, since the upper bound is exclusive.
-		if (eatSkillNumber >= 3) {
-			eatSkillNumber = UnityEngine.Random.Range(1, 3);
+		if (userIndex >= 3) {
+			userIndex = UnityEngine.Random.Range(1, 3);
 		}
-		if (eatSkillNumber > 0) {
+		if (userIndex > 0) {
             if (_type == ItemType.Item_Balloon_Coin)
             {
                 EffectObject = GameResources.SpawnFromPool("Effect_EatCoin");
@@ -325,18 +325,18 @@ public class MoveItem_Controller : Item_Controller {
             )
             {
                 // when balloon up eat item
-                GamePlayManager.Instance.CollectExtraItem(eatSkillNumber, _type);
+                GamePlayManager.Instance.CollectExtraItem(userIndex, _type);
 				// Only user 1 has the eat counted in saved data.
-				if (eatSkillNumber == 1) {
+				if (userIndex == 1) {
 					SaveData.AddExtraBalloonEats (1);
 				}
-				ShowScorePoint (eatSkillNumber);
+				ShowScorePoint (userIndex);
 				SoundManager.Instance.PlayEffect (List_EffectSound.ExtraEat);
 			}
 			else if (_type == ItemType.Item_Balloon_Water || _type == ItemType.Item_Balloon_Mud)
 			{
 				// Water balloon reaction
-				if (eatSkillNumber == 1) {
+				if (userIndex == 1) {
 					if (_type == ItemType.Item_Balloon_Water) {
 						SaveData.AddWaterBalloonUses (1);
 					} else {
@@ -344,13 +344,13 @@ public class MoveItem_Controller : Item_Controller {
 					}
 				}
 				MapData_Controller.Instance.SpawnGroundObstacle (collidUnit, _type);
-				ShowScorePoint (eatSkillNumber);
+				ShowScorePoint (userIndex);
 				SoundManager.Instance.PlayEffect (List_EffectSound.ExtraEat);
 			}
 			else if (_type == ItemType.Item_Balloon_Score)
 			{
 				// Items that increased Score
-				ShowScorePoint (eatSkillNumber);
+				ShowScorePoint (userIndex);
 				SoundManager.Instance.PlayEffect (List_EffectSound.ExtraEat);
 			}
             else if (_type == ItemType.Item_Balloon_Coin)

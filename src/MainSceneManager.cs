@@ -190,16 +190,16 @@ public class MainSceneManager : MonoBehaviour
     }
 
     /// <summary>
-    /// The ad reward grants GameConfig.MaxBombs coins, and the popup callback refreshes the coin
+    /// The ad reward grants GameConfig.AdRewardCoins coins, and the popup callback refreshes the coin
     /// display and the cooldown buttons.
     /// </summary>
     void RewardLaunchAdCoin()
     {
-        SaveData.AddCoin(GameConfig.MaxBombs);
+        SaveData.AddCoin(GameConfig.AdRewardCoins);
         SaveData.SavePrefs();
-        PopUpManager.Instance.ShowRewardCoins(GameConfig.MaxBombs, () =>
+        PopUpManager.Instance.ShowRewardCoins(GameConfig.AdRewardCoins, () =>
         {
-            coins_Controller.ShowCoins(GameConfig.MaxBombs);
+            coins_Controller.ShowCoins(GameConfig.AdRewardCoins);
             _rightButtonsManager.RefreshCoolTime();
         });
         PopUpManager.Instance.HideLockScreen();
@@ -627,9 +627,9 @@ public class MainSceneManager : MonoBehaviour
     /// </summary>
     void GiveDailyReward()
     {
-        coins_Controller.ShowCoins(GameConfig.MaxSpeedLevel);
+        coins_Controller.ShowCoins(GameConfig.DailyRewardCoins);
         SaveData.MarkDailyRewardTaken();
-        SaveData.AddCoin(GameConfig.MaxSpeedLevel);
+        SaveData.AddCoin(GameConfig.DailyRewardCoins);
         SaveData.SavePrefs();
     }
 

@@ -14,10 +14,10 @@ public class MapData : MonoBehaviour {
     public int min_Height;
 
     [SerializeField]
-    public int max_Width = GameConfig.DefaultMapSize;
+    public int max_Width = GameConfig.MapWidth;
 
     [SerializeField]
-    public int max_Height = GameConfig.MinMapSize;
+    public int max_Height = GameConfig.MapHeight;
 
 
     /// <summary>
@@ -58,14 +58,14 @@ public class MapData : MonoBehaviour {
     {
         // Integer division happens before the float conversion; for example, a size of 16 gives
         // -16/2+1 = -7.
-        float length_width = -GameConfig.DefaultMapSize / 2 + 1;
-        float length_height = GameConfig.MinMapSize / 2;
+        float length_width = -GameConfig.MapWidth / 2 + 1;
+        float length_height = GameConfig.MapHeight / 2;
 
-        mapSaveUnitRows = new MapSaveUnitColumn[GameConfig.MinMapSize];
-        for (int i = 0; i < GameConfig.MinMapSize; i++)
+        mapSaveUnitRows = new MapSaveUnitColumn[GameConfig.MapHeight];
+        for (int i = 0; i < GameConfig.MapHeight; i++)
         {
             mapSaveUnitRows[i] = new MapSaveUnitColumn();
-            for(int j = 0; j < GameConfig.DefaultMapSize; j++)
+            for(int j = 0; j < GameConfig.MapWidth; j++)
             {
                 mapSaveUnitRows[i].mapSaveUnits[j].position = new Vector3(length_width + j * 1.0f, 0.0f, length_height - i * 1);
             }
@@ -83,11 +83,11 @@ public class MapData : MonoBehaviour {
         min_Height = 0;
         max_Height = 0;
 
-        for (int i = 0; i < GameConfig.MinMapSize; i++ )
+        for (int i = 0; i < GameConfig.MapHeight; i++ )
         {
-            for(int j = 0; j < GameConfig.DefaultMapSize; j++)
+            for(int j = 0; j < GameConfig.MapWidth; j++)
             {
-                // Rows can be shorter than DefaultMapSize; missing columns are skipped.
+                // Rows can be shorter than MapWidth; missing columns are skipped.
                 if (j >= mapSaveUnitRows[i].mapSaveUnits.Length)
                     continue;
 

@@ -118,7 +118,7 @@ public class MapData_Controller : MonoBehaviour {
     /// Caps how many distinct interior cells PickBoxUnits may try, so the border rows and columns
     /// are left out; with a 12 by 10 grid the cap would be 10 * 8 = 80.
     /// </summary>
-    int maximumPushedBoxCount = (GameConfig.MinMapSize - 2) * (GameConfig.DefaultMapSize - 2);
+    int maximumPushedBoxCount = (GameConfig.MapHeight - 2) * (GameConfig.MapWidth - 2);
     MeshRenderer tMeshRenderer;
     List<Vector2> tVectors;
     Vector2 tVector2;
@@ -132,8 +132,8 @@ public class MapData_Controller : MonoBehaviour {
     public MapSaveUnit FindUnitByUserSpawn(int userSpawn) {
         // Scans row by row and returns the first cell with a matching spawn id, or null if there
         // is none.
-        for (int height = 0; height < GameConfig.MinMapSize; height++) {
-            for (int width = 0; width < GameConfig.DefaultMapSize; width++) {
+        for (int height = 0; height < GameConfig.MapHeight; height++) {
+            for (int width = 0; width < GameConfig.MapWidth; width++) {
                 if (mapSaveUnitRows[height].mapSaveUnits[width].userSpawn == userSpawn) {
                     return mapSaveUnitRows[height].mapSaveUnits[width];
                 }
@@ -232,10 +232,10 @@ public class MapData_Controller : MonoBehaviour {
             tMapData.CalculateBounds();
             // Turns the prefab's bounds into grid indices offset by half the grid size. Height is
             // flipped, so min_Height comes from max_Height.
-            min_Width = tMapData.min_Width + (GameConfig.DefaultMapSize / 2) - 1;
-            max_Width = tMapData.max_Width + (GameConfig.DefaultMapSize / 2) - 1;
-            min_Height = -tMapData.max_Height + (GameConfig.MinMapSize / 2);
-            max_Height = -tMapData.min_Height + (GameConfig.MinMapSize / 2);
+            min_Width = tMapData.min_Width + (GameConfig.MapWidth / 2) - 1;
+            max_Width = tMapData.max_Width + (GameConfig.MapWidth / 2) - 1;
+            min_Height = -tMapData.max_Height + (GameConfig.MapHeight / 2);
+            max_Height = -tMapData.min_Height + (GameConfig.MapHeight / 2);
             return true;
         }
         return false;
@@ -314,8 +314,8 @@ public class MapData_Controller : MonoBehaviour {
         if (GamePlayManager.Instance._gameMode != GameMode.InfinityMode || !isGamePlayScene) {
             reserveMobs = new List<Mob_Controller>();
             if (_stage <= 4) {
-                for (int height = 0; height < GameConfig.MinMapSize; height++) {
-                    for (int width = 0; width < GameConfig.DefaultMapSize; width++) {
+                for (int height = 0; height < GameConfig.MapHeight; height++) {
+                    for (int width = 0; width < GameConfig.MapWidth; width++) {
                         if (width >= mapSaveUnitRows[height].mapSaveUnits.Length)
                             continue;
                         tSavedUnit = mapSaveUnitRows[height].mapSaveUnits[width];
@@ -341,15 +341,15 @@ public class MapData_Controller : MonoBehaviour {
                 if (tIndex >= 100)
                     tIndex = 69;
                 tStageRandMobCount = 1f;
-                tMobCount = GameConfig.MapLayoutTable[tIndex, 0];
+                tMobCount = GameConfig.MobCountTable[tIndex, 0];
                 // The mob counts are multiplied by tStageRandMobCount, which is fixed at 1 here,
                 // so the table values are used as they are.
                 SpawnMobBatch(MobAttackType.Normal, (int)(tMobCount * tStageRandMobCount));
-                tMobCount = GameConfig.MapLayoutTable[tIndex, 1];
+                tMobCount = GameConfig.MobCountTable[tIndex, 1];
                 SpawnMobBatch(MobAttackType.PushBox, (int)(tMobCount * tStageRandMobCount));
-                tMobCount = GameConfig.MapLayoutTable[tIndex, 2];
+                tMobCount = GameConfig.MobCountTable[tIndex, 2];
                 SpawnMobBatch(MobAttackType.Shoot, (int)(tMobCount * tStageRandMobCount));
-                tMobCount = GameConfig.MapLayoutTable[tIndex, 3];
+                tMobCount = GameConfig.MobCountTable[tIndex, 3];
                 SpawnMobBatch(MobAttackType.MoveAndPushBox, (int)(tMobCount * tStageRandMobCount));
                 if (_stage > 30) {
                     // The extra bonus grows every 5 stages and is capped at 8. For example, stage
@@ -371,8 +371,8 @@ public class MapData_Controller : MonoBehaviour {
         maxBoxCount = 0;
         SpawnMobs();
         int boxCount = 0;
-        for (int height = 0; height < GameConfig.MinMapSize; height++) {
-            for (int width = 0; width < GameConfig.DefaultMapSize; width++) {
+        for (int height = 0; height < GameConfig.MapHeight; height++) {
+            for (int width = 0; width < GameConfig.MapWidth; width++) {
                 if (width >= mapSaveUnitRows[height].mapSaveUnits.Length)
                     continue;
                 tSavedUnit = mapSaveUnitRows[height].mapSaveUnits[width];
@@ -526,8 +526,8 @@ public class MapData_Controller : MonoBehaviour {
     public MapSaveUnit ShiftUnitRight(MapSaveUnit unit, int distance) {
         tX = 0;
         tY = 0;
-        for (int height = 0; height < GameConfig.MinMapSize; height++) {
-            for (int width = 0; width < GameConfig.DefaultMapSize; width++) {
+        for (int height = 0; height < GameConfig.MapHeight; height++) {
+            for (int width = 0; width < GameConfig.MapWidth; width++) {
                 if (mapSaveUnitRows[height].mapSaveUnits[width] == unit) {
                     tX = height;
                     tY = width;
@@ -536,7 +536,7 @@ public class MapData_Controller : MonoBehaviour {
         }
         // If the step would go past the last column, the same cell is returned instead of a
         // clamped one. With 10 columns, column 8 and distance 2 stays at 8.
-        if (tY < GameConfig.DefaultMapSize - distance) {
+        if (tY < GameConfig.MapWidth - distance) {
             tY = tY + distance;
         }
         return mapSaveUnitRows[tX].mapSaveUnits[tY];
@@ -546,8 +546,8 @@ public class MapData_Controller : MonoBehaviour {
     public MapSaveUnit ShiftUnitLeft(MapSaveUnit unit, int distance) {
         tX = 0;
         tY = 0;
-        for (int height = 0; height < GameConfig.MinMapSize; height++) {
-            for (int width = 0; width < GameConfig.DefaultMapSize; width++) {
+        for (int height = 0; height < GameConfig.MapHeight; height++) {
+            for (int width = 0; width < GameConfig.MapWidth; width++) {
                 if (mapSaveUnitRows[height].mapSaveUnits[width] == unit) {
                     tX = height;
                     tY = width;
@@ -566,8 +566,8 @@ public class MapData_Controller : MonoBehaviour {
     public MapSaveUnit ShiftUnitUp(MapSaveUnit unit, int distance) {
         tX = 0;
         tY = 0;
-        for (int height = 0; height < GameConfig.MinMapSize; height++) {
-            for (int width = 0; width < GameConfig.DefaultMapSize; width++) {
+        for (int height = 0; height < GameConfig.MapHeight; height++) {
+            for (int width = 0; width < GameConfig.MapWidth; width++) {
                 if (mapSaveUnitRows[height].mapSaveUnits[width] == unit) {
                     tX = height;
                     tY = width;
@@ -586,8 +586,8 @@ public class MapData_Controller : MonoBehaviour {
     public MapSaveUnit ShiftUnitDown(MapSaveUnit unit, int distance) {
         tX = 0;
         tY = 0;
-        for (int height = 0; height < GameConfig.MinMapSize; height++) {
-            for (int width = 0; width < GameConfig.DefaultMapSize; width++) {
+        for (int height = 0; height < GameConfig.MapHeight; height++) {
+            for (int width = 0; width < GameConfig.MapWidth; width++) {
                 if (mapSaveUnitRows[height].mapSaveUnits[width] == unit) {
                     tX = height;
                     tY = width;
@@ -596,7 +596,7 @@ public class MapData_Controller : MonoBehaviour {
         }
         // Moves only when the target row is still inside the grid. Otherwise the cell is returned
         // unchanged.
-        if (tX < GameConfig.MinMapSize - distance) {
+        if (tX < GameConfig.MapHeight - distance) {
             tX = tX + distance;
         }
         return mapSaveUnitRows[tX].mapSaveUnits[tY];
@@ -726,8 +726,8 @@ public class MapData_Controller : MonoBehaviour {
         tSavedMapEdges = new List<MapSaveUnit>();
         int hPoint = 0;
         int lPoint = 0;
-        for (int height = 0; height < GameConfig.MinMapSize; height++) {
-            for (int width = 0; width < GameConfig.DefaultMapSize; width++) {
+        for (int height = 0; height < GameConfig.MapHeight; height++) {
+            for (int width = 0; width < GameConfig.MapWidth; width++) {
                 if (mapSaveUnitRows[height].mapSaveUnits[width] == unit) {
                     hPoint = height;
                     lPoint = width;
@@ -738,8 +738,8 @@ public class MapData_Controller : MonoBehaviour {
         // 1 that is 4 cells, not 9, and the centre cell is included.
         int startHeight = (hPoint - range >= 0) ? hPoint - range : 0;
         int startWidth = (lPoint - range >= 0) ? lPoint - range : 0;
-        int endHeight = (hPoint + range < GameConfig.MinMapSize) ? hPoint + range : GameConfig.MinMapSize - 1;
-        int endWidth = (lPoint + range < GameConfig.DefaultMapSize) ? lPoint + range : GameConfig.DefaultMapSize - 1;
+        int endHeight = (hPoint + range < GameConfig.MapHeight) ? hPoint + range : GameConfig.MapHeight - 1;
+        int endWidth = (lPoint + range < GameConfig.MapWidth) ? lPoint + range : GameConfig.MapWidth - 1;
         for (int heightAround = startHeight; heightAround <= endHeight; heightAround++) {
             for (int widthAround = startWidth; widthAround <= endWidth; widthAround++) {
                 tSavedMapEdges.Add(mapSaveUnitRows[heightAround].mapSaveUnits[widthAround]);
@@ -771,8 +771,8 @@ public class MapData_Controller : MonoBehaviour {
         // This loop only ends once count cells are picked. If fewer suitable cells exist than
         // count, it never returns.
         do {
-            tX = Random.Range(0, GameConfig.MinMapSize);
-            tY = Random.Range(0, GameConfig.DefaultMapSize);
+            tX = Random.Range(0, GameConfig.MapHeight);
+            tY = Random.Range(0, GameConfig.MapWidth);
             tSavedUnit = mapSaveUnitRows[tX].mapSaveUnits[tY];
             // A cell is picked only if it is not blocked ground, has no mob spawn, user or box,
             // and has not been picked already.
@@ -800,8 +800,8 @@ public class MapData_Controller : MonoBehaviour {
         // Like PickRandomFreeUnits, this loops until exactly count cells are found and never ends
         // if the grid has fewer matching cells.
         while (true) {
-            tX = Random.Range(0, GameConfig.MinMapSize);
-            tY = Random.Range(0, GameConfig.DefaultMapSize);
+            tX = Random.Range(0, GameConfig.MapHeight);
+            tY = Random.Range(0, GameConfig.MapWidth);
             tSavedUnit = mapSaveUnitRows[tX].mapSaveUnits[tY];
             if (tSavedUnit.mapBox == 0 && tSavedUnit.userOn == 0 && tSavedUnit.ground == 0 && !tSavedUnits.Contains(tSavedUnit)) {
                 // Outside infinity mode, a cell with a mob standing on it is also skipped. In
@@ -819,8 +819,8 @@ public class MapData_Controller : MonoBehaviour {
     //All Empty Units
     public List<MapSaveUnit> GetEmptyUnits() {
         tSavedUnits = new List<MapSaveUnit>();
-        for (int height = 0; height < GameConfig.MinMapSize; height++) {
-            for (int width = 0; width < GameConfig.DefaultMapSize; width++) {
+        for (int height = 0; height < GameConfig.MapHeight; height++) {
+            for (int width = 0; width < GameConfig.MapWidth; width++) {
                 tSavedUnit = mapSaveUnitRows[height].mapSaveUnits[width];
                 if (tSavedUnit.itemOn == 0 && tSavedUnit.userOn == 0 && tSavedUnit.mapBox == 0 && tSavedUnit.ground != 1 && tSavedUnit.mobSpawn == 0) {
                     tSavedUnits.Add(tSavedUnit);
@@ -836,8 +836,8 @@ public class MapData_Controller : MonoBehaviour {
         tSavedUnits = new List<MapSaveUnit>();
         tVectors = new List<Vector2>();
         while (tSavedUnits.Count < count) {
-            tX = Random.Range(1, GameConfig.MinMapSize - 1);
-            tY = Random.Range(1, GameConfig.DefaultMapSize - 1);
+            tX = Random.Range(1, GameConfig.MapHeight - 1);
+            tY = Random.Range(1, GameConfig.MapWidth - 1);
             tVector2 = tVectors.Find(vec => vec.x == tX && vec.y == tY);
             // A Vector2 list gives back Vector2.zero when Find has no match, so zero here means
             // "cell not tried yet". The range starts at 1, so no real tried cell equals zero.
@@ -871,12 +871,12 @@ public class MapData_Controller : MonoBehaviour {
             tY = 0;
         } else if (direction == Direction.Right) {
             tX = Random.Range(min_Height, max_Height);
-            tY = GameConfig.DefaultMapSize - 1;
+            tY = GameConfig.MapWidth - 1;
         } else if (direction == Direction.Up) {
             tX = 0;
             tY = Random.Range(min_Width, max_Width);
         } else {
-            tX = GameConfig.MinMapSize - 1;
+            tX = GameConfig.MapHeight - 1;
             tY = Random.Range(min_Width, max_Width);
         }
         return mapSaveUnitRows[tX].mapSaveUnits[tY];
@@ -903,8 +903,8 @@ public class MapData_Controller : MonoBehaviour {
     //GetBoxInside
     public List<MapSaveUnit> FindLooseBoxUnits(MapData mapData, int maxCount) {
         tSavedMapEdges = new List<MapSaveUnit>();
-        for (int h = 1; h < GameConfig.MinMapSize - 1; h++) {
-            for (int w = 1; w < GameConfig.DefaultMapSize - 1; w++) {
+        for (int h = 1; h < GameConfig.MapHeight - 1; h++) {
+            for (int w = 1; w < GameConfig.MapWidth - 1; w++) {
                 // Takes interior cells where the given layout has a box, but this grid has no box
                 // there or in the cell above, and fewer than two neighbours hold boxes.
                 if (mapData.mapSaveUnitRows[h].mapSaveUnits[w].mapBox > 0 && mapSaveUnitRows[h].mapSaveUnits[w].mapBox == 0 && mapSaveUnitRows[h - 1].mapSaveUnits[w].mapBox == 0 && !HasNearbyBoxes(mapSaveUnitRows[h].mapSaveUnits[w]))

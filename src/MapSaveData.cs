@@ -16,9 +16,9 @@ public class MapSaveData {
         float length_width = -7.0f;
         float length_height = 7.0f;
 
-        for (int i = 0; i < GameConfig.MinMapSize; i++)
+        for (int i = 0; i < GameConfig.MapHeight; i++)
         {
-            for (int j = 0; j < GameConfig.DefaultMapSize; j++)
+            for (int j = 0; j < GameConfig.MapWidth; j++)
             {
                 mapSaveUnits[i, j].position = new Vector3(length_width + j * 1.0f, 0.0f, length_height - i * 1);
             }

@@ -76,15 +76,15 @@ public class MapTool : MonoBehaviour
 
             #region Draw X Colums
 
-            // Vertical lines start at x = DefaultFontSize + 1 and step back one unit each, so
-            // DefaultMapSize + 1 lines bound DefaultMapSize cells.
-            xcord = GameConfig.DefaultFontSize + 1f;
+            // Vertical lines start at x = GizmoGridX + 1 and step back one unit each, so
+            // MapWidth + 1 lines bound MapWidth cells.
+            xcord = GameConfig.GizmoGridX + 1f;
             // zcord is set here but used only by the row loop below; both fields are reset on
             // every draw.
-            zcord = GameConfig.SmallFontSize;
-            for (int i = 0; i < GameConfig.DefaultMapSize + 1; ++i)
+            zcord = GameConfig.GizmoGridZ;
+            for (int i = 0; i < GameConfig.MapWidth + 1; ++i)
             {
-                Gizmos.DrawLine(new Vector3(xcord, gridLineHeight, -(GameConfig.MinMapSize / 2)), new Vector3(xcord, gridLineHeight, GameConfig.MinMapSize / 2));
+                Gizmos.DrawLine(new Vector3(xcord, gridLineHeight, -(GameConfig.MapHeight / 2)), new Vector3(xcord, gridLineHeight, GameConfig.MapHeight / 2));
                 --xcord;
             }
 
@@ -92,11 +92,11 @@ public class MapTool : MonoBehaviour
 
             #region Draw Z Row
 
-            // MinMapSize + 1 lines bound MinMapSize rows, stepping z down by one unit from
-            // SmallFontSize.
-            for (int i = 0; i < GameConfig.MinMapSize + 1; ++i)
+            // MapHeight + 1 lines bound MapHeight rows, stepping z down by one unit from
+            // GizmoGridZ.
+            for (int i = 0; i < GameConfig.MapHeight + 1; ++i)
             {
-                Gizmos.DrawLine(new Vector3(-(GameConfig.DefaultMapSize / 2), gridLineHeight, zcord), new Vector3(GameConfig.DefaultMapSize / 2, gridLineHeight, zcord));
+                Gizmos.DrawLine(new Vector3(-(GameConfig.MapWidth / 2), gridLineHeight, zcord), new Vector3(GameConfig.MapWidth / 2, gridLineHeight, zcord));
                 --zcord;
             }
             #endregion
@@ -126,7 +126,7 @@ public class MapTool : MonoBehaviour
     public void ResizeMapGround()
     {
         // The cast avoids integer division: a size of 15 gives 1.5, not 1.
-        mapGround.transform.localScale = new Vector3((float)GameConfig.DefaultMapSize / 10, 1, (float)GameConfig.MinMapSize / 10);
+        mapGround.transform.localScale = new Vector3((float)GameConfig.MapWidth / 10, 1, (float)GameConfig.MapHeight / 10);
     }
 
 
@@ -165,13 +165,13 @@ public class MapTool : MonoBehaviour
 		GameObject prefabGroundInside2 = Resources.Load<GameObject>(STR_GROUND_INSIDE_2);
 		GameObject prefabGroundOutSide = Resources.Load<GameObject>(STR_GROUND_OUTSIDE);
 
-		// Rows run up to MinMapSize and columns up to DefaultMapSize, matching the grid drawn in
+		// Rows run up to MapHeight and columns up to MapWidth, matching the grid drawn in
 		// OnDrawGizmos.
-		for (int iRows = 0; iRows < GameConfig.MinMapSize; ++iRows)
+		for (int iRows = 0; iRows < GameConfig.MapHeight; ++iRows)
 		{
-			for (int iColums = 0; iColums < GameConfig.DefaultMapSize; ++iColums)
+			for (int iColums = 0; iColums < GameConfig.MapWidth; ++iColums)
 			{
-				// Rows shorter than DefaultMapSize are skipped past their end instead of throwing.
+				// Rows shorter than MapWidth are skipped past their end instead of throwing.
 				if (iColums >= mapData.mapSaveUnitRows[iRows].mapSaveUnits.Length)
 					continue;
 
@@ -283,12 +283,12 @@ public class MapTool : MonoBehaviour
         boxes = new List<Box_Controller>();
 
         // With no map data only the scene objects are removed. Each row must hold at least
-        // DefaultMapSize units or this loop throws IndexOutOfRangeException.
+        // MapWidth units or this loop throws IndexOutOfRangeException.
         if (mapData != null)
         {
-            for (int iRows = 0; iRows < GameConfig.MinMapSize; ++iRows)
+            for (int iRows = 0; iRows < GameConfig.MapHeight; ++iRows)
             {
-                for (int iColums = 0; iColums < GameConfig.DefaultMapSize; ++iColums)
+                for (int iColums = 0; iColums < GameConfig.MapWidth; ++iColums)
                 {
                     mapData.mapSaveUnitRows[iRows].mapSaveUnits[iColums].mapBox = 0;
                 }
@@ -321,9 +321,9 @@ public class MapTool : MonoBehaviour
 
         if (mapData != null)
         {
-            for (int iRows = 0; iRows < GameConfig.MinMapSize; ++iRows)
+            for (int iRows = 0; iRows < GameConfig.MapHeight; ++iRows)
             {
-                for (int iColums = 0; iColums < GameConfig.DefaultMapSize; ++iColums)
+                for (int iColums = 0; iColums < GameConfig.MapWidth; ++iColums)
                 {
                     mapData.mapSaveUnitRows[iRows].mapSaveUnits[iColums].userSpawn = 0;
                 }
@@ -354,9 +354,9 @@ public class MapTool : MonoBehaviour
 
         if(mapData != null)
         {
-            for(int iRows = 0; iRows < GameConfig.MinMapSize; ++iRows)
+            for(int iRows = 0; iRows < GameConfig.MapHeight; ++iRows)
             {
-                for(int iColumns = 0; iColumns < GameConfig.DefaultMapSize; ++iColumns)
+                for(int iColumns = 0; iColumns < GameConfig.MapWidth; ++iColumns)
                 {
                     mapData.mapSaveUnitRows[iRows].mapSaveUnits[iColumns].mobSpawn = 0;
                 }
@@ -398,9 +398,9 @@ public class MapTool : MonoBehaviour
         {
             GameObject prefab = Resources.Load<GameObject>(STR_GROUND_INSIDE);
 
-            for (int iRows = 0; iRows < GameConfig.MinMapSize; ++iRows)
+            for (int iRows = 0; iRows < GameConfig.MapHeight; ++iRows)
             {
-                for (int iColums = 0; iColums < GameConfig.DefaultMapSize; ++iColums)
+                for (int iColums = 0; iColums < GameConfig.MapWidth; ++iColums)
                 {
 
                     // Every cell is forced to ground 0 and gets a new inside tile, so the data and
@@ -442,9 +442,9 @@ public class MapTool : MonoBehaviour
 
         GameObject prefab = Resources.Load<GameObject>(STR_GROUND_INSIDE);
 
-        for (int iRows = 0; iRows < GameConfig.MinMapSize; ++iRows)
+        for (int iRows = 0; iRows < GameConfig.MapHeight; ++iRows)
         {
-            for (int iColums = 0; iColums < GameConfig.DefaultMapSize; ++iColums)
+            for (int iColums = 0; iColums < GameConfig.MapWidth; ++iColums)
             {
                 // Only inside cells (ground 0) get a tile here; other codes stay in the data with
                 // nothing shown. Unlike LoadMap, short rows are not skipped.
@@ -475,8 +475,8 @@ public class MapTool : MonoBehaviour
             {
                 // The clamp writes back to the field, so the setter after this uses the clamped
                 // row too. indexColumn is used as given.
-                if (indexRow >= GameConfig.MinMapSize)
-                    indexRow = GameConfig.MinMapSize - 1;
+                if (indexRow >= GameConfig.MapHeight)
+                    indexRow = GameConfig.MapHeight - 1;
 
                 return mapData.mapSaveUnitRows[indexRow].mapSaveUnits[indexColumn];
             }

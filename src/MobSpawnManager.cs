@@ -280,16 +280,16 @@ public class MobSpawnManager : MonoBehaviour {
         }
         // Columns 0 to 3 give the Normal, PushBox, Shoot and MoveAndPushBox counts. The multiplier
         // is always 1 here, so the counts are used unchanged.
-        int count = (int)(GameConfig.MapLayoutTable[tableRow, 0] * mobMultiplier);
+        int count = (int)(GameConfig.MobCountTable[tableRow, 0] * mobMultiplier);
         waveMobCount += count;
         MapData_Controller.Instance.SpawnMobBatch(MobAttackType.Normal, count);
-        count = (int)(GameConfig.MapLayoutTable[tableRow, 1] * mobMultiplier);
+        count = (int)(GameConfig.MobCountTable[tableRow, 1] * mobMultiplier);
         waveMobCount += count;
         MapData_Controller.Instance.SpawnMobBatch(MobAttackType.PushBox, count);
-        count = (int)(GameConfig.MapLayoutTable[tableRow, 2] * mobMultiplier);
+        count = (int)(GameConfig.MobCountTable[tableRow, 2] * mobMultiplier);
         waveMobCount += count;
         MapData_Controller.Instance.SpawnMobBatch(MobAttackType.Shoot, count);
-        count = (int)(GameConfig.MapLayoutTable[tableRow, 3] * mobMultiplier);
+        count = (int)(GameConfig.MobCountTable[tableRow, 3] * mobMultiplier);
         waveMobCount += count;
         MapData_Controller.Instance.SpawnMobBatch(MobAttackType.MoveAndPushBox, count);
         if (waveCount > 100) {

@@ -308,23 +308,23 @@ public class Mob_Controller : MonoBehaviour
     {
         if (MapData_Controller.Instance._stage <= 10)
         {
-            this._maxGourmet = GameConfig.BonusValues[level];
+            this._maxGourmet = GameConfig.MaxGourmetValues[level];
         }
         else if (MapData_Controller.Instance._stage <= 30)
         {
-            this._maxGourmet = (int)(GameConfig.BonusValues[level] * 0.9f);
+            this._maxGourmet = (int)(GameConfig.MaxGourmetValues[level] * 0.9f);
         }
         else if (MapData_Controller.Instance._stage <= 50)
         {
-            this._maxGourmet = (int)(GameConfig.BonusValues[level] * 0.8f);
+            this._maxGourmet = (int)(GameConfig.MaxGourmetValues[level] * 0.8f);
         }
         else if (MapData_Controller.Instance._stage <= 80)
         {
-            this._maxGourmet = (int)(GameConfig.BonusValues[level] * 0.6f);
+            this._maxGourmet = (int)(GameConfig.MaxGourmetValues[level] * 0.6f);
         }
         else
         {
-            this._maxGourmet = (int)(GameConfig.BonusValues[level] * 0.4f);
+            this._maxGourmet = (int)(GameConfig.MaxGourmetValues[level] * 0.4f);
         }
     }
 
@@ -363,7 +363,7 @@ public class Mob_Controller : MonoBehaviour
         // normal texture.
         this._meshRenderer.sharedMaterial.mainTexture = this._body_TextureNormal;
 
-        _maxIntelligence = GameConfig.ScoreValues[0];
+        _maxIntelligence = GameConfig.MaxIntelligenceValues[0];
         SetMaxGourmet(0);
 
         if (GamePlayManager.Instance.isPartyTime)
@@ -1157,8 +1157,8 @@ public class Mob_Controller : MonoBehaviour
         this._beforeMobCondition = MobCondition.Angry;
         // These are overwritten straight away by SetMaxGourmet(1), which applies the stage scaling
         // to the angry-level charge threshold.
-        this._maxIntelligence = GameConfig.ScoreValues[1];
-        this._maxGourmet = GameConfig.BonusValues[1];
+        this._maxIntelligence = GameConfig.MaxIntelligenceValues[1];
+        this._maxGourmet = GameConfig.MaxGourmetValues[1];
         SetMaxGourmet(1);
         SoundManager.Instance.PlayUniqueEffect(List_EffectSound.MobAngry);
         this._animator.SetFloat(StringKeys.SpeedKey, 1.0f);
@@ -1755,11 +1755,11 @@ public class Mob_Controller : MonoBehaviour
                     this._stateTime = 0.0f;
                     if (this._mobCondition == MobCondition.Normal)
                     {
-                        this._arriveTime = GameConfig.SpeedMultipliers[0];
+                        this._arriveTime = GameConfig.NormalMobIdleTimes[0];
                     }
                     else
                     {
-                        this._arriveTime = GameConfig.SpeedMultipliers[1];
+                        this._arriveTime = GameConfig.NormalMobIdleTimes[1];
                     }
                     this.ChangeState(MobState.Idle);
                 }

@@ -54,25 +54,25 @@ public static class GameConfig {
 
 	public static readonly int MaxMapValue = 100;
 
-	public static readonly int DefaultMapSize = 18;
-	public static readonly int MinMapSize = 12;
+	public static readonly int MapWidth = 18;
+	public static readonly int MapHeight = 12;
 
-	public static readonly float DefaultFontSize = 7.0F;
-	public static readonly float SmallFontSize = 5.0F;
-	public static readonly float[] SpeedMultipliers = new float[] { 0.5F, 0.3F};
+	public static readonly float GizmoGridX = 7.0F;
+	public static readonly float GizmoGridZ = 5.0F;
+	public static readonly float[] NormalMobIdleTimes = new float[] { 0.5F, 0.3F};
 
-	public static readonly int[] ScoreValues = new int[]{ 20, 15, 10};
-	public static readonly int[] BonusValues = new int[]{ 30, 20, 10};
+	public static readonly int[] MaxIntelligenceValues = new int[]{ 20, 15, 10};
+	public static readonly int[] MaxGourmetValues = new int[]{ 30, 20, 10};
 
 	static readonly int ForestLastStage = 25;
 	static readonly int DesertLastStage = 50;
 	static readonly int SnowLastStage = 75;
 
-	public static readonly int MaxLives = 5;
-	public static readonly int MaxBombs = 5;
-	public static readonly int MaxSpeedLevel = 7;
+	public static readonly int VideoCooldownMinutes = 5;
+	public static readonly int AdRewardCoins = 5;
+	public static readonly int DailyRewardCoins = 7;
 
-	public static readonly int[,] MapLayoutTable = new int[,]
+	public static readonly int[,] MobCountTable = new int[,]
 	{
 		{5, 0, 0, 0},
 		{5, 0, 0, 0},
@@ -726,7 +726,7 @@ public class MapSaveUnitColumn{
 	public MapSaveUnit[] mapSaveUnits;
 
 	public MapSaveUnitColumn(){
-		mapSaveUnits = new MapSaveUnit[GameConfig.DefaultMapSize];
+		mapSaveUnits = new MapSaveUnit[GameConfig.MapWidth];
 
 		for (int i = 0; i < mapSaveUnits.Length; i++) {
 			mapSaveUnits [i] = new MapSaveUnit ();

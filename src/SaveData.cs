@@ -25,9 +25,7 @@ public static class SaveData
     }
     public static void StartVideoCooldown()
     {
-        // The cooldown length in minutes is taken from GameConfig.MaxLives, so changing that value
-        // also changes this wait.
-        VideoWatchTime = DateTime.Now.AddMinutes(GameConfig.MaxLives);
+        VideoWatchTime = DateTime.Now.AddMinutes(GameConfig.VideoCooldownMinutes);
     }
     public static int coin = 0;
     public static void AddCoin(int amount)

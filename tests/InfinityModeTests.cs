@@ -5,11 +5,11 @@ using static StageBuilder;
 
 public class InfinityModeTests : StandInFixture
 {
-    // Waves in GameConfig.MapLayoutTable row (wave - 1): the sum of its four mob columns.
+    // Waves in GameConfig.MobCountTable row (wave - 1): the sum of its four mob columns.
     static int TableMobs(int wave)
     {
         int sum = 0;
-        for (int c = 0; c < 4; c++) sum += GameConfig.MapLayoutTable[wave - 1, c];
+        for (int c = 0; c < 4; c++) sum += GameConfig.MobCountTable[wave - 1, c];
         return sum;
     }
 

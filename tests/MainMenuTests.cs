@@ -70,12 +70,12 @@ public class MainMenuTests : StandInFixture
         ReopenMenu();
         Assert.True(PopUpManager.Instance.isPopup);
         PopUpManager.Instance.ButtonOK();
-        Assert.Equal(coins + GameConfig.MaxSpeedLevel, SaveData.coin);
+        Assert.Equal(coins + GameConfig.DailyRewardCoins, SaveData.coin);
 
         ReopenMenu();
         CloseLaunchPopup();
         Assert.False(menu.TryDailyReward());
-        Assert.Equal(coins + GameConfig.MaxSpeedLevel, SaveData.coin);
+        Assert.Equal(coins + GameConfig.DailyRewardCoins, SaveData.coin);
     }
 
     [Fact]

@@ -33,11 +33,11 @@ public static class CharacterUnlockRules
     public static SystemLanguage defaultLanguage= SystemLanguage.English;
     #endregion
 
-    #region button size option
+    #region party time length
     public static float partyTimeLength = 13.5f;
     #endregion 
 
-    #region Event Stack animation size
+    #region model rotation and push offset by direction
     static float modelTiltAngle = 50f;
     public static Vector3 rightRotation = new Vector3(0f, 90f, modelTiltAngle);
     public static Vector3 leftRotation = new Vector3(0f, -90f, -modelTiltAngle);
@@ -50,17 +50,17 @@ public static class CharacterUnlockRules
     public static Vector3 downOffset = new Vector3(0f, 0f, -0.5f);
     #endregion
 
-    #region event stack win and lose animation play time 
+    #region stupid time and its cooldown
     public static float stupidDuration = 3f;
     public static float stupidCooldown = 3f;
     #endregion
 
 
-    #region event stack wall stack in and out speed
+    #region game and mob speed scales
     public static float gameSpeedScale = 0.94f;
     public static float mobSpeedScale = 0.75f;
     #endregion
-    #region time to start animation
+    #region user speed scale
 
     public static float userSpeedScale = 1.25f;
     #endregion
@@ -92,7 +92,7 @@ public static class CharacterUnlockRules
         }
     }
 
-    #region snow animation speed
+    #region normal mob speed
     static float _normalMobSpeed = 1f;
     public static float zoomStep = 0.03f;
     public static float NormalMobSpeed
@@ -107,7 +107,7 @@ public static class CharacterUnlockRules
         }
     }
     #endregion
-    #region stone animation speed
+    #region push box mob speed
     static float _pushBoxMobSpeed = 1.15f;
     public static float moveSpeed = 0.003f;
     public static float PushBoxMobSpeed
@@ -122,7 +122,7 @@ public static class CharacterUnlockRules
         }
     }
     #endregion
-    #region stone animation speed
+    #region push box attack speed
 
     static float _pushBoxAttackSpeed = 0.5f;
     public static float PushBoxAttackSpeed
@@ -137,7 +137,7 @@ public static class CharacterUnlockRules
         }
     }
     #endregion
-    #region hidden animation speed
+    #region shoot mob speed
     static float _shootMobSpeed = 1.3f;
     public static float rotateSpeed = 0.003f;
     public static float ShootMobSpeed
@@ -152,7 +152,7 @@ public static class CharacterUnlockRules
         }
     }
     #endregion
-    #region annoyer animation speed
+    #region shoot attack speed
 
     static float _shootAttackSpeed = 1.0f;
     public static float ShootAttackSpeed
@@ -167,7 +167,7 @@ public static class CharacterUnlockRules
         }
     }
     #endregion
-    #region monster animation speed
+    #region move and push box mob speed
     static float _moveAndPushBoxMobSpeed = 1.05f;
     public static float scrollSpeed = 0.003f;
     public static float MoveAndPushBoxMobSpeed
@@ -182,7 +182,7 @@ public static class CharacterUnlockRules
         }
     }
     #endregion
-    #region honey animation speed
+    #region default attack speed
     static float _defaultAttackSpeed = 1f;
     public static float DefaultAttackSpeed
     {
@@ -196,7 +196,7 @@ public static class CharacterUnlockRules
         }
     }
     #endregion
-    #region frigde animation speed
+    #region move and push box walk speed
     static float _moveAndPushBoxWalkSpeed = 0.7f;
     public static float MoveAndPushBoxWalkSpeed
     {
@@ -210,7 +210,7 @@ public static class CharacterUnlockRules
         }
     }
     #endregion
-    #region food prohibit animation speed
+    #region faster state speed
     static float _fasterStateSpeed = 1.4f;
     public static float FasterStateSpeed
     {

@@ -101,7 +101,7 @@ public class CharacterListButton : MonoBehaviour
         // Rechecks the save only while still locked; once unlocked the effects and icon update are
         // not repeated.
         if (!_isUnlock) {
-            _isUnlock = SaveData.HasOwnedCharacter(_characterNumber);
+            _isUnlock = SaveData.HasClearedStage(_characterNumber);
             if (_character != null && _isUnlock) {
                 CharacterSelectSceneManager.Instance.ShowSelectButton ();
                 _character.SetActiveShadow (1);
@@ -160,7 +160,7 @@ public class CharacterListButton : MonoBehaviour
             transform_Character.localScale = new Vector3 (220, 220, 220);
 
             _characterNumber = _character._characterNumber;
-            _isUnlock = SaveData.HasOwnedCharacter(_characterNumber);
+            _isUnlock = SaveData.HasClearedStage(_characterNumber);
 
             skillIconManager.SetSkillIcon (_character._skillType, !this.IsUnlock);
 

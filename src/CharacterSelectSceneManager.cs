@@ -147,7 +147,7 @@ public class CharacterSelectSceneManager : MonoBehaviour
 		if(pressedButton == false)
 		{
 			// Only characters the player already owns can be chosen.
-			if(SaveData.HasOwnedCharacter(selectCharacter) == true)
+			if(SaveData.HasClearedStage(selectCharacter) == true)
 			{
 				pressedButton = true;
 				AnimationCharacter();
@@ -206,7 +206,7 @@ public class CharacterSelectSceneManager : MonoBehaviour
 		pressedButton = false;
 
 		// Ownership is recorded and saved before the revenue is reported.
-		SaveData.AddOwnedCharacter(selectCharacter);
+		SaveData.AddClearedStage(selectCharacter);
 
 		CharacterListButton _btn = Find_CharacterButton(selectCharacterIndex);
 

@@ -126,11 +126,11 @@ public class OpenCharacterBoxSceneManager : MonoBehaviour
     /// </summary>
     bool ShouldGiveNewCharacter()
     {
-        if (SaveData.GetOwnedCharacterCount() >= GameResources.Characters.Count)
+        if (SaveData.GetClearedStageCount() >= GameResources.Characters.Count)
         {
             return false;
         }
-        if (SaveData.GetOwnedCharacterCount() == 1)
+        if (SaveData.GetClearedStageCount() == 1)
         {
             return true;
         }
@@ -138,7 +138,7 @@ public class OpenCharacterBoxSceneManager : MonoBehaviour
         // gives an 80% chance of new, under 30% gives 60, under 50% gives 40, otherwise 20. With 3
         // of 20 owned (0.15), a roll below 80 gives a new one.
         int roll = CharacterUnlockRules.PickRandomValue(0, 100);
-        float ownedShare = (float)SaveData.GetOwnedCharacterCount() / GameResources.Characters.Count;
+        float ownedShare = (float)SaveData.GetClearedStageCount() / GameResources.Characters.Count;
         bool giveNew = false;
         if (ownedShare < 0.2f)
         {
@@ -174,8 +174,8 @@ public class OpenCharacterBoxSceneManager : MonoBehaviour
             if (obj != null)
             {
                 int number = obj._characterNumber;
-                if (m_ShownIsNewCharacter && !SaveData.HasOwnedCharacter(number) ||
-                    !m_ShownIsNewCharacter && SaveData.HasOwnedCharacter(number))
+                if (m_ShownIsNewCharacter && !SaveData.HasClearedStage(number) ||
+                    !m_ShownIsNewCharacter && SaveData.HasClearedStage(number))
                 {
                     // Each normal character goes in 10 times and each special one 3 times, so with
                     // 4 normal and 1 special the special one is drawn 3 times in 43.
@@ -219,7 +219,7 @@ public class OpenCharacterBoxSceneManager : MonoBehaviour
         characterNumber = PickRandomCharacter();
         // Marked as owned only after the pick, so the roll above saw the collection as it was
         // before this box.
-        SaveData.AddOwnedCharacter(characterNumber);
+        SaveData.AddClearedStage(characterNumber);
         FacebookManager.Instance.LogCharacterPick(m_ShownIsNewCharacter, characterNumber);
         m_ShownCharacter = GameResources.FindCharacter(characterNumber);
         if (m_ShownCharacter != null)

@@ -12,13 +12,13 @@ public static class SaveData
     public static int BestWaveInfinity = 0;
     public static TrophyPlayData TrophyData;
     public static int ReviewPopupCountClassic = 0;
-    public static int GetOwnedCharacterCount()
+    public static int GetClearedStageCount()
     {
-        if (ownedCharacters == null)
+        if (clearedStages == null)
             return 0;
-        return ownedCharacters.Count;
+        return clearedStages.Count;
     }
-    private static List<int> ownedCharacters = null;
+    private static List<int> clearedStages = null;
     public static void MarkDailyRewardTaken()
     {
         DailyRewardTime = DateTime.Now;
@@ -42,18 +42,18 @@ public static class SaveData
     private static readonly string KeyPlayedTutorial = "PLAYEDTUTORIAL";
 
     /// <summary>
-    /// Joins character numbers with underscores, e.g. [0, 3, 7] gives "0_3_7". Expects
-    /// ownedCharacters to be set by ParseOwnedCharacters or Reset first.
+    /// Joins stage ids with underscores, e.g. [0, 3, 7] gives "0_3_7". Expects clearedStages to be
+    /// set by ParseClearedStages or Reset first.
     /// </summary>
-    public static string SerializeOwnedCharacters()
+    public static string SerializeClearedStages()
     {
         string infos = string.Empty;
-        for (int i = 0; i < ownedCharacters.Count; i++)
+        for (int i = 0; i < clearedStages.Count; i++)
         {
             if (i != 0)
                 infos += "_";
 
-            infos += string.Format("{0}", ownedCharacters[i]);
+            infos += string.Format("{0}", clearedStages[i]);
         }
         return infos;
     }
@@ -61,37 +61,37 @@ public static class SaveData
     /// Rebuilds the list from an underscore-joined string such as "0_3_7". Pieces that do not parse
     /// as integers are skipped, so empty or junk input ends up with no entries.
     /// </summary>
-    public static void ParseOwnedCharacters(string text)
+    public static void ParseClearedStages(string text)
     {
         string[] strs = text.Split('_');
-        ownedCharacters = new List<int>();
+        clearedStages = new List<int>();
         for (int i = 0; i < strs.Length; i++)
         {
             int getId = 0;
             if (int.TryParse(strs[i], out getId))
-                ownedCharacters.Add(getId);
+                clearedStages.Add(getId);
         }
 
         // An empty list is replaced by a single 0 and the character choice goes back to 0, so the
         // list is never left empty after parsing.
-        if (ownedCharacters.Count == 0)
+        if (clearedStages.Count == 0)
         {
-            ownedCharacters.Add(0);
+            clearedStages.Add(0);
             SelectedCharacter = 0;
         }
     }
 
-    public static bool HasOwnedCharacter(int characterNumber)
+    public static bool HasClearedStage(int stage)
     {
-        return ownedCharacters.Contains(characterNumber);
+        return clearedStages.Contains(stage);
     }
     /// <summary>
     /// Keeps the list free of duplicates; expects the list to be initialised.
     /// </summary>
-    public static void AddOwnedCharacter(int characterNumber)
+    public static void AddClearedStage(int stage)
     {
-        if (!ownedCharacters.Contains(characterNumber))
-            ownedCharacters.Add(characterNumber);
+        if (!clearedStages.Contains(stage))
+            clearedStages.Add(stage);
     }
 
 
@@ -117,7 +117,7 @@ public static class SaveData
         bw.Write(TrophyData.SaveDatasToString());
         bw.Write(coin);
         bw.Write(SelectedCharacter);
-        bw.Write(SerializeOwnedCharacters());
+        bw.Write(SerializeClearedStages());
 
         // Times are stored with the default ToString format of the current culture and read back
         // with DateTime.TryParse, so a parse failure falls back to the defaults in
@@ -157,7 +157,7 @@ public static class SaveData
             TrophyData.LoadDatas(br.ReadString());
             coin = br.ReadInt32();
             SelectedCharacter = br.ReadInt32();
-            ParseOwnedCharacters(br.ReadString());
+            ParseClearedStages(br.ReadString());
 
             ParseVideoWatchTime(br.ReadString());
             ReadDailyRewardTime(br.ReadString());
@@ -198,8 +198,8 @@ public static class SaveData
     }
 
     /// <summary>
-    /// Also sets the selected stage to 1 and seeds ownedCharacters with a single 0, matching what
-    /// ParseOwnedCharacters does for empty input.
+    /// Also sets the selected stage to 1 and seeds clearedStages with a single 0, matching what
+    /// ParseClearedStages does for empty input.
     /// </summary>
     public static void Reset()
     {
@@ -212,8 +212,8 @@ public static class SaveData
         coin = 0;
         GameManager.Instance.selectStage = 1;
         SelectedCharacter = 0;
-        ownedCharacters = new List<int>();
-        ownedCharacters.Add(0);
+        clearedStages = new List<int>();
+        clearedStages.Add(0);
 
         VideoWatchTime = DateTime.Now;
         DailyRewardTime = DateTime.Now;
@@ -229,7 +229,7 @@ public static class SaveData
 
     private static readonly string KeySaveGameStage = "SaveGameStage";
     /// <summary>
-    /// Reads each value from local PlayerPrefs with a zero default; owned characters default to "0".
+    /// Reads each value from local PlayerPrefs with a zero default; cleared stages default to "0".
     /// </summary>
     public static void LoadFromPrefs()
     {
@@ -241,7 +241,7 @@ public static class SaveData
         TrophyData.LoadPrefs();
 
         SelectedCharacter = PlayerPrefs.GetInt(KeySelectCharacter, 0);
-        ParseOwnedCharacters(PlayerPrefs.GetString(KeyHaveCharacters, "0"));
+        ParseClearedStages(PlayerPrefs.GetString(KeyHaveCharacters, "0"));
         coin = PlayerPrefs.GetInt(KeyCoin, 0);
         ParseVideoWatchTime(PlayerPrefs.GetString(KeyTimeCanWatchVideo));
         ReadDailyRewardTime(PlayerPrefs.GetString(KeyTimeGotDailyReward));

@@ -33,7 +33,7 @@ public class CharacterSelectTests : StandInFixture
         if (signedIn) GpgsManager.Inst.SignIn(null, null);
         SaveData.TrophyData = new TrophyPlayData();
         SaveData.LoadFromPrefs();
-        foreach (int number in owned) SaveData.AddOwnedCharacter(number);
+        foreach (int number in owned) SaveData.AddClearedStage(number);
         LanguageManager.LoadResources();
         CharacterNames.LoadCharacterKeys();
         InAppManager.Instance.InitializePurchasing();
@@ -90,7 +90,7 @@ public class CharacterSelectTests : StandInFixture
         Assert.True(select.button_Buy.activeSelf);
         Assert.Equal("₩1,100", select._text_Price.text);
         select.BuyCharacter();
-        Assert.False(SaveData.HasOwnedCharacter(10));
+        Assert.False(SaveData.HasClearedStage(10));
         Assert.False(PopUpManager.Instance.IsLocked);
         Assert.Empty(Adjust.TrackedEvents);
         select.GotoMainScene();
@@ -116,7 +116,7 @@ public class CharacterSelectTests : StandInFixture
         // The cloud save brings both back.
         SaveData.Reset();
         GoogleCloudManager.Instance.LoadGame();
-        Assert.True(SaveData.HasOwnedCharacter(10) && SaveData.HasOwnedCharacter(50));
+        Assert.True(SaveData.HasClearedStage(10) && SaveData.HasClearedStage(50));
     }
 
     [Fact]
@@ -127,6 +127,6 @@ public class CharacterSelectTests : StandInFixture
         select.BuyCharacter();
         Assert.True(PopUpManager.Instance.isPopup);
         Assert.Equal(LanguageManager.GetSentence(LanguageKind.Required_GoogleAccount), PopUpManager.Instance.viewTextField.text);
-        Assert.False(SaveData.HasOwnedCharacter(10));
+        Assert.False(SaveData.HasClearedStage(10));
     }
 }

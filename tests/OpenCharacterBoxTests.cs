@@ -28,7 +28,7 @@ public class OpenCharacterBoxTests : StandInFixture
     static int Owned()
     {
         int owned = 0;
-        foreach (int number in Numbers) if (SaveData.HasOwnedCharacter(number)) owned++;
+        foreach (int number in Numbers) if (SaveData.HasClearedStage(number)) owned++;
         return owned;
     }
 
@@ -46,7 +46,7 @@ public class OpenCharacterBoxTests : StandInFixture
         box.ShowCharacterEnd();
         var won = box._transform_Parent_Character.GetChild(0).GetComponent<Character_Controller>()._characterNumber;
         Assert.NotEqual(0, won);
-        Assert.True(SaveData.HasOwnedCharacter(won));
+        Assert.True(SaveData.HasClearedStage(won));
         Assert.True(box.object_New.activeSelf);
 
         Tap(box.button_NewBox);

@@ -72,7 +72,7 @@ public class SaveAndSignInTests : StandInFixture
         SignIn();
         PlayingClassic();
         SaveData.AddCoin(120);
-        SaveData.AddOwnedCharacter(3);
+        SaveData.AddClearedStage(3);
         SaveData.RaiseBestStage(12);
         SaveData.TrySetBestScoreClassic(4500);
         SaveData.AddLadyBugKills(7);
@@ -82,7 +82,7 @@ public class SaveAndSignInTests : StandInFixture
         Restart();
         LoadFromCloud();
         Assert.Equal(120, SaveData.coin);
-        Assert.True(SaveData.HasOwnedCharacter(3));
+        Assert.True(SaveData.HasClearedStage(3));
         Assert.Equal(12, SaveData.bestStage);
         Assert.Equal(13, GameManager.Instance.selectStage);
         Assert.Equal(4500, SaveData.BestScoreClassic);
@@ -97,7 +97,7 @@ public class SaveAndSignInTests : StandInFixture
         Assert.Equal(0, SaveData.coin);
         Assert.Equal(0, SaveData.bestStage);
         Assert.Equal(0, SaveData.TrophyData.count_KillLadyBug);
-        Assert.False(SaveData.HasOwnedCharacter(3));
+        Assert.False(SaveData.HasClearedStage(3));
     }
 
     // The played time a cloud save carries (the service keeps the longest) is the play of every run, 10 s and then 5 s.
@@ -130,7 +130,7 @@ public class SaveAndSignInTests : StandInFixture
 
         Assert.Equal(300, SaveData.coin);
         Assert.Equal(21, GameManager.Instance.selectStage);
-        Assert.True(SaveData.HasOwnedCharacter(4));
+        Assert.True(SaveData.HasClearedStage(4));
     }
 
     [Fact]

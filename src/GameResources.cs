@@ -149,17 +149,17 @@ public static class GameResources
 		int index = 0;
 		int number = 0;
 		Characters = new List<Character_Controller>();
-		Character_Controller character;
+		Character_Controller temp;
 		GameObject[] items = Resources.LoadAll<GameObject>("Prefabs/Users");
 
 		groupParent = GetOrCreateGroup(HiddenRoot, "UserCharacters");
 		for (int i = 0; i < items.Length; ++i)
 		{
 			workObject = UnityEngine.Object.Instantiate(items[i], groupParent);
-			character = workObject.GetComponent<Character_Controller>();
+			temp = workObject.GetComponent<Character_Controller>();
 			// Event characters are skipped while the event unlock is off; the instance already
 			// created on the line above is destroyed.
-			if (!CharacterUnlockRules.eventUnlockActive && CharacterUnlockRules.IsEventCharacter(character._characterNumber))
+			if (!CharacterUnlockRules.eventUnlockActive && CharacterUnlockRules.IsEventCharacter(temp._characterNumber))
 			{
 				UnityEngine.Object.Destroy(workObject);
 				continue;
@@ -177,7 +177,7 @@ public static class GameResources
 			number = 0;
 			for (int j = 0; j < Characters.Count; ++j)
 			{
-				if (Characters[j]._characterNumber > character._characterNumber)
+				if (Characters[j]._characterNumber > temp._characterNumber)
 				{
 					if (number == 0 || Characters[j]._characterNumber < number)
 					{
@@ -187,9 +187,9 @@ public static class GameResources
 				}
 			}
 			if (number == 0)
-				Characters.Add(character);
+				Characters.Add(temp);
 			else
-				Characters.Insert (index, character);
+				Characters.Insert (index, temp);
 		}
 	}
 
@@ -204,16 +204,16 @@ public static class GameResources
 	private static void LoadDeadCharacters()
 	{
 		DeadCharacters = new List<CharacterDead_Controller>();
-		CharacterDead_Controller deadCharacter;
+		CharacterDead_Controller temp;
 		GameObject[] items = Resources.LoadAll<GameObject>("Prefabs/UsersDead");
 
 		groupParent = GetOrCreateGroup(HiddenRoot, "UserDeadCharacters");
 		for (int i = 0; i < items.Length; ++i)
 		{
 			workObject = UnityEngine.Object.Instantiate(items[i], groupParent);
-			deadCharacter = workObject.GetComponent<CharacterDead_Controller>();
+			temp = workObject.GetComponent<CharacterDead_Controller>();
 			// Same filter as for live characters; the skipped instance is also destroyed.
-			if (!CharacterUnlockRules.eventUnlockActive && CharacterUnlockRules.IsEventCharacter((int)deadCharacter._characterNumber))
+			if (!CharacterUnlockRules.eventUnlockActive && CharacterUnlockRules.IsEventCharacter((int)temp._characterNumber))
 			{
 				UnityEngine.Object.Destroy(workObject);
 				continue;
@@ -221,7 +221,7 @@ public static class GameResources
 
 			workObject.name = items[i].name;
 			workObject.transform.localPosition = Vector3.zero;
-			DeadCharacters.Add(deadCharacter);
+			DeadCharacters.Add(temp);
 		}
 	}
 
